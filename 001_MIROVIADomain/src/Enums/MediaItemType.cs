@@ -1,0 +1,11 @@
+namespace MIROVIA.Domain.Enums
+{
+    /// <summary>
+    /// Show is 0 and Movie is 1 by declaration order.
+    /// </summary>
+    public enum MediaItemType
+    {
+        Show,
+        Movie
+    }
+}

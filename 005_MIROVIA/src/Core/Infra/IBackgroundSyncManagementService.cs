@@ -1,0 +1,12 @@
+using System.Threading.Tasks;
+
+namespace MIROVIA.Core.Infra
+{
+    /// <summary>
+    /// Starts or disables background sync.
+    /// </summary>
+    public interface IBackgroundSyncManagementService
+    {
+        Task StartOrDisableAsync();
+    }
+}

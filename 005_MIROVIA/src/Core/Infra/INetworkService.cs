@@ -1,0 +1,10 @@
+namespace MIROVIA.Core.Infra
+{
+    /// <summary>
+    /// Reports only Wi-Fi, not connectivity in general.
+    /// </summary>
+    public interface INetworkService
+    {
+        bool IsConnectedToWifi();
+    }
+}

@@ -1,0 +1,10 @@
+namespace MIROVIA.Core.Infra
+{
+    /// <summary>
+    /// Decides whether to show the rate-me prompt.
+    /// </summary>
+    public interface IRateMeManagementService
+    {
+        void ManageRateMe();
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace MIROVIA.DataAccess.Infra
+{
+    /// <summary>
+    /// Signals that the account is locked.
+    /// </summary>
+    public class AccountLockedException: Exception
+    {
+    }
+}

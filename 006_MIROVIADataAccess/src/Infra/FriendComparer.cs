@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+
+using MIROVIA.Domain;
+
+namespace MIROVIA.DataAccess.Infra
+{
+    /// <summary>
+    /// Matches friends by Username rather than by an Id, ignoring case in ordinal comparison.
+    /// </summary>
+    public class FriendComparer : IEqualityComparer<Friend>
+    {
+        public bool Equals(Friend c, Friend e)
+        {
+            return string.Equals(c.Username, e.Username, StringComparison.OrdinalIgnoreCase);
+        }
+
+        public int GetHashCode(Friend c)
+        {
+            return c.Username.GetHashCode();
+        }
+
+        /// <summary>
+        /// One shared instance, since the comparer keeps no state.
+        /// </summary>
+        public static readonly FriendComparer Instance = new FriendComparer();
+    }
+}
