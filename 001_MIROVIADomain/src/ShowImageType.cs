@@ -14,6 +14,17 @@ namespace MIROVIA.Domain
         SeasonPoster = 6,
         SeasonBanner = 7,
         TvThumb = 8,
-        Logo = 9
+        Logo = 9,
+        Episode = 10,
+        Wide = 11,
+        Screenshot = 12,
+        PosterHigh = 13,
+        PosterSmall = 14,
+        MoviePoster = 15,
+        MovieBackground = 16,
+        MovieLogo = 17,
+        MovieBanner = 18,
+        MovieThumb = 19,
+        MovieArt = 20
     }
 }

@@ -13,6 +13,7 @@ namespace MIROVIA.Domain
         Sound,
         Costumemakeup,
         Direction,
-        Creator
+        Creator,
+        Guest
     }
 }

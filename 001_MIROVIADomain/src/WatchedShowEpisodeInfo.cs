@@ -20,9 +20,9 @@ namespace MIROVIA.Domain
         /// <summary>
         /// Season and episode numbers are each indexed so lookups by them are quick.
         /// </summary>
-        [Indexed("SeasonNumber_index", Order = 1)]
+        [Indexed("SeasonNumber_index", 1)]
         public int SeasonNumber { get; set; }
-        [Indexed("EpisodeNumber_index", Order = 2)]
+        [Indexed("EpisodeNumber_index", 2)]
         public int EpisodeNumber { get; set; }
         public DateTime? LastWatchedAt { get; set; }
         public int? NumberOfPlays { get; set; }

@@ -32,7 +32,7 @@ namespace MIROVIA.DataAccess
 		{
 			// Movies go in the movies array and every other type in shows; the id is sent as the
 			// trakt id.
-			var addParam = _mediaItemType == MediaItemType.Movies
+			var addParam = _mediaItemType == MediaItemType.Movie
 				? new ManageCollectedInfoParameterDto
 				{
 					movies = new[] { new ItemWithIds { ids = new Ids { trakt = _mediaItemId } } }

@@ -68,11 +68,11 @@ namespace MIROVIA.DataAccess
             }
             if (costumemakeup != null)
             {
-                showPeoples = showPeoples.Union(costumemakeup.Select(e => e.ToShowPeople(showId, ShowPeopleType.CostumeMakeUp)));
+                showPeoples = showPeoples.Union(costumemakeup.Select(e => e.ToShowPeople(showId, ShowPeopleType.Costumemakeup)));
             }
             if (directing != null)
             {
-                showPeoples = showPeoples.Union(directing.Select(e => e.ToShowPeople(showId, ShowPeopleType.Directing)));
+                showPeoples = showPeoples.Union(directing.Select(e => e.ToShowPeople(showId, ShowPeopleType.Direction)));
             }
 
             // Forces the deferred Union chain to run once, so each ToShowPeople call happens here

@@ -46,9 +46,9 @@ namespace MIROVIA.DataAccess
                     return "newest";
                 case CommentsSorting.Oldest:
                     return "oldest";
-                case CommentsSorting.HighestRatingFirst:
+                case CommentsSorting.Likes:
                     return "likes";
-                case CommentsSorting.MostReplies:
+                case CommentsSorting.Replies:
                 default:
                     return "replies";
             }

@@ -11,7 +11,6 @@ using MIROVIA.AsyncHelpers;
 using MIROVIA.DataAccess.Infra;
 using MIROVIA.Domain;
 using MIROVIA.Helpers;
-using MIROVIA.Localisation;
 
 namespace MIROVIA.DataAccess;
 

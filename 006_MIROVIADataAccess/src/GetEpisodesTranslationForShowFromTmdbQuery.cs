@@ -33,17 +33,17 @@ namespace MIROVIA.DataAccess
             // Both Portuguese variants map to "pt"; any language not listed falls back to "en".
             switch (language)
             {
-                case AvailableLanguages.FrenchFr:
+                case AvailableLanguages.French:
                     _targetLanguage = "fr";
                     break;
-                case AvailableLanguages.SpanishEs:
+                case AvailableLanguages.Spanish:
                     _targetLanguage = "es";
                     break;
-                case AvailableLanguages.PortugueseBR:
-                case AvailableLanguages.PortugueseXB:
+                case AvailableLanguages.Brazil:
+                case AvailableLanguages.Portuguese:
                     _targetLanguage = "pt";
                     break;
-                case AvailableLanguages.EnglishUs:
+                case AvailableLanguages.English:
                 default:
                     _targetLanguage = "en";
                     break;

@@ -39,7 +39,7 @@ namespace MIROVIA.DataAccess
         private static bool ComputeIgnoreTranslations(AvailableLanguages requestedLanguages)
         {
             // Only an explicit "none" skips the lookup of stored translations.
-            return requestedLanguages == AvailableLanguages.AvailableLanguage_None;
+            return requestedLanguages == AvailableLanguages.none;
         }
 
         protected override async Task<UserEpisodeHistoryResultPage> ExecuteRemoteAsync(CancellationToken cancellationToken)

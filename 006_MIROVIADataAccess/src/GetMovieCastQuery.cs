@@ -116,7 +116,7 @@ namespace MIROVIA.DataAccess
 								ImageProfile = $"http://image.tmdb.org/t/p/h632{image.ProfilePath}",
 								ShowId = _mediaItemId,
 								TmdbId = image.Id.Value.ToString(),
-								Type = ShowPeopleType.ACTOR
+								Type = ShowPeopleType.Cast
 							});
 						}
 					}

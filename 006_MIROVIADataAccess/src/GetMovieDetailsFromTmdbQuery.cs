@@ -49,7 +49,7 @@ namespace MIROVIA.DataAccess
 						var cached =
 							await DbConnectionAsync
 							.Table<ShowImage>()
-							.Where(s => s.ShowId == _imdbId && s.Origin == ShowImageOrigin.Tmdb)
+							.Where(s => s.ShowId == _imdbId && s.Origin == ShowImageOrigin.TmDb)
 							.ToListAsync().ConfigureAwait(false);
 
 						if (cached != null && cached.Any())
@@ -73,7 +73,7 @@ namespace MIROVIA.DataAccess
 							var cached =
 								await DbConnectionAsync
 								.Table<ShowImage>()
-								.Where(s => s.ShowId == _imdbId && s.Origin == ShowImageOrigin.Tmdb)
+								.Where(s => s.ShowId == _imdbId && s.Origin == ShowImageOrigin.TmDb)
 								.ToListAsync().ConfigureAwait(false);
 
 							if (cached != null && cached.Any())
@@ -117,7 +117,7 @@ namespace MIROVIA.DataAccess
 						{
 							toInsert.Add(new ShowImage
 							{
-								Origin = ShowImageOrigin.Tmdb,
+								Origin = ShowImageOrigin.TmDb,
 								ShowId = _imdbId,
 								Id = Guid.NewGuid().ToString("N"),
 								Lang = "00",
@@ -131,7 +131,7 @@ namespace MIROVIA.DataAccess
 						{
 							toInsert.Add(new ShowImage
 							{
-								Origin = ShowImageOrigin.Tmdb,
+								Origin = ShowImageOrigin.TmDb,
 								ShowId = _imdbId,
 								Id = Guid.NewGuid().ToString("N"),
 								Lang = "00",
@@ -163,7 +163,7 @@ namespace MIROVIA.DataAccess
 									// Old TMDB images are deleted and the new set inserted in one
 									// transaction, so readers never see both sets or neither.
 									con.Table<ShowImage>().Delete(
-										i => i.ShowId == _imdbId && i.Origin == ShowImageOrigin.Tmdb);
+										i => i.ShowId == _imdbId && i.Origin == ShowImageOrigin.TmDb);
 									con.InsertAll(toInsert, false);
 
 								}).ConfigureAwait(false);

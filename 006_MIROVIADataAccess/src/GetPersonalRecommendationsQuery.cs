@@ -27,7 +27,7 @@ namespace MIROVIA.DataAccess
                 personalRecommendations = dtoContainerArray.Select
                 (dto =>
                     dto.show != null
-                    ? new PersonalRecommendation(dto.show.ids.trakt, MediaItemType.TvShow, dto.listed_at)
+                    ? new PersonalRecommendation(dto.show.ids.trakt, MediaItemType.Show, dto.listed_at)
                     : new PersonalRecommendation(dto.movie.ids.trakt, MediaItemType.Movie, dto.listed_at)
                 ).Distinct(PersonalRecommendationEqualityComparer.Instance).ToList();
             }

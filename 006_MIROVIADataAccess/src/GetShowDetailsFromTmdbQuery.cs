@@ -49,7 +49,7 @@ namespace MIROVIA.DataAccess
                 // caller may have filled the cache meanwhile.
                 if (!_forceRefresh)
                 {
-                    var showImages2 = await DbConnectionAsync.Table<ShowImage>().Where(s => s.ShowId == _tvDbId && s.Origin == ShowImageOrigin.Tmdb).ToListAsync().ConfigureAwait(false);
+                    var showImages2 = await DbConnectionAsync.Table<ShowImage>().Where(s => s.ShowId == _tvDbId && s.Origin == ShowImageOrigin.TmDb).ToListAsync().ConfigureAwait(false);
 
                     if (showImages2 != null && showImages2.Any())
                     {
@@ -64,7 +64,7 @@ namespace MIROVIA.DataAccess
                 // happen per show at a time.
                 using (await GetQueryAsyncLock(cacheKeyForUri).LockAsync().ConfigureAwait(false))
                 {
-                    var showImages1 = await DbConnectionAsync.Table<ShowImage>().Where(s => s.ShowId == _tvDbId && s.Origin == ShowImageOrigin.Tmdb).ToListAsync().ConfigureAwait(false);
+                    var showImages1 = await DbConnectionAsync.Table<ShowImage>().Where(s => s.ShowId == _tvDbId && s.Origin == ShowImageOrigin.TmDb).ToListAsync().ConfigureAwait(false);
 
                     var hasCached = showImages1 != null && showImages1.Any();
 
@@ -107,12 +107,12 @@ namespace MIROVIA.DataAccess
                     {
                         toInsert.Add(new ShowImage()
                         {
-                            Origin = ShowImageOrigin.Tmdb,
+                            Origin = ShowImageOrigin.TmDb,
                             ShowId = _tvDbId,
                             Id = Guid.NewGuid().ToString("N"),
                             Lang = "00",
                             Likes = 900,
-                            Type = ShowImageType.SeriesPoster,
+                            Type = ShowImageType.TvPoster,
                             Url = "http://image.tmdb.org/t/p/w500" + showDetailsFromTmdb.poster_path
                         });
                     }
@@ -123,12 +123,12 @@ namespace MIROVIA.DataAccess
                     {
                         toInsert.Add(new ShowImage()
                         {
-                            Origin = ShowImageOrigin.Tmdb,
+                            Origin = ShowImageOrigin.TmDb,
                             ShowId = _tvDbId,
                             Id = Guid.NewGuid().ToString("N"),
                             Lang = "00",
                             Likes = 900,
-                            Type = ShowImageType.Background,
+                            Type = ShowImageType.ShowBackground,
                             Url = "http://image.tmdb.org/t/p/w780" + showDetailsFromTmdb.backdrop_path
                         });
                     }
@@ -169,7 +169,7 @@ namespace MIROVIA.DataAccess
                                 }
                                 // Replaces rather than merges: all earlier TMDb images of the show
                                 // are removed before the new set is inserted.
-                                con.Table<ShowImage>().Delete(i => i.ShowId == _tvDbId && i.Origin == ShowImageOrigin.Tmdb);
+                                con.Table<ShowImage>().Delete(i => i.ShowId == _tvDbId && i.Origin == ShowImageOrigin.TmDb);
                                 con.InsertAll(toInsert, false);
                             }).ConfigureAwait(false);
 
@@ -204,7 +204,7 @@ namespace MIROVIA.DataAccess
         {
             return new ShowImage()
             {
-                Origin = ShowImageOrigin.Tmdb,
+                Origin = ShowImageOrigin.TmDb,
                 ShowId = _tvDbId,
                 Id = Guid.NewGuid().ToString("N"),
                 Lang = "00",

@@ -67,13 +67,13 @@ namespace MIROVIA.DataAccess
                 // cached as Poster.
                 string type = "poster";
 
-                var finalImageType = ShowImageType.Poster;
+                var finalImageType = ShowImageType.TvPoster;
 
-                if (_showImageType == ShowImageType.Banner)
+                if (_showImageType == ShowImageType.TvBanner)
                 {
                     type = "season";
 
-                    finalImageType = ShowImageType.Banner;
+                    finalImageType = ShowImageType.TvBanner;
                 }
 
                 // This first cache check runs before taking the per-URL lock, so cache hits never

@@ -247,7 +247,7 @@ namespace MIROVIA.DataAccess
             FillShowInfoData(result);
             result.ListedAt = listed_at;
             result.Rank = rank;
-            result.UserListItemType = Domain.Enums.UserListItemType.show;
+            result.UserListItemType = Domain.Enums.UserListItemType.Show;
             result.ListId = listId;
             result.ImdbId = ids?.imdb;
             // The list id is combined with the show id so the same show in different lists gets

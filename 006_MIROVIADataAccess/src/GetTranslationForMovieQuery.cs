@@ -42,14 +42,14 @@ namespace MIROVIA.DataAccess
             // "pt", and any language not listed falls back to "en".
             switch (language)
             {
-                case AvailableLanguages.Fr_Fr:
+                case AvailableLanguages.French:
                     _targetLanguage = "fr";
                     break;
-                case AvailableLanguages.Br_Pt:
-                case AvailableLanguages.Pt_Pt:
+                case AvailableLanguages.Brazil:
+                case AvailableLanguages.Portuguese:
                     _targetLanguage = "pt";
                     break;
-                case AvailableLanguages.Esp:
+                case AvailableLanguages.Spanish:
                     _targetLanguage = "es";
                     break;
                 default:

@@ -27,14 +27,14 @@ namespace MIROVIA.DataAccess
 			// falls back to "en".
 			switch (targetLanguage)
 			{
-				case AvailableLanguages.fr:
+				case AvailableLanguages.French:
 					_targetLanguage = "fr";
 					break;
-				case AvailableLanguages.es:
+				case AvailableLanguages.Spanish:
 					_targetLanguage = "es";
 					break;
-				case AvailableLanguages.pt:
-				case AvailableLanguages.ptbr:
+				case AvailableLanguages.Portuguese:
+				case AvailableLanguages.Brazil:
 					_targetLanguage = "pt";
 					break;
 				default:

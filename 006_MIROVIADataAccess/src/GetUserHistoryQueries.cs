@@ -52,7 +52,7 @@ namespace MIROVIA.DataAccess
         /// </summary>
         private static bool ComputeIgnoreTranslations(AvailableLanguages lang)
         {
-            return lang == AvailableLanguages.en;
+            return lang == AvailableLanguages.English;
         }
 
         protected override async Task<UserEpisodeHistoryResultPage> ExecuteRemoteAsync(

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using MIROVIA.Domain;
 using MIROVIA.Domain.Enums;
-using MIROVIA.Domain.Interfaces;
 using MIROVIA.Helpers;
 
 namespace MIROVIA.DataAccess

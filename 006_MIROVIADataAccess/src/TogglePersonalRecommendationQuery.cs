@@ -91,7 +91,7 @@ namespace MIROVIA.DataAccess
                         con.InsertOrReplace(new PersonalRecommendation(mediaItemId, mediaItemType, null) { RecommendedAt = DateTime.UtcNow });
                     }
                     // Any type other than TvShow goes to the movie home entries.
-                    if (mediaItemType == MediaItemType.TvShow)
+                    if (mediaItemType == MediaItemType.Show)
                     {
                         var info = con.Table<InfoOnHome>().FirstOrDefault(i => i.Id == mediaItemId);
                         // Items with no home entry are skipped; only existing rows get the flag.

@@ -11,6 +11,7 @@ namespace MIROVIA.Domain.Enums
         SeasonAndEpisodeXSeparated = 3,
         SeasonAndEpisodePipeSeparated = 4,
         SeasonAndEpisodeSpaceSeparated = 5,
-        AbsoluteWithoutPrefix = 6
+        AbsoluteWithoutPrefix = 6,
+        SeasonDotAbsoluteNumber = 7
     }
 }

@@ -6,6 +6,7 @@ namespace MIROVIA.Domain.Enums
     public enum MediaItemType
     {
         Show,
-        Movie
+        Movie,
+        Episode
     }
 }

@@ -9,6 +9,8 @@ namespace MIROVIA.Domain.Enums
         Watchlist = 1,
         Collected = 2,
         Watched = 3,
-        ToRate = 4
+        ToRate = 4,
+        None = 5,
+        collectionAndWatchList = 6
     }
 }

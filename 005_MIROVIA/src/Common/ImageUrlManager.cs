@@ -140,7 +140,7 @@ namespace MIROVIA.Common
                             }
                         }
                     }
-                    if (reload || imagesForShow.All(im => im.Origin != ShowImageOrigin.Tmdb))
+                    if (reload || imagesForShow.All(im => im.Origin != ShowImageOrigin.TmDb))
                     {
                         //often shows that are not downloaded to db, have no or few images. 
                         try
@@ -155,7 +155,7 @@ namespace MIROVIA.Common
                                 // For movies a poster hit does not end the search, so the full
                                 // image list is searched again below.
                                 if (await TryToGetImageFromTmdbForMovieAsync(tvDbShowId, type, tmdbId, imagesForShow))
-                                    if (type != ShowImageType.Poster) return;
+                                    if (type != ShowImageType.TvPoster) return;
                             }
                         }
                         catch (Exception ex)

@@ -48,13 +48,13 @@ namespace MIROVIA.Common
 
             var orderedInput = input.OrderByDescending(targetType switch
             {
-                ShowImageType.Fanart or
+                ShowImageType.ShowBackground or
                 ShowImageType.Screenshot => si => si.Season,
                 _ => si => si.Likes,
             });
 
             // A TMDb image of the right type always wins, whatever the language settings.
-            var toReturn = orderedInput.FirstOrDefault(im => extraPredicate(im) && im.Type == targetType && im.ShowId == tvDbShowId && im.Origin == ShowImageOrigin.Tmdb);
+            var toReturn = orderedInput.FirstOrDefault(im => extraPredicate(im) && im.Type == targetType && im.ShowId == tvDbShowId && im.Origin == ShowImageOrigin.TmDb);
 
             // When English-only data is set, the user-language pass is skipped; "00" is accepted
             // together with the current language.

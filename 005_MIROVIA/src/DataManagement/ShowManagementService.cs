@@ -153,7 +153,7 @@ namespace MIROVIA.DataManagement
 
                     // Show translation is only fetched for non-English data, and it runs without
                     // waiting.
-                    if (dataLanguage != AvailableLanguages.EN)
+                    if (dataLanguage != AvailableLanguages.English)
                         new GetTranslationForShowQuery(data.Id, dataLanguage).ExecuteAsync(CancellationToken.None).FireAndForgetSafeAsync();
 
                     // The collection and watchlist toggles must finish before seen processing and
@@ -168,7 +168,7 @@ namespace MIROVIA.DataManagement
                         await new GetShowSeasonsQuery(data.Id, LocalSettingsService.Instance.UI_SelectedDataLanguage, true).ExecuteAsync();
 
                         // We always want to have an English version of the show's clear logo 
-                        new GetShowImagesFromTheTvDbQuery(data.TvdbId, ShowImageType.ClearLogo, false).ExecuteAsync("en");
+                        new GetShowImagesFromTheTvDbQuery(data.TvdbId, ShowImageType.Logo, false).ExecuteAsync("en");
 
                         if (!ignoreTranslations)
                             new GetEpisodesTranslationForShowFromTmdbQuery(dataLanguage, data.Id, data.TmdbId)

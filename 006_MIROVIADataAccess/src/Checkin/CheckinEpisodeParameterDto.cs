@@ -15,7 +15,7 @@ namespace MIROVIA.DataAccess.Checkin
         {
             // Only TVShow is sent as an episode; every other media type, whatever it is, is sent
             // as a movie.
-            if (mediaItemType == MediaItemType.TVShow)
+            if (mediaItemType == MediaItemType.Show)
             {
                 Episode = new MediaItemToCheckinParameter()
                 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using MIROVIA.DataAccess.InfoOnHomeForShow.Models;
 using MIROVIA.DataAccess.Infra;
 using MIROVIA.DataAccess.Models;
 using MIROVIA.DataAccess.Ratings;
@@ -41,7 +40,7 @@ namespace MIROVIA.DataAccess.InfoOnHomeLocal
 			// A missing rating gives a null UserRating on the card.
 			var userRating = await new GetRatingLocalQuery(showId).ExecuteAsync();
 
-			var banners = await GetTopLikesImagesOfTypeForShowAsync(showInSummary.TvdbId, ShowImageType.Banner).ConfigureAwait(false);
+			var banners = await GetTopLikesImagesOfTypeForShowAsync(showInSummary.TvdbId, ShowImageType.TvBanner).ConfigureAwait(false);
 
 			// With no banner stored under the TVDB id, fall back to the shared lookup by the
 			// show's own id, holding the query lock while it runs.
@@ -49,7 +48,7 @@ namespace MIROVIA.DataAccess.InfoOnHomeLocal
 			{
 				using (await _DbQueryLock.LockAsync())
 				{
-					banners = await CreateInfoOnHomesQuery.GetTopLikesImagesOfTypeAsync(_dataLanguage, new List<string> { showInSummary.Id }, ShowImageType.Banner).ConfigureAwait(false);
+					banners = await CreateInfoOnHomesQuery.GetTopLikesImagesOfTypeAsync(_dataLanguage, new List<string> { showInSummary.Id }, ShowImageType.TvBanner).ConfigureAwait(false);
 				}
 			}
 

@@ -92,7 +92,7 @@ namespace MIROVIA.DataAccess.InfoOnHomeLocal
                         return traktId;
                     }).ToList();
 
-                    allShowPosterImage = await GetTopLikesImagesOfTypeAsync(_dataLanguage, showToGatherData, ShowImageType.Poster).ConfigureAwait(false);
+                    allShowPosterImage = await GetTopLikesImagesOfTypeAsync(_dataLanguage, showToGatherData, ShowImageType.TvPoster).ConfigureAwait(false);
                 }
 
                 perfMon.TraceSinceLast(nameof(allShowPosterImage));
@@ -521,7 +521,7 @@ namespace MIROVIA.DataAccess.InfoOnHomeLocal
         /// </summary>
         static bool ComputeIgnoreTranslations(AvailableLanguages targetLanguage)
         {
-            return targetLanguage==AvailableLanguages.EN;
+            return targetLanguage==AvailableLanguages.English;
         }
     }
 

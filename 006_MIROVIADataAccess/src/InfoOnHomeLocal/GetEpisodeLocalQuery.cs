@@ -24,7 +24,7 @@ namespace MIROVIA.DataAccess.InfoOnHomeLocal
             var selectEpisodePart = " ep.Runtime,ep.ShowId,ep.Season,ep.Number,ep.Overview,ep.Title,ep.Rating,ep.Votes,ep.FirstAired,ep.TvDbid,ep.tmdbid,ep.id, ep.ScreeenShotStillPath, wi.NumberOfPlays, (wi.Id IS NOT NULL) AS IsSeen, wi.LastWatchedAt ";
 
             // English data needs no translation table, so the plain episode columns are used.
-            if (_dataLanguage == AvailableLanguages.EN)
+            if (_dataLanguage == AvailableLanguages.English)
             {
                 var query = $"SELECT {selectEpisodePart}, ep.Title as Title, ep.Overview as Overview FROM Episode ep " +
                             " LEFT JOIN WatchedShowEpisodeInfo wi on wi.EpisodeNumber=ep.Number and wi.SeasonNumber = ep.Season and wi.ShowId=ep.ShowId " +

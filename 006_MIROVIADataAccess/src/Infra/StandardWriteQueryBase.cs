@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using MIROVIA.DataAccess.Helpers;
 using MIROVIA.Domain;
 
 namespace MIROVIA.DataAccess.Infra

@@ -74,7 +74,7 @@ namespace MIROVIA.DataAccess.MovieInfoOnHomes
             // One batched image lookup for all ids instead of one per movie.
             var shows = await CreateInfoOnHomesQuery.GetTopLikesImagesOfTypeAsync(_dataLanguage,
                                                                          baseItems.Select(m => m.Id).ToList(),
-                                                                         ShowImageType.FanArt)
+                                                                         ShowImageType.ShowBackground)
                                                    .ConfigureAwait(false);
             foreach (var item in baseItems)
             {

@@ -97,7 +97,7 @@ namespace MIROVIA.DataAccess.Season
                     case AvailableLanguages.Brazil:
                         _targetLanguageCode = "pt";
                         break;
-                    case AvailableLanguages.Portugal:
+                    case AvailableLanguages.Portuguese:
                         _targetLanguageCode = "pt";
                         break;
                     case AvailableLanguages.English:
@@ -271,7 +271,7 @@ namespace MIROVIA.DataAccess.Season
                 case AvailableLanguages.Brazil:
                     _targetLanguageCode = "pt";
                     break;
-                case AvailableLanguages.Portugal:
+                case AvailableLanguages.Portuguese:
                     _targetLanguageCode = "pt";
                     break;
                 case AvailableLanguages.English:

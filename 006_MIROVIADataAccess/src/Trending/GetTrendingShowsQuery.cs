@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using MIROVIA.DataAccess.Infra;
 using MIROVIA.Domain;
-using MiroviaDateUtils = MIROVIA.Helpers.DateUtilsTk;
 
 namespace MIROVIA.DataAccess.Trending
 {

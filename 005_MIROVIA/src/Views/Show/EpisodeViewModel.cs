@@ -65,7 +65,7 @@ namespace MIROVIA.Views.Show
             {
                 if (Episode == null)
                     return string.Empty;
-                if ((LocalSettingsService.Instance.Display_EpisodeNumberFormat != EpisodeNumberFormat.AbsoluteNumber &&
+                if ((LocalSettingsService.Instance.Display_EpisodeNumberFormat != EpisodeNumberFormat.Absolute &&
                      LocalSettingsService.Instance.Display_EpisodeNumberFormat !=
                      EpisodeNumberFormat.SeasonDotAbsoluteNumber) || !Episode.AbsoluteNumber.HasValue)
                     return Episode.Number.ToString();

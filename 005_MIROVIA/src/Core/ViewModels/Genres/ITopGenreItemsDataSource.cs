@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Collections.Specialized;
 using System.Threading.Tasks;
-using MIROVIA.Core.ViewModels.ShowsLists;
 
 namespace MIROVIA.Core.ViewModels.Genres
 {

@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using MIROVIA.DataAccess.Models;
-using MIROVIA.Core.ViewModels.Cells;
 
 namespace MIROVIA.Core.ViewModels.Home
 {

@@ -16,16 +16,12 @@ using MIROVIA.Core.Helpers;
 using MIROVIA.Core.Infra;
 using MIROVIA.DataAccess;
 using MIROVIA.DataAccess.Infra;
-using MIROVIA.DataAccess.InfoOnDetailLocal;
 using MIROVIA.DataAccess.InfoOnHomeLocal;
-using MIROVIA.DataAccess.Models.Search;
 using MIROVIA.Domain;
 using MIROVIA.Enumerables;
 using MIROVIA.Helpers;
 using MIROVIA.Helpers.IOC;
-using MIROVIA.Helpers.UserExtensions;
 
-using GetUserHistoryQuery = MIROVIA.DataAccess.GetUserHistoryQuery;
 using RemoveHistoryItemQuery = MIROVIA.DataAccess.RemoveHistoryItemQuery;
 
 #endregion

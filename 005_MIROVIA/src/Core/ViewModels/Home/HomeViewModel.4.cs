@@ -12,24 +12,12 @@ using MIROVIA.Core.Common;
 using MIROVIA.Core.Helpers;
 using MIROVIA.Core.Infra;
 using MIROVIA.Core.ViewModels.ShowDetails;
-using MIROVIA.Core.ViewModels.Show;
-using MIROVIA.Core.ViewModels.TopPanel;
-using MIROVIA.DataAccess.Collection;
-using MIROVIA.DataAccess.Helpers;
-using MIROVIA.DataAccess.Images;
 using MIROVIA.DataAccess.Models;
-using MIROVIA.DataAccess.Trakt.DataInformations;
 using MIROVIA.DataAccess.InfoOnHomeLocal;
-using MIROVIA.DataAccess.SeenEpisode;
-using MIROVIA.DataAccess.UserShow;
 using MIROVIA.Domain;
 using MIROVIA.Enumerables;
 using MIROVIA.Helpers;
-using MIROVIA.Helpers.Enum;
-using MIROVIA.Helpers.Extensions;
 using MIROVIA.Helpers.IOC;
-using MIROVIA.Helpers.PreferencesStorage;
-using MIROVIA.Helpers.UserExtensions;
 using MIROVIA.Common;
 
 namespace MIROVIA.Core.ViewModels.Home

@@ -10,12 +10,9 @@ using Plugin.Settings.Abstractions;
 using MIROVIA.Domain;
 using MIROVIA.Domain.Enums;
 using MIROVIA.DataAccess;
-using MIROVIA.Core.ViewModels.Myself;
-using MIROVIA.Core.ViewModels.Friends;
 using MIROVIA.Core.ViewModels.Home;
 using MIROVIA.Core.ViewModels.UserLists;
 using MIROVIA.Core.Common;
-using MIROVIA.Core.Resources;
 using MIROVIA.DataAccess.Infra;
 using MIROVIA.Helpers.IOC;
 using MIROVIA.Common;
@@ -23,7 +20,6 @@ using MIROVIA.Helpers;
 using MIROVIA.AsyncHelpers;
 using MIROVIA.i18n;
 using MIROVIA.Enumerables;
-using MIROVIA.Core.ViewModels.Shows;
 using MIROVIA.Core.Infra;
 
 namespace MIROVIA.Core.ViewModels.Home

@@ -391,7 +391,7 @@ namespace MIROVIA.Core.ViewModels.Home
                     RealAirtime = showInfo.AirtimeLocalCulture;
                 }
 
-                ImageUrlManager.InitImageUrlAsync(showInfo.TvdbId, ShowImageType.Poster, ShowImageType.Banner, string.Empty);
+                ImageUrlManager.InitImageUrlAsync(showInfo.TvdbId, ShowImageType.TvPoster, ShowImageType.TvBanner, string.Empty);
             }
         }
     }
@@ -444,7 +444,7 @@ namespace MIROVIA.Core.ViewModels.Home
             ParentViewModel = parentViewModel;
             if (preloadPosterImages)
             {
-                ImageUrlManager.InitImageUrlAsync(showInfo.TvdbId, ShowImageType.Poster, ShowImageType.Banner, showInfo.TmdbId);
+                ImageUrlManager.InitImageUrlAsync(showInfo.TvdbId, ShowImageType.TvPoster, ShowImageType.TvBanner, showInfo.TmdbId);
             }
 
             if (autoLoadWideImage)
@@ -607,16 +607,16 @@ namespace MIROVIA.Core.ViewModels.Home
                 ImageUrlManager.InitImageUrlAsync(h.ShowTvDbId, ShowImageType.Episode, new List<ShowImageType>
                 {
                     ShowImageType.Wide,
-                    ShowImageType.Background,
-                    ShowImageType.Fanart
+                    ShowImageType.ShowBackground,
+                    ShowImageType.ShowBackground
                 }, h.ShowTmDbId).FireAndForgetSafeAsync();
             }
 
             // This runs for every type, including episodes, on the same manager after the episode
             // request.
-            ImageUrlManager.InitImageUrlAsync(h.ShowTvDbId, ShowImageType.Wide, ShowImageType.Fanart, h.ShowTmDbId);
+            ImageUrlManager.InitImageUrlAsync(h.ShowTvDbId, ShowImageType.Wide, ShowImageType.ShowBackground, h.ShowTmDbId);
             // Clear art falls back to fanart, and no TMDB id is passed for it.
-            ClearArtUrlManager.InitImageUrlAsync(h.ShowTvDbId, ShowImageType.ClearArt, ShowImageType.Fanart, string.Empty);
+            ClearArtUrlManager.InitImageUrlAsync(h.ShowTvDbId, ShowImageType.ClearArt, ShowImageType.ShowBackground, string.Empty);
         }
 
         public HistoryItem(UserHistoryItem h, Friend friend)

@@ -63,7 +63,7 @@ namespace MIROVIA.Core.ViewModels.Home
             }
 
             // Else -> let's try for an online change !
-            ImageUrlManager.InitImageUrlAsync(infoOnHome != null ? infoOnHome.TvDbId : string.Empty, ShowImageType.PosterHigh, ShowImageType.Poster, "");
+            ImageUrlManager.InitImageUrlAsync(infoOnHome != null ? infoOnHome.TvDbId : string.Empty, ShowImageType.PosterHigh, ShowImageType.TvPoster, "");
             // Not awaited !
         }
 

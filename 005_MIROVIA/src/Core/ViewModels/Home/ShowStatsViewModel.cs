@@ -41,11 +41,11 @@ namespace MIROVIA.Core.ViewModels.Home
         {
             // Each manager tries the first type, then the listed fallbacks; a null TVDB id becomes
             // an empty string.
-            ImageUrlManager.InitImageUrlAsync(tvDbId ?? string.Empty, ShowImageType.PosterHigh, new List<ShowImageType> { ShowImageType.Poster }, tmDbId).FireAndForgetSafeAsync();
+            ImageUrlManager.InitImageUrlAsync(tvDbId ?? string.Empty, ShowImageType.PosterHigh, new List<ShowImageType> { ShowImageType.TvPoster }, tmDbId).FireAndForgetSafeAsync();
 
-            BannerImageUrlManager.InitImageUrlAsync(tvDbId ?? string.Empty, ShowImageType.Banner, new List<ShowImageType> { ShowImageType.SeasonSpecificBanner, ShowImageType.SeasonPoster }, tmDbId).FireAndForgetSafeAsync();
+            BannerImageUrlManager.InitImageUrlAsync(tvDbId ?? string.Empty, ShowImageType.TvBanner, new List<ShowImageType> { ShowImageType.SeasonBanner, ShowImageType.SeasonPoster }, tmDbId).FireAndForgetSafeAsync();
 
-            ClearArtUrlManager.InitImageUrlAsync(tvDbId ?? string.Empty, ShowImageType.ClearArt, new List<ShowImageType> { ShowImageType.ClearLogo }, tmDbId).FireAndForgetSafeAsync();
+            ClearArtUrlManager.InitImageUrlAsync(tvDbId ?? string.Empty, ShowImageType.ClearArt, new List<ShowImageType> { ShowImageType.Logo }, tmDbId).FireAndForgetSafeAsync();
         }
     }
 }

@@ -15,15 +15,12 @@ using MIROVIA.Domain.Enums;
 using MIROVIA.Enumerables;
 using MIROVIA.Helpers.IOC;
 using MIROVIA.i18n;
-using MIROVIA.Infrastructure.Extentions;
 using MIROVIA.Core.Infra;
 using MIROVIA.Core.Common;
 using System.Collections.ObjectModel;
-using MIROVIA.Core.DataManagement.RegistrationScripts;
 using Plugin.Settings.Abstractions;
 using Plugin.Settings;
 using MIROVIA.DataAccess.Trending;
-using MIROVIA.DataAccess.Genres;
 using MIROVIA.DataAccess.MovieInfoOnHomes;
 
 namespace MIROVIA.Core.ViewModels.MoviesLists
@@ -504,20 +501,20 @@ namespace MIROVIA.Core.ViewModels.MoviesLists
 
             switch (startupPage)
             {
-                case MovieStartupPage.WatchList:
+                case MovieStartupPage.Watchlist:
                     startupMovies = allMovies.Where(m => m.IsWatchlisted);
                     break;
 
-                case MovieStartupPage.Collection:
+                case MovieStartupPage.Collected:
                     startupMovies = allMovies.Where(m => m.IsCollected);
                     break;
 
-                case MovieStartupPage.WatchedSeen:
+                case MovieStartupPage.Watched:
                     startupMovies = allMovies.Where(m => m.IsWatched);
                     break;
 
-                case MovieStartupPage.WatchedNotSeen:
-                    // WatchedNotSeen feeds NotRatedMovies: watched movies that have no rating.
+                case MovieStartupPage.ToRate:
+                    // ToRate feeds NotRatedMovies: watched movies that have no rating.
                     startupMovies = allMovies.Where(m => m.IsWatched && !m.IsRated);
                     break;
 
@@ -538,10 +535,10 @@ namespace MIROVIA.Core.ViewModels.MoviesLists
                 case MovieSortOption.AlphabeticReverse:
                     sortedList = startupMovies.OrderByDescending(m => m.MovieInfo.TitleForSort).ToList();
                     break;
-                case MovieSortOption.ActionTime: //action time
+                case MovieSortOption.LastActionTime: //action time
                     sortedList = startupMovies.OrderBy(m => m.MovieInfo.LastActionDate).ToList();
                     break;
-                case MovieSortOption.ActionTimeReverse: //action time reverse
+                case MovieSortOption.LastActionTimeReverse: //action time reverse
                     sortedList = startupMovies.OrderByDescending(m => m.MovieInfo.LastActionDate).ToList();
                     break;
                 case MovieSortOption.ReleaseDate: //date
@@ -563,19 +560,19 @@ namespace MIROVIA.Core.ViewModels.MoviesLists
 
             switch (startupPage)
             {
-                case MovieStartupPage.WatchList:
+                case MovieStartupPage.Watchlist:
                     WatchlistedMovies = new ObservableCollection<MovieInListViewModel>(sortedList);
                     break;
 
-                case MovieStartupPage.Collection:
+                case MovieStartupPage.Collected:
                     CollectedMovies = new ObservableCollection<MovieInListViewModel>(sortedList);
                     break;
 
-                case MovieStartupPage.WatchedSeen:
+                case MovieStartupPage.Watched:
                     WatchedMovies = new ObservableCollection<MovieInListViewModel>(sortedList);
                     break;
 
-                case MovieStartupPage.WatchedNotSeen:
+                case MovieStartupPage.ToRate:
                     NotRatedMovies = new ObservableCollection<MovieInListViewModel>(sortedList);
                     break;
 
@@ -660,11 +657,11 @@ namespace MIROVIA.Core.ViewModels.MoviesLists
             }
             else if (result.Equals(Translations.MoviesLists_SortChoice_SortOption_ActionTime, StringComparison.OrdinalIgnoreCase))
             {
-                LocalSettingsService.Instance.SetMovieSortFor(startupPage, MovieSortOption.ActionTime);
+                LocalSettingsService.Instance.SetMovieSortFor(startupPage, MovieSortOption.LastActionTime);
             }
             else if (result.Equals(Translations.MoviesLists_SortChoice_SortOption_ActionTimeReverse, StringComparison.OrdinalIgnoreCase))
             {
-                LocalSettingsService.Instance.SetMovieSortFor(startupPage, MovieSortOption.ActionTimeReverse);
+                LocalSettingsService.Instance.SetMovieSortFor(startupPage, MovieSortOption.LastActionTimeReverse);
             }
             else if (result.Equals(Translations.MoviesLists_SortChoice_SortOption_ReleaseDate, StringComparison.OrdinalIgnoreCase))
             {

@@ -8,7 +8,6 @@ using System.Linq;
 using MIROVIA.Core.Common;
 using MIROVIA.Core.DataManagement;
 using MIROVIA.Core.ViewModels.MovieDetails;
-using MIROVIA.DataAccess.Movies;
 using MIROVIA.DataAccess.Recommandations;
 using MIROVIA.DataManagement;
 using MIROVIA.Domain;

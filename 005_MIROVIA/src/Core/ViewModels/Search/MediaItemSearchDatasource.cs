@@ -16,7 +16,6 @@ using MIROVIA.Domain.Enums;
 using MIROVIA.Enumerables;
 using MIROVIA.Helpers.IOC;
 using MIROVIA.i18n;
-using MIROVIA.Mvvm.EventArgs;
 
 namespace MIROVIA.Core.ViewModels.Search
 {
@@ -422,7 +421,7 @@ namespace MIROVIA.Core.ViewModels.Search
             var firstValue =
                 new Dictionary<MediaItemStatus, DateTime?>
                     {
-                        { MediaItemStatus.Collection, movieInfo.CollectedAt },
+                        { MediaItemStatus.Collected, movieInfo.CollectedAt },
                         { MediaItemStatus.Watched, movieInfo.WatchedAt },
                         { MediaItemStatus.Watchlist, movieInfo.WatchlistedAt }
                     }
@@ -440,7 +439,7 @@ namespace MIROVIA.Core.ViewModels.Search
                     Core.Common.DateFormatHelper.GetFormattedValueForDate(firstValue.Value.Value));
             }
 
-            if (firstValue.Key == MediaItemStatus.Collection)
+            if (firstValue.Key == MediaItemStatus.Collected)
             {
                 return string.Format(Translations.MovieInList_CollectedAtFormat,
                     Core.Common.DateFormatHelper.GetFormattedValueForDate(firstValue.Value.Value));

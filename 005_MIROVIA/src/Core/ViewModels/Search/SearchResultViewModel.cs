@@ -8,7 +8,6 @@ using MIROVIA.DataAccess;
 using MIROVIA.Domain;
 using MIROVIA.Domain.Enums;
 using MIROVIA.i18n;
-using MIROVIA.Net;
 
 namespace MIROVIA.Core.ViewModels.Search
 {
@@ -161,7 +160,7 @@ namespace MIROVIA.Core.ViewModels.Search
 
                 if (images?.Any() == true)
                 {
-                    var firstImage = images.FirstOfType(Data.TvdbId, ShowImageType.ClearLogo, ShowImageType.Poster);
+                    var firstImage = images.FirstOfType(Data.TvdbId, ShowImageType.Logo, ShowImageType.TvPoster);
                     if (firstImage?.Url != null)
                     {
                         // Another lookup may have set the URL while this one awaited; the first
@@ -198,7 +197,7 @@ namespace MIROVIA.Core.ViewModels.Search
                 var cancellationToken = CancellationToken.None;
                 var images = await query.ExecuteAsync(cancellationToken);
 
-                var firstImage = images?.FirstOfType(Data.TvdbId, ShowImageType.ClearLogo, ShowImageType.Poster);
+                var firstImage = images?.FirstOfType(Data.TvdbId, ShowImageType.Logo, ShowImageType.TvPoster);
 
                 if (firstImage?.Url != null)
                 {
@@ -223,14 +222,14 @@ namespace MIROVIA.Core.ViewModels.Search
         {
             try
             {
-                var posters = await new GetShowImagesFromTheTvDbQuery(Data.TvdbId, ShowImageType.ClearLogo, false)
+                var posters = await new GetShowImagesFromTheTvDbQuery(Data.TvdbId, ShowImageType.Logo, false)
                 {
                     DoNotStoreInCache = true
                 }.ExecuteAsync("en");
 
                 if (posters != null)
                 {
-                    var poster = posters.FirstOfType(Data.TvdbId, ShowImageType.ClearLogo, ShowImageType.Poster);
+                    var poster = posters.FirstOfType(Data.TvdbId, ShowImageType.Logo, ShowImageType.TvPoster);
                     if (poster?.Url == null)
                     {
                         return;

@@ -238,7 +238,7 @@ namespace MIROVIA.Core.ViewModels.Settings
 				new AvailableMovieStartupPage{ Value =  Domain.Enums.MovieStartupPage.Watchlist, Label = Translations.MoviesLists_PanelHeader_Watchlist.ToLower().Capitalize() },
 				new AvailableMovieStartupPage{ Value =  Domain.Enums.MovieStartupPage.Watched, Label = Translations.MoviesLists_PanelHeader_Watched.ToLower().Capitalize() },
 				new AvailableMovieStartupPage{ Value =  Domain.Enums.MovieStartupPage.Collected, Label = Translations.MoviesLists_PanelHeader_Collected.ToLower().Capitalize() },
-				new AvailableMovieStartupPage{ Value =  Domain.Enums.MovieStartupPage.MoviesToRate, Label = Translations.MoviesLists_PanelHeader_MoviesToRate.ToLower().Capitalize() },
+				new AvailableMovieStartupPage{ Value =  Domain.Enums.MovieStartupPage.ToRate, Label = Translations.MoviesLists_PanelHeader_MoviesToRate.ToLower().Capitalize() },
 			};
 			var resolveSetting = LocalSettingsService.Instance.Display_MovieStartupPage;
 			this._selectedMovieStartupPage = this.AvailableMovieStartupPages.FirstOrDefault(a => a.Value == resolveSetting) ?? this.AvailableMovieStartupPages.FirstOrDefault();
@@ -249,8 +249,8 @@ namespace MIROVIA.Core.ViewModels.Settings
 			this.AvailableShowDetailsStartupPages = new List<AvailableShowDetailsStartupPage>
 			{
 				new AvailableShowDetailsStartupPage{ Value = Domain.Enums.ShowDetailsStartupPage.Default, Label = Translations.ShowDetailsStartupPage_DefaultChoice.ToLower().Capitalize() },
-				new AvailableShowDetailsStartupPage{ Value = Domain.Enums.ShowDetailsStartupPage.Episodes, Label = Translations.ShowDetails_Episode_PanelTitle_Header.ToLower().Capitalize() },
-				new AvailableShowDetailsStartupPage{ Value = Domain.Enums.ShowDetailsStartupPage.SeriesInformation, Label = Translations.ShowDetails_ShowInfo_PanelHeader_Header.ToLower().Capitalize() },
+				new AvailableShowDetailsStartupPage{ Value = Domain.Enums.ShowDetailsStartupPage.EpisodeList, Label = Translations.ShowDetails_Episode_PanelTitle_Header.ToLower().Capitalize() },
+				new AvailableShowDetailsStartupPage{ Value = Domain.Enums.ShowDetailsStartupPage.Infos, Label = Translations.ShowDetails_ShowInfo_PanelHeader_Header.ToLower().Capitalize() },
 				new AvailableShowDetailsStartupPage{ Value = Domain.Enums.ShowDetailsStartupPage.News, Label = Translations.ShowDetails_ShowNews_PanelHeader_Header.ToLower().Capitalize() },
 				new AvailableShowDetailsStartupPage{ Value = Domain.Enums.ShowDetailsStartupPage.Comments, Label = Translations.ShowDetails_ShowComments_PanelHeader_Header.ToLower().Capitalize() },
 			};
@@ -263,11 +263,11 @@ namespace MIROVIA.Core.ViewModels.Settings
 		{
 			this.AvailableStartupPages = new List<AvailableStartupPage>
 			{
-				new AvailableStartupPage{ Value = StartupPage.Home, Label = Translations.Global_TabSection_YourShows.ToLower().Capitalize() },
+				new AvailableStartupPage{ Value = StartupPage.Shows, Label = Translations.Global_TabSection_YourShows.ToLower().Capitalize() },
 				new AvailableStartupPage{ Value = StartupPage.Calendar, Label = Translations.Global_TabSection_Calendar.ToLower().Capitalize() },
 				new AvailableStartupPage{ Value = StartupPage.History, Label = Translations.Global_TabSection_History.ToLower().Capitalize() },
 				new AvailableStartupPage{ Value = StartupPage.Discover, Label = Translations.Global_TabSection_Discover.ToLower().Capitalize() },
-				new AvailableStartupPage{ Value = StartupPage.Statistics, Label = Translations.Settings_StatsHeader_Text.ToLower().Capitalize() }
+				new AvailableStartupPage{ Value = StartupPage.Stats, Label = Translations.Settings_StatsHeader_Text.ToLower().Capitalize() }
 			};
 			var resolveSetting = LocalSettingsService.Instance.Display_StartupPage;
 			this._selectedStartupPage = this.AvailableStartupPages.FirstOrDefault(a => a.Value == resolveSetting) ?? this.AvailableStartupPages.FirstOrDefault();

@@ -1,7 +1,6 @@
 using System.Collections.Specialized;
 using System.ComponentModel;
 using System.Threading.Tasks;
-using MIROVIA.Core.ViewModels.ShowsLists;
 
 namespace MIROVIA.Core.ViewModels.ShowDetails
 {

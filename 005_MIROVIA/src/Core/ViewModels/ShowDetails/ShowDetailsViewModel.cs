@@ -1545,28 +1545,28 @@ namespace MIROVIA.Core.ViewModels.ShowDetails
 
             TaskUtilities.FireAndForgetSafeAsync(this.TvBannerImageUrlManager.InitImageUrlAsync(
                 showInfo.TvdbId,
-                ShowImageType.tvthumb,
-                ShowImageType.banner,
+                ShowImageType.TvThumb,
+                ShowImageType.TvBanner,
                 reload: reload));
 
             TaskUtilities.FireAndForgetSafeAsync(this.ClearArtImageUrlManager.InitImageUrlAsync(
                 showInfo.TvdbId,
-                ShowImageType.clearart,
+                ShowImageType.ClearArt,
                 new List<ShowImageType>
                 {
-                                    ShowImageType.banner,
-                                    ShowImageType.fanart
+                                    ShowImageType.TvBanner,
+                                    ShowImageType.ShowBackground
                 },
                 showInfo.TmdbId));
 
             TaskUtilities.FireAndForgetSafeAsync(this.BackgroundImageUrlManager.InitImageUrlAsync(
                 showInfo.TvdbId,
-                ShowImageType.fanart,
+                ShowImageType.ShowBackground,
                 new List<ShowImageType>
                 {
-                                    ShowImageType.banner,
-                                    ShowImageType.poster,
-                                    ShowImageType.clearart
+                                    ShowImageType.TvBanner,
+                                    ShowImageType.TvPoster,
+                                    ShowImageType.ClearArt
                 },
                 showInfo.TmdbId));
         }

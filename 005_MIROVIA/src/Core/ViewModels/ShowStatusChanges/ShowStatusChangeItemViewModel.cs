@@ -11,7 +11,7 @@ namespace MIROVIA.Core.ViewModels.ShowStatusChanges {
             Data = showStatusChange;
             // The poster loads in the background so construction never waits on it; the null
             // argument is passed through as given and the image fills in later.
-            TaskUtilities.FireAndForgetSafeAsync(ImageUrlManager.InitImageUrlAsync(showStatusChange.TvdbId, ShowImageType.Poster, ShowImageType.PosterSmall, showStatusChange.TmdbId, false), null);
+            TaskUtilities.FireAndForgetSafeAsync(ImageUrlManager.InitImageUrlAsync(showStatusChange.TvdbId, ShowImageType.TvPoster, ShowImageType.PosterSmall, showStatusChange.TmdbId, false), null);
             // Both statuses pass through ConvertShowStatus before formatting, so the label reads
             // as the translated old status followed by the new one.
             Label = string.Format(Translations.ToastNotifications_Code_ShowChangeOfStatusFormat, showStatusChange.PreviousStatus.ConvertShowStatus(), showStatusChange.NewStatus.ConvertShowStatus());

@@ -79,7 +79,7 @@ namespace MIROVIA.Core.ViewModels.UserLists
         {
             // The sort is stored as an int under "UserListsSort" and defaults to RankAsc.
             // Renumbering ListSortOption would change what stored values mean.
-            get => (ListSortOption)CrossSettings.Current.GetValueOrDefault("UserListsSort", (int)ListSortOption.RankAsc);
+            get => (ListSortOption)CrossSettings.Current.GetValueOrDefault("UserListsSort", (int)ListSortOption.Rank);
             set => CrossSettings.Current.AddOrUpdateValue("UserListsSort", (int)value);
         }
 
@@ -248,22 +248,22 @@ namespace MIROVIA.Core.ViewModels.UserLists
                 case ListSortOption.AlphabeticReverse:
                     order = aOrder.ThenByDescending(i => i.NameForSort);
                     break;
-                case ListSortOption.RankAsc:
+                case ListSortOption.Rank:
                     order = aOrder.ThenBy(i => i.Rank);
                     break;
-                case ListSortOption.RankDesc:
+                case ListSortOption.RankReversed:
                     order = aOrder.ThenByDescending(i => i.Rank);
                     break;
-                case ListSortOption.UpdatedAsc:
+                case ListSortOption.UpdatedAt:
                     order = aOrder.ThenBy(i => i.UpdatedAd);
                     break;
-                case ListSortOption.UpdatedDesc:
+                case ListSortOption.UpdatedAtReverse:
                     order = aOrder.ThenByDescending(i => i.UpdatedAd);
                     break;
-                case ListSortOption.ItemsAsc:
+                case ListSortOption.Items:
                     order = aOrder.ThenBy(i => i.ItemCount);
                     break;
-                case ListSortOption.ItemsDesc:
+                case ListSortOption.ItemsReverse:
                     order = aOrder.ThenByDescending(i => i.ItemCount);
                     break;
             }
@@ -332,17 +332,17 @@ namespace MIROVIA.Core.ViewModels.UserLists
             else if (choosen.Equals(Translations.UserLists_SortChoice_SortOption_AlphabeticReverse, StringComparison.OrdinalIgnoreCase))
                 SortToUse = ListSortOption.AlphabeticReverse;
             else if (choosen.Equals(Translations.UserLists_SortChoice_SortOption_Rank, StringComparison.OrdinalIgnoreCase))
-                SortToUse = ListSortOption.RankAsc;
+                SortToUse = ListSortOption.Rank;
             else if (choosen.Equals(Translations.UserLists_SortChoice_SortOption_RankReverse, StringComparison.OrdinalIgnoreCase))
-                SortToUse = ListSortOption.RankDesc;
+                SortToUse = ListSortOption.RankReversed;
             else if (choosen.Equals(Translations.UserLists_SortChoice_SortOption_UpdatedAt, StringComparison.OrdinalIgnoreCase))
-                SortToUse = ListSortOption.UpdatedAsc;
+                SortToUse = ListSortOption.UpdatedAt;
             else if (choosen.Equals(Translations.UserLists_SortChoice_SortOption_UpdatedAtReverse, StringComparison.OrdinalIgnoreCase))
-                SortToUse = ListSortOption.UpdatedDesc;
+                SortToUse = ListSortOption.UpdatedAtReverse;
             else if (choosen.Equals(Translations.UserLists_SortChoice_SortOption_Items, StringComparison.OrdinalIgnoreCase))
-                SortToUse = ListSortOption.ItemsAsc;
+                SortToUse = ListSortOption.Items;
             else if (choosen.Equals(Translations.UserLists_SortChoice_SortOption_ItemsReverse, StringComparison.OrdinalIgnoreCase))
-                SortToUse = ListSortOption.ItemsDesc;
+                SortToUse = ListSortOption.ItemsReverse;
 
             // The current entries are re-sorted in memory, without reloading. IsItem leaves out
             // headers and ad slots, which GenerateUserList adds again.

@@ -26,15 +26,15 @@ namespace MIROVIA.DataAccessS.News
             this._targetLanguage = this._targetLanguage = LanguageHelper.GetAppCurrentRuntimeLanguage();
             switch (this._targetLanguage)
             {
-                case AvailableLanguages.french:
+                case AvailableLanguages.French:
                     // Only French, Spanish and Portuguese map to their own code; every other
                     // language, including portugueseBrazil, uses "en".
                     this._language = "fr";
                     break;
-                case AvailableLanguages.spanish:
+                case AvailableLanguages.Spanish:
                     this._language = "es";
                     break;
-                case AvailableLanguages.portuguese:
+                case AvailableLanguages.Portuguese:
                     this._language = "pt";
                     break;
                 default:
@@ -124,16 +124,16 @@ namespace MIROVIA.DataAccessS.News
             extra = "";
             switch (LanguageHelper.GetAppCurrentRuntimeLanguage())
             {
-                case AvailableLanguages.french:
+                case AvailableLanguages.French:
                     country = "fr-FR";
                     extra = " série";
                     break;
-                case AvailableLanguages.spanish:
+                case AvailableLanguages.Spanish:
                     country = "es-ES";
                     extra = " série";
                     break;
-                case AvailableLanguages.portuguese:
-                case AvailableLanguages.portugueseBrazil:
+                case AvailableLanguages.Portuguese:
+                case AvailableLanguages.Brazil:
                     country = "pt-BR";
                     extra = " série";
                     break;

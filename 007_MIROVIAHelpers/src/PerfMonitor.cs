@@ -1,19 +1,17 @@
 using System.Diagnostics;
-using MIROVIA.Core.Infra;
-using MIROVIA.Helpers.IOC;
 
-namespace MIROVIA.Common
+namespace MIROVIA.Helpers
 {
     /// <summary>
     /// Times a scope from construction until Dispose.
     /// </summary>
-    class PerfMonitorToGA : System.IDisposable
+    public class PerfMonitor : System.IDisposable
     {
         readonly string _name;
         internal readonly Stopwatch StopWatch;
         long _lastTrace;
 
-        public PerfMonitorToGA(string name)
+        public PerfMonitor(string name)
         {
             _name = name;
             StopWatch = new();
