@@ -469,7 +469,7 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
 
                                 };
 
-                            imageUrlMgr.InitImageUrlAsync(tvdb, ShowImageType.Fanart, ShowImageType.Banner, im.TmdbId);
+                            imageUrlMgr.InitImageUrlAsync(tvdb, ShowImageType.ShowBackground, ShowImageType.TvBanner, im.TmdbId);
 
                             imageFinalUrl = await imageUrlMgr.WaitFinalUrlAsync();
 
