@@ -16,6 +16,11 @@ namespace MIROVIA.Domain
 
         [PrimaryKey]
         public string Id { get; set; }
+        /// <summary>Filled by the friends' history; not stored.</summary>
+        [Ignore]
+        public EpisodeScreenshot EpisodeScreenshot { get; set; }
+        [Ignore]
+        public List<EpisodeTranslation> Translations { get; set; }
         public string ShowId { get; set; }
         public int Season { get; set; }
         public int Number { get; set; }

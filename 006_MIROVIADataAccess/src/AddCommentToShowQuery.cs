@@ -51,7 +51,7 @@ namespace MIROVIA.DataAccess
                     // A 422 whose text contains this phrase, in any casing, counts as a language
                     // error; every other 422 counts as a not-unique error.
                     var isEnglishError = content.IndexOf("must be written in English", StringComparison.OrdinalIgnoreCase) >= 0;
-                    var error = isEnglishError ? ValidationErrorType.Language : ValidationErrorType.NotUnique;
+                    var error = isEnglishError ? ValidationErrorType.MustBeInEnglish : ValidationErrorType.NotUnique;
                     throw new ValidationErrorsException(error);
             }
         }

@@ -52,7 +52,7 @@ namespace MIROVIA.DataAccess
                 return null;
             }
 
-            var result = await response.ToUserEpisodeHistoryResultPageAsync().ConfigureAwait(false);
+            var result = await response.ToUserEpisodeHistoryResultPageAsync(_userId, false).ConfigureAwait(false);
 
             if (_includeScreenshots)
             {            
@@ -61,7 +61,7 @@ namespace MIROVIA.DataAccess
                 foreach (var item in result.Results)
                 {
                     item.EpisodeScreenshot = await
-                        new GetSeasonEpisodeNumberQuery(item.EpisodeId)
+                        new GetEpisodeScreenShotQuery(item.EpisodeId)
                         {
                             DisableEtagManagement = true
                         }.ExecuteAsync().ConfigureAwait(false);
@@ -110,7 +110,7 @@ namespace MIROVIA.DataAccess
                     // Screenshots and translations are attached again on each local read rather
                     // than taken from the stored rows.
                     item.EpisodeScreenshot = await
-                        new GetSeasonEpisodeNumberQuery(item.EpisodeId)
+                        new GetEpisodeScreenShotQuery(item.EpisodeId)
                         {
                             DisableEtagManagement = true
                         }.ExecuteAsync().ConfigureAwait(false);

@@ -37,6 +37,8 @@ namespace MIROVIA.DataAccess
     {
         private readonly DateTime _lastSync;
         private readonly List<ShowInfo> _showInfos;
+        private static readonly AsyncLock _lock = new AsyncLock();
+        private CancellationTokenSource CancelationSource { get; } = new CancellationTokenSource();
         private static HttpClient CreateHttpClient()
         {
             return new HttpClient(TmdbThrottleRequestFilter) { Timeout = TimeSpan.FromMinutes(1) };

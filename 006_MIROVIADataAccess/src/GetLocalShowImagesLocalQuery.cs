@@ -9,7 +9,7 @@ namespace MIROVIA.DataAccess
     /// <summary>
     /// Reads a show's stored images from the local database only, never the network.
     /// </summary>
-    public class GetLocalShowImagesLocalQuery : StandardQueryBase<List<ShowImage>>
+    public class GetLocalShowImagesLocalQuery : LocalQuery<List<ShowImage>>
     {
         private readonly string _tvDbId;
 

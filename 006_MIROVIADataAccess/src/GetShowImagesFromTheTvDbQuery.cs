@@ -91,7 +91,7 @@ namespace MIROVIA.DataAccess
                     }
                 }
 
-                string baseUrl = Home_UserStats_WatchTime_ShowNotStartedEpLeftToSeeIn_Text;
+                string baseUrl = TvDbBaseUrl;
 
                 // The language is not part of the URL, so every language attempt shares the same
                 // cache key and per-URL lock.

@@ -14,6 +14,8 @@ namespace MIROVIA.DataAccess
     public class GetWatchedShowEpisodesQuery : StandardQueryBase<List<WatchedShowEpisodeInfo>>
     {
         private List<GetWatchedListShowResponseDto> _lastAnswer;
+        /// <summary>The user whose history is read: the signed-in user.</summary>
+        public const string UserId = "me";
 
         protected override string UriSuffix => "sync/watched/shows";
 

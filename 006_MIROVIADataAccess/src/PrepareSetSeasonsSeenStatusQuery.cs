@@ -50,8 +50,8 @@ namespace MIROVIA.DataAccess
             var allEpisodeGroups = _extraEpisodes.GroupBy(s => s.Season).ToArray();
             targetSeasonsNumber = allEpisodeGroups.Select(g => g.Key).ToArray();
 
-            var con = await GetAsyncConnectionAsync();
-            using (await _locker.LockAsync().ConfigureAwait(false))
+            var con = DbConnectionAsync;
+            using (await _DbQueryLock.LockAsync().ConfigureAwait(false))
             {
 
                 // Read before the transaction starts, so it reflects the state prior to this
@@ -131,7 +131,7 @@ namespace MIROVIA.DataAccess
                 await runInNewTransactionScopeTask.ConfigureAwait(false);
             }
 
-            return ResultInfrastructureTcs.CompleteWithInternetSuccessfull(new OperationResultBoolean());
+            return new OperationResultBoolean();
         }
     }
 }

@@ -171,6 +171,18 @@ namespace MIROVIA.DataAccess
             return OperationResult<int>.From(itemsProcessed);
         }
 
+        /// <summary>
+        /// Posts the items to uri, as shows when they are shows the app holds, else as seasons.
+        /// </summary>
+        private async Task<ToggleEpisodeWatchedInfoResponseDto> SetOrRemoveMultipleItemsAsWatchedInternalAsync(string uri, List<ItemWithIdsAndWatchedAt> items, HttpMethod method, bool setAsWatched = false)
+        {
+            _uriSuffix = uri;
+            var ids = items.Select(i => i.ids.trakt).ToArray();
+            var areShows = await DbConnectionAsync.Table<ShowInfo>().Where(s => ids.Contains(s.Id)).CountAsync().ConfigureAwait(false) > 0;
+            var parameter = areShows ? new ManagedWatchedInfoParameterDto { shows = items.ToArray() } : new ManagedWatchedInfoParameterDto { seasons = items.ToArray() };
+            return await ExecutePostAsync<ToggleEpisodeWatchedInfoResponseDto, ManagedWatchedInfoParameterDto>(parameter).ConfigureAwait(false);
+        }
+
         private async Task<int> ProcessItemsToSetAsHiddenAsync(IEnumerable<ItemToSetAsHiddenOrNot> items, bool isSetAsHidden)
         {
             // Rows with a season id are sent as seasons. The rest are sent as shows further down.
@@ -196,7 +208,7 @@ namespace MIROVIA.DataAccess
                 }
                 // The count is taken from the Added seasons figure of the response, even for a
                 // remove call.
-                itemsProcessed = response.Added.Seasons;
+                itemsProcessed = response.added?.seasons ?? 0;
             }
 
             // A row that has both a show id and a season id was already sent as a season, so it is
@@ -222,7 +234,7 @@ namespace MIROVIA.DataAccess
                 }
                 // This assignment replaces the season count rather than adding to it. When both
                 // seasons and shows are sent, only the shows count is returned.
-                itemsProcessed = response.Added.Shows;
+                itemsProcessed = response.added?.shows ?? 0;
             }
             return itemsProcessed;
         }

@@ -6,6 +6,7 @@ namespace MIROVIA.DataAccess
     public enum ValidationErrorType
     {
         MustBeInEnglish,
-        FiveWordsAtLeast
+        FiveWordsAtLeast,
+        NotUnique
     }
 }

@@ -4102,6 +4102,24 @@ namespace MIROVIA.i18n {
         }
         
         /// <summary>
+        ///   Recherche une chaîne localisée semblable à Choose a genre to see its most popular titles..
+        /// </summary>
+        public static string SearchView_GenreDialog_Message {
+            get {
+                return ResourceManager.GetString("SearchView_GenreDialog_Message", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Genre.
+        /// </summary>
+        public static string SearchView_GenreDialog_Title {
+            get {
+                return ResourceManager.GetString("SearchView_GenreDialog_Title", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Recherche une chaîne localisée semblable à Open keyboard on page load.
         /// </summary>
         public static string SearchView_OpenKeyboardOnSearch {

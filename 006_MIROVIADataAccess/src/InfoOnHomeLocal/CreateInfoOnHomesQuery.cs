@@ -72,7 +72,7 @@ namespace MIROVIA.DataAccess.InfoOnHomeLocal
                 var showToGather = watchListShowIds.Select(wA => wA.ShowId)
                     .Union(watchedShowInfos.Select(wA => wA.ShowId))
                     .Union(collectedShowIds.Select(wA => wA.ShowId))
-                                .Distinct(new StringOrdinalIgnoreCaseComparer()).ToList();
+                                .Distinct(StringComparer.OrdinalIgnoreCase).ToList();
 
 
                 List<GetShowImagesFromFanArtQuery.ShowImageLight> allShowPosterImage;

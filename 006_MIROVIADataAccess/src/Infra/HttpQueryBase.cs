@@ -214,6 +214,25 @@ namespace MIROVIA.DataAccess.Infra
         /// Example: type ShowQuery and uri "a" give "ShowQuery_YQ%3D%3D"; the Base64 text is
         /// escaped because it may contain '+', '/' and '='.
         /// </summary>
+        /// <summary>Reads a JSON answer; an answer that can't be read throws a DeserializationException naming the URL.</summary>
+        protected static async Task<T> DeserializeAnswerAsync<T>(HttpResponseMessage response, string url, System.Threading.CancellationToken cancellationToken)
+        {
+            var content = await response.Content.ReadAsStringAsync(cancellationToken).ConfigureAwait(false);
+            return Deserialize<T>(content, url);
+        }
+
+        protected static T Deserialize<T>(string content, string url)
+        {
+            try
+            {
+                return JsonConvert.DeserializeObject<T>(content);
+            }
+            catch (JsonException ex)
+            {
+                throw new Exceptions.DeserializationException(ex.Message, url, ex);
+            }
+        }
+
         protected string GetCacheKeyForUrl(string uri)
         {
             var prefix = (GetType()).Name;

@@ -28,5 +28,7 @@ namespace MIROVIA.DataAccess.Infra
             IsNotModified = true;
             return Task.FromResult<T>(null);
         }
+
+        protected override Task SaveLocalAsync(T remote) => Task.CompletedTask;
     }
 }

@@ -23,7 +23,7 @@ namespace MIROVIA.DataAccess.Show
         {
             var people = await this.ExecuteGetAsync<Person>(cancellationToken).ConfigureAwait(false);
             // The person is built with an empty show id since it is not tied to one show.
-            return people.CreateShowPeopleWithPersonValues(string.Empty);
+            return people.CreateShowPeopleWithPersonValues(string.Empty, ShowPeopleType.Cast);
         }   
 
         /// <summary>

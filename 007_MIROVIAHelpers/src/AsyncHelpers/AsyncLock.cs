@@ -17,9 +17,10 @@ namespace MIROVIA.AsyncHelpers
             return new Releaser(this);
         }
 
-        public struct Releaser : IDisposable
+        /// <summary>Releases the lock once, however often it is disposed.</summary>
+        public sealed class Releaser : IDisposable
         {
-            private readonly AsyncLock _toRelease;
+            private AsyncLock _toRelease;
 
             internal Releaser(AsyncLock toRelease)
             {
@@ -28,7 +29,7 @@ namespace MIROVIA.AsyncHelpers
 
             public void Dispose()
             {
-                _toRelease?._semaphore.Release();
+                Interlocked.Exchange(ref _toRelease, null)?._semaphore.Release();
             }
         }
     }

@@ -8,6 +8,7 @@ namespace MIROVIA.DataAccessS.News
     using System.Xml.Linq;
 
     using MIROVIA.Domain;
+    using MIROVIA.DataAccess.Infra;
     using MIROVIA.Helpers;
 
     public class GetShowNewsQuery
@@ -150,7 +151,7 @@ namespace MIROVIA.DataAccessS.News
         /// </summary>
         private static async Task<List<InfoItem>> ReadRssAsync(string url)
         {
-            using (var client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) })
+            using (var client = new HttpClient(RemoteQueryBase.CreateHttpMessageHandler()) { Timeout = TimeSpan.FromSeconds(20) })
             {
                 client.DefaultRequestHeaders.Accept.ParseAdd("application/rss+xml");
                 using (var request = new HttpRequestMessage())
