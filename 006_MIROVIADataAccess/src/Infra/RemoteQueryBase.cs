@@ -169,7 +169,9 @@ namespace MIROVIA.DataAccess.Infra
             switch (status)
             {
                 case 401:
-                    TraktAuthorizationLost?.Invoke(null, EventArgs.Empty);
+                    // Only a refused user token loses the sign-in; a refused sign-in code doesn't.
+                    if (responseMessage.RequestMessage?.Headers.Authorization != null)
+                        TraktAuthorizationLost?.Invoke(null, EventArgs.Empty);
                     throw new NotAuthorizedByTraktException($"{requestInitiator}: {responseContent}");
                 case 423:
                     AccountLocked?.Invoke(null, EventArgs.Empty);

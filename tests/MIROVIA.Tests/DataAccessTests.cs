@@ -1,0 +1,111 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using MIROVIA.DataAccess;
+using MIROVIA.DataAccess.Checkin;
+using MIROVIA.DataAccess.Infra;
+using MIROVIA.DataAccess.Login;
+using MIROVIA.DataAccess.Search;
+using MIROVIA.Domain;
+using MIROVIA.Domain.Enums;
+using Xunit;
+
+namespace MIROVIA.Tests
+{
+    /// <summary>The query classes against stubs/Services, as the app's screens call them.</summary>
+    [Collection("services")]
+    public class DataAccessTests
+    {
+        private readonly ServicesFixture _services;
+
+        public DataAccessTests(ServicesFixture services)
+        {
+            _services = services;
+        }
+
+        [Fact]
+        public async Task SignInExchangesTheCodeAndTheTokenSurvivesARestart()
+        {
+            await _services.SignInAsync();
+            var token = RemoteQueryBase.AccessTokenInfo.access_token;
+
+            RemoteQueryBase.AccessTokenInfo = null;
+            Assert.True(LoginQuery.TryConnectOffline());
+            Assert.Equal(token, RemoteQueryBase.AccessTokenInfo.access_token);
+
+            await Assert.ThrowsAsync<NotAuthorizedByTraktException>(() => new LoginQuery("not-a-granted-code", ServicesFixture.CallbackUrl).ExecuteAsync());
+        }
+
+        [Fact]
+        public async Task AnEpisodeMarkedSeenReachesTheHistory()
+        {
+            await _services.SignInAsync();
+            await new PrepareToggleEpisodeWatchedInfoQuery("1002", 2, 1, "10020102", true, false, DateTime.UtcNow.AddHours(-1)).ExecuteAsync();
+            var sent = await new ProcessItemsToBeSetAsSeenQuery().ExecuteAsync();
+
+            var history = await new GetUserEpisodeHistoryQuery(AvailableLanguages.English) { DisableReadFromCache = true }.ExecuteAsync();
+
+            Assert.Equal(1, sent.Result);
+            var item = Assert.Single(history.Results, h => h.EpisodeId == "10020102");
+            Assert.Equal(2, item.Number);
+        }
+
+        [Fact]
+        public async Task SearchFindsShowsByTitle()
+        {
+            var page = await new PerformShowSearchQuery("saltmarsh", null, null, null, null).ExecuteAsync();
+
+            Assert.Equal("The Saltmarsh Ledger", Assert.Single(page.Results).Title);
+        }
+
+        [Fact]
+        public async Task TmdbShowDetailsGiveTheShowsImages()
+        {
+            var images = await new GetShowDetailsFromTmdbQuery("81001", "71001", true).ExecuteAsync(CancellationToken.None);
+
+            Assert.Contains(images, i => i.Origin == ShowImageOrigin.TmDb && i.Type == ShowImageType.TvPoster);
+        }
+
+        [Fact]
+        public async Task AnExpiringTokenIsRefreshedAndARefusedOneLosesTheSignIn()
+        {
+            await _services.SignInAsync();
+            var old = RemoteQueryBase.AccessTokenInfo;
+            old.created_at = (int)DateTimeOffset.UtcNow.AddDays(-89).ToUnixTimeSeconds();
+            old.expires_in = (int)TimeSpan.FromDays(90).TotalSeconds;
+
+            await new GetUserInfoQuery().ExecuteAsync();
+            Assert.NotEqual(old.access_token, RemoteQueryBase.AccessTokenInfo.access_token);
+
+            var lost = 0;
+            EventHandler onLost = (s, e) => lost++;
+            RemoteQueryBase.TraktAuthorizationLost += onLost;
+            try
+            {
+                RemoteQueryBase.AccessTokenInfo = new LoginQueryResponse { access_token = "revoked", refresh_token = "revoked", created_at = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), expires_in = 7776000 };
+                await Assert.ThrowsAsync<NotAuthorizedByTraktException>(() => new GetUserInfoQuery { DisableReadFromCache = true }.ExecuteAsync());
+                Assert.Equal(1, lost);
+            }
+            finally
+            {
+                RemoteQueryBase.TraktAuthorizationLost -= onLost;
+            }
+        }
+
+        [Fact]
+        public async Task ASecondCheckinMeetsTheActiveOne()
+        {
+            await _services.SignInAsync();
+            await new CheckinMediaItemQuery("10010101", "", new UserSocialNetwork[0], MediaItemType.Show).ExecuteAsync();
+            try
+            {
+                await Assert.ThrowsAsync<AlreadyOneActiveCheckinException>(() => new CheckinMediaItemQuery("10010102", "", new UserSocialNetwork[0], MediaItemType.Show).ExecuteAsync());
+            }
+            finally
+            {
+                await new DeleteActiveCheckinQuery().ExecuteAsync();
+            }
+        }
+    }
+}

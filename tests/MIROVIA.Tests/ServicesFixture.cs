@@ -1,0 +1,73 @@
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using MIROVIA.DataAccess.Infra;
+using MIROVIA.DataAccess.Login;
+using MIROVIA.Services;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace MIROVIA.Tests
+{
+    /// <summary>
+    /// stubs/Services on a free 127.0.0.1 port, and the app's values set as the app sets them at start:
+    /// a fresh cache folder and settings file, and the network pointed at the services.
+    /// </summary>
+    public sealed class ServicesFixture : IAsyncLifetime
+    {
+        public const string CallbackUrl = "http://127.0.0.1/oauth-callback";
+        private static readonly string _folder = Path.Combine(Path.GetTempPath(), "mirovia-tests-" + Guid.NewGuid().ToString("N"));
+
+        public WebApplication Services { get; private set; }
+        public string Address { get; private set; }
+        public ServiceState State => ServicesApp.State(Services);
+
+        public async Task InitializeAsync()
+        {
+            Directory.CreateDirectory(_folder);
+            Environment.SetEnvironmentVariable("MIROVIA_SETTINGS_DIR", _folder);
+            Services = await ServicesApp.StartAsync(extraArgs: "--quiet");
+            Address = ServicesApp.Address(Services);
+            StandardQueryBase.SetAppValues(_folder, () => new ServicesNetwork(Address), 10, "test-client-id", "test-client-secret", CallbackUrl);
+        }
+
+        public Task DisposeAsync() => Services.StopAsync();
+
+        /// <summary>The user's part of the sign-in: the authorize page grants a code and sends the browser back to the callback.</summary>
+        public async Task<string> AuthorizeAsync()
+        {
+            using var browser = new HttpClient(new ServicesNetwork(Address) { InnerHandler = new HttpClientHandler { AllowAutoRedirect = false } });
+            var response = await browser.GetAsync($"https://trakt.tv/oauth/authorize?response_type=code&client_id=test-client-id&redirect_uri={Uri.EscapeDataString(CallbackUrl)}");
+            var query = System.Web.HttpUtility.ParseQueryString(response.Headers.Location.Query);
+            return query["code"];
+        }
+
+        public async Task SignInAsync() => await new LoginQuery(await AuthorizeAsync(), CallbackUrl).ExecuteAsync();
+
+        /// <summary>Sends https://HOST/PATH to the services as ADDRESS/HOST/PATH.</summary>
+        private sealed class ServicesNetwork : DelegatingHandler
+        {
+            private readonly string _address;
+
+            public ServicesNetwork(string address) : base(new HttpClientHandler())
+            {
+                _address = address;
+            }
+
+            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+            {
+                request.RequestUri = new Uri(_address + "/" + request.RequestUri.Host + request.RequestUri.PathAndQuery);
+                return base.SendAsync(request, cancellationToken);
+            }
+        }
+    }
+
+    [CollectionDefinition("services")]
+    public class ServicesCollection : ICollectionFixture<ServicesFixture>
+    {
+    }
+}
