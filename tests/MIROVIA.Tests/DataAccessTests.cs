@@ -52,11 +52,12 @@ namespace MIROVIA.Tests
         }
 
         [Fact]
-        public async Task SearchFindsShowsByTitle()
+        public async Task SearchFindsShowsByTitleWithTheirPagination()
         {
             var page = await new PerformShowSearchQuery("saltmarsh", null, null, null, null).ExecuteAsync();
 
             Assert.Equal("The Saltmarsh Ledger", Assert.Single(page.Results).Title);
+            Assert.Equal(1, page.PaginationInfo.TotalNumberOfItems);
         }
 
         [Fact]

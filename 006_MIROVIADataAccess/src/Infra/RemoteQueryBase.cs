@@ -10,6 +10,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Microsoft.Maui.Storage;
 using MIROVIA.DataAccess.Login;
+using MIROVIA.Domain;
 using Newtonsoft.Json;
 
 namespace MIROVIA.DataAccess.Infra
@@ -157,9 +158,26 @@ namespace MIROVIA.DataAccess.Infra
             if (string.IsNullOrWhiteSpace(content) || typeof(TResult) == typeof(object))
                 return default;
 
-            if (NoNeedToDezerializeOnASeparateThread)
-                return Deserialize<TResult>(content, url);
-            return await Task.Run(() => Deserialize<TResult>(content, url), cancellationToken).ConfigureAwait(false);
+            var result = NoNeedToDezerializeOnASeparateThread
+                ? Deserialize<TResult>(content, url)
+                : await Task.Run(() => Deserialize<TResult>(content, url), cancellationToken).ConfigureAwait(false);
+            if (result is IPaginatedResult paginated)
+                paginated.PaginationInfo = ReadPaginationInfo(response);
+            return result;
+        }
+
+        /// <summary>The X-Pagination-* headers of a list answer.</summary>
+        private static PaginationInfo ReadPaginationInfo(HttpResponseMessage response)
+        {
+            int Header(string name) => response.Headers.TryGetValues(name, out var values) && int.TryParse(values.FirstOrDefault(), out var value) ? value : 0;
+            return new PaginationInfo
+            {
+                Page = Header("X-Pagination-Page"),
+                ItemByPage = Header("X-Pagination-Limit"),
+                TotalNumberOfPage = Header("X-Pagination-Page-Count"),
+                TotalNumberOfItems = Header("X-Pagination-Item-Count"),
+                IsSuccessfull = true,
+            };
         }
 
         /// <summary>Maps a failed answer to the exception the app handles; queries add their own cases.</summary>
