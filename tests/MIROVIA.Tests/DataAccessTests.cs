@@ -7,6 +7,7 @@ using MIROVIA.DataAccess.Checkin;
 using MIROVIA.DataAccess.Infra;
 using MIROVIA.DataAccess.Login;
 using MIROVIA.DataAccess.Search;
+using MIROVIA.DataAccess.Show;
 using MIROVIA.Domain;
 using MIROVIA.Domain.Enums;
 using Xunit;
@@ -49,6 +50,18 @@ namespace MIROVIA.Tests
             Assert.Equal(1, sent.Result);
             var item = Assert.Single(history.Results, h => h.EpisodeId == "10020102");
             Assert.Equal(2, item.Number);
+        }
+
+        [Fact]
+        public async Task AFollowedUsersHistoryIsReadInTheDataLanguage()
+        {
+            await _services.SignInAsync();
+            var friend = (await new GetFollowedUsersQuery().ExecuteAsync()).First();
+
+            var history = await new GetFriendHistoryQuery(friend.Username, true, AvailableLanguages.French).ExecuteAsync();
+
+            Assert.NotEmpty(history.Results);
+            Assert.All(history.Results, h => Assert.Equal(friend.Username, h.UserId));
         }
 
         [Fact]
