@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
@@ -33,6 +34,7 @@ namespace MIROVIA.Tests
             Services = await ServicesApp.StartAsync(extraArgs: "--quiet");
             Address = ServicesApp.Address(Services);
             StandardQueryBase.SetAppValues(_folder, () => new ServicesNetwork(Address), 10, "test-client-id", "test-client-secret", CallbackUrl);
+            PlatformDouble.RegisterAll();
         }
 
         public Task DisposeAsync() => Services.StopAsync();
@@ -47,6 +49,24 @@ namespace MIROVIA.Tests
         }
 
         public async Task SignInAsync() => await new LoginQuery(await AuthorizeAsync(), CallbackUrl).ExecuteAsync();
+
+        /// <summary>Episodes marked seen on trakt from another device.</summary>
+        public async Task WatchedElsewhereAsync(params string[] episodeIds)
+        {
+            using var otherDevice = new HttpClient();
+            using var request = new HttpRequestMessage(HttpMethod.Post, Address + "/api.trakt.tv/sync/history");
+            request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", RemoteQueryBase.AccessTokenInfo.access_token);
+            request.Content = new StringContent("{\"episodes\":[" + string.Join(",", episodeIds.Select(id => "{\"ids\":{\"trakt\":" + id + "}}")) + "]}", System.Text.Encoding.UTF8, "application/json");
+            (await otherDevice.SendAsync(request)).EnsureSuccessStatusCode();
+        }
+
+        /// <summary>Polls until the condition holds, as a screen waits for its view model to load.</summary>
+        public static async Task WaitForAsync(Func<bool> condition)
+        {
+            for (var i = 0; i < 200 && !condition(); i++)
+                await Task.Delay(50);
+            Assert.True(condition());
+        }
 
         /// <summary>Sends https://HOST/PATH to the services as ADDRESS/HOST/PATH.</summary>
         private sealed class ServicesNetwork : DelegatingHandler

@@ -106,7 +106,7 @@ namespace MIROVIA.Common
                 if (_analyticsService == null)
                     _analyticsService = ServiceLocatorMirovia.AnalyticsService;
 
-                _analyticsService?.SendException(exception, new()
+                _analyticsService?.SendException(exception, new System.Collections.Generic.Dictionary<string, string>
                 {
                     { "extra", extra },
                     { "url", url },

@@ -121,7 +121,7 @@ namespace MIROVIA.Common
                             //often shows that are not downloaded to db, have no or few images. 
                             try
                             {
-                                var imagesFromTvdb = await new GetShowImagesFromTheTvDbQuery(tvDbShowId, type: type, addToDb: true).ExecuteAsync("en");
+                                var imagesFromTvdb = await new GetShowImagesFromTheTvDbQuery(tvDbShowId, type, reload).ExecuteAsync("en");
                                 if (TvDbShowId != tvDbShowId) return;
                                 if (imagesFromTvdb != null)
                                 {
@@ -252,7 +252,7 @@ namespace MIROVIA.Common
 
             if (!string.IsNullOrEmpty(tmdbId))
             {
-                var downloaded = await new GetMovieDetailsFromTmdbQuery(tmdbId: tmdbId, tvdbId: tvDbShowId, addToDb: false)
+                var downloaded = await new GetMovieDetailsFromTmdbQuery(tmdbId, tvDbShowId, false) { DoNotStoreInCache = true }
                                           .ExecuteAsync(CancellationToken.None);
                 if (TvDbShowId != tvDbShowId) return true;
                 if (downloaded != null)
@@ -280,7 +280,7 @@ namespace MIROVIA.Common
 
             if (string.IsNullOrEmpty(tmdbId)) return false;
 
-            var downloaded = await new GetShowDetailsFromTmdbQuery(tmdbId: tmdbId, tvdbId: tvDbShowId, addToDb: false)
+            var downloaded = await new GetShowDetailsFromTmdbQuery(tmdbId, tvDbShowId, false) { DoNotStoreInCache = true }
                                 .ExecuteAsync(CancellationToken.None);
             if (TvDbShowId != tvDbShowId) return true;
 

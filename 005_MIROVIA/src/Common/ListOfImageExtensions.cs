@@ -46,12 +46,12 @@ namespace MIROVIA.Common
 
             //con la consulta a fanart.tv recibimos las imágenes ordenadadas unas por likes, y otras por season.
 
-            var orderedInput = input.OrderByDescending(targetType switch
+            var orderedInput = input.OrderByDescending((Func<ShowImage, int>)(targetType switch
             {
                 ShowImageType.ShowBackground or
                 ShowImageType.Screenshot => si => si.Season,
                 _ => si => si.Likes,
-            });
+            }));
 
             // A TMDb image of the right type always wins, whatever the language settings.
             var toReturn = orderedInput.FirstOrDefault(im => extraPredicate(im) && im.Type == targetType && im.ShowId == tvDbShowId && im.Origin == ShowImageOrigin.TmDb);

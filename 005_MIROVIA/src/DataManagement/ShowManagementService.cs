@@ -136,14 +136,14 @@ namespace MIROVIA.DataManagement
                     switch (trackingTarget)
                     {
                         case TrackingTarget.Collection:
-                            taskList.Add(new ToggleMediaItemCollectedInfoQuery(data.Id, true).ExecuteAsync());
+                            taskList.Add(new ToggleMediaItemCollectedInfoQuery(data.Id, true, MediaItemType.Show).ExecuteAsync());
                             break;
                         case TrackingTarget.Watchlist:
-                            taskList.Add(new ToggleMediaItemWatchlistInfoQuery(data.Id, true).ExecuteAsync());
+                            taskList.Add(new ToggleMediaItemWatchlistInfoQuery(data.Id, true, MediaItemType.Show).ExecuteAsync());
                             break;
                         case TrackingTarget.Both:
-                            taskList.Add(new ToggleMediaItemCollectedInfoQuery(data.Id, true).ExecuteAsync());
-                            taskList.Add(new ToggleMediaItemWatchlistInfoQuery(data.Id, true).ExecuteAsync());
+                            taskList.Add(new ToggleMediaItemCollectedInfoQuery(data.Id, true, MediaItemType.Show).ExecuteAsync());
+                            taskList.Add(new ToggleMediaItemWatchlistInfoQuery(data.Id, true, MediaItemType.Show).ExecuteAsync());
                             break;
                     }
             
@@ -226,8 +226,8 @@ namespace MIROVIA.DataManagement
                 // seen items are processed after the usual delay.
                 await new PrepareToggleMediaItemWatchedInfoQuery(showId, false, MediaItemType.Show, null).ExecuteAsync();
                 ProcessItemsToBeSetAsSeenAsync().FireAndForgetSafeAsync();
-                await new ToggleMediaItemWatchlistInfoQuery(showId, false).ExecuteAsync();
-                await new ToggleMediaItemCollectedInfoQuery(showId, false).ExecuteAsync();
+                await new ToggleMediaItemWatchlistInfoQuery(showId, false, MediaItemType.Show).ExecuteAsync();
+                await new ToggleMediaItemCollectedInfoQuery(showId, false, MediaItemType.Show).ExecuteAsync();
 
                 var showFromDb = await new GetLocalInfoOnHomeQuery().ExecuteLocalAsync();
                 
@@ -256,7 +256,7 @@ namespace MIROVIA.DataManagement
         {
             using (await _InfoUpdaterAsyncLock.LockAsync())
             {
-                await new ToggleMediaItemWatchlistInfoQuery(showId, false).ExecuteAsync();
+                await new ToggleMediaItemWatchlistInfoQuery(showId, false, MediaItemType.Show).ExecuteAsync();
 
                 var usesSpecialsEpisodesInEpisodeLeftCount = LocalSettingsService.Instance.Data_UsesSpecialsEpisodesInEpisodeLeftCount;
 

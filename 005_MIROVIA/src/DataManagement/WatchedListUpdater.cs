@@ -96,6 +96,15 @@ namespace MIROVIA.DataManagement
             }
         }
 
+        /// <summary>
+        /// A play of the episode was removed from the history: the same follow-up as a change of
+        /// its watched state.
+        /// </summary>
+        public void HistoryItemRemovedForEpisode(string episodeId, string showId)
+        {
+            ManageEpisodeWatchedPostProcessingAsync(showId, episodeId).FireAndForgetSafeAsync();
+        }
+
         public async Task MarkEpisodesAsNotSeenAsync(string showId, List<Episode> extraEpisodes)
         {
             using (await _WatchInfoUpdaterAsyncLock.LockAsync())

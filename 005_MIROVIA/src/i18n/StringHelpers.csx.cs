@@ -5,7 +5,7 @@ namespace MIROVIA.i18n
 {
     public static class StringHelpers
     {
-        public static string ConvertShowStatus(string s)
+        public static string ConvertShowStatus(this string s)
         {
             // Matching ignores case; an unknown status, or null, is returned as is.
             return (s?.ToLowerInvariant()) switch
@@ -22,7 +22,7 @@ namespace MIROVIA.i18n
             };
         }
 
-        public static string TranslateGenreSlug(string slug)
+        public static string TranslateGenreSlug(this string slug)
         {
             if (slug == null) return string.Empty;
 
@@ -36,7 +36,7 @@ namespace MIROVIA.i18n
             return slug;
         }
 
-        public static string GetDescriptionForRatingValue(int rating)
+        public static string GetDescriptionForRatingValue(this int rating)
         {
             // Only 1 to 10 have labels; anything else gives an empty description.
             return rating switch
@@ -65,6 +65,16 @@ namespace MIROVIA.i18n
         public static string GetYourRatingTextForRating(int rating)
         {
             return string.Format(Translations.EpisodeDetails_YourRatingFormat, rating, GetDescriptionForRatingValue(rating));
+        }
+
+        /// <summary>
+        /// Upper-cases the first letter, e.g. "ended" gives "Ended"; null or empty is returned as is.
+        /// </summary>
+        public static string Capitalize(this string s)
+        {
+            if (string.IsNullOrEmpty(s)) return s;
+
+            return char.ToUpper(s[0]) + s.Substring(1);
         }
     }
 }

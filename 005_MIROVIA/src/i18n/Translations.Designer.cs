@@ -1134,6 +1134,105 @@ namespace MIROVIA.i18n {
         }
         
         /// <summary>
+        ///   Recherche une chaîne localisée semblable à {0} days.
+        /// </summary>
+        public static string Global_TimeSpan_Day_Plural {
+            get {
+                return ResourceManager.GetString("Global_TimeSpan_Day_Plural", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à {0} day.
+        /// </summary>
+        public static string Global_TimeSpan_Day_Single {
+            get {
+                return ResourceManager.GetString("Global_TimeSpan_Day_Single", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à {0} hours.
+        /// </summary>
+        public static string Global_TimeSpan_Hour_Plural {
+            get {
+                return ResourceManager.GetString("Global_TimeSpan_Hour_Plural", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à {0} hour.
+        /// </summary>
+        public static string Global_TimeSpan_Hour_Single {
+            get {
+                return ResourceManager.GetString("Global_TimeSpan_Hour_Single", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à {0} minutes.
+        /// </summary>
+        public static string Global_TimeSpan_Minute_Plural {
+            get {
+                return ResourceManager.GetString("Global_TimeSpan_Minute_Plural", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à {0} minute.
+        /// </summary>
+        public static string Global_TimeSpan_Minute_Single {
+            get {
+                return ResourceManager.GetString("Global_TimeSpan_Minute_Single", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à {0} months.
+        /// </summary>
+        public static string Global_TimeSpan_Month_Plural {
+            get {
+                return ResourceManager.GetString("Global_TimeSpan_Month_Plural", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à {0} month.
+        /// </summary>
+        public static string Global_TimeSpan_Month_Single {
+            get {
+                return ResourceManager.GetString("Global_TimeSpan_Month_Single", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à {0}d.
+        /// </summary>
+        public static string Global_TimeSpan_Small_Day {
+            get {
+                return ResourceManager.GetString("Global_TimeSpan_Small_Day", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à {0}h.
+        /// </summary>
+        public static string Global_TimeSpan_Small_Hour {
+            get {
+                return ResourceManager.GetString("Global_TimeSpan_Small_Hour", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à {0}min.
+        /// </summary>
+        public static string Global_TimeSpan_Small_Minute {
+            get {
+                return ResourceManager.GetString("Global_TimeSpan_Small_Minute", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Recherche une chaîne localisée semblable à Opening page.
         /// </summary>
         public static string Global_openingPage {

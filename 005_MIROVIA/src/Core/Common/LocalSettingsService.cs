@@ -78,6 +78,7 @@ namespace MIROVIA.Core.Common
         /// </summary>
         public int GridModeItemsByRow { get => Get(-1); set => Set(value); }
         public bool Stats_IgnoreDaysHigherThan20 { get => Get(false); set => Set(value); }
+        public bool IncludeFriendsHistoryInDisplayedHistory { get => Get(true); set => Set(value); }
 
         /// <summary>
         /// Stored per page under "MovieSortFor_{page}", so it is not part of a settings backup.
@@ -121,6 +122,13 @@ namespace MIROVIA.Core.Common
 
         public bool IsFirstSyncEverDone { get => Get(false); set => Set(value); }
         public SyncTrigger Sync_SyncTrigger { get => Get(SyncTrigger._12Hours); set => Set(value); }
+        /// <summary>
+        /// UTC dates; Sync_LastActivitiesDate is trakt's own date of the user's last activity, read at
+        /// the last successful sync.
+        /// </summary>
+        public System.DateTime Sync_LastSyncDate { get => Get(System.DateTime.MinValue); set => Set(value); }
+        public System.DateTime Sync_LastFullSyncDate { get => Get(System.DateTime.MinValue); set => Set(value); }
+        public System.DateTime Sync_LastActivitiesDate { get => Get(System.DateTime.MinValue); set => Set(value); }
         public BackgroundSyncFrequency BackgroundSync_Frequency { get => Get(BackgroundSyncFrequency._6Hours); set => Set(value); }
         public bool Calendar_SyncEnabled { get => Get(false); set => Set(value); }
         public bool Notitifications_IsUsingCustomOnes { get => Get(true); set => Set(value); }

@@ -121,7 +121,7 @@ namespace MIROVIA.Core.DataManagement
                         if (timeSpan.TotalMilliseconds <= 0)
                         {
                             // force update because maybe the client wasn't connected on _websocket to get the update 
-                            await PrepareToggleEpisodeWatchedInfoQuery.UpdateDbCacheForEpisodeAsync(lastCheckin.show.ids.trakt, lastCheckin.episode.number.Value, lastCheckin.episode.season.Value, forceUpdate: true).ConfigureAwait(false);
+                            await PrepareToggleEpisodeWatchedInfoQuery.UpdateDbCacheForEpisodeAsync(lastCheckin.show.ids.trakt, lastCheckin.episode.number.Value, lastCheckin.episode.season.Value, isNewValueSeen: true, when: lastCheckin.watched_at).ConfigureAwait(false);
                         }
 
                         // Single-shot timer (period -1); a non-positive delay fires it at once.
@@ -138,7 +138,7 @@ namespace MIROVIA.Core.DataManagement
                         if (timeSpan.TotalMilliseconds <= 0)
                         {
                             // force update because maybe the client wasn't connected on _websocket to get the update 
-                            await PrepareToggleMediaItemWatchedInfoQuery.UpdateDbCacheAsync(forceUpdate: true, type: MediaItemType.Movie, itemTraktId: lastCheckin.movie?.ids?.trakt).ConfigureAwait(false);
+                            await PrepareToggleMediaItemWatchedInfoQuery.UpdateDbCacheAsync(setAsWatched: true, mediaItemType: MediaItemType.Movie, mediaItemId: lastCheckin.movie?.ids?.trakt, when: lastCheckin.watched_at).ConfigureAwait(false);
                         }
 
                         _timer = new Timer(UpdateAfterMovieCheckinIsOutdated, lastCheckin, timeSpan, TimeSpan.FromMilliseconds(-1));
@@ -160,7 +160,7 @@ namespace MIROVIA.Core.DataManagement
 
             var checkinEpisode = state as CheckinEpisodeResponse;
 
-            PrepareToggleMediaItemWatchedInfoQuery.UpdateDbCacheAsync(forceUpdate: true, type: MediaItemType.Movie, itemTraktId: checkinEpisode.movie?.ids?.trakt).ConfigureAwait(false);
+            PrepareToggleMediaItemWatchedInfoQuery.UpdateDbCacheAsync(setAsWatched: true, mediaItemType: MediaItemType.Movie, mediaItemId: checkinEpisode.movie?.ids?.trakt, when: checkinEpisode.watched_at).ConfigureAwait(false);
         }
 
         private void UpdateAfterEpisodeCheckinIsOutdated(object state)
@@ -169,7 +169,7 @@ namespace MIROVIA.Core.DataManagement
 
             var checkinEpisode = state as CheckinEpisodeResponse;
 
-            PrepareToggleEpisodeWatchedInfoQuery.UpdateDbCacheForEpisodeAsync(checkinEpisode.show.ids.trakt, checkinEpisode.episode.number.Value, checkinEpisode.episode.season.Value, forceUpdate: true).ConfigureAwait(false);
+            PrepareToggleEpisodeWatchedInfoQuery.UpdateDbCacheForEpisodeAsync(checkinEpisode.show.ids.trakt, checkinEpisode.episode.number.Value, checkinEpisode.episode.season.Value, isNewValueSeen: true, when: checkinEpisode.watched_at).ConfigureAwait(false);
         }
 
         /// <summary>

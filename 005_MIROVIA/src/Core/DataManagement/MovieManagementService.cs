@@ -207,7 +207,7 @@ namespace MIROVIA.Core.DataManagement
                     // A null date together with false prepares the change that removes the movie
                     // from watched history.
                     var result = await new PrepareToggleMediaItemWatchedInfoQuery(movieId, false,
-                        Domain.Enums.MediaItemType.Movie, seenDate: null).ExecuteAsync();
+                        Domain.Enums.MediaItemType.Movie, when: null).ExecuteAsync();
                     await CreateMovieInfosOnHomeAsync();
                     ServiceLocatorMirovia.MessageService.DisplayToastAsync(i18n.Translations.Global_ItsDone, isLonger: false).FireAndForgetSafeAsync();
                     RaiseMovieUnWatched(movieId);
@@ -273,7 +273,7 @@ namespace MIROVIA.Core.DataManagement
 						return false;
 
 					var resultSeen = await new PrepareToggleMediaItemWatchedInfoQuery(movieId, false,
-                        Domain.Enums.MediaItemType.Movie, seenDate: null).ExecuteAsync();
+                        Domain.Enums.MediaItemType.Movie, when: null).ExecuteAsync();
                     var resultCollected = await new ToggleMediaItemCollectedInfoQuery(movieId, false, Domain.Enums.MediaItemType.Movie).ExecuteAsync();
                     var resultWatchlist = await new ToggleMediaItemWatchlistInfoQuery(movieId, false, Domain.Enums.MediaItemType.Movie).ExecuteAsync();
 

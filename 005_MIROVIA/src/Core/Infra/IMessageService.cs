@@ -18,9 +18,9 @@ namespace MIROVIA.Core.Infra
         Task DisplayChangeLogAsync();
         Task DisplayNewVersionScreenIfNecessaryAsync();
         Task<bool> DisplayUICustomizeNeededAsync();
-        Task DisplayToastAsync(string text, bool atBottom = false);
+        Task DisplayToastAsync(string text, bool atBottom = false, bool isLonger = false);
         Task DisplayCommentWithRepliesAsync(CommentViewModel text);
-        Task DisplayErrorToastAsync(Exception exception, string message = "");
+        Task DisplayErrorToastAsync(Exception exception = null, string message = "");
         Task<bool> AskQuestionAsync(string title, string content);
         void DisplayEpisodeDetails(EpisodeWithShowInfo episodeWithShowInfo, DateTime? watchedAt);
         /// <summary>

@@ -1,4 +1,5 @@
 using System.Windows.Input;
+using GalaSoft.MvvmLight.Command;
 using MIROVIA.MVVM;
 namespace MIROVIA.Core.Infra
 {

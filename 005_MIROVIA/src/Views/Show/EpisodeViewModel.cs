@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using MIROVIA.Common;
 using MIROVIA.Core.Common;
@@ -28,11 +29,12 @@ namespace MIROVIA.Views.Show
         private bool _isSeen;
         private string _airDateLabel;
 
-        public EpisodeViewModel(Episode episode, bool isAired, string showId, ShowDetailsViewModel showDetailsViewModel)
+        public EpisodeViewModel(Episode episode, bool isAired, string showId, ShowDetailsViewModel showViewModel, SeasonGroupViewModel seasonGroupViewModel = null)
         {
             Episode = episode;
             _showId = showId;
-            ParentVm = showDetailsViewModel;
+            ParentVm = showViewModel;
+            _season = seasonGroupViewModel;
             IsSeen = episode.IsSeen;
             UpdateSeenInfoOnNextChange = true;
             IsAired = isAired;
@@ -52,6 +54,18 @@ namespace MIROVIA.Views.Show
         }
 
         public ShowDetailsViewModel ParentVm { get; }
+
+        private readonly SeasonGroupViewModel _season;
+        /// <summary>
+        /// The season group given at construction, or else the one holding this episode in the
+        /// parent's seasons; null when neither is known.
+        /// </summary>
+        public SeasonGroupViewModel Season => _season ?? ParentVm?.Seasons?.FirstOrDefault(s => s.Contains(this))?.Key;
+
+        /// <summary>
+        /// How many times the episode was watched; 0 when it is not seen.
+        /// </summary>
+        public int NumberOfPlays => Episode?.NumberOfPlays ?? 0;
 
         public Episode Episode
         {
@@ -237,7 +251,12 @@ namespace MIROVIA.Views.Show
                 // we update info, to save the information in local
                 _disableNextToggle = true;
                 await WatchedListUpdater.Instance.ChangeEpisodeWatchedInfoAsync(_showId, localEpisode.Number,
-                    localEpisode.Season, ((ModelBaseWithId) localEpisode).Id, value, false, when);
+                    localEpisode.Season, ((ModelBaseWithId) localEpisode).Id, value, false, when, false);
+
+                // Marking as seen adds a play, as the local cache does; marking as not seen clears
+                // them all.
+                localEpisode.NumberOfPlays = value ? (localEpisode.NumberOfPlays ?? 0) + 1 : 0;
+                RaisePropertyChanged(nameof(NumberOfPlays));
 
                 await minDelay;
             }
@@ -266,6 +285,42 @@ namespace MIROVIA.Views.Show
             // Runs after success and after rollback, so progress reflects the final state either
             // way.
             ParentVm.ComputeEpisodeSeenPercentInfoAsync().FireAndForgetSafeAsync();
+        }
+
+        /// <summary>
+        /// Records one more play of an episode already seen; the seen flag is left as it is, also
+        /// when the save fails.
+        /// </summary>
+        public async Task SetAsSeenAgainAsync()
+        {
+            var minDelay = Task.Delay(1200);
+            try
+            {
+                var localEpisode = Episode;
+                IsLoading = true;
+
+                // The watched-change event that follows must not flip this view model.
+                _disableNextToggle = true;
+                await WatchedListUpdater.Instance.ChangeEpisodeWatchedInfoAsync(_showId, localEpisode.Number,
+                    localEpisode.Season, ((ModelBaseWithId) localEpisode).Id, true, false, null, false);
+
+                localEpisode.NumberOfPlays = (localEpisode.NumberOfPlays ?? 0) + 1;
+                RaisePropertyChanged(nameof(NumberOfPlays));
+
+                await minDelay;
+            }
+            catch (Exception exception)
+            {
+                await minDelay;
+                _disableNextToggle = false;
+                ErrorManagementService.RecordExceptionForAnalytic(exception, nameof(EpisodeViewModel), nameof(SetAsSeenAgainAsync));
+                ServiceLocatorMirovia.MessageService.DisplayErrorToastAsync(exception,
+                    Translations.Episode_Code_UpdateSeenInfo_ErrorMarkingAsSeen).FireAndForgetSafeAsync();
+            }
+            finally
+            {
+                IsLoading = false;
+            }
         }
 
         /// <summary>

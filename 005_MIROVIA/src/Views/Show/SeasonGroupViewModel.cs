@@ -108,6 +108,12 @@ namespace MIROVIA.Views.Show
             }
         }
 
+        /// <summary>
+        /// True when an episode of the season was watched more than once, so that the play counts
+        /// of its episodes are worth showing.
+        /// </summary>
+        public bool HaveEpisodeWithMoreThanOnePlay => Season?.Episodes?.Any(e => e.NumberOfPlays > 1) == true;
+
         public static SeasonGroupViewModel CreateForAd()
         {
             return new SeasonGroupViewModel()

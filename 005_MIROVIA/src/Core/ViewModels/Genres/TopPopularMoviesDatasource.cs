@@ -130,7 +130,7 @@ namespace MIROVIA.Core.ViewModels.Genres
                     // items loaded gives page 3, and 0 items gives page 1.
                     var pageToLoad = (Count / PerformShowSearchQuery.PageSize) + 1;
 
-                    var results = await new GetPopularMoviesQuery(useCache: true, employment: null, userName: "", genre: Genre, page: pageToLoad)
+                    var results = await new GetPopularMoviesQuery(true, string.Empty, genres: Genre, page: pageToLoad)
                         .ExecuteAsync(_cancellationTokenSource.Token);
                     // A cancel that arrives after the query returns still stops the results from
                     // being added.

@@ -127,7 +127,7 @@ namespace MIROVIA.Core.ViewModels.Genres
                     // items loaded gives page 3, and 0 items gives page 1.
                     var pageToLoad = (Count / PerformShowSearchQuery.PageSize) + 1;
 
-                    var results = await new GetPopularShowsQuery(useCache: true, employment: null, userName: "", genre: Genre, page: pageToLoad)
+                    var results = await new GetPopularShowsQuery(true, string.Empty, genres: Genre, page: pageToLoad)
                         .ExecuteAsync(_cancellationTokenSource.Token);
                     // A cancel that arrives after the query returns still stops the results from
                     // being added.
@@ -137,7 +137,7 @@ namespace MIROVIA.Core.ViewModels.Genres
                     // notifications back on, even after a failure.
                     SupressNotification = true;
                     foreach (var topSlug in results.Results)
-                        Add(new ShowSuggestion(topSlug));
+                        Add(new ShowSuggestion(topSlug, null));
 
                     // Paging stops once the list holds at least as many items as the server
                     // reports in total.

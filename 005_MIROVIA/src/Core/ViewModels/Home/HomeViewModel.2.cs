@@ -17,7 +17,7 @@ using MIROVIA.Helpers;
 using MIROVIA.Helpers.IOC;
 using MIROVIA.MVVM.NavigationFramework;
 using MIROVIA.DataManagement;
-using MIROVIA.DataManagement.ShowManagementService;
+using static MIROVIA.DataManagement.ShowManagementService;
 using static MIROVIA.Core.Common.LocalSettingsService;
 using MIROVIA.Enumerables;
 using MIROVIA.DataAccess.InfoOnHomeLocal;
@@ -173,17 +173,17 @@ namespace MIROVIA.Core.ViewModels.Home
                             {
                                 recomDisplayed = notInMyShowList.Count;
                                 var rec = new ObservableKeyedList<ShowSuggestionGroup, ShowSuggestion>(
-                                      new ShowSuggestionGroup(Translations.Home_Code_Popular_Recommandations, this, false, false, false), notInMyShowList.Select(s => new ShowSuggestion(s, this, isSmall: true, hideLastSeparator: false) { IsARecommendation = true }));
+                                      new ShowSuggestionGroup(Translations.Home_Code_Popular_Recommandations, this, false, false, false), notInMyShowList.Select(s => new ShowSuggestion(s, this, preloadPosterImages: true, autoLoadWideImage: false) { IsARecommendation = true }));
                                 // The trailing placeholder entry is always appended, so the
                                 // recommendation group is never empty once built.
-                                rec.Add(new ShowSuggestion(isPlaceholder: true)); //Placeholder for remainings
+                                rec.Add(new ShowSuggestion(isShowMoreButton: true)); //Placeholder for remainings
                                 wholeList.Add(rec);
 
                                 // An empty group stands for an ad slot and is only added when ads
                                 // are not removed.
                                 if ((rec.Any() || secondCall) && !isAdsRemovedBuyed)
                                 {
-                                    wholeList.Add(new ObservableKeyedList<ShowSuggestionGroup, ShowSuggestion>(new ShowSuggestionGroup(string.Empty, this, isEmptyGroup: true, false, false)));
+                                    wholeList.Add(new ObservableKeyedList<ShowSuggestionGroup, ShowSuggestion>(new ShowSuggestionGroup(string.Empty, this, isAd: true, false, false)));
                                 }
                             }
 
@@ -250,7 +250,7 @@ namespace MIROVIA.Core.ViewModels.Home
 
                     if (!isAdsRemovedBuyed)
                     {
-                        wholeList.Add(new ObservableKeyedList<ShowSuggestionGroup, ShowSuggestion>(new ShowSuggestionGroup(string.Empty, this, isEmptyGroup: true, false, false)));
+                        wholeList.Add(new ObservableKeyedList<ShowSuggestionGroup, ShowSuggestion>(new ShowSuggestionGroup(string.Empty, this, isAd: true, false, false)));
                     }
 
                     var trendingNavGroup = new ShowSuggestionGroup(Translations.Home_Code_Popular_Trending,
@@ -273,7 +273,7 @@ namespace MIROVIA.Core.ViewModels.Home
 
                            // An empty string is passed for both string arguments of the popular
                            // query, with page 1 as the last argument.
-                           var results = new GetPopularShowsQuery(true, GetPopularShowsQuery.TodayDefaultyear, "", "", 1)
+                           var results = new GetPopularShowsQuery(true, GetPopularShowsQuery.TodayDefaultYear, "", "", page: 1)
                            {
                                DisableReadFromCache = ignoreCache
                            };
@@ -287,7 +287,7 @@ namespace MIROVIA.Core.ViewModels.Home
 
                     if (!isAdsRemovedBuyed)
                     {
-                        wholeList.Add(new ObservableKeyedList<ShowSuggestionGroup, ShowSuggestion>(new ShowSuggestionGroup(string.Empty, this, isEmptyGroup: true, false, false)));
+                        wholeList.Add(new ObservableKeyedList<ShowSuggestionGroup, ShowSuggestion>(new ShowSuggestionGroup(string.Empty, this, isAd: true, false, false)));
                     }
 
                     #region Genre shows
@@ -314,7 +314,7 @@ namespace MIROVIA.Core.ViewModels.Home
                         // slots are added, after indexes 0, 2, 4, 6, 8 and 10.
                         if (!isAdsRemovedBuyed && i % 2 == 0)
                         {
-                            wholeList.Add(new ObservableKeyedList<ShowSuggestionGroup, ShowSuggestion>(new ShowSuggestionGroup(string.Empty, this, isEmptyGroup: true, false, false)));
+                            wholeList.Add(new ObservableKeyedList<ShowSuggestionGroup, ShowSuggestion>(new ShowSuggestionGroup(string.Empty, this, isAd: true, false, false)));
                         }
                     }
                     #endregion
@@ -405,7 +405,7 @@ namespace MIROVIA.Core.ViewModels.Home
                 // leaves the section either way.
                 await RecommendationManagementService.HideAsync(item.ShowInfo, true);
 
-                ServiceLocatorMirovia.MessageService.DisplayToastAsync(Translations.Global_ItsDone, withShitToast: false).FireAndForgetSafeAsync(null);
+                ServiceLocatorMirovia.MessageService.DisplayToastAsync(Translations.Global_ItsDone, isLonger: false).FireAndForgetSafeAsync(null);
             }
             catch (Exception ex)
             {

@@ -129,7 +129,7 @@ namespace MIROVIA.Core.ViewModels.Home
                     LoadFriendsHistoryAsync(force: true, dueToUserMarkAsSeenAnEpisode: false).FireAndForgetSafeAsync();
 
                 if (IsUserHistoryLoaded)
-                    LoadUsersHistoryAsync(force: true).FireAndForgetSafeAsync();
+                    LoadUsersHistoryAsync(reload: true).FireAndForgetSafeAsync();
             }
         }
 
@@ -220,7 +220,7 @@ namespace MIROVIA.Core.ViewModels.Home
                         ComputeMyShowPanelTitle(tmpList.Count);
 
                         if (IsCalendarEpisodesAskedToLoadOnce)
-                            LoadCalendarEpisodesAsync(force: true).FireAndForgetSafeAsync();
+                            LoadCalendarEpisodesAsync(reload: true).FireAndForgetSafeAsync();
 
                         var currentShowsWithEpisodesToSee  = new ObservableKeyedList<HomeShowGroup, ShowInListViewModel>(new HomeShowGroup("temp", HomeShowGroupType.CurrentShowWithEpisodeToSee));
                         var showsToStartWatching           = new ObservableKeyedList<HomeShowGroup, ShowInListViewModel>(new HomeShowGroup("temp", HomeShowGroupType.ShowToStartWatching));

@@ -17,6 +17,7 @@ using MIROVIA.Helpers.IOC;
 using MIROVIA.i18n;
 using MIROVIA.Core.Infra;
 using MIROVIA.Core.Common;
+using MIROVIA.Core.ViewModels.Home;
 using System.Collections.ObjectModel;
 using Plugin.Settings.Abstractions;
 using Plugin.Settings;
@@ -179,7 +180,7 @@ namespace MIROVIA.Core.ViewModels.MoviesLists
                             // only the recommendations are fetched eagerly here.
                             LoadFunction = () =>
                             {
-                                var query = new GetMovieReleasedThisMonthQuery()
+                                var query = new GetMovieReleasedThisMonthQuery(true)
                                 {
                                     DisableReadFromCache = ignoreCache
                                 };
@@ -200,7 +201,7 @@ namespace MIROVIA.Core.ViewModels.MoviesLists
                             LoadFunction = () =>
                             {
                                 // The arguments (true, 1) select next month, compared with the
-                                // parameterless query used for this month.
+                                // (true) query used for this month.
                                 var query = new GetMovieReleasedThisMonthQuery(true, 1)
                                 {
                                     DisableReadFromCache = ignoreCache
@@ -219,7 +220,7 @@ namespace MIROVIA.Core.ViewModels.MoviesLists
                         {
                             LoadFunction = async () =>
                             {
-                                var query = new GetAnticipatedMoviesQuery()
+                                var query = new GetAnticipatedMoviesQuery(true)
                                 {
                                     DisableReadFromCache = ignoreCache
                                 };
@@ -238,7 +239,7 @@ namespace MIROVIA.Core.ViewModels.MoviesLists
                         {
                             LoadFunction = async () =>
                             {
-                                var query = new GetBoxOfficedMoviesQuery()
+                                var query = new GetBoxOfficedMoviesQuery(true)
                                 {
                                     DisableReadFromCache = ignoreCache
                                 };
@@ -281,7 +282,7 @@ namespace MIROVIA.Core.ViewModels.MoviesLists
                         {
                             LoadFunction = async () =>
                             {
-                                var query = new GetPopularMoviesQuery(true)
+                                var query = new GetPopularMoviesQuery(true, GetPopularMoviesQuery.TodayDefaultyear)
                                 {
                                     DisableReadFromCache = ignoreCache
                                 };
@@ -447,6 +448,40 @@ namespace MIROVIA.Core.ViewModels.MoviesLists
         ObservableCollection<MovieInListViewModel> _notRatedMovies;
         public List<MovieInListViewModel> AllMovies { get; private set; }
 
+        /// <summary>
+        /// True until a load has found at least one movie.
+        /// </summary>
+        public bool IsEmpty => AllMovies == null || !AllMovies.Any();
+
+        Dictionary<HomeMovieGroup, ObservableCollection<MovieInListViewModel>> _allMoviesGrouped;
+        /// <summary>
+        /// The movies of the home screen, by group: the movies still to watch (watchlisted or
+        /// collected, not watched), then the watched ones, then the watched ones to rate. A group
+        /// without movies is left out.
+        /// </summary>
+        public Dictionary<HomeMovieGroup, ObservableCollection<MovieInListViewModel>> AllMoviesGrouped
+        {
+            get => _allMoviesGrouped;
+            set => SetProperty(ref _allMoviesGrouped, value);
+        }
+
+        void BuildAllMoviesGrouped()
+        {
+            // Each part keeps the order of its own list; a collected movie that is also
+            // watchlisted comes once, with the watchlist.
+            var toWatch = (WatchlistedMovies ?? Enumerable.Empty<MovieInListViewModel>()).Where(m => !m.IsWatched)
+                .Concat((CollectedMovies ?? Enumerable.Empty<MovieInListViewModel>()).Where(m => !m.IsWatched && !m.IsWatchlisted));
+
+            var groups = new List<KeyValuePair<HomeMovieGroup, ObservableCollection<MovieInListViewModel>>>
+            {
+                new(new HomeMovieGroup(Translations.MoviesLists_PanelHeader_Watchlist + " / " + Translations.MoviesLists_PanelHeader_Collected, MovieStartupPage.collectionAndWatchList), new ObservableCollection<MovieInListViewModel>(toWatch)),
+                new(new HomeMovieGroup(Translations.MoviesLists_PanelHeader_Watched, MovieStartupPage.Watched), WatchedMovies),
+                new(new HomeMovieGroup(Translations.MoviesLists_PanelHeader_MoviesToRate, MovieStartupPage.ToRate), NotRatedMovies),
+            };
+
+            AllMoviesGrouped = groups.Where(g => g.Value != null && g.Value.Any()).ToDictionary(g => g.Key, g => g.Value);
+        }
+
         public async Task InitAsync(bool reload = false)
         {
             using (await _initAsyncLock.LockAsync())
@@ -471,6 +506,7 @@ namespace MIROVIA.Core.ViewModels.MoviesLists
                         {
                             SortList(startupPage, allMoviesForThisRun);
                         }
+                        BuildAllMoviesGrouped();
                         // The count goes into a plural or singular title; 0 and 1 both use the
                         // singular text.
                         PageTitle = string.Format(allMoviesForThisRun.Count > 1

@@ -115,7 +115,7 @@ namespace MIROVIA.Core.ViewModels.Recommendations
                     IsLoading = true;
                     IsInError = false;
                     List<MovieInfo> queryResponse =
-                        await new GetMovieRecommendationsQuery(forceLoad: true, 100).ExecuteAsync(_cancellationTokenSource.Token);
+                        await new GetMovieRecommendationsQuery(true, 100).ExecuteAsync(_cancellationTokenSource.Token);
 
                     // The setting drops every movie whose genres contain "anime", in any case.
                     // Each dropped movie is also hidden on the service so it is not recommended
@@ -151,7 +151,7 @@ namespace MIROVIA.Core.ViewModels.Recommendations
                         if (this.Any(r => r.MovieInfo.Id == movieResult.Id))
                             continue;
 
-                        var recommendation = new MovieSuggestion(movieResult, canHide: false, showBanner: true);
+                        var recommendation = new MovieSuggestion(movieResult, preloadPosterImages: false, autoLoadWideImage: true);
                         //Wait the first element
                         if (index == 0)
                         {
@@ -195,7 +195,7 @@ namespace MIROVIA.Core.ViewModels.Recommendations
 
         private Task HideRecommendationQueryAsync(MovieInfo movieResult)
         {
-            return RecommendationManagementService.HideAsync(movieResult, deleteAllMovieInDatabase: false);
+            return RecommendationManagementService.HideAsync(movieResult, withFeedbackDisplay: false);
         }
     }
 }

@@ -154,7 +154,7 @@ namespace MIROVIA.Core.ViewModels.Recommendations
                     ErrorMessage = e is TraktNotAvailableException
                         ? Translations.Global_Error_SyncFailureBecauseOfTrakt
                         : Translations.Search_CannotLoadFromTrakt;
-                    ErrorManagementService.RecordExceptionForAnalytic(e, "ShowsRecommendationsDatasource::LoadMoreItemsInternalAsync");
+                    ErrorManagementService.RecordExceptionForAnalytic(e, "ShowsRecommendationsDatasource::LoadMoreItemsInternalAsync", "");
                 }
                 finally
                 {

@@ -213,7 +213,7 @@ namespace MIROVIA.Core.ViewModels.Search
                         }
                         else
                         {
-                            remoteSearchTask = new PerformShowSearchQuery(SearchedText, Genre, Year, Rating, page).ExecuteAsync(cancellationToken);
+                            remoteSearchTask = new PerformShowSearchQuery(SearchedText, Genre, Year, Rating, null, page).ExecuteAsync(cancellationToken);
                         }
                     }
                     else
@@ -224,7 +224,7 @@ namespace MIROVIA.Core.ViewModels.Search
                         }
                         else
                         {
-                            remotePopularsTask = new GetPopularShowsQuery(true, Year, Rating, Genre, page).ExecuteAsync(cancellationToken);
+                            remotePopularsTask = new GetPopularShowsQuery(true, Year, Rating, Genre, page: page).ExecuteAsync(cancellationToken);
                         }
                     }
 
@@ -300,7 +300,7 @@ namespace MIROVIA.Core.ViewModels.Search
                             alreadyManaged = (await new GetLocalInfoOnHomeQuery().ExecuteLocalAsync()).Select(i => i.Id).ToArray();
                             break;
                         case MediaItemType.Movie:
-                            alreadyManaged = (await new MovieInfoOnHomes.GetMovieInfoOnHomeLocalQuery().ExecuteAsync()).Select(i => i.Id).ToArray();
+                            alreadyManaged = (await new DataAccess.MovieInfoOnHomes.GetMovieInfoOnHomeLocalQuery().ExecuteAsync()).Select(i => i.Id).ToArray();
                             break;
                         default:
                             alreadyManaged = new string[0];
@@ -364,7 +364,7 @@ namespace MIROVIA.Core.ViewModels.Search
                     ? string.Empty
                     : SearchedText.Trim();
 
-                List<MovieInfoOnHome> fromLocalResults = await new MovieInfoOnHomes.GetMovieInfoOnHomeLocalQuery().ExecuteAsync();
+                List<MovieInfoOnHome> fromLocalResults = await new DataAccess.MovieInfoOnHomes.GetMovieInfoOnHomeLocalQuery().ExecuteAsync();
                 if (fromLocalResults == null || !fromLocalResults.Any())
                 {
                     return;

@@ -153,7 +153,7 @@ namespace MIROVIA.Core.ViewModels.Search
                 .Select(g => new AvailableGenre()
                 {
                     Value = g.Value,
-                    Label = g.Value.TranslateGenreSlug()
+                    Label = StringHelpers.TranslateGenreSlug(g.Value)
                 })
                 .ToList();
 
@@ -170,7 +170,7 @@ namespace MIROVIA.Core.ViewModels.Search
                 .Select(g => new AvailableGenre()
                 {
                     Value = g.Value,
-                    Label = g.Value.TranslateGenreSlug()
+                    Label = StringHelpers.TranslateGenreSlug(g.Value)
                 })
                 .ToList();
 

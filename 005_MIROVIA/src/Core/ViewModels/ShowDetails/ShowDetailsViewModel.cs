@@ -797,7 +797,7 @@ namespace MIROVIA.Core.ViewModels.ShowDetails
             {
                 this.ResetViewModel(context, string.Empty);
 
-                var showSearchResults = await new SearchByIdQuery(tmdbId, SearchByIdQuery.IdType.tmdb, MediaItemType.Show).ExecuteAsync();
+                var showSearchResults = await new SearchByIdQuery(tmdbId, SearchByIdQuery.IdType.TmDb, MediaItemType.Show).ExecuteAsync();
 
                 if (showSearchResults == null || !showSearchResults.Any())
                 {
@@ -1151,7 +1151,7 @@ namespace MIROVIA.Core.ViewModels.ShowDetails
                                     { DisableReadFromCache = true }.ExecuteAsync(cancellationToken);
                                 }
 
-                                showSeasons = await GetShowSeasonsQuery.GetSeasonsWithEpisodesSeenAsync(this.ShowId, ignoreTranslations);
+                                showSeasons = await GetShowSeasonsQuery.GetSeasonsWithEpisodesSeenAsync(this.ShowId, ignoreTranslations, LocalSettingsService.Instance.UI_SelectedDataLanguage);
 
                                 // If the local seen-aware read returns nothing, the seasons are
                                 // fetched the same way as for a show that is not collected.

@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using MIROVIA.Common;
 using MIROVIA.Core.Infra;
 using MIROVIA.Domain;
