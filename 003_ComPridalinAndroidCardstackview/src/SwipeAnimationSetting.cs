@@ -2,7 +2,7 @@ using System;
 using Android.Runtime;
 using Java.Interop;
 
-namespace Com.Pridalin.Android.CardStackView
+namespace Com.Pridalin.Android.Cardstackview
 {
     /// <summary>
     /// Wraps the Java settings object. There is no public constructor, so instances come only from
@@ -72,19 +72,19 @@ namespace Com.Pridalin.Android.CardStackView
         {
             // Java owns native__this for the length of the call, hence DoNotTransfer.
             // ToLocalJniHandle gives Java a new local reference to the result.
-            global::Com.Pridalin.Android.CardStackView.SwipeAnimationSetting __this = global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.CardStackView.SwipeAnimationSetting>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Pridalin.Android.Cardstackview.SwipeAnimationSetting __this = global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.Cardstackview.SwipeAnimationSetting>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             return JNIEnv.ToLocalJniHandle(__this.Direction);
         }
 #pragma warning restore 0169
 
-        public virtual unsafe global::Com.Pridalin.Android.CardStackView.Direction Direction
+        public virtual unsafe global::Com.Pridalin.Android.Cardstackview.Direction Direction
         {
             [global::Android.Runtime.Register("getDirection", "()Lcom/pridalin/android/cardstackview/Direction;", "GetGetDirectionHandler")]
             get
             {
                 // The lookup key is the Java method name plus its JNI signature. A mismatch fails
                 // only at run time, when the method is looked up.
-                return global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.CardStackView.Direction>(_members.InstanceMethods.InvokeVirtualObjectMethod("getDirection.()Lcom/pridalin/android/cardstackview/Direction;", this, null).Handle, JniHandleOwnership.TransferLocalRef);
+                return global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.Cardstackview.Direction>(_members.InstanceMethods.InvokeVirtualObjectMethod("getDirection.()Lcom/pridalin/android/cardstackview/Direction;", this, null).Handle, JniHandleOwnership.TransferLocalRef);
             }
         }
 
@@ -99,7 +99,7 @@ namespace Com.Pridalin.Android.CardStackView
 
         static int n_GetDuration(IntPtr jnienv, IntPtr native__this)
         {
-            global::Com.Pridalin.Android.CardStackView.SwipeAnimationSetting __this = global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.CardStackView.SwipeAnimationSetting>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Pridalin.Android.Cardstackview.SwipeAnimationSetting __this = global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.Cardstackview.SwipeAnimationSetting>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             return __this.Duration;
         }
 #pragma warning restore 0169
@@ -126,7 +126,7 @@ namespace Com.Pridalin.Android.CardStackView
 
         static IntPtr n_GetInterpolator(IntPtr jnienv, IntPtr native__this)
         {
-            global::Com.Pridalin.Android.CardStackView.SwipeAnimationSetting __this = global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.CardStackView.SwipeAnimationSetting>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+            global::Com.Pridalin.Android.Cardstackview.SwipeAnimationSetting __this = global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.Cardstackview.SwipeAnimationSetting>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
             return JNIEnv.ToLocalJniHandle(__this.Interpolator);
         }
 #pragma warning restore 0169
@@ -228,17 +228,17 @@ namespace Com.Pridalin.Android.CardStackView
 
             static IntPtr n_Build(IntPtr jnienv, IntPtr native__this)
             {
-                global::Com.Pridalin.Android.CardStackView.SwipeAnimationSetting.Builder __this = global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.CardStackView.SwipeAnimationSetting.Builder>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+                global::Com.Pridalin.Android.Cardstackview.SwipeAnimationSetting.Builder __this = global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.Cardstackview.SwipeAnimationSetting.Builder>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
                 return JNIEnv.ToLocalJniHandle(__this.Build());
             }
 #pragma warning restore 0169
 
             [global::Android.Runtime.Register("build", "()Lcom/pridalin/android/cardstackview/SwipeAnimationSetting;", "GetBuildHandler")]
-            public virtual unsafe global::Com.Pridalin.Android.CardStackView.SwipeAnimationSetting Build()
+            public virtual unsafe global::Com.Pridalin.Android.Cardstackview.SwipeAnimationSetting Build()
             {
                 // Each call returns whatever object Java's build produces. TransferLocalRef passes
                 // that local reference to the wrapper.
-                return global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.CardStackView.SwipeAnimationSetting>(_members.InstanceMethods.InvokeVirtualObjectMethod("build.()Lcom/pridalin/android/cardstackview/SwipeAnimationSetting;", this, null).Handle, JniHandleOwnership.TransferLocalRef);
+                return global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.Cardstackview.SwipeAnimationSetting>(_members.InstanceMethods.InvokeVirtualObjectMethod("build.()Lcom/pridalin/android/cardstackview/SwipeAnimationSetting;", this, null).Handle, JniHandleOwnership.TransferLocalRef);
             }
 
             static Delegate cb_setDirection_Lcom_pridalin_android_cardstackview_Direction_;
@@ -252,16 +252,16 @@ namespace Com.Pridalin.Android.CardStackView
 
             static IntPtr n_SetDirection_Lcom_pridalin_android_cardstackview_Direction_(IntPtr jnienv, IntPtr native__this, IntPtr native_direction)
             {
-                global::Com.Pridalin.Android.CardStackView.SwipeAnimationSetting.Builder __this = global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.CardStackView.SwipeAnimationSetting.Builder>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+                global::Com.Pridalin.Android.Cardstackview.SwipeAnimationSetting.Builder __this = global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.Cardstackview.SwipeAnimationSetting.Builder>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
                 // The argument reference also stays owned by Java for the call, so the wrapper
                 // doesn't take it over.
-                global::Com.Pridalin.Android.CardStackView.Direction direction = global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.CardStackView.Direction>(native_direction, JniHandleOwnership.DoNotTransfer);
+                global::Com.Pridalin.Android.Cardstackview.Direction direction = global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.Cardstackview.Direction>(native_direction, JniHandleOwnership.DoNotTransfer);
                 return JNIEnv.ToLocalJniHandle(__this.SetDirection(direction));
             }
 #pragma warning restore 0169
 
             [global::Android.Runtime.Register("setDirection", "(Lcom/pridalin/android/cardstackview/Direction;)Lcom/pridalin/android/cardstackview/SwipeAnimationSetting$Builder;", "GetSetDirection_Lcom_pridalin_android_cardstackview_Direction_Handler")]
-            public virtual unsafe global::Com.Pridalin.Android.CardStackView.SwipeAnimationSetting.Builder SetDirection(global::Com.Pridalin.Android.CardStackView.Direction direction)
+            public virtual unsafe global::Com.Pridalin.Android.Cardstackview.SwipeAnimationSetting.Builder SetDirection(global::Com.Pridalin.Android.Cardstackview.Direction direction)
             {
                 try
                 {
@@ -272,7 +272,7 @@ namespace Com.Pridalin.Android.CardStackView
                     var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod("setDirection.(Lcom/pridalin/android/cardstackview/Direction;)Lcom/pridalin/android/cardstackview/SwipeAnimationSetting$Builder;", this, __args);
                     // The setter returns a builder so calls can be chained. The wrapper is looked
                     // up from the reference Java returns and is not assumed to be this.
-                    return global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.CardStackView.SwipeAnimationSetting.Builder>(__rm.Handle, JniHandleOwnership.TransferLocalRef);
+                    return global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.Cardstackview.SwipeAnimationSetting.Builder>(__rm.Handle, JniHandleOwnership.TransferLocalRef);
                 }
                 finally
                 {
@@ -293,13 +293,13 @@ namespace Com.Pridalin.Android.CardStackView
 
             static IntPtr n_SetDuration_I(IntPtr jnienv, IntPtr native__this, int duration)
             {
-                global::Com.Pridalin.Android.CardStackView.SwipeAnimationSetting.Builder __this = global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.CardStackView.SwipeAnimationSetting.Builder>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+                global::Com.Pridalin.Android.Cardstackview.SwipeAnimationSetting.Builder __this = global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.Cardstackview.SwipeAnimationSetting.Builder>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
                 return JNIEnv.ToLocalJniHandle(__this.SetDuration(duration));
             }
 #pragma warning restore 0169
 
             [global::Android.Runtime.Register("setDuration", "(I)Lcom/pridalin/android/cardstackview/SwipeAnimationSetting$Builder;", "GetSetDuration_IHandler")]
-            public virtual unsafe global::Com.Pridalin.Android.CardStackView.SwipeAnimationSetting.Builder SetDuration(int duration)
+            public virtual unsafe global::Com.Pridalin.Android.Cardstackview.SwipeAnimationSetting.Builder SetDuration(int duration)
             {
                 // There is no try/finally here because an int argument holds no reference to keep
                 // alive. The value is passed unchanged: a negative or zero duration is not checked
@@ -307,7 +307,7 @@ namespace Com.Pridalin.Android.CardStackView
                 JniArgumentValue* __args = stackalloc JniArgumentValue[1];
                 __args[0] = new JniArgumentValue(duration);
                 var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod("setDuration.(I)Lcom/pridalin/android/cardstackview/SwipeAnimationSetting$Builder;", this, __args);
-                    return global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.CardStackView.SwipeAnimationSetting.Builder>(__rm.Handle, JniHandleOwnership.TransferLocalRef);
+                    return global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.Cardstackview.SwipeAnimationSetting.Builder>(__rm.Handle, JniHandleOwnership.TransferLocalRef);
             }
 
             static Delegate cb_setInterpolator_Landroid_view_animation_Interpolator_;
@@ -321,7 +321,7 @@ namespace Com.Pridalin.Android.CardStackView
 
             static IntPtr n_SetInterpolator_Landroid_view_animation_Interpolator_(IntPtr jnienv, IntPtr native__this, IntPtr native_interpolator)
             {
-                global::Com.Pridalin.Android.CardStackView.SwipeAnimationSetting.Builder __this = global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.CardStackView.SwipeAnimationSetting.Builder>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
+                global::Com.Pridalin.Android.Cardstackview.SwipeAnimationSetting.Builder __this = global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.Cardstackview.SwipeAnimationSetting.Builder>(jnienv, native__this, JniHandleOwnership.DoNotTransfer);
                 // The Java argument may be any object implementing the interface. GetObject wraps
                 // it as IInterpolator without taking ownership.
                 global::Android.Views.Animations.IInterpolator interpolator = global::Java.Lang.Object.GetObject<global::Android.Views.Animations.IInterpolator>(native_interpolator, JniHandleOwnership.DoNotTransfer);
@@ -330,7 +330,7 @@ namespace Com.Pridalin.Android.CardStackView
 #pragma warning restore 0169
 
             [global::Android.Runtime.Register("setInterpolator", "(Landroid/view/animation/Interpolator;)Lcom/pridalin/android/cardstackview/SwipeAnimationSetting$Builder;", "GetSetInterpolator_Landroid_view_animation_Interpolator_Handler")]
-            public virtual unsafe global::Com.Pridalin.Android.CardStackView.SwipeAnimationSetting.Builder SetInterpolator(global::Android.Views.Animations.IInterpolator interpolator)
+            public virtual unsafe global::Com.Pridalin.Android.Cardstackview.SwipeAnimationSetting.Builder SetInterpolator(global::Android.Views.Animations.IInterpolator interpolator)
             {
                 try
                 {
@@ -338,7 +338,7 @@ namespace Com.Pridalin.Android.CardStackView
                     // As with SetDirection, a null interpolator becomes a Java null.
                     __args[0] = new JniArgumentValue(((object) interpolator) == null ? IntPtr.Zero : ((global::Java.Lang.Object) interpolator).Handle);
                     var __rm = _members.InstanceMethods.InvokeVirtualObjectMethod("setInterpolator.(Landroid/view/animation/Interpolator;)Lcom/pridalin/android/cardstackview/SwipeAnimationSetting$Builder;", this, __args);
-                    return global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.CardStackView.SwipeAnimationSetting.Builder>(__rm.Handle, JniHandleOwnership.TransferLocalRef);
+                    return global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.Cardstackview.SwipeAnimationSetting.Builder>(__rm.Handle, JniHandleOwnership.TransferLocalRef);
                 }
                 finally
                 {

@@ -2,7 +2,7 @@ using System;
 using Android.Runtime;
 using Java.Interop;
 
-namespace Com.Pridalin.Android.CardStackView
+namespace Com.Pridalin.Android.Cardstackview
 {
     /// <summary>
     /// Binds an existing Java enum, so DoNotGenerateAcw stops a Java wrapper class being generated.
@@ -64,46 +64,46 @@ namespace Com.Pridalin.Android.CardStackView
         static readonly JniPeerMembers _members = new XAPeerMembers("com/pridalin/android/cardstackview/SwipeableMethod", typeof(SwipeableMethod));
 
         [global::Android.Runtime.Register("Automatic")]
-        public static global::Com.Pridalin.Android.CardStackView.SwipeableMethod Automatic
+        public static global::Com.Pridalin.Android.Cardstackview.SwipeableMethod Automatic
         {
             get
             {
                 // Each read fetches the static field again over JNI. The key must be the Java
                 // field name plus its JNI type signature. TransferLocalRef hands the new local
                 // reference to the wrapper so it isn't leaked.
-                return global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.CardStackView.SwipeableMethod>(_members.StaticFields.GetObjectValue("Automatic.Lcom/pridalin/android/cardstackview/SwipeableMethod;").Handle, JniHandleOwnership.TransferLocalRef);
+                return global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.Cardstackview.SwipeableMethod>(_members.StaticFields.GetObjectValue("Automatic.Lcom/pridalin/android/cardstackview/SwipeableMethod;").Handle, JniHandleOwnership.TransferLocalRef);
             }
         }
 
         [global::Android.Runtime.Register("AutomaticAndManual")]
-        public static global::Com.Pridalin.Android.CardStackView.SwipeableMethod AutomaticAndManual
+        public static global::Com.Pridalin.Android.Cardstackview.SwipeableMethod AutomaticAndManual
         {
             get
             {
-                return global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.CardStackView.SwipeableMethod>(_members.StaticFields.GetObjectValue("AutomaticAndManual.Lcom/pridalin/android/cardstackview/SwipeableMethod;").Handle, JniHandleOwnership.TransferLocalRef);
+                return global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.Cardstackview.SwipeableMethod>(_members.StaticFields.GetObjectValue("AutomaticAndManual.Lcom/pridalin/android/cardstackview/SwipeableMethod;").Handle, JniHandleOwnership.TransferLocalRef);
             }
         }
 
         [global::Android.Runtime.Register("Manual")]
-        public static global::Com.Pridalin.Android.CardStackView.SwipeableMethod Manual
+        public static global::Com.Pridalin.Android.Cardstackview.SwipeableMethod Manual
         {
             get
             {
-                return global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.CardStackView.SwipeableMethod>(_members.StaticFields.GetObjectValue("Manual.Lcom/pridalin/android/cardstackview/SwipeableMethod;").Handle, JniHandleOwnership.TransferLocalRef);
+                return global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.Cardstackview.SwipeableMethod>(_members.StaticFields.GetObjectValue("Manual.Lcom/pridalin/android/cardstackview/SwipeableMethod;").Handle, JniHandleOwnership.TransferLocalRef);
             }
         }
 
         [global::Android.Runtime.Register("None")]
-        public static global::Com.Pridalin.Android.CardStackView.SwipeableMethod None
+        public static global::Com.Pridalin.Android.Cardstackview.SwipeableMethod None
         {
             get
             {
-                return global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.CardStackView.SwipeableMethod>(_members.StaticFields.GetObjectValue("None.Lcom/pridalin/android/cardstackview/SwipeableMethod;").Handle, JniHandleOwnership.TransferLocalRef);
+                return global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.Cardstackview.SwipeableMethod>(_members.StaticFields.GetObjectValue("None.Lcom/pridalin/android/cardstackview/SwipeableMethod;").Handle, JniHandleOwnership.TransferLocalRef);
             }
         }
 
         [global::Android.Runtime.Register("valueOf", "(Ljava/lang/String;)Lcom/pridalin/android/cardstackview/SwipeableMethod;", "")]
-        public static unsafe global::Com.Pridalin.Android.CardStackView.SwipeableMethod ValueOf(string name)
+        public static unsafe global::Com.Pridalin.Android.Cardstackview.SwipeableMethod ValueOf(string name)
         {
             // The Java string is a local reference and is released in finally even when valueOf
             // throws. Java's Enum.valueOf raises IllegalArgumentException when no constant
@@ -114,7 +114,7 @@ namespace Com.Pridalin.Android.CardStackView
                 JniArgumentValue* __args = stackalloc JniArgumentValue[1];
                 __args[0] = new JniArgumentValue(native_name);
                 var __rm = _members.StaticMethods.InvokeObjectMethod("valueOf.(Ljava/lang/String;)Lcom/pridalin/android/cardstackview/SwipeableMethod;", __args);
-                return global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.CardStackView.SwipeableMethod>(__rm.Handle, JniHandleOwnership.TransferLocalRef);
+                return global::Java.Lang.Object.GetObject<global::Com.Pridalin.Android.Cardstackview.SwipeableMethod>(__rm.Handle, JniHandleOwnership.TransferLocalRef);
             }
             finally
             {
@@ -123,11 +123,11 @@ namespace Com.Pridalin.Android.CardStackView
         }
 
         [global::Android.Runtime.Register("values", "()[Lcom/pridalin/android/cardstackview/SwipeableMethod;", "")]
-        public static unsafe global::Com.Pridalin.Android.CardStackView.SwipeableMethod[] Values()
+        public static unsafe global::Com.Pridalin.Android.Cardstackview.SwipeableMethod[] Values()
         {
             // Java's values() returns a new array on every call, so changing the result doesn't
             // affect later calls. GetArray wraps each element.
-            return (global::Com.Pridalin.Android.CardStackView.SwipeableMethod[])JNIEnv.GetArray(_members.StaticMethods.InvokeObjectMethod("values.()[Lcom/pridalin/android/cardstackview/SwipeableMethod;", null).Handle, JniHandleOwnership.TransferLocalRef, typeof(global::Com.Pridalin.Android.CardStackView.SwipeableMethod));
+            return (global::Com.Pridalin.Android.Cardstackview.SwipeableMethod[])JNIEnv.GetArray(_members.StaticMethods.InvokeObjectMethod("values.()[Lcom/pridalin/android/cardstackview/SwipeableMethod;", null).Handle, JniHandleOwnership.TransferLocalRef, typeof(global::Com.Pridalin.Android.Cardstackview.SwipeableMethod));
         }
     }
 }
