@@ -16,7 +16,7 @@ using Android.Widget;
 namespace Android.App
 {
     [Register("android/app/Activity", DoNotGenerateAcw = true)]
-    public class Activity : ContextThemeWrapper
+    public partial class Activity : ContextThemeWrapper
     {
         Window _window;
         bool _finishing;
@@ -141,7 +141,7 @@ namespace Android.App
     }
 
     [Register("android/app/Application", DoNotGenerateAcw = true)]
-    public class Application : ContextWrapper
+    public partial class Application : ContextWrapper
     {
         static Application _current;
         readonly List<IActivityLifecycleCallbacks> _callbacks = new List<IActivityLifecycleCallbacks>();
@@ -180,7 +180,7 @@ namespace Android.App
             }
         }
 
-        public interface IActivityLifecycleCallbacks : IJavaObject
+        public partial interface IActivityLifecycleCallbacks : IJavaObject
         {
             void OnActivityCreated(Activity activity, Bundle savedInstanceState);
 
@@ -199,7 +199,7 @@ namespace Android.App
     }
 
     [Register("android/app/Service", DoNotGenerateAcw = true)]
-    public abstract class Service : ContextWrapper
+    public abstract partial class Service : ContextWrapper
     {
         public Service()
             : base(null)
@@ -218,7 +218,7 @@ namespace Android.App
     /// A window over the activity. Show puts it in StandInScreen.OpenPopups and StandInLog
     /// ("dialog"); its views are under Window.DecorView.
     /// </summary>
-    public class Dialog : Java.Lang.Object
+    public partial class Dialog : Java.Lang.Object
     {
         Window _window;
 
@@ -299,7 +299,7 @@ namespace Android.App
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
-    public sealed class ActivityAttribute : Attribute
+    public sealed partial class ActivityAttribute : Attribute
     {
         public string Label { get; set; }
 
@@ -315,7 +315,7 @@ namespace Android.App
     }
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly, AllowMultiple = false)]
-    public sealed class ApplicationAttribute : Attribute
+    public sealed partial class ApplicationAttribute : Attribute
     {
         public bool Debuggable { get; set; }
 
@@ -323,7 +323,7 @@ namespace Android.App
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
-    public sealed class IntentFilterAttribute : Attribute
+    public sealed partial class IntentFilterAttribute : Attribute
     {
         public IntentFilterAttribute(string[] actions)
         {
@@ -346,7 +346,7 @@ namespace Android.App
     }
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly, AllowMultiple = true)]
-    public sealed class MetaDataAttribute : Attribute
+    public sealed partial class MetaDataAttribute : Attribute
     {
         public MetaDataAttribute(string name)
         {
@@ -359,7 +359,7 @@ namespace Android.App
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
-    public sealed class ServiceAttribute : Attribute
+    public sealed partial class ServiceAttribute : Attribute
     {
         public bool Enabled { get; set; }
 
@@ -375,7 +375,7 @@ namespace Android.App
     }
 
     /// <summary>Alarms are recorded in StandInLog ("alarm"); none ever fires.</summary>
-    public class AlarmManager : Java.Lang.Object
+    public partial class AlarmManager : Java.Lang.Object
     {
         internal AlarmManager()
         {
@@ -405,7 +405,7 @@ namespace Android.App
         UpdateCurrent = 134217728,
     }
 
-    public sealed class PendingIntent : Java.Lang.Object, IParcelable
+    public sealed partial class PendingIntent : Java.Lang.Object, IParcelable
     {
         PendingIntent(string kind, Intent intent)
         {
@@ -440,7 +440,7 @@ namespace Android.App
         Public = 1,
     }
 
-    public sealed class NotificationChannel : Java.Lang.Object
+    public sealed partial class NotificationChannel : Java.Lang.Object
     {
         public NotificationChannel(string id, string name, NotificationImportance importance)
         {
@@ -466,7 +466,7 @@ namespace Android.App
         }
     }
 
-    public class Notification : Java.Lang.Object, IParcelable
+    public partial class Notification : Java.Lang.Object, IParcelable
     {
         internal Notification(string channelId, string title, string text, PendingIntent contentIntent)
         {
@@ -488,7 +488,7 @@ namespace Android.App
     }
 
     /// <summary>Posted notifications are recorded in StandInLog ("notification").</summary>
-    public class NotificationManager : Java.Lang.Object
+    public partial class NotificationManager : Java.Lang.Object
     {
         readonly Dictionary<string, NotificationChannel> _channels = new Dictionary<string, NotificationChannel>();
 
@@ -536,7 +536,7 @@ namespace Android.App.Job
         Any = 1,
     }
 
-    public class JobInfo : Java.Lang.Object
+    public partial class JobInfo : Java.Lang.Object
     {
         internal JobInfo(int id, ComponentName service, long periodMillis, bool persisted, NetworkType networkType)
         {
@@ -560,7 +560,7 @@ namespace Android.App.Job
         public override string ToString() =>
             "job #" + Id + " " + Service?.ComponentType?.FullName + " every " + TimeSpan.FromMilliseconds(PeriodMillis) + (Persisted ? " persisted" : string.Empty) + " network=" + NetworkType;
 
-        public sealed class Builder : Java.Lang.Object
+        public sealed partial class Builder : Java.Lang.Object
         {
             readonly int _id;
             readonly ComponentName _service;
@@ -596,7 +596,7 @@ namespace Android.App.Job
         }
     }
 
-    public abstract class JobScheduler : Java.Lang.Object
+    public abstract partial class JobScheduler : Java.Lang.Object
     {
         public abstract int Schedule(JobInfo job);
 
@@ -625,7 +625,7 @@ namespace Android.Appwidget
     /// Home-screen widgets. The device places one with StandInAddWidget, sends the provider
     /// ActionAppwidgetUpdate, and reads what the provider pushed from StandInWidgets.
     /// </summary>
-    public class AppWidgetManager : Java.Lang.Object
+    public partial class AppWidgetManager : Java.Lang.Object
     {
         public const string ActionAppwidgetUpdate = "android.appwidget.action.APPWIDGET_UPDATE";
         public const string ExtraAppwidgetId = "appWidgetId";
@@ -670,7 +670,7 @@ namespace Android.Appwidget
     }
 
     [Register("android/appwidget/AppWidgetProvider", DoNotGenerateAcw = true)]
-    public class AppWidgetProvider : BroadcastReceiver
+    public partial class AppWidgetProvider : BroadcastReceiver
     {
         public AppWidgetProvider()
         {

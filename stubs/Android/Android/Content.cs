@@ -22,7 +22,7 @@ namespace Android.Content
     /// Every context of the stand-in shares the same device: the same files, system services and
     /// resources. Activities, the application and wrappers only differ in what they are.
     /// </summary>
-    public abstract class Context : Java.Lang.Object
+    public abstract partial class Context : Java.Lang.Object
     {
         public const string AlarmService = "alarm";
         public const string ConnectivityService = "connectivity";
@@ -118,7 +118,7 @@ namespace Android.Content
         }
     }
 
-    public class ContextWrapper : Context
+    public partial class ContextWrapper : Context
     {
         Context _base;
         Resources.Theme _theme;
@@ -161,7 +161,7 @@ namespace Android.Content
         }
     }
 
-    public interface IServiceConnection : IJavaObject
+    public partial interface IServiceConnection : IJavaObject
     {
     }
 
@@ -181,7 +181,7 @@ namespace Android.Content
         AndroidAppScheme = 2,
     }
 
-    public class Intent : Java.Lang.Object, IParcelable
+    public partial class Intent : Java.Lang.Object, IParcelable
     {
         public const string ActionView = "android.intent.action.VIEW";
         public const string ActionSend = "android.intent.action.SEND";
@@ -388,7 +388,7 @@ namespace Android.Content
         public override string ToString() => "Intent { " + Describe() + " }";
     }
 
-    public sealed class ComponentName : Java.Lang.Object
+    public sealed partial class ComponentName : Java.Lang.Object
     {
         public ComponentName(Context pkg, Class cls)
         {
@@ -398,7 +398,7 @@ namespace Android.Content
         internal System.Type ComponentType { get; }
     }
 
-    public abstract class ContentResolver : Java.Lang.Object
+    public abstract partial class ContentResolver : Java.Lang.Object
     {
         /// <summary>Opens file: and plain-path URIs from the host's file system.</summary>
         public Stream OpenInputStream(Android.Net.Uri uri)
@@ -414,7 +414,7 @@ namespace Android.Content
     }
 
     [Register("android/content/BroadcastReceiver", DoNotGenerateAcw = true)]
-    public abstract class BroadcastReceiver : Java.Lang.Object
+    public abstract partial class BroadcastReceiver : Java.Lang.Object
     {
         protected BroadcastReceiver()
         {
@@ -424,7 +424,7 @@ namespace Android.Content
     }
 
     [Register("android/content/ActivityNotFoundException", DoNotGenerateAcw = true)]
-    public class ActivityNotFoundException : RuntimeException
+    public partial class ActivityNotFoundException : RuntimeException
     {
         public ActivityNotFoundException()
         {
@@ -437,7 +437,7 @@ namespace Android.Content
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
-    public sealed class BroadcastReceiverAttribute : Attribute
+    public sealed partial class BroadcastReceiverAttribute : Attribute
     {
         public bool Exported { get; set; }
 
@@ -451,7 +451,7 @@ namespace Android.Content
         Positive = -1,
     }
 
-    public class DialogClickEventArgs : EventArgs
+    public partial class DialogClickEventArgs : EventArgs
     {
         public DialogClickEventArgs(int which)
         {
@@ -478,7 +478,7 @@ namespace Android.Content.PM
         Behind = 3,
     }
 
-    public abstract class PackageManager : Java.Lang.Object
+    public abstract partial class PackageManager : Java.Lang.Object
     {
         public abstract Intent GetLaunchIntentForPackage(string packageName);
     }
@@ -514,7 +514,7 @@ namespace Android.Content.PM
 
 namespace Android.Content.Res
 {
-    public sealed class Configuration : Java.Lang.Object
+    public sealed partial class Configuration : Java.Lang.Object
     {
         public Configuration()
         {
@@ -529,7 +529,7 @@ namespace Android.Content.Res
     }
 
     /// <summary>One set of resources for the whole device; values come from ResourceRegistry.</summary>
-    public class Resources : Java.Lang.Object
+    public partial class Resources : Java.Lang.Object
     {
         static readonly Resources _system = new Resources();
 
@@ -551,7 +551,7 @@ namespace Android.Content.Res
             }
         }
 
-        public sealed class Theme : Java.Lang.Object
+        public sealed partial class Theme : Java.Lang.Object
         {
             internal Theme()
             {
@@ -565,7 +565,7 @@ namespace Android.Content.Res
         }
     }
 
-    public sealed class AssetManager : Java.Lang.Object
+    public sealed partial class AssetManager : Java.Lang.Object
     {
         internal AssetManager()
         {
@@ -575,7 +575,7 @@ namespace Android.Content.Res
 
 namespace Android.Views
 {
-    public class ContextThemeWrapper : Android.Content.ContextWrapper
+    public partial class ContextThemeWrapper : Android.Content.ContextWrapper
     {
         protected ContextThemeWrapper()
             : base(null)

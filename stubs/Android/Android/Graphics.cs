@@ -39,7 +39,7 @@ namespace Android.Graphics
         public override string ToString() => "#" + _argb.ToString("X8", CultureInfo.InvariantCulture);
     }
 
-    public class Bitmap : Java.Lang.Object, IParcelable
+    public partial class Bitmap : Java.Lang.Object, IParcelable
     {
         readonly Config _config;
 
@@ -69,7 +69,7 @@ namespace Android.Graphics
         {
         }
 
-        public sealed class Config : Java.Lang.Enum
+        public sealed partial class Config : Java.Lang.Enum
         {
             Config(string name)
                 : base(name)
@@ -80,9 +80,9 @@ namespace Android.Graphics
         }
     }
 
-    public class Shader : Java.Lang.Object
+    public partial class Shader : Java.Lang.Object
     {
-        public sealed class TileMode : Java.Lang.Enum
+        public sealed partial class TileMode : Java.Lang.Enum
         {
             TileMode(string name)
                 : base(name)
@@ -93,18 +93,18 @@ namespace Android.Graphics
         }
     }
 
-    public class BitmapShader : Shader
+    public partial class BitmapShader : Shader
     {
         public BitmapShader(Bitmap bitmap, TileMode tileX, TileMode tileY)
         {
         }
     }
 
-    public class ColorFilter : Java.Lang.Object
+    public partial class ColorFilter : Java.Lang.Object
     {
     }
 
-    public sealed class BlendMode : Java.Lang.Enum
+    public sealed partial class BlendMode : Java.Lang.Enum
     {
         BlendMode(string name)
             : base(name)
@@ -114,16 +114,16 @@ namespace Android.Graphics
         public static BlendMode SrcIn { get; } = new BlendMode("SRC_IN");
     }
 
-    public sealed class BlendModeColorFilter : ColorFilter
+    public sealed partial class BlendModeColorFilter : ColorFilter
     {
         public BlendModeColorFilter(Color color, BlendMode mode)
         {
         }
     }
 
-    public class PorterDuff : Java.Lang.Object
+    public partial class PorterDuff : Java.Lang.Object
     {
-        public sealed class Mode : Java.Lang.Enum
+        public sealed partial class Mode : Java.Lang.Enum
         {
             Mode(string name)
                 : base(name)
@@ -134,7 +134,7 @@ namespace Android.Graphics
         }
     }
 
-    public class Paint : Java.Lang.Object
+    public partial class Paint : Java.Lang.Object
     {
         public Paint()
         {
@@ -148,7 +148,7 @@ namespace Android.Graphics
         }
     }
 
-    public class Canvas : Java.Lang.Object
+    public partial class Canvas : Java.Lang.Object
     {
         public Canvas(Bitmap bitmap)
         {
@@ -170,14 +170,14 @@ namespace Android.Graphics
     }
 
     [Register("android/graphics/PointF", DoNotGenerateAcw = true)]
-    public class PointF : Java.Lang.Object
+    public partial class PointF : Java.Lang.Object
     {
         internal PointF()
         {
         }
     }
 
-    public sealed class Rect : Java.Lang.Object
+    public sealed partial class Rect : Java.Lang.Object
     {
         internal Rect()
         {
@@ -186,7 +186,7 @@ namespace Android.Graphics
         public int Left { get; set; }
     }
 
-    public class RectF : Java.Lang.Object
+    public partial class RectF : Java.Lang.Object
     {
         public RectF(float left, float top, float right, float bottom)
         {
@@ -198,7 +198,7 @@ namespace Android.Graphics
         Normal = 0,
     }
 
-    public class Typeface : Java.Lang.Object
+    public partial class Typeface : Java.Lang.Object
     {
         Typeface(string name)
         {
@@ -220,7 +220,7 @@ namespace Android.Graphics
 
 namespace Android.Graphics.Drawables
 {
-    public abstract class Drawable : Java.Lang.Object
+    public abstract partial class Drawable : Java.Lang.Object
     {
         public void SetColorFilter(Color color, PorterDuff.Mode mode)
         {
@@ -231,7 +231,7 @@ namespace Android.Graphics.Drawables
         }
     }
 
-    public class ColorDrawable : Drawable
+    public partial class ColorDrawable : Drawable
     {
         public ColorDrawable(Color color)
         {
@@ -244,7 +244,7 @@ namespace Android.Graphics.Drawables
 
 namespace Android.Media
 {
-    public abstract class Image : Java.Lang.Object
+    public abstract partial class Image : Java.Lang.Object
     {
     }
 }

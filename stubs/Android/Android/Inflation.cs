@@ -20,7 +20,7 @@ namespace Android.Views
     /// The attributes of one layout element, keyed "android:NAME", "app:NAME" or "NAME".
     /// Views read them in their constructors, as on a phone.
     /// </summary>
-    internal sealed class LayoutAttributes : Java.Lang.Object, IAttributeSet
+    internal sealed partial class LayoutAttributes : Java.Lang.Object, IAttributeSet
     {
         const string AndroidNamespace = "http://schemas.android.com/apk/res/android";
         const string AppNamespacePrefix = "http://schemas.android.com/apk/res";
@@ -189,7 +189,7 @@ namespace Android.Views
     }
 
     /// <summary>The layout inflater's engine: XML element names become view types, attributes go to the views' constructors.</summary>
-    internal static class LayoutXml
+    internal static partial class LayoutXml
     {
         static readonly ConcurrentDictionary<string, XElement> _documents = new ConcurrentDictionary<string, XElement>();
         static readonly ConcurrentDictionary<string, Type> _types = new ConcurrentDictionary<string, Type>();
@@ -487,7 +487,7 @@ namespace Android.Views
     }
 
     /// <summary>Menu XML: items (with groups and sub-menus) go into a StandInMenu.</summary>
-    internal static class MenuXml
+    internal static partial class MenuXml
     {
         public static void Inflate(int menuRes, StandInMenu menu)
         {

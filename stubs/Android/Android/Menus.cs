@@ -15,7 +15,7 @@ namespace Android.Views
         None = 0,
     }
 
-    public interface IMenu : IJavaObject
+    public partial interface IMenu : IJavaObject
     {
         IMenuItem FindItem(int id);
 
@@ -27,7 +27,7 @@ namespace Android.Views
         bool PerformIdentifierAction(int id, MenuPerformFlags flags);
     }
 
-    public interface IMenuItem : IJavaObject
+    public partial interface IMenuItem : IJavaObject
     {
         int ItemId { get; }
 
@@ -42,12 +42,12 @@ namespace Android.Views
         IMenuItem SetOnMenuItemClickListener(IMenuItemOnMenuItemClickListener menuItemClickListener);
     }
 
-    public interface IMenuItemOnMenuItemClickListener : IJavaObject
+    public partial interface IMenuItemOnMenuItemClickListener : IJavaObject
     {
         bool OnMenuItemClick(IMenuItem item);
     }
 
-    public static class IMenuItemExtensions
+    public static partial class IMenuItemExtensions
     {
         public static IMenuItem SetTitle(this IMenuItem self, string title)
         {
@@ -55,7 +55,7 @@ namespace Android.Views
         }
     }
 
-    public class MenuInflater : Java.Lang.Object
+    public partial class MenuInflater : Java.Lang.Object
     {
         public MenuInflater(Context context)
         {
@@ -68,7 +68,7 @@ namespace Android.Views
     }
 
     /// <summary>The stand-in's menu: items in order; a tapped item goes to ItemSelected when its own listener does not take it.</summary>
-    internal sealed class StandInMenu : Java.Lang.Object, IMenu
+    internal sealed partial class StandInMenu : Java.Lang.Object, IMenu
     {
         readonly List<StandInMenuItem> _items = new List<StandInMenuItem>();
 
@@ -133,7 +133,7 @@ namespace Android.Views
         public override string ToString() => string.Join(", ", _items.Where(i => i.IsVisible).Select(i => i.ToString()));
     }
 
-    internal sealed class StandInMenuItem : Java.Lang.Object, IMenuItem
+    internal sealed partial class StandInMenuItem : Java.Lang.Object, IMenuItem
     {
         StandInMenu _subMenu;
 
@@ -192,7 +192,7 @@ namespace Android.Widget
     /// Show puts the popup in StandInScreen.OpenPopups and StandInLog ("popup-menu"); the device
     /// taps an item with Menu.PerformIdentifierAction, which raises MenuItemClick and closes the popup.
     /// </summary>
-    public class PopupMenu : Java.Lang.Object
+    public partial class PopupMenu : Java.Lang.Object
     {
         readonly StandInMenu _menu;
         bool _showing;
@@ -240,7 +240,7 @@ namespace Android.Widget
             return args.Handled;
         }
 
-        public class MenuItemClickEventArgs : EventArgs
+        public partial class MenuItemClickEventArgs : EventArgs
         {
             public MenuItemClickEventArgs(bool handled, IMenuItem item)
             {
@@ -253,7 +253,7 @@ namespace Android.Widget
             public IMenuItem Item { get; }
         }
 
-        public class DismissEventArgs : EventArgs
+        public partial class DismissEventArgs : EventArgs
         {
             public DismissEventArgs(PopupMenu menu)
             {

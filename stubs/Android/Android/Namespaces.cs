@@ -1,7 +1,7 @@
 // Stand-in for namespaces the app imports but takes nothing from (Android.Text.Method, AndroidX.Lifecycle, ...): each holds one internal marker so that the import resolves; and Android.Resource, the framework's (unused) resource class.
 namespace Android
 {
-    public sealed class Resource : Java.Lang.Object
+    public sealed partial class Resource : Java.Lang.Object
     {
         Resource()
         {
@@ -11,42 +11,42 @@ namespace Android
 
 namespace Android.Text.Method
 {
-    internal static class NamespaceMarker
+    internal static partial class NamespaceMarker
     {
     }
 }
 
 namespace Android.Gms.Common.Apis
 {
-    internal static class NamespaceMarker
+    internal static partial class NamespaceMarker
     {
     }
 }
 
 namespace AndroidX.Core.Os
 {
-    internal static class NamespaceMarker
+    internal static partial class NamespaceMarker
     {
     }
 }
 
 namespace AndroidX.Lifecycle
 {
-    internal static class NamespaceMarker
+    internal static partial class NamespaceMarker
     {
     }
 }
 
 namespace Google.Android.Material.AppBar
 {
-    internal static class NamespaceMarker
+    internal static partial class NamespaceMarker
     {
     }
 }
 
 namespace Google.Android.Material.Tabs
 {
-    internal static class NamespaceMarker
+    internal static partial class NamespaceMarker
     {
     }
 }

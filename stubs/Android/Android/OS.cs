@@ -19,7 +19,7 @@ namespace Android.OS
     /// that plays the main thread. An exception that escapes a queued item is recorded in StandInLog
     /// as a "crash" entry and handed to AndroidEnvironment.UnhandledExceptionRaiser; the queue goes on.
     /// </summary>
-    public static class MainThread
+    public static partial class MainThread
     {
         static readonly object _lock = new object();
         static readonly Queue<Action> _queue = new Queue<Action>();
@@ -192,15 +192,15 @@ namespace Android.OS
         }
     }
 
-    public interface IParcelable : IJavaObject
+    public partial interface IParcelable : IJavaObject
     {
     }
 
-    public interface IBinder : IJavaObject
+    public partial interface IBinder : IJavaObject
     {
     }
 
-    public class Binder : Java.Lang.Object, IBinder
+    public partial class Binder : Java.Lang.Object, IBinder
     {
         public Binder()
         {
@@ -215,16 +215,16 @@ namespace Android.OS
         Q = 29,
     }
 
-    public static class Build
+    public static partial class Build
     {
-        public static class VERSION
+        public static partial class VERSION
         {
             /// <summary>The stand-in device runs API level 33.</summary>
             public static BuildVersionCodes SdkInt => (BuildVersionCodes)33;
         }
     }
 
-    public sealed class Bundle : Java.Lang.Object, IParcelable
+    public sealed partial class Bundle : Java.Lang.Object, IParcelable
     {
         readonly Dictionary<string, object> _values = new Dictionary<string, object>();
 
@@ -251,7 +251,7 @@ namespace Android.OS
 
 namespace Android.Net
 {
-    public abstract class Uri : Java.Lang.Object, Android.OS.IParcelable
+    public abstract partial class Uri : Java.Lang.Object, Android.OS.IParcelable
     {
         public static Uri Parse(string uriString) => new StringUri(uriString);
 
@@ -288,7 +288,7 @@ namespace Android.Net
         Wifi = 1,
     }
 
-    public class Network : Java.Lang.Object
+    public partial class Network : Java.Lang.Object
     {
         internal Network()
         {
@@ -296,7 +296,7 @@ namespace Android.Net
     }
 
     /// <summary>The stand-in device is always on Wi-Fi.</summary>
-    public class NetworkCapabilities : Java.Lang.Object
+    public partial class NetworkCapabilities : Java.Lang.Object
     {
         internal NetworkCapabilities()
         {
@@ -305,7 +305,7 @@ namespace Android.Net
         public virtual bool HasTransport(TransportType transportType) => transportType == TransportType.Wifi;
     }
 
-    public class NetworkInfo : Java.Lang.Object
+    public partial class NetworkInfo : Java.Lang.Object
     {
         internal NetworkInfo()
         {
@@ -314,7 +314,7 @@ namespace Android.Net
         public virtual ConnectivityType Type => ConnectivityType.Wifi;
     }
 
-    public class ConnectivityManager : Java.Lang.Object
+    public partial class ConnectivityManager : Java.Lang.Object
     {
         readonly Network _network = new Network();
 
@@ -332,7 +332,7 @@ namespace Android.Net
 
 namespace Android.Provider
 {
-    public sealed class Settings : Java.Lang.Object
+    public sealed partial class Settings : Java.Lang.Object
     {
         Settings()
         {
@@ -342,7 +342,7 @@ namespace Android.Provider
 
 namespace Android.Text
 {
-    public interface ISpanned : ICharSequence
+    public partial interface ISpanned : ICharSequence
     {
     }
 
@@ -352,7 +352,7 @@ namespace Android.Text
     }
 
     /// <summary>HTML is turned into its plain text: tags dropped, line breaks kept, entities decoded.</summary>
-    public class Html : Java.Lang.Object
+    public partial class Html : Java.Lang.Object
     {
         Html()
         {
@@ -389,7 +389,7 @@ namespace Android.Text
         }
     }
 
-    public class TextChangedEventArgs : EventArgs
+    public partial class TextChangedEventArgs : EventArgs
     {
         public TextChangedEventArgs(IEnumerable<char> text)
         {
@@ -410,7 +410,7 @@ namespace Android.Util
     }
 
     /// <summary>The stand-in screen: 1080 pixels wide at density 3 (360 dp).</summary>
-    public class DisplayMetrics : Java.Lang.Object
+    public partial class DisplayMetrics : Java.Lang.Object
     {
         public DisplayMetrics()
         {
@@ -421,11 +421,11 @@ namespace Android.Util
         public int WidthPixels { get; set; } = 1080;
     }
 
-    public interface IAttributeSet : IJavaObject
+    public partial interface IAttributeSet : IJavaObject
     {
     }
 
-    public class TypedValue : Java.Lang.Object
+    public partial class TypedValue : Java.Lang.Object
     {
         public TypedValue()
         {
@@ -445,7 +445,7 @@ namespace Android.Util
     }
 
     /// <summary>Log lines go to StandInLog as "log" entries.</summary>
-    public sealed class Log
+    public sealed partial class Log
     {
         Log()
         {

@@ -18,7 +18,7 @@ namespace Android.Content.Res
     /// the device uses to print the screen and to tap views by name. Framework ids are named
     /// "android:NAME" (e.g. "android:button1" for a dialog's positive button).
     /// </summary>
-    public static class ResourceRegistry
+    public static partial class ResourceRegistry
     {
         static readonly object _lock = new object();
         static readonly Dictionary<string, int> _byName = new Dictionary<string, int>(StringComparer.Ordinal);
@@ -302,7 +302,7 @@ namespace Android.Content.Res
     }
 
     /// <summary>The framework (android.R.id) ids the stand-in's own windows use.</summary>
-    internal static class FrameworkIds
+    internal static partial class FrameworkIds
     {
         public const int Content = 0x01020002;
         public const int List = 0x0102000a;

@@ -17,13 +17,13 @@ namespace Android.App
     /// mail, chooser...), "alarm", "job", "widget", "analytics", "billing", "crash" (an exception that
     /// escaped the main-thread queue), "layout" (inflation warnings) and "log" (Android.Util.Log).
     /// </summary>
-    public static class StandInLog
+    public static partial class StandInLog
     {
         static readonly object _lock = new object();
         static readonly List<Entry> _entries = new List<Entry>();
         static long _sequence;
 
-        public sealed class Entry
+        public sealed partial class Entry
         {
             internal Entry(long sequence, string kind, string text, object source)
             {
@@ -105,7 +105,7 @@ namespace Android.App
     /// the back key. Activity starts and finishes are queued on Android.OS.MainThread, as on a
     /// phone, so pump the queue after StartActivity, Finish or Back.
     /// </summary>
-    public static class StandInScreen
+    public static partial class StandInScreen
     {
         static readonly List<Activity> _activities = new List<Activity>();
         static readonly List<object> _popups = new List<object>();

@@ -56,12 +56,12 @@ namespace Android.Views
         Mask = 255,
     }
 
-    public interface IViewParent : IJavaObject
+    public partial interface IViewParent : IJavaObject
     {
     }
 
     /// <summary>The visible texts under a view, in order, on one line; buttons in brackets.</summary>
-    internal static class ViewText
+    internal static partial class ViewText
     {
         public static string Describe(View view)
         {
@@ -91,7 +91,7 @@ namespace Android.Views
     }
 
     [Register("android/view/View", DoNotGenerateAcw = true)]
-    public class View : Java.Lang.Object
+    public partial class View : Java.Lang.Object
     {
         EventHandler _click;
         EventHandler<LongClickEventArgs> _longClick;
@@ -345,7 +345,7 @@ namespace Android.Views
             ApplyViewAttributes(attrs);
         }
 
-        public class LongClickEventArgs : EventArgs
+        public partial class LongClickEventArgs : EventArgs
         {
             public LongClickEventArgs(bool handled)
             {
@@ -355,12 +355,12 @@ namespace Android.Views
             public bool Handled { get; set; }
         }
 
-        public interface IOnLongClickListener : IJavaObject
+        public partial interface IOnLongClickListener : IJavaObject
         {
             bool OnLongClick(View v);
         }
 
-        public static class MeasureSpec
+        public static partial class MeasureSpec
         {
             const int ModeMask = unchecked((int)0xC0000000);
 
@@ -376,7 +376,7 @@ namespace Android.Views
     }
 
     [Register("android/view/ViewGroup", DoNotGenerateAcw = true)]
-    public abstract class ViewGroup : View, IViewParent
+    public abstract partial class ViewGroup : View, IViewParent
     {
         readonly List<View> _children = new List<View>();
 
@@ -522,7 +522,7 @@ namespace Android.Views
             return new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
         }
 
-        public class LayoutParams : Java.Lang.Object
+        public partial class LayoutParams : Java.Lang.Object
         {
             public const int MatchParent = -1;
             public const int WrapContent = -2;
@@ -544,7 +544,7 @@ namespace Android.Views
             public int Height { get; set; }
         }
 
-        public class MarginLayoutParams : LayoutParams
+        public partial class MarginLayoutParams : LayoutParams
         {
             public MarginLayoutParams(int width, int height)
                 : base(width, height)
@@ -573,7 +573,7 @@ namespace Android.Views
 
     /// <summary>An empty placeholder that Inflate replaces with the android:layout it names.</summary>
     [Register("android/view/ViewStub", DoNotGenerateAcw = true)]
-    public sealed class ViewStub : View
+    public sealed partial class ViewStub : View
     {
         readonly int _layoutResource;
         readonly int _inflatedId;
@@ -606,7 +606,7 @@ namespace Android.Views
         }
     }
 
-    public abstract class Window : Java.Lang.Object
+    public abstract partial class Window : Java.Lang.Object
     {
         WindowManagerFlags _flags;
 
@@ -624,7 +624,7 @@ namespace Android.Views
     }
 
     /// <summary>Inflates layouts from the app's layout XML (see ResourceRegistry).</summary>
-    public abstract class LayoutInflater : Java.Lang.Object
+    public abstract partial class LayoutInflater : Java.Lang.Object
     {
         protected LayoutInflater(Context context)
         {
@@ -662,21 +662,21 @@ namespace Android.Views
         }
     }
 
-    public abstract class InputEvent : Java.Lang.Object
+    public abstract partial class InputEvent : Java.Lang.Object
     {
         internal InputEvent()
         {
         }
     }
 
-    public class KeyEvent : InputEvent
+    public partial class KeyEvent : InputEvent
     {
         internal KeyEvent()
         {
         }
     }
 
-    public sealed class MotionEvent : InputEvent
+    public sealed partial class MotionEvent : InputEvent
     {
         readonly float _x;
         readonly float _y;
@@ -704,7 +704,7 @@ namespace Android.Views
     }
 
     /// <summary>No touch events reach the stand-in, so gestures are never detected.</summary>
-    public class GestureDetector : Java.Lang.Object
+    public partial class GestureDetector : Java.Lang.Object
     {
         public GestureDetector(Context context, IOnGestureListener listener)
         {
@@ -715,11 +715,11 @@ namespace Android.Views
             return false;
         }
 
-        public interface IOnGestureListener : IJavaObject
+        public partial interface IOnGestureListener : IJavaObject
         {
         }
 
-        public class SimpleOnGestureListener : Java.Lang.Object, IOnGestureListener
+        public partial class SimpleOnGestureListener : Java.Lang.Object, IOnGestureListener
         {
             public SimpleOnGestureListener()
             {
@@ -732,7 +732,7 @@ namespace Android.Views
         }
     }
 
-    public class ScaleGestureDetector : Java.Lang.Object
+    public partial class ScaleGestureDetector : Java.Lang.Object
     {
         public ScaleGestureDetector(Context context, IOnScaleGestureListener listener)
         {
@@ -751,7 +751,7 @@ namespace Android.Views
             return false;
         }
 
-        public interface IOnScaleGestureListener : IJavaObject
+        public partial interface IOnScaleGestureListener : IJavaObject
         {
             bool OnScale(ScaleGestureDetector detector);
 
@@ -764,26 +764,26 @@ namespace Android.Views
 
 namespace Android.Animation
 {
-    public interface ITimeInterpolator : IJavaObject
+    public partial interface ITimeInterpolator : IJavaObject
     {
     }
 }
 
 namespace Android.Views.Animations
 {
-    public interface IInterpolator : Android.Animation.ITimeInterpolator
+    public partial interface IInterpolator : Android.Animation.ITimeInterpolator
     {
     }
 
     /// <summary>Animations are not played; views keep their state.</summary>
-    public abstract class Animation : Java.Lang.Object
+    public abstract partial class Animation : Java.Lang.Object
     {
         public virtual long Duration { get; set; }
 
         public virtual bool FillAfter { get; set; }
     }
 
-    public class AnimationSet : Animation
+    public partial class AnimationSet : Animation
     {
         readonly List<Animation> _animations = new List<Animation>();
 
@@ -797,14 +797,14 @@ namespace Android.Views.Animations
         }
     }
 
-    public class ScaleAnimation : Animation
+    public partial class ScaleAnimation : Animation
     {
         public ScaleAnimation(float fromX, float toX, float fromY, float toY, float pivotX, float pivotY)
         {
         }
     }
 
-    public class TranslateAnimation : Animation
+    public partial class TranslateAnimation : Animation
     {
         public TranslateAnimation(float fromXDelta, float toXDelta, float fromYDelta, float toYDelta)
         {
@@ -820,7 +820,7 @@ namespace Android.Views.InputMethods
     }
 
     /// <summary>There is no soft keyboard: the device types with its "type" command.</summary>
-    public sealed class InputMethodManager : Java.Lang.Object
+    public sealed partial class InputMethodManager : Java.Lang.Object
     {
         internal InputMethodManager()
         {

@@ -23,7 +23,7 @@ namespace Android.Widget
     }
 
     [Register("android/widget/TextView", DoNotGenerateAcw = true)]
-    public class TextView : View
+    public partial class TextView : View
     {
         string _text = string.Empty;
 
@@ -122,7 +122,7 @@ namespace Android.Widget
     }
 
     [Register("android/widget/Button", DoNotGenerateAcw = true)]
-    public class Button : TextView
+    public partial class Button : TextView
     {
         public Button(Context context)
             : base(context)
@@ -136,7 +136,7 @@ namespace Android.Widget
     }
 
     [Register("android/widget/EditText", DoNotGenerateAcw = true)]
-    public class EditText : TextView
+    public partial class EditText : TextView
     {
         public EditText(Context context)
             : base(context)
@@ -150,7 +150,7 @@ namespace Android.Widget
     }
 
     [Register("android/widget/CheckedTextView", DoNotGenerateAcw = true)]
-    public class CheckedTextView : TextView
+    public partial class CheckedTextView : TextView
     {
         public CheckedTextView(Context context)
             : base(context)
@@ -164,7 +164,7 @@ namespace Android.Widget
     }
 
     /// <summary>A tap (PerformClick) toggles Checked, then raises Click.</summary>
-    public abstract class CompoundButton : Button
+    public abstract partial class CompoundButton : Button
     {
         bool _checked;
 
@@ -202,7 +202,7 @@ namespace Android.Widget
             return true;
         }
 
-        public class CheckedChangeEventArgs : EventArgs
+        public partial class CheckedChangeEventArgs : EventArgs
         {
             public CheckedChangeEventArgs(bool isChecked)
             {
@@ -214,7 +214,7 @@ namespace Android.Widget
     }
 
     [Register("android/widget/CheckBox", DoNotGenerateAcw = true)]
-    public class CheckBox : CompoundButton
+    public partial class CheckBox : CompoundButton
     {
         public CheckBox(Context context)
             : base(context)
@@ -228,7 +228,7 @@ namespace Android.Widget
     }
 
     [Register("android/widget/Switch", DoNotGenerateAcw = true)]
-    public class Switch : CompoundButton
+    public partial class Switch : CompoundButton
     {
         public Switch(Context context)
             : base(context)
@@ -243,7 +243,7 @@ namespace Android.Widget
 
     /// <summary>Keeps the image it was given: a resource id, or the URL Picasso loaded into it.</summary>
     [Register("android/widget/ImageView", DoNotGenerateAcw = true)]
-    public class ImageView : View
+    public partial class ImageView : View
     {
         public ImageView(Context context)
             : base(context)
@@ -282,7 +282,7 @@ namespace Android.Widget
     }
 
     [Register("android/widget/ImageButton", DoNotGenerateAcw = true)]
-    public class ImageButton : ImageView
+    public partial class ImageButton : ImageView
     {
         public ImageButton(Context context)
             : base(context)
@@ -296,7 +296,7 @@ namespace Android.Widget
     }
 
     [Register("android/widget/ProgressBar", DoNotGenerateAcw = true)]
-    public class ProgressBar : View
+    public partial class ProgressBar : View
     {
         int _progress;
 
@@ -347,7 +347,7 @@ namespace Android.Widget
         }
     }
 
-    public abstract class AbsSeekBar : ProgressBar
+    public abstract partial class AbsSeekBar : ProgressBar
     {
         protected AbsSeekBar(Context context, IAttributeSet attrs)
             : base(context, attrs)
@@ -356,7 +356,7 @@ namespace Android.Widget
     }
 
     [Register("android/widget/SeekBar", DoNotGenerateAcw = true)]
-    public class SeekBar : AbsSeekBar
+    public partial class SeekBar : AbsSeekBar
     {
         public SeekBar(Context context)
             : this(context, null)
@@ -384,7 +384,7 @@ namespace Android.Widget
             }
         }
 
-        public class ProgressChangedEventArgs : EventArgs
+        public partial class ProgressChangedEventArgs : EventArgs
         {
             public ProgressChangedEventArgs(SeekBar seekBar, int progress, bool fromUser)
             {
@@ -402,7 +402,7 @@ namespace Android.Widget
     }
 
     [Register("android/widget/FrameLayout", DoNotGenerateAcw = true)]
-    public class FrameLayout : ViewGroup
+    public partial class FrameLayout : ViewGroup
     {
         public FrameLayout(Context context)
             : base(context)
@@ -439,7 +439,7 @@ namespace Android.Widget
             return new LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.MatchParent);
         }
 
-        public new class LayoutParams : MarginLayoutParams
+        public new partial class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int width, int height)
                 : base(width, height)
@@ -456,7 +456,7 @@ namespace Android.Widget
     }
 
     [Register("android/widget/ScrollView", DoNotGenerateAcw = true)]
-    public class ScrollView : FrameLayout
+    public partial class ScrollView : FrameLayout
     {
         public ScrollView(Context context)
             : base(context)
@@ -485,7 +485,7 @@ namespace Android.Widget
     }
 
     [Register("android/widget/LinearLayout", DoNotGenerateAcw = true)]
-    public class LinearLayout : ViewGroup
+    public partial class LinearLayout : ViewGroup
     {
         public LinearLayout(Context context)
             : base(context)
@@ -540,7 +540,7 @@ namespace Android.Widget
                 : new LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
         }
 
-        public new class LayoutParams : MarginLayoutParams
+        public new partial class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int width, int height)
                 : base(width, height)
@@ -564,7 +564,7 @@ namespace Android.Widget
     }
 
     [Register("android/widget/RelativeLayout", DoNotGenerateAcw = true)]
-    public class RelativeLayout : ViewGroup
+    public partial class RelativeLayout : ViewGroup
     {
         public RelativeLayout(Context context, IAttributeSet attrs)
             : base(context, attrs)
@@ -577,26 +577,26 @@ namespace Android.Widget
         }
     }
 
-    public interface IAdapter : IJavaObject
+    public partial interface IAdapter : IJavaObject
     {
         int Count { get; }
 
         View GetView(int position, View convertView, ViewGroup parent);
     }
 
-    public interface IListAdapter : IAdapter
+    public partial interface IListAdapter : IAdapter
     {
         bool AreAllItemsEnabled();
 
         bool IsEnabled(int position);
     }
 
-    public interface ISpinnerAdapter : IAdapter
+    public partial interface ISpinnerAdapter : IAdapter
     {
         View GetDropDownView(int position, View convertView, ViewGroup parent);
     }
 
-    public abstract class BaseAdapter : Java.Lang.Object, IListAdapter, ISpinnerAdapter
+    public abstract partial class BaseAdapter : Java.Lang.Object, IListAdapter, ISpinnerAdapter
     {
         readonly List<Action> _observers = new List<Action>();
 
@@ -638,7 +638,7 @@ namespace Android.Widget
     }
 
     /// <summary>Without an override, a row is the inflated resource (or a plain TextView) showing the item's ToString().</summary>
-    public class ArrayAdapter : BaseAdapter
+    public partial class ArrayAdapter : BaseAdapter
     {
         readonly int _resource;
         int _dropDownResource;
@@ -704,7 +704,7 @@ namespace Android.Widget
         }
     }
 
-    public class ArrayAdapter<T> : ArrayAdapter
+    public partial class ArrayAdapter<T> : ArrayAdapter
     {
         public ArrayAdapter(Context context, int textViewResourceId, IList<T> objects)
             : base(context, textViewResourceId, objects as IList ?? objects?.ToList())
@@ -717,7 +717,7 @@ namespace Android.Widget
         }
     }
 
-    public abstract class AdapterView : ViewGroup
+    public abstract partial class AdapterView : ViewGroup
     {
         protected AdapterView(Context context)
             : base(context)
@@ -740,7 +740,7 @@ namespace Android.Widget
             ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, GetChildAt(0), position, position));
         }
 
-        public class ItemSelectedEventArgs : EventArgs
+        public partial class ItemSelectedEventArgs : EventArgs
         {
             public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id)
             {
@@ -760,7 +760,7 @@ namespace Android.Widget
         }
     }
 
-    public abstract class AdapterView<T> : AdapterView where T : IAdapter
+    public abstract partial class AdapterView<T> : AdapterView where T : IAdapter
     {
         protected AdapterView(Context context)
             : base(context)
@@ -779,7 +779,7 @@ namespace Android.Widget
     /// Shows the selected item's view as its only child. As on a phone, ItemSelected comes from the
     /// main-thread queue after the adapter or the selection changed (also for the first item).
     /// </summary>
-    public abstract class AbsSpinner : AdapterView<ISpinnerAdapter>
+    public abstract partial class AbsSpinner : AdapterView<ISpinnerAdapter>
     {
         ISpinnerAdapter _adapter;
         int _selected = -1;
@@ -847,7 +847,7 @@ namespace Android.Widget
     }
 
     [Register("android/widget/Spinner", DoNotGenerateAcw = true)]
-    public class Spinner : AbsSpinner
+    public partial class Spinner : AbsSpinner
     {
         public Spinner(Context context)
             : base(context)
@@ -867,7 +867,7 @@ namespace Android.Widget
     }
 
     /// <summary>Show records the text in StandInLog ("toast").</summary>
-    public class Toast : Java.Lang.Object
+    public partial class Toast : Java.Lang.Object
     {
         readonly string _text;
 
@@ -894,7 +894,7 @@ namespace Android.Widget
     }
 
     /// <summary>Showing puts the window in StandInScreen.OpenPopups and StandInLog ("popup-window").</summary>
-    public class PopupWindow : Java.Lang.Object
+    public partial class PopupWindow : Java.Lang.Object
     {
         public PopupWindow(View contentView, int width, int height)
             : this(contentView, width, height, false)
@@ -945,7 +945,7 @@ namespace Android.Widget
     /// The views of a home-screen widget, kept as a list of operations. The device gets a view tree
     /// with StandInApply; list adapters set with SetRemoteAdapter are in StandInRemoteAdapters.
     /// </summary>
-    public class RemoteViews : Java.Lang.Object, IParcelable
+    public partial class RemoteViews : Java.Lang.Object, IParcelable
     {
         readonly int _layoutId;
         readonly List<Action<View>> _actions = new List<Action<View>>();
@@ -1033,7 +1033,7 @@ namespace Android.Widget
     }
 
     [Register("android/widget/RemoteViewsService", DoNotGenerateAcw = true)]
-    public abstract class RemoteViewsService : Service
+    public abstract partial class RemoteViewsService : Service
     {
         public RemoteViewsService()
         {
@@ -1046,7 +1046,7 @@ namespace Android.Widget
 
         public abstract IRemoteViewsFactory OnGetViewFactory(Intent intent);
 
-        public interface IRemoteViewsFactory : IJavaObject
+        public partial interface IRemoteViewsFactory : IJavaObject
         {
             int Count { get; }
 

@@ -15,20 +15,20 @@ using Android.Widget;
 namespace AndroidX.Core.App
 {
     [Register("androidx/core/app/ComponentActivity", DoNotGenerateAcw = true)]
-    public class ComponentActivity : Android.App.Activity
+    public partial class ComponentActivity : Android.App.Activity
     {
         public ComponentActivity()
         {
         }
     }
 
-    public class NotificationCompat : Java.Lang.Object
+    public partial class NotificationCompat : Java.Lang.Object
     {
         NotificationCompat()
         {
         }
 
-        public class Builder : Java.Lang.Object
+        public partial class Builder : Java.Lang.Object
         {
             readonly string _channelId;
             string _title;
@@ -78,7 +78,7 @@ namespace AndroidX.Core.App
 namespace AndroidX.Activity
 {
     [Register("androidx/activity/ComponentActivity", DoNotGenerateAcw = true)]
-    public class ComponentActivity : AndroidX.Core.App.ComponentActivity
+    public partial class ComponentActivity : AndroidX.Core.App.ComponentActivity
     {
         public ComponentActivity()
         {
@@ -89,7 +89,7 @@ namespace AndroidX.Activity
 namespace AndroidX.AppCompat.App
 {
     [Register("androidx/appcompat/app/AppCompatActivity", DoNotGenerateAcw = true)]
-    public class AppCompatActivity : AndroidX.Fragment.App.FragmentActivity
+    public partial class AppCompatActivity : AndroidX.Fragment.App.FragmentActivity
     {
         ActionBar _actionBar;
 
@@ -116,7 +116,7 @@ namespace AndroidX.AppCompat.App
         }
     }
 
-    public abstract class ActionBar : Java.Lang.Object
+    public abstract partial class ActionBar : Java.Lang.Object
     {
         public virtual string Title { get; set; }
 
@@ -128,7 +128,7 @@ namespace AndroidX.AppCompat.App
     /// Window.DecorView; buttons carry the framework ids button1 (positive), button2 (negative) and
     /// button3 (neutral). A tapped button or item calls its handler, then dismisses the dialog.
     /// </summary>
-    public class AlertDialog : Dialog
+    public partial class AlertDialog : Dialog
     {
         readonly string[] _buttonTexts = new string[3];
         readonly EventHandler<DialogClickEventArgs>[] _buttonHandlers = new EventHandler<DialogClickEventArgs>[3];
@@ -215,7 +215,7 @@ namespace AndroidX.AppCompat.App
             SetContentView(root);
         }
 
-        public class Builder : Java.Lang.Object
+        public partial class Builder : Java.Lang.Object
         {
             readonly AlertDialog _dialog;
 
@@ -295,7 +295,7 @@ namespace AndroidX.AppCompat.Widget
 {
     /// <summary>Holds the menu named by app:menu (and, as support action bar, the options menu).</summary>
     [Register("androidx/appcompat/widget/Toolbar", DoNotGenerateAcw = true)]
-    public class Toolbar : ViewGroup
+    public partial class Toolbar : ViewGroup
     {
         readonly StandInMenu _menu;
 
@@ -320,7 +320,7 @@ namespace AndroidX.AppCompat.Widget
     }
 
     [Register("androidx/appcompat/widget/AppCompatSpinner", DoNotGenerateAcw = true)]
-    public class AppCompatSpinner : Spinner
+    public partial class AppCompatSpinner : Spinner
     {
         public AppCompatSpinner(Context context)
             : base(context)
@@ -334,7 +334,7 @@ namespace AndroidX.AppCompat.Widget
     }
 
     [Register("androidx/appcompat/widget/SwitchCompat", DoNotGenerateAcw = true)]
-    public class SwitchCompat : CompoundButton
+    public partial class SwitchCompat : CompoundButton
     {
         public SwitchCompat(Context context)
             : base(context)
@@ -348,7 +348,7 @@ namespace AndroidX.AppCompat.Widget
     }
 
     [Register("androidx/appcompat/widget/AppCompatCheckBox", DoNotGenerateAcw = true)]
-    public class AppCompatCheckBox : CheckBox
+    public partial class AppCompatCheckBox : CheckBox
     {
         public AppCompatCheckBox(Context context)
             : base(context)
@@ -364,7 +364,7 @@ namespace AndroidX.AppCompat.Widget
 
 namespace AndroidX.AppCompat.Graphics.Drawable
 {
-    public class DrawableContainerCompat : Android.Graphics.Drawables.Drawable
+    public partial class DrawableContainerCompat : Android.Graphics.Drawables.Drawable
     {
         public DrawableContainerCompat()
         {
@@ -374,7 +374,7 @@ namespace AndroidX.AppCompat.Graphics.Drawable
 
 namespace AndroidX.Core.Content
 {
-    public class ContextCompat : Java.Lang.Object
+    public partial class ContextCompat : Java.Lang.Object
     {
         ContextCompat()
         {
@@ -391,7 +391,7 @@ namespace AndroidX.Core.Content
 namespace AndroidX.Core.Widget
 {
     [Register("androidx/core/widget/NestedScrollView", DoNotGenerateAcw = true)]
-    public class NestedScrollView : FrameLayout
+    public partial class NestedScrollView : FrameLayout
     {
         public NestedScrollView(Context context)
             : base(context)
@@ -412,7 +412,7 @@ namespace AndroidX.Core.Widget
 namespace AndroidX.CardView.Widget
 {
     [Register("androidx/cardview/widget/CardView", DoNotGenerateAcw = true)]
-    public class CardView : FrameLayout
+    public partial class CardView : FrameLayout
     {
         public CardView(Context context)
             : base(context)
@@ -429,7 +429,7 @@ namespace AndroidX.CardView.Widget
 namespace AndroidX.SwipeRefreshLayout.Widget
 {
     [Register("androidx/swiperefreshlayout/widget/SwipeRefreshLayout", DoNotGenerateAcw = true)]
-    public class SwipeRefreshLayout : ViewGroup
+    public partial class SwipeRefreshLayout : ViewGroup
     {
         public SwipeRefreshLayout(Context context)
             : base(context)
@@ -466,15 +466,15 @@ namespace AndroidX.SwipeRefreshLayout.Widget
 
 namespace AndroidX.Transitions
 {
-    public abstract class Transition : Java.Lang.Object
+    public abstract partial class Transition : Java.Lang.Object
     {
     }
 
-    public abstract class Visibility : Transition
+    public abstract partial class Visibility : Transition
     {
     }
 
-    public class Explode : Visibility
+    public partial class Explode : Visibility
     {
         public Explode()
         {

@@ -15,7 +15,7 @@ using Java.Lang;
 namespace AndroidX.Fragment.App
 {
     [Register("androidx/fragment/app/Fragment", DoNotGenerateAcw = true)]
-    public class Fragment : Java.Lang.Object
+    public partial class Fragment : Java.Lang.Object
     {
         public Fragment()
         {
@@ -77,7 +77,7 @@ namespace AndroidX.Fragment.App
     }
 
     [Register("androidx/fragment/app/FragmentActivity", DoNotGenerateAcw = true)]
-    public class FragmentActivity : AndroidX.Activity.ComponentActivity
+    public partial class FragmentActivity : AndroidX.Activity.ComponentActivity
     {
         FragmentManager _fragments;
 
@@ -94,7 +94,7 @@ namespace AndroidX.Fragment.App
     }
 
     /// <summary>Moves its fragments to the state of the host activity (created, started, resumed...).</summary>
-    public abstract class FragmentManager : Java.Lang.Object
+    public abstract partial class FragmentManager : Java.Lang.Object
     {
         readonly FragmentActivity _host;
         readonly List<Fragment> _fragments = new List<Fragment>();
@@ -262,7 +262,7 @@ namespace AndroidX.Fragment.App
     }
 
     /// <summary>Commit runs the operations from the main-thread queue; CommitNow runs them at once.</summary>
-    public class FragmentTransaction : Java.Lang.Object
+    public partial class FragmentTransaction : Java.Lang.Object
     {
         readonly FragmentManager _manager;
         readonly List<Action> _operations = new List<Action>();
@@ -374,7 +374,7 @@ namespace AndroidX.Fragment.App
         }
     }
 
-    public abstract class FragmentPagerAdapter : AndroidX.ViewPager.Widget.PagerAdapter
+    public abstract partial class FragmentPagerAdapter : AndroidX.ViewPager.Widget.PagerAdapter
     {
         readonly PagerFragments _pages;
 
@@ -402,7 +402,7 @@ namespace AndroidX.Fragment.App
         public override bool IsViewFromObject(View view, Java.Lang.Object @object) => view != null && ((Fragment)@object)?.View == view;
     }
 
-    public abstract class FragmentStatePagerAdapter : AndroidX.ViewPager.Widget.PagerAdapter
+    public abstract partial class FragmentStatePagerAdapter : AndroidX.ViewPager.Widget.PagerAdapter
     {
         readonly PagerFragments _pages;
 
@@ -433,7 +433,7 @@ namespace AndroidX.Fragment.App
 
 namespace AndroidX.ViewPager.Widget
 {
-    public abstract class PagerAdapter : Java.Lang.Object
+    public abstract partial class PagerAdapter : Java.Lang.Object
     {
         public const int PositionUnchanged = -1;
         public const int PositionNone = -2;
@@ -504,7 +504,7 @@ namespace AndroidX.ViewPager.Widget
     /// after a phone's first layout) and makes the current one the adapter's primary item.
     /// </summary>
     [Register("androidx/viewpager/widget/ViewPager", DoNotGenerateAcw = true)]
-    public class ViewPager : ViewGroup
+    public partial class ViewPager : ViewGroup
     {
         readonly Dictionary<int, Java.Lang.Object> _items = new Dictionary<int, Java.Lang.Object>();
         PagerAdapter _adapter;

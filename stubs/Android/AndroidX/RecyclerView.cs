@@ -12,7 +12,7 @@ using Android.Views;
 namespace AndroidX.RecyclerView.Widget
 {
     [Register("androidx/recyclerview/widget/RecyclerView", DoNotGenerateAcw = true)]
-    public class RecyclerView : ViewGroup
+    public partial class RecyclerView : ViewGroup
     {
         public const int NoPosition = -1;
 
@@ -194,7 +194,7 @@ namespace AndroidX.RecyclerView.Widget
             adapter?.OnViewRecycled(holder);
         }
 
-        public abstract class Adapter : Java.Lang.Object
+        public abstract partial class Adapter : Java.Lang.Object
         {
             readonly List<RecyclerView> _views = new List<RecyclerView>();
 
@@ -262,7 +262,7 @@ namespace AndroidX.RecyclerView.Widget
             }
         }
 
-        public abstract class ViewHolder : Java.Lang.Object
+        public abstract partial class ViewHolder : Java.Lang.Object
         {
             public ViewHolder(View itemView)
             {
@@ -278,7 +278,7 @@ namespace AndroidX.RecyclerView.Widget
             internal int StandInViewType { get; set; }
         }
 
-        public abstract class LayoutManager : Java.Lang.Object
+        public abstract partial class LayoutManager : Java.Lang.Object
         {
             protected LayoutManager(IntPtr javaReference, JniHandleOwnership transfer)
                 : base(javaReference, transfer)
@@ -290,7 +290,7 @@ namespace AndroidX.RecyclerView.Widget
             public abstract LayoutParams GenerateDefaultLayoutParams();
         }
 
-        public new class LayoutParams : MarginLayoutParams
+        public new partial class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int width, int height)
                 : base(width, height)
@@ -303,7 +303,7 @@ namespace AndroidX.RecyclerView.Widget
             }
         }
 
-        public class State : Java.Lang.Object
+        public partial class State : Java.Lang.Object
         {
             internal State()
             {
@@ -311,7 +311,7 @@ namespace AndroidX.RecyclerView.Widget
         }
 
         /// <summary>Decorations are kept; nothing is drawn or offset.</summary>
-        public abstract class ItemDecoration : Java.Lang.Object
+        public abstract partial class ItemDecoration : Java.Lang.Object
         {
             protected ItemDecoration()
             {
@@ -326,7 +326,7 @@ namespace AndroidX.RecyclerView.Widget
             }
         }
 
-        public abstract class OnScrollListener : Java.Lang.Object
+        public abstract partial class OnScrollListener : Java.Lang.Object
         {
             protected OnScrollListener()
             {
@@ -337,11 +337,11 @@ namespace AndroidX.RecyclerView.Widget
             }
         }
 
-        public interface IOnItemTouchListener : IJavaObject
+        public partial interface IOnItemTouchListener : IJavaObject
         {
         }
 
-        public class SimpleOnItemTouchListener : Java.Lang.Object, IOnItemTouchListener
+        public partial class SimpleOnItemTouchListener : Java.Lang.Object, IOnItemTouchListener
         {
             public SimpleOnItemTouchListener()
             {
@@ -355,7 +355,7 @@ namespace AndroidX.RecyclerView.Widget
     }
 
     /// <summary>Every item is bound, but a screen shows ten of them, from the scrolled-to position on.</summary>
-    public class LinearLayoutManager : RecyclerView.LayoutManager
+    public partial class LinearLayoutManager : RecyclerView.LayoutManager
     {
         public const int Horizontal = 0;
         const int Vertical = 1;
@@ -399,7 +399,7 @@ namespace AndroidX.RecyclerView.Widget
         }
     }
 
-    public class GridLayoutManager : LinearLayoutManager
+    public partial class GridLayoutManager : LinearLayoutManager
     {
         SpanSizeLookup _spanSizeLookup;
 
@@ -416,7 +416,7 @@ namespace AndroidX.RecyclerView.Widget
             _spanSizeLookup = spanSizeLookup;
         }
 
-        public abstract class SpanSizeLookup : Java.Lang.Object
+        public abstract partial class SpanSizeLookup : Java.Lang.Object
         {
             protected SpanSizeLookup()
             {
@@ -427,7 +427,7 @@ namespace AndroidX.RecyclerView.Widget
     }
 
     /// <summary>No touch reaches the stand-in: attaching does nothing.</summary>
-    public class ItemTouchHelper : RecyclerView.ItemDecoration
+    public partial class ItemTouchHelper : RecyclerView.ItemDecoration
     {
         internal ItemTouchHelper()
         {
@@ -439,7 +439,7 @@ namespace AndroidX.RecyclerView.Widget
     }
 
     /// <summary>The difference is not computed: dispatching tells the adapter that everything changed.</summary>
-    public class DiffUtil : Java.Lang.Object
+    public partial class DiffUtil : Java.Lang.Object
     {
         DiffUtil()
         {
@@ -450,7 +450,7 @@ namespace AndroidX.RecyclerView.Widget
             return new DiffResult();
         }
 
-        public abstract class Callback : Java.Lang.Object
+        public abstract partial class Callback : Java.Lang.Object
         {
             protected Callback()
             {
@@ -465,7 +465,7 @@ namespace AndroidX.RecyclerView.Widget
             public abstract bool AreContentsTheSame(int oldItemPosition, int newItemPosition);
         }
 
-        public class DiffResult : Java.Lang.Object
+        public partial class DiffResult : Java.Lang.Object
         {
             internal DiffResult()
             {

@@ -6,7 +6,7 @@ using Android.Runtime;
 
 namespace Java.Interop
 {
-    public interface IJavaPeerable : IDisposable
+    public partial interface IJavaPeerable : IDisposable
     {
     }
 
@@ -50,7 +50,7 @@ namespace Java.Interop
         }
     }
 
-    public class JniType
+    public partial class JniType
     {
         internal JniType(string name)
         {
@@ -66,7 +66,7 @@ namespace Java.Interop
     /// Member lookups of a bound Java class. With no Java VM behind it, every invocation does
     /// nothing and returns a null reference, zero or false.
     /// </summary>
-    public class JniPeerMembers
+    public partial class JniPeerMembers
     {
         public JniPeerMembers(string jniPeerTypeName, Type managedPeerType)
             : this(jniPeerTypeName, managedPeerType, false)
@@ -92,7 +92,7 @@ namespace Java.Interop
 
         public JniStaticFields StaticFields { get; }
 
-        public sealed class JniInstanceMethods
+        public sealed partial class JniInstanceMethods
         {
             internal JniInstanceMethods()
             {
@@ -122,7 +122,7 @@ namespace Java.Interop
             }
         }
 
-        public sealed class JniStaticMethods
+        public sealed partial class JniStaticMethods
         {
             internal JniStaticMethods()
             {
@@ -134,7 +134,7 @@ namespace Java.Interop
             }
         }
 
-        public sealed class JniStaticFields
+        public sealed partial class JniStaticFields
         {
             internal JniStaticFields()
             {
@@ -150,7 +150,7 @@ namespace Java.Interop
 
 namespace Android.Runtime
 {
-    public interface IJavaObject : IDisposable
+    public partial interface IJavaObject : IDisposable
     {
     }
 
@@ -160,7 +160,7 @@ namespace Android.Runtime
         TransferLocalRef = 1,
     }
 
-    public class XAPeerMembers : Java.Interop.JniPeerMembers
+    public partial class XAPeerMembers : Java.Interop.JniPeerMembers
     {
         public XAPeerMembers(string jniPeerTypeName, Type managedPeerType)
             : base(jniPeerTypeName, managedPeerType)
@@ -197,7 +197,7 @@ namespace Android.Runtime
     /// JNI calls: there is no VM, so they do nothing; handles come back as zero and lookups as
     /// null.
     /// </summary>
-    public static class JNIEnv
+    public static partial class JNIEnv
     {
         public static IntPtr NewString(string text) => IntPtr.Zero;
 
@@ -232,17 +232,17 @@ namespace Android.Runtime
         public static Array GetArray(IntPtr array_ptr, JniHandleOwnership transfer, Type element_type) => null;
     }
 
-    public static class JNINativeWrapper
+    public static partial class JNINativeWrapper
     {
         public static Delegate CreateDelegate(Delegate dlg) => dlg;
     }
 
-    public class JavaList : Java.Lang.Object
+    public partial class JavaList : Java.Lang.Object
     {
         public static IList FromJniHandle(IntPtr handle, JniHandleOwnership transfer) => null;
     }
 
-    public class JavaList<T> : JavaList
+    public partial class JavaList<T> : JavaList
     {
         public static new IList<T> FromJniHandle(IntPtr handle, JniHandleOwnership transfer) => null;
 
@@ -250,7 +250,7 @@ namespace Android.Runtime
     }
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Constructor | AttributeTargets.Field | AttributeTargets.Interface | AttributeTargets.Method | AttributeTargets.Property, AllowMultiple = false)]
-    public sealed class RegisterAttribute : Attribute
+    public sealed partial class RegisterAttribute : Attribute
     {
         public RegisterAttribute(string name)
         {
@@ -274,17 +274,17 @@ namespace Android.Runtime
     }
 
     [AttributeUsage(AttributeTargets.Parameter | AttributeTargets.ReturnValue)]
-    public sealed class GeneratedEnumAttribute : Attribute
+    public sealed partial class GeneratedEnumAttribute : Attribute
     {
     }
 
     [AttributeUsage(AttributeTargets.All)]
-    public sealed class PreserveAttribute : Attribute
+    public sealed partial class PreserveAttribute : Attribute
     {
         public bool AllMembers;
     }
 
-    public class RaiseThrowableEventArgs : EventArgs
+    public partial class RaiseThrowableEventArgs : EventArgs
     {
         public RaiseThrowableEventArgs(Exception exception)
         {
@@ -296,7 +296,7 @@ namespace Android.Runtime
         public bool Handled { get; set; }
     }
 
-    public static class AndroidEnvironment
+    public static partial class AndroidEnvironment
     {
         public static event EventHandler<RaiseThrowableEventArgs> UnhandledExceptionRaiser;
 

@@ -12,7 +12,7 @@ namespace Java.Lang
     /// constructor got (usually zero) and nothing is released on Dispose.
     /// </summary>
     [Register("java/lang/Object", DoNotGenerateAcw = true)]
-    public class Object : IJavaObject, IJavaPeerable, IDisposable
+    public partial class Object : IJavaObject, IJavaPeerable, IDisposable
     {
         static readonly JniPeerMembers _members = new XAPeerMembers("java/lang/Object", typeof(Object));
 
@@ -73,12 +73,12 @@ namespace Java.Lang
         }
     }
 
-    public interface ICharSequence : IJavaObject, IEnumerable<char>
+    public partial interface ICharSequence : IJavaObject, IEnumerable<char>
     {
     }
 
     [Register("java/lang/String", DoNotGenerateAcw = true)]
-    public sealed class String : Object, ICharSequence
+    public sealed partial class String : Object, ICharSequence
     {
         readonly string _value;
 
@@ -99,7 +99,7 @@ namespace Java.Lang
     /// made with a name, so reference equality works as it does in Java.
     /// </summary>
     [Register("java/lang/Enum", DoNotGenerateAcw = true)]
-    public abstract class Enum : Object
+    public abstract partial class Enum : Object
     {
         readonly string _name;
 
@@ -117,7 +117,7 @@ namespace Java.Lang
     }
 
     [Register("java/lang/Class", DoNotGenerateAcw = true)]
-    public sealed class Class : Object
+    public sealed partial class Class : Object
     {
         Class(Type type)
         {
@@ -131,11 +131,11 @@ namespace Java.Lang
         public override string ToString() => "class " + ManagedType?.FullName;
     }
 
-    public abstract class ClassLoader : Object
+    public abstract partial class ClassLoader : Object
     {
     }
 
-    public sealed class Math : Object
+    public sealed partial class Math : Object
     {
         Math()
         {
@@ -145,7 +145,7 @@ namespace Java.Lang
     }
 
     [Register("java/lang/Throwable", DoNotGenerateAcw = true)]
-    public class Throwable : System.Exception, IJavaObject, IJavaPeerable
+    public partial class Throwable : System.Exception, IJavaObject, IJavaPeerable
     {
         public Throwable()
         {
@@ -176,7 +176,7 @@ namespace Java.Lang
     }
 
     [Register("java/lang/Exception", DoNotGenerateAcw = true)]
-    public class Exception : Throwable
+    public partial class Exception : Throwable
     {
         public Exception()
         {
@@ -189,7 +189,7 @@ namespace Java.Lang
     }
 
     [Register("java/lang/RuntimeException", DoNotGenerateAcw = true)]
-    public class RuntimeException : Exception
+    public partial class RuntimeException : Exception
     {
         public RuntimeException()
         {
@@ -205,7 +205,7 @@ namespace Java.Lang
 namespace Java.IO
 {
     [Register("java/io/File", DoNotGenerateAcw = true)]
-    public class File : Java.Lang.Object
+    public partial class File : Java.Lang.Object
     {
         internal File(string path)
         {
@@ -221,7 +221,7 @@ namespace Java.IO
 namespace Java.Util
 {
     [Register("java/util/Locale", DoNotGenerateAcw = true)]
-    public sealed class Locale : Java.Lang.Object
+    public sealed partial class Locale : Java.Lang.Object
     {
         static Locale _default = new Locale("en");
 

@@ -7,7 +7,7 @@ using Android.Views;
 
 namespace Android.Gms.Ads
 {
-    public class MobileAds : Java.Lang.Object
+    public partial class MobileAds : Java.Lang.Object
     {
         MobileAds()
         {
@@ -18,13 +18,13 @@ namespace Android.Gms.Ads
         }
     }
 
-    public class AdRequest : Java.Lang.Object
+    public partial class AdRequest : Java.Lang.Object
     {
         AdRequest()
         {
         }
 
-        public class Builder : Java.Lang.Object
+        public partial class Builder : Java.Lang.Object
         {
             public Builder()
             {
@@ -34,7 +34,7 @@ namespace Android.Gms.Ads
         }
     }
 
-    public class AdSize : Java.Lang.Object
+    public partial class AdSize : Java.Lang.Object
     {
         readonly int _heightDp;
 
@@ -51,7 +51,7 @@ namespace Android.Gms.Ads
         }
     }
 
-    public class AdError : Java.Lang.Object
+    public partial class AdError : Java.Lang.Object
     {
         internal AdError(int code, string message)
         {
@@ -66,7 +66,7 @@ namespace Android.Gms.Ads
         public override string ToString() => Message;
     }
 
-    public sealed class LoadAdError : AdError
+    public sealed partial class LoadAdError : AdError
     {
         internal LoadAdError(int code, string message)
             : base(code, message)
@@ -74,7 +74,7 @@ namespace Android.Gms.Ads
         }
     }
 
-    public abstract class AdListener : Java.Lang.Object
+    public abstract partial class AdListener : Java.Lang.Object
     {
         protected AdListener()
         {
@@ -89,7 +89,7 @@ namespace Android.Gms.Ads
         }
     }
 
-    public abstract class BaseAdView : ViewGroup
+    public abstract partial class BaseAdView : ViewGroup
     {
         internal BaseAdView(Context context)
             : base(context)
@@ -116,7 +116,7 @@ namespace Android.Gms.Ads
         }
     }
 
-    public sealed class AdView : BaseAdView
+    public sealed partial class AdView : BaseAdView
     {
         public AdView(Context context)
             : base(context)
@@ -127,7 +127,7 @@ namespace Android.Gms.Ads
 
 namespace Android.Gms.Common
 {
-    public class Feature : Java.Lang.Object
+    public partial class Feature : Java.Lang.Object
     {
         public Feature(string name, long version)
         {

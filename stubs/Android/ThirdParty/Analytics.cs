@@ -10,7 +10,7 @@ using Android.Runtime;
 
 namespace Firebase
 {
-    public class FirebaseApp : Java.Lang.Object
+    public partial class FirebaseApp : Java.Lang.Object
     {
         static readonly FirebaseApp _instance = new FirebaseApp();
 
@@ -24,7 +24,7 @@ namespace Firebase
 
 namespace Firebase.Analytics
 {
-    public sealed class FirebaseAnalytics : Java.Lang.Object
+    public sealed partial class FirebaseAnalytics : Java.Lang.Object
     {
         static readonly FirebaseAnalytics _instance = new FirebaseAnalytics();
 
@@ -43,7 +43,7 @@ namespace Firebase.Analytics
 
 namespace Firebase.Analytics.Connector
 {
-    public class AnalyticsConnectorConditionalUserProperty : Java.Lang.Object
+    public partial class AnalyticsConnectorConditionalUserProperty : Java.Lang.Object
     {
         public AnalyticsConnectorConditionalUserProperty()
         {
@@ -53,14 +53,14 @@ namespace Firebase.Analytics.Connector
 
 namespace Firebase.Inject
 {
-    public interface IProvider : IJavaObject
+    public partial interface IProvider : IJavaObject
     {
     }
 }
 
 namespace Firebase.Components
 {
-    public class Lazy : Java.Lang.Object, Firebase.Inject.IProvider
+    public partial class Lazy : Java.Lang.Object, Firebase.Inject.IProvider
     {
         public Lazy(Firebase.Inject.IProvider provider)
         {
@@ -70,7 +70,7 @@ namespace Firebase.Components
 
 namespace Firebase.Crashlytics
 {
-    public class FirebaseCrashlytics : Java.Lang.Object
+    public partial class FirebaseCrashlytics : Java.Lang.Object
     {
         FirebaseCrashlytics()
         {
@@ -91,7 +91,7 @@ namespace Firebase.Crashlytics
 
 namespace Microsoft.AppCenter
 {
-    public static class AppCenter
+    public static partial class AppCenter
     {
         public static void Start(string appSecret, params Type[] services)
         {
@@ -107,7 +107,7 @@ namespace Microsoft.AppCenter
 
 namespace Microsoft.AppCenter.Analytics
 {
-    public class Analytics
+    public partial class Analytics
     {
         Analytics()
         {
@@ -123,14 +123,14 @@ namespace Microsoft.AppCenter.Analytics
 
 namespace Microsoft.AppCenter.Crashes
 {
-    public class ErrorAttachmentLog
+    public partial class ErrorAttachmentLog
     {
         ErrorAttachmentLog()
         {
         }
     }
 
-    public class Crashes
+    public partial class Crashes
     {
         Crashes()
         {
@@ -145,7 +145,7 @@ namespace Microsoft.AppCenter.Crashes
 
 namespace Microsoft.AppCenter.Crashes.Android
 {
-    public class Crashes : Java.Lang.Object
+    public partial class Crashes : Java.Lang.Object
     {
         Crashes()
         {
@@ -155,7 +155,7 @@ namespace Microsoft.AppCenter.Crashes.Android
 
 namespace Microsoft.AppCenter.Android.Utils
 {
-    public class AppCenterLog : Java.Lang.Object
+    public partial class AppCenterLog : Java.Lang.Object
     {
         public AppCenterLog()
         {

@@ -9,7 +9,7 @@ using Android.Widget;
 namespace Google.Android.Material.Navigation
 {
     [Register("com/google/android/material/navigation/NavigationBarView", DoNotGenerateAcw = true)]
-    public abstract class NavigationBarView : FrameLayout
+    public abstract partial class NavigationBarView : FrameLayout
     {
         readonly StandInMenu _menu;
 
@@ -31,7 +31,7 @@ namespace Google.Android.Material.Navigation
 namespace Google.Android.Material.BottomNavigation
 {
     [Register("com/google/android/material/bottomnavigation/BottomNavigationView", DoNotGenerateAcw = true)]
-    public class BottomNavigationView : Google.Android.Material.Navigation.NavigationBarView
+    public partial class BottomNavigationView : Google.Android.Material.Navigation.NavigationBarView
     {
         public BottomNavigationView(Context context)
             : base(context, null)
@@ -48,7 +48,7 @@ namespace Google.Android.Material.BottomNavigation
 namespace Google.Android.Material.FloatingActionButton
 {
     [Register("com/google/android/material/floatingactionbutton/FloatingActionButton", DoNotGenerateAcw = true)]
-    public class FloatingActionButton : ImageButton
+    public partial class FloatingActionButton : ImageButton
     {
         public FloatingActionButton(Context context)
             : base(context)
@@ -65,7 +65,7 @@ namespace Google.Android.Material.FloatingActionButton
 namespace Com.Google.Android.Flexbox
 {
     [Register("com/google/android/flexbox/FlexboxLayout", DoNotGenerateAcw = true)]
-    public class FlexboxLayout : ViewGroup
+    public partial class FlexboxLayout : ViewGroup
     {
         public FlexboxLayout(Context context)
             : base(context)
@@ -87,7 +87,7 @@ namespace Com.Google.Android.Flexbox
             return new LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
         }
 
-        public new class LayoutParams : MarginLayoutParams
+        public new partial class LayoutParams : MarginLayoutParams
         {
             public LayoutParams(int width, int height)
                 : base(width, height)

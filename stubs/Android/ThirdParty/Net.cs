@@ -11,7 +11,7 @@ namespace Xamarin.Android.Net
     /// example http://127.0.0.1:5080), sends every request for another host to that address, with
     /// the original host as the first path segment.
     /// </summary>
-    public class AndroidMessageHandler : HttpClientHandler
+    public partial class AndroidMessageHandler : HttpClientHandler
     {
         public const string ServicesUrlVariable = "MIROVIA_SERVICES_URL";
 

@@ -7,21 +7,21 @@ using Android.Widget;
 
 namespace Square.Picasso
 {
-    public interface ICallback : IJavaObject
+    public partial interface ICallback : IJavaObject
     {
         void OnSuccess();
 
         void OnError(Java.Lang.Exception e);
     }
 
-    public interface ITransformation : IJavaObject
+    public partial interface ITransformation : IJavaObject
     {
         string Key { get; }
 
         Bitmap Transform(Bitmap source);
     }
 
-    public sealed class MemoryPolicy : Java.Lang.Enum
+    public sealed partial class MemoryPolicy : Java.Lang.Enum
     {
         MemoryPolicy(string name)
             : base(name)
@@ -33,7 +33,7 @@ namespace Square.Picasso
         public static MemoryPolicy NoStore { get; } = new MemoryPolicy("NO_STORE");
     }
 
-    public class Picasso : Java.Lang.Object
+    public partial class Picasso : Java.Lang.Object
     {
         static readonly Picasso _instance = new Picasso();
 
@@ -70,7 +70,7 @@ namespace Square.Picasso
         {
         }
 
-        public sealed class Priority : Java.Lang.Enum
+        public sealed partial class Priority : Java.Lang.Enum
         {
             Priority(string name)
                 : base(name)
@@ -83,7 +83,7 @@ namespace Square.Picasso
         }
     }
 
-    public class RequestCreator : Java.Lang.Object
+    public partial class RequestCreator : Java.Lang.Object
     {
         readonly string _url;
         readonly int _resourceId;
@@ -146,14 +146,14 @@ namespace Square.Picasso
 
 namespace Square.OkHttp3
 {
-    public sealed class Cache : Java.Lang.Object
+    public sealed partial class Cache : Java.Lang.Object
     {
         internal Cache()
         {
         }
     }
 
-    public class OkHttpClient : Java.Lang.Object
+    public partial class OkHttpClient : Java.Lang.Object
     {
         public OkHttpClient()
         {

@@ -10,7 +10,7 @@ using Android.OS;
 
 namespace Plugin.CurrentActivity
 {
-    public interface ICurrentActivity
+    public partial interface ICurrentActivity
     {
         Activity Activity { get; set; }
 
@@ -18,7 +18,7 @@ namespace Plugin.CurrentActivity
     }
 
     /// <summary>Activity is the one last set (the app sets it from its lifecycle callbacks), else the top of StandInScreen's back stack.</summary>
-    public static class CrossCurrentActivity
+    public static partial class CrossCurrentActivity
     {
         static readonly ICurrentActivity _current = new CurrentActivityImplementation();
 
@@ -56,14 +56,14 @@ namespace Plugin.InAppBilling
         Restored = 4,
     }
 
-    public class InAppBillingProduct
+    public partial class InAppBillingProduct
     {
         public string ProductId { get; set; }
 
         public string LocalizedPrice { get; set; }
     }
 
-    public class InAppBillingPurchase
+    public partial class InAppBillingPurchase
     {
         public string ProductId { get; set; }
 
@@ -74,7 +74,7 @@ namespace Plugin.InAppBilling
         public bool? IsAcknowledged { get; set; }
     }
 
-    public interface IInAppBilling : IDisposable
+    public partial interface IInAppBilling : IDisposable
     {
         Task<bool> ConnectAsync(bool enablePendingPurchases = true);
 
@@ -91,7 +91,7 @@ namespace Plugin.InAppBilling
         Task<bool> ConsumePurchaseAsync(string productId, string transactionIdentifier);
     }
 
-    public class CrossInAppBilling
+    public partial class CrossInAppBilling
     {
         static readonly IInAppBilling _current = new StandInBilling();
 
@@ -147,7 +147,7 @@ namespace Plugin.InAppBilling
     }
 
     /// <summary>Stand-in only, for tests: the purchases the store reports as owned.</summary>
-    public static class InAppBillingTestHook
+    public static partial class InAppBillingTestHook
     {
         static readonly object _lock = new object();
         static readonly List<(ItemType Type, InAppBillingPurchase Purchase)> _owned = new List<(ItemType, InAppBillingPurchase)>();
@@ -212,7 +212,7 @@ namespace Plugin.InAppBilling
 namespace Microsoft.Maui.ApplicationModel
 {
     /// <summary>The current activity is the top of StandInScreen's back stack.</summary>
-    public static class Platform
+    public static partial class Platform
     {
         public static Activity CurrentActivity => StandInScreen.TopActivity;
 
