@@ -25,7 +25,7 @@ using MIROVIA.Helpers;
 using MIROVIA.Helpers.IOC;
 using MIROVIA.Helpers.WeakSubscription;
 using MIROVIA.i18n;
-using Resource = MIROVIA.Droid.UI.Resource;
+using Resource = MIROVIA.Droid.Resource;
 using StringHelpers = MIROVIA.i18n.StringHelpers;
 using Translations = MIROVIA.i18n.Translations;
 using View = Android.Views.View;
