@@ -548,7 +548,7 @@ namespace MIROVIA.i18n {
         }
         
         /// <summary>
-        ///   Recherche une chaîne localisée semblable à {0}x{1}.
+        ///   Recherche une chaîne localisée semblable à E{0}.
         /// </summary>
         public static string EpisodeFormat_Absolute {
             get {
@@ -557,7 +557,7 @@ namespace MIROVIA.i18n {
         }
         
         /// <summary>
-        ///   Recherche une chaîne localisée semblable à {1}.
+        ///   Recherche une chaîne localisée semblable à {0}.
         /// </summary>
         public static string EpisodeFormat_AbsoluteWithoutPrefix {
             get {
@@ -1406,7 +1406,7 @@ namespace MIROVIA.i18n {
         }
         
         /// <summary>
-        ///   Recherche une chaîne localisée semblable à {0} votes.
+        ///   Recherche une chaîne localisée semblable à votes.
         /// </summary>
         public static string Global_VotePlural {
             get {
@@ -1415,7 +1415,7 @@ namespace MIROVIA.i18n {
         }
         
         /// <summary>
-        ///   Recherche une chaîne localisée semblable à {0} vote.
+        ///   Recherche une chaîne localisée semblable à vote.
         /// </summary>
         public static string Global_VoteSingle {
             get {
@@ -4219,6 +4219,78 @@ namespace MIROVIA.i18n {
         }
         
         /// <summary>
+        ///   Recherche une chaîne localisée semblable à Status changes.
+        /// </summary>
+        public static string ShowStatusChangesPageTitle {
+            get {
+                return ResourceManager.GetString("ShowStatusChangesPageTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à The subscription ({0}) gives every option and removes the ads; it renews until you cancel it..
+        /// </summary>
+        public static string Donation_SubscriptionExplanation {
+            get {
+                return ResourceManager.GetString("Donation_SubscriptionExplanation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Search a movie and add it to your watchlist or your collection..
+        /// </summary>
+        public static string Home_Movie_EmptyPlaceHolder_AddAMovie_Content {
+            get {
+                return ResourceManager.GetString("Home_Movie_EmptyPlaceHolder_AddAMovie_Content", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Show my movies on the home screen.
+        /// </summary>
+        public static string Settings_DisplayMovieOnHomeScreenHeader_Text {
+            get {
+                return ResourceManager.GetString("Settings_DisplayMovieOnHomeScreenHeader_Text", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Enable notifications.
+        /// </summary>
+        public static string Settings_EnableNotifications {
+            get {
+                return ResourceManager.GetString("Settings_EnableNotifications", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Don't send usage statistics and crash reports.
+        /// </summary>
+        public static string Settings_Data_DisableTelemetry_Text {
+            get {
+                return ResourceManager.GetString("Settings_Data_DisableTelemetry_Text", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Show the ads.
+        /// </summary>
+        public static string Settings_Various_ForceAdsDisplay_Text {
+            get {
+                return ResourceManager.GetString("Settings_Various_ForceAdsDisplay_Text", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Recherche une chaîne localisée semblable à Analytics.
+        /// </summary>
+        public static string Settings_AnalyticsHeader {
+            get {
+                return ResourceManager.GetString("Settings_AnalyticsHeader", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Recherche une chaîne localisée semblable à Open keyboard on page load.
         /// </summary>
         public static string SearchView_OpenKeyboardOnSearch {
@@ -5932,7 +6004,7 @@ namespace MIROVIA.i18n {
         }
         
         /// <summary>
-        ///   Recherche une chaîne localisée semblable à Season {3}*{0} episodes aired*{1} over {2} episodes left to see.
+        ///   Recherche une chaîne localisée semblable à episodes aired.
         /// </summary>
         public static string ShowDetails_Code_Episode_AiredEpisodesPlural {
             get {
@@ -5941,7 +6013,7 @@ namespace MIROVIA.i18n {
         }
         
         /// <summary>
-        ///   Recherche une chaîne localisée semblable à Season {3}*{0} episode aired*{1} over {2} episode left to see.
+        ///   Recherche une chaîne localisée semblable à episode aired.
         /// </summary>
         public static string ShowDetails_Code_Episode_AiredEpisodesSingle {
             get {
@@ -5950,7 +6022,7 @@ namespace MIROVIA.i18n {
         }
         
         /// <summary>
-        ///   Recherche une chaîne localisée semblable à {0}* over {1} left to see.
+        ///   Recherche une chaîne localisée semblable à episodes left to see.
         /// </summary>
         public static string ShowDetails_Code_Episode_TotalEpisodeLeftPlural {
             get {
@@ -5959,7 +6031,7 @@ namespace MIROVIA.i18n {
         }
         
         /// <summary>
-        ///   Recherche une chaîne localisée semblable à {0}* total episode left to see.
+        ///   Recherche une chaîne localisée semblable à episode left to see.
         /// </summary>
         public static string ShowDetails_Code_Episode_TotalEpisodeLeftSingle {
             get {
@@ -5968,7 +6040,7 @@ namespace MIROVIA.i18n {
         }
         
         /// <summary>
-        ///   Recherche une chaîne localisée semblable à {0} seasons.
+        ///   Recherche une chaîne localisée semblable à seasons.
         /// </summary>
         public static string ShowDetails_Code_Episode_TotalSeasonNumberPlural {
             get {
@@ -5977,7 +6049,7 @@ namespace MIROVIA.i18n {
         }
         
         /// <summary>
-        ///   Recherche une chaîne localisée semblable à {0} season.
+        ///   Recherche une chaîne localisée semblable à season.
         /// </summary>
         public static string ShowDetails_Code_Episode_TotalSeasonNumberSingle {
             get {

@@ -72,6 +72,16 @@ namespace MIROVIA.Core.Common
         public bool Settings_Display_AllowSeasonsGroupCollapsing { get => Get(true); set => Set(value); }
         public bool IsCalendarDisplayed { get => Get(true); set => Set(value); }
         public bool IsPopularShowsDisplayed { get => Get(true); set => Set(value); }
+        public bool IsUserHistoryDisplayed { get => Get(true); set => Set(value); }
+        public bool IsMoviesDisplayedOnHomeScreen { get => Get(true); set => Set(value); }
+        public bool Display_OpenMovieWorldOnStartup { get => Get(false); set => Set(value); }
+        public bool Display_DisplayIsRecommendedStatusOnHomeItems { get => Get(true); set => Set(value); }
+        public bool Display_DisplayProgressOnHomeItems { get => Get(true); set => Set(value); }
+        public bool Display_DisplayRatingsOnHomeItems { get => Get(true); set => Set(value); }
+        public bool DisplayChannelOnHomeItems { get => Get(false); set => Set(value); }
+        public bool HideRatingsOfNotYetRatedItems { get => Get(false); set => Set(value); }
+        public bool Settings_Display_LockRotation { get => Get(false); set => Set(value); }
+        public bool Various_DisplayAppInFullscreen { get => Get(false); set => Set(value); }
         public bool IsOkToDisplayCommentsInEnglish { get => Get(false); set => Set(value); }
         /// <summary>
         /// -1 is the "default" entry of the settings list.
@@ -115,6 +125,20 @@ namespace MIROVIA.Core.Common
         public HomeNavigationSystem UI_HomeNavigationSystem { get => Get(HomeNavigationSystem.Responsive); set => Set(value); }
         public bool UI_IsLightThemeSelected { get => Get(false); set => Set(value); }
         public string UI_SelectedFontColor { get => Get("#32DF8A"); set => Set(value); }
+        /// <summary>
+        /// An asset path under fonts/, empty for the system sans-serif, or "OSFONT" for the views' own typeface.
+        /// </summary>
+        public string UI_SelectedFontPath { get => Get(string.Empty); set => Set(value); }
+        public bool UI_HomeshowDisplayedInList { get => Get(false); set => Set(value); }
+        public bool UI_MoviesListsDisplayedInList { get => Get(false); set => Set(value); }
+        public bool UI_ListContentDisplayedInList { get => Get(true); set => Set(value); }
+        public bool UI_ListContentDisplayedInListSettingSetOnce { get => Get(false); set => Set(value); }
+        public bool UI_Search_OpenKeyboardOnSearch { get => Get(true); set => Set(value); }
+        /// <summary>
+        /// The home-screen widgets' background opacity, in percent.
+        /// </summary>
+        public int SelectedWidgetOpacity { get => Get(100); set => Set(value); }
+        public bool IsWidgetCounterIncludingShowsToStart { get => Get(false); set => Set(value); }
 
         #endregion
 
@@ -130,9 +154,15 @@ namespace MIROVIA.Core.Common
         public System.DateTime Sync_LastFullSyncDate { get => Get(System.DateTime.MinValue); set => Set(value); }
         public System.DateTime Sync_LastActivitiesDate { get => Get(System.DateTime.MinValue); set => Set(value); }
         public BackgroundSyncFrequency BackgroundSync_Frequency { get => Get(BackgroundSyncFrequency._6Hours); set => Set(value); }
+        public bool BackgroundSync_IsBackgroundSyncEnabled { get => Get(true); set => Set(value); }
+        public bool BackgroundSync_WifiOnly { get => Get(false); set => Set(value); }
         public bool Calendar_SyncEnabled { get => Get(false); set => Set(value); }
         public bool Notitifications_IsUsingCustomOnes { get => Get(true); set => Set(value); }
         public NotificationDelay LiveTile_NotificationDelay { get => Get(NotificationDelay.None); set => Set(value); }
+        public bool Notifications_CreateForIncomingEpisodes { get => Get(true); set => Set(value); }
+        public bool Notifications_CreateForSeasonReleaseDateAnnounced { get => Get(true); set => Set(value); }
+        public bool Notifications_CreateForShowStatusChange { get => Get(true); set => Set(value); }
+        public bool Analytics_DisableTelemetry { get => Get(false); set => Set(value); }
 
         #endregion
 
@@ -146,6 +176,12 @@ namespace MIROVIA.Core.Common
         public string IAP_LastSeenUICustomizePrice { get => Get(string.Empty); set => Set(value); }
         public bool PricesRetrievedOnce { get => Get(false); set => Set(value); }
         public bool IsDebugEnabled { get => Get(false); set => Set(value); }
+        /// <summary>
+        /// Shows the ads even when a purchase removed them.
+        /// </summary>
+        public bool Ads_IsDisplayForced { get => Get(false); set => Set(value); }
+        public bool IsRateMeToastDisplayedOnce { get => Get(false); set => Set(value); }
+        public int RateMeDisplayedCount { get => Get(0); set => Set(value); }
         public string ChangeLog_LastSeenVersion { get => Get(string.Empty); set => Set(value); }
         public bool ChangeLog_IsNewVersionToDisplay { get => Get(false); set => Set(value); }
         public int ChangeLog_VersionDelta { get => Get(0); set => Set(value); }

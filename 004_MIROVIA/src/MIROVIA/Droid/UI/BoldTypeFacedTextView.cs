@@ -104,20 +104,20 @@ namespace MIROVIA.Droid.UI
             }
             finally
             {
-                // The size preset multiplies the font factor, e.g. Ubuntu at VeryBig gives 0.95 ×
+                // The size preset multiplies the font factor, e.g. Ubuntu at Bigger gives 0.95 ×
                 // 1.25 = 1.1875, so 20 px text becomes 23.75 px; other presets leave it unchanged.
                 switch (MIROVIA.Core.Common.LocalSettingsService.Instance.UI_FontSize)
                 {
-                    case MIROVIA.Core.ViewModels.Settings.MiroviaFontSize.VeryVerySmall:
+                    case MIROVIA.Core.ViewModels.Settings.MiroviaFontSize.ExtraSmall:
                         FontSizeFactor *= 0.75f;
                         break;
-                    case MIROVIA.Core.ViewModels.Settings.MiroviaFontSize.VerySmall:
+                    case MIROVIA.Core.ViewModels.Settings.MiroviaFontSize.Small:
                         FontSizeFactor *= 0.9f;
                         break;
                     case MIROVIA.Core.ViewModels.Settings.MiroviaFontSize.Big:
                         FontSizeFactor *= 1.1f;
                         break;
-                    case MIROVIA.Core.ViewModels.Settings.MiroviaFontSize.VeryBig:
+                    case MIROVIA.Core.ViewModels.Settings.MiroviaFontSize.Bigger:
                         FontSizeFactor *= 1.25f;
                         break;
                 }

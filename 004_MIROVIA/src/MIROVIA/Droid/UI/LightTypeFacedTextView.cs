@@ -99,20 +99,20 @@ namespace MIROVIA.Droid.UI
             }
             finally
             {
-                // For example, Titillium at VeryVerySmall gives 0.95 × 0.75 = 0.7125, so 20 px
+                // For example, Titillium at ExtraSmall gives 0.95 × 0.75 = 0.7125, so 20 px
                 // text becomes 14.25 px.
                 switch (MIROVIA.Core.Common.LocalSettingsService.Instance.UI_FontSize)
                 {
-                    case MiroviaFontSize.VeryVerySmall:
+                    case MiroviaFontSize.ExtraSmall:
                         FontSizeFactor *= 0.75f;
                         break;
-                    case MiroviaFontSize.VerySmall:
+                    case MiroviaFontSize.Small:
                         FontSizeFactor *= 0.9f;
                         break;
                     case MiroviaFontSize.Big:
                         FontSizeFactor *= 1.1f;
                         break;
-                    case MiroviaFontSize.VeryBig:
+                    case MiroviaFontSize.Bigger:
                         FontSizeFactor *= 1.25f;
                         break;
                 }

@@ -23,9 +23,7 @@ namespace MIROVIA.Droid.UI
     using AndroidX.AppCompat.App;
     using Java.Lang;
     using AndroidX.CardView.Widget;
-    using MainThreadDispatcher;
     using Microsoft.Maui;
-    using Helpers.IoCServices;
     using Core.Infra;
     using Common;
     using MIROVIA.Helpers.IOC;

@@ -3,11 +3,9 @@ namespace MIROVIA.Droid.UI
     using System;
 
     using System.Threading.Tasks;
-    using System.Diagnostics;
     using Android.Runtime;
     using Android.App;
     using Android.OS;
-    using MIROVIA.Droid.UI.Helpers;
     using Android.Util;
     using Android.Content;
     using Core.Infra;
@@ -15,8 +13,6 @@ namespace MIROVIA.Droid.UI
     using Android.Widget;
     using Settings = Android.Provider.Settings;
     using MIROVIA.Helpers;
-    using Helpers.IoCServices;
-    using MainThreadDispatcher;
     using Helpers.IOC;
     using MIROVIA.Droid.UI.BroadcastReceivers;
     using Common;
@@ -44,9 +40,9 @@ namespace MIROVIA.Droid.UI
         public MainApplication(IntPtr handle, JniHandleOwnership transer)
             : base(handle, transer)
         {
-            /// we do one for bg service (runUICode == false) so we got the setup for services
-            /// we don't want it for the UI as it will be done at app level
-            Setup.Initialize(runUICode: false);
+            /// one setup for the whole process, so the background services and the widgets
+            /// find the services registered too
+            Setup.Initialize();
         }
 
         public override void OnCreate()

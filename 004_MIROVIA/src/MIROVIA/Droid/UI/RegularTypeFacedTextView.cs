@@ -116,20 +116,20 @@ namespace MIROVIA.Droid.UI
             finally
             {
                 // Runs after any return or catch, so the size setting is always multiplied onto
-                // the font's base factor, e.g. 0.95 for Ubuntu times 1.25 for XLarge gives about
+                // the font's base factor, e.g. 0.95 for Ubuntu times 1.25 for Bigger gives about
                 // 1.19.
                 switch (LocalSettingsService.Instance.UI_FontSize)
                 {
-                    case MiroviaFontSize.XSmall:
+                    case MiroviaFontSize.ExtraSmall:
                         FontSizeFactor *= 0.75f;
                         break;
                     case MiroviaFontSize.Small:
                         FontSizeFactor *= 0.9f;
                         break;
-                    case MiroviaFontSize.Large:
+                    case MiroviaFontSize.Big:
                         FontSizeFactor *= 1.1f;
                         break;
-                    case MiroviaFontSize.XLarge:
+                    case MiroviaFontSize.Bigger:
                         FontSizeFactor *= 1.25f;
                         break;
                 }

@@ -15,13 +15,10 @@ namespace MIROVIA.Common.UI.Services
     internal class DateConverterService : IDateConverterService
     {
         /// <summary>
-        /// Init TZConvert
+        /// TZConvert needs no init: it resolves the zones through the system's own table.
         /// </summary>
         public DateConverterService()
         {
-            // TZConvert resolves zones through this provider, which also records the last resolved
-            // zone.
-            TZConvert.Init(ProvideTimeZone);
         }
 
         public static TimeZoneInfo DetectedTimeZone { get; set; }

@@ -11,7 +11,8 @@ using MIROVIA.Core.Infra;
 namespace MIROVIA.Droid.UI.Infra;
 
 /// <summary>
-/// Side-menu list adapter; entries flagged as empty scroll fillers are shown but cannot be tapped.
+/// Side-menu list adapter; headers (items with no icon and no action, such as empty scroll
+/// fillers) are shown but cannot be tapped.
 /// </summary>
 public class MenuItemArrayAdapter : ArrayAdapter<MenuItem>
 {
@@ -38,7 +39,7 @@ public class MenuItemArrayAdapter : ArrayAdapter<MenuItem>
 	public override bool IsEnabled(int position)
 	{
 		// A null item yields null, which is not false, so missing items are also disabled.
-		return GetItem(position)?.IsEmptyItemToFixScrolling == false;
+		return GetItem(position)?.IsHeader == false;
 	}
 
 	public override View GetView(int position, View convertView, ViewGroup parent)

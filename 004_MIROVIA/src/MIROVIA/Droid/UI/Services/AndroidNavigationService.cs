@@ -289,7 +289,7 @@ namespace MIROVIA.Droid.UI.Services
         /// </summary>
         public static Dictionary<string, string> GetParameters(Intent intent)
         {
-            string? extraParameters = intent.GetStringExtra(key: ExtraKey);
+            string? extraParameters = intent.GetStringExtra(ExtraKey);
 
             if (string.IsNullOrEmpty(extraParameters))
             {

@@ -150,7 +150,7 @@ namespace MIROVIA.Droid.UI.Views
         /// </summary>
         internal int GetPageToSelectAtStartPosition()
         {
-            if (LocalSettingsService.Instance.Display_StartupPage == StartupPage.MyShows)
+            if (LocalSettingsService.Instance.Display_StartupPage == StartupPage.Shows)
                 return 0;
 
             var pages = new List<Type>
@@ -176,16 +176,16 @@ namespace MIROVIA.Droid.UI.Views
             // -1 as is.
             switch (LocalSettingsService.Instance.Display_StartupPage)
             {
-                case StartupPage.IncomingEpisodes:
+                case StartupPage.Calendar:
                     return pages.IndexOf(typeof(HomeView_IncomingEpFragment));
 
-                case StartupPage.Popular:
+                case StartupPage.Discover:
                     return pages.IndexOf(typeof(HomeView_Popular));
 
-                case StartupPage.MyShowHistory:
+                case StartupPage.History:
                     return pages.IndexOf(typeof(HomeView_UserHistoryFragment));
 
-                case StartupPage.UserStats:
+                case StartupPage.Stats:
                     return pages.IndexOf(typeof(HomeView_UserStats));
 
                 // Any other startup page opens Movies when that flag is set, else the first tab.

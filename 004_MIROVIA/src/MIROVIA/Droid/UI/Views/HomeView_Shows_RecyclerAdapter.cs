@@ -29,8 +29,6 @@ using MIROVIA.DataManagement;
 using MIROVIA.Droid.UI.Services;
 using MIROVIA.DataAccess.Models;
 using MIROVIA.Core.ViewModels.Settings;
-using MIROVIA.Core.DataManagement.NotifyPropertyChanged;
-using MIROVIA.Status;
 using MIROVIA.Droid.UI.Infra;
 
 namespace MIROVIA.Droid.UI.Views;
@@ -142,9 +140,9 @@ public class HomeView_Shows_RecyclerAdapter : RecyclerView.Adapter, ISwipableIte
                 {
                     flat[idx] = new(null, t);
                     previousSection[idx] = capturedIndex;
-                    // Items in the NextWatchlist group, or in any group when channels are shown,
-                    // get the taller grid type because they need the extra line.
-                    viewTypesGrid[idx] = group.Key.ShowGroupType == HomeShowGroupType.NextWatchlist ||
+                    // Items in the group of shows with an episode to see, or in any group when
+                    // channels are shown, get the taller grid type because they need the extra line.
+                    viewTypesGrid[idx] = group.Key.ShowGroupType == HomeShowGroupType.CurrentShowWithEpisodeToSee ||
                                          LocalSettingsService.Instance.DisplayChannelOnHomeItems
                         ? ItemAsGrid3LinesViewType
                         : ItemAsGridViewType; 
@@ -333,7 +331,7 @@ public class HomeView_Shows_RecyclerAdapter : RecyclerView.Adapter, ISwipableIte
             {
                 // This choice only opens the dated set-as-seen screen and returns, so nothing is
                 // marked as watched here.
-                case SetAsSeenAction.navigate_only:
+                case SetAsSeenAction.SetAsSeenAtAGivenDate:
                     var episodeVm = new MIROVIA.Views.Show.EpisodeViewModel(new(){ Id = nextEpisode.Id, Season = nextEpisode.Season, Number = nextEpisode.Number }, 
                         nextEpisode.IsAired, 
                         showId, 
@@ -348,7 +346,7 @@ public class HomeView_Shows_RecyclerAdapter : RecyclerView.Adapter, ISwipableIte
                     
                     return;
                     
-                case SetAsSeenAction.nextUp:
+                case SetAsSeenAction.SetAsSeenAtAiredDate:
                     if (nextEpisode.NextEpisodeAirDate is not null)
                         dateToUse = nextEpisode.NextEpisodeAirDate.Value;
                     break;
@@ -357,7 +355,7 @@ public class HomeView_Shows_RecyclerAdapter : RecyclerView.Adapter, ISwipableIte
             // Marks the next unseen episode as watched. Any exception from here or from the
             // queries above goes to the catch, which reports it and closes the progress UI.
             await WatchedListUpdater.Instance.ChangeEpisodeWatchedInfoAsync(showId, nextEpisode.Number, nextEpisode.Season,
-                nextEpisode.Id, true, false, dateToUse);//dateToUse can be null and is set with the right date in webservice
+                nextEpisode.Id, true, false, dateToUse, true);//dateToUse can be null and is set with the right date in webservice
 
             androidMessageService.DisplayToastAsync(Translations.Global_ItsDone, false);
         }
@@ -832,15 +830,15 @@ public class HomeView_Shows_RecyclerAdapter : RecyclerView.Adapter, ISwipableIte
             {
                 //recommend / unrecommend
                 case Resource.Id.address_bar_unrecommend_show:
-                    PersonalRecommendationsManagementService.Instance.SetPersonalRecommendationAsync(itemToUseForMenu.Id, MediaItemType.show, false);
+                    PersonalRecommendationsManagementService.Instance.SetPersonalRecommendationAsync(itemToUseForMenu.Id, MediaItemType.Show, false);
                     break;
                 
                 case Resource.Id.address_bar_recommend_show:
-                    PersonalRecommendationsManagementService.Instance.SetPersonalRecommendationAsync(itemToUseForMenu.Id, MediaItemType.show, true);
+                    PersonalRecommendationsManagementService.Instance.SetPersonalRecommendationAsync(itemToUseForMenu.Id, MediaItemType.Show, true);
                     break;
 
                 case Resource.Id.address_bar_list_add:
-                    ServiceLocatorMirovia.NavigationService.NavigateToAddMediaItemToAListPage(itemToUseForMenu.Id, MediaItemType.show, itemToUseForMenu.Title);
+                    ServiceLocatorMirovia.NavigationService.NavigateToAddMediaItemToAListPage(itemToUseForMenu.Id, MediaItemType.Show, itemToUseForMenu.Title);
                     break;
                 
                 case Resource.Id.address_bar_Share:

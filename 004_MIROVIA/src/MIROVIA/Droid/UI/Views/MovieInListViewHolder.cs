@@ -92,9 +92,9 @@ namespace MIROVIA.Droid.UI.Views
 
             // These subscriptions are kept in fields for the holder's lifetime; dropping the
             // references would end the weak subscriptions early.
-            _PersonalRecommendationRemovedSubscription = PersonalRecommendationsManagementService.Instance.WeakSubscribe<string>(nameof(PersonalRecommendationsManagementService.PersonalRecommendationRemoved), OnPersonalRecommendationRemoved);
-            _PersonalRecommendationAddedSubscription = PersonalRecommendationsManagementService.Instance.WeakSubscribe<string>(nameof(PersonalRecommendationsManagementService.PersonalRecommendationAdded), OnPersonalRecommendationAdded);
-            _ItemRatedSubscription = RatingManagementService.Instance.WeakSubscribe<RatingManagementService.ItemRatedEventArgs>(nameof (RatingManagementService.ItemRated), OnItemRated);
+            _PersonalRecommendationRemovedSubscription = PersonalRecommendationsManagementService.Instance.WeakSubscribe<PersonalRecommendationsManagementService, string>(nameof(PersonalRecommendationsManagementService.PersonalRecommendationRemoved), OnPersonalRecommendationRemoved);
+            _PersonalRecommendationAddedSubscription = PersonalRecommendationsManagementService.Instance.WeakSubscribe<PersonalRecommendationsManagementService, string>(nameof(PersonalRecommendationsManagementService.PersonalRecommendationAdded), OnPersonalRecommendationAdded);
+            _ItemRatedSubscription = RatingManagementService.Instance.WeakSubscribe<RatingManagementService, RatingManagementService.ItemRatedEventArgs>(nameof (RatingManagementService.ItemRated), OnItemRated);
         }
 
         WeakEventSubscription<RatingManagementService, RatingManagementService.ItemRatedEventArgs> _ItemRatedSubscription;

@@ -22,7 +22,7 @@ public class IncomingEpisodeWidgetProvider : AppWidgetProvider
 			defineServiceIntent.PutExtra(AppWidgetManager.ExtraAppwidgetId, i);
 			// Embedding the intent as its own data URI makes each widget's intent distinct, so the
 			// system does not reuse one factory for all instances.
-			defineServiceIntent.SetData(Uri.Parse(defineServiceIntent.ToUri(IntentUriType.AndroidAppScheme)));
+			defineServiceIntent.SetData(Android.Net.Uri.Parse(defineServiceIntent.ToUri(IntentUriType.AndroidAppScheme)));
 
 			RemoteViews remoteViews = new(context.PackageName, Resource.Layout.incoming_episode_widget);
 			remoteViews.SetRemoteAdapter(Resource.Id.stack_view, defineServiceIntent);

@@ -30,7 +30,7 @@ namespace MIROVIA.Droid.UI.WidgetProviders;
 [Service(Permission = "android.permission.BIND_REMOTEVIEWS", Exported = false)]
 public class IncomingEpisodeWidgetService : RemoteViewsService
 {
-	public override IRemoteViewsService.IRemoteViewsFactory OnGetViewFactory(Intent intent)
+	public override RemoteViewsService.IRemoteViewsFactory OnGetViewFactory(Intent intent)
 	{
 		return new IncomingEpisodeRemoteViewsFactory(ApplicationContext);
 	}
@@ -40,7 +40,7 @@ public class IncomingEpisodeWidgetService : RemoteViewsService
 /// Feeds the upcoming-episodes stack: position 0 is a header, then one row per episode, or a single
 /// empty row when the list is empty.
 /// </summary>
-public class IncomingEpisodeRemoteViewsFactory : Java.Lang.Object, IRemoteViewsService.IRemoteViewsFactory
+public class IncomingEpisodeRemoteViewsFactory : Java.Lang.Object, RemoteViewsService.IRemoteViewsFactory
 {
 	private readonly Context _context;
 	private List<ToastInformationForIncomingEpisodeWithUrl> _episodes = new();
@@ -63,7 +63,7 @@ public class IncomingEpisodeRemoteViewsFactory : Java.Lang.Object, IRemoteViewsS
 		{
 			// Runs in the widget process, which may start without the app, so setup is run before
 			// any settings or cache access.
-			Setup.Initialize(createSettingsIfNull: false);
+			Setup.Initialize(inWidget: true);
 
 			AvailableLanguages language = LocalSettingsService.Instance.UI_SelectedDataLanguage;
 			bool excludeHiddenShows = LocalSettingsService.Instance.Data_IgnoreTraktHiddenShows;
@@ -131,8 +131,8 @@ public class IncomingEpisodeRemoteViewsFactory : Java.Lang.Object, IRemoteViewsS
 				var pendingIntent = PendingIntent.GetActivity(_context, 0, defineIntentToLaunchMainActivity, PendingIntentFlags.Mutable);
 				headerView.SetOnClickPendingIntent(Resource.Id.headerRoot, pendingIntent);
 
-				var openEpisodeIntent = new Intent();
-				headerView.SetOnClickFillInIntent(Resource.Id.headerRoot, openEpisodeIntent);
+				var headerFillInIntent = new Intent();
+				headerView.SetOnClickFillInIntent(Resource.Id.headerRoot, headerFillInIntent);
 				return headerView;
 			}
 

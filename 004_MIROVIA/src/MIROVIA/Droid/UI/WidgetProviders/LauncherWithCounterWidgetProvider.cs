@@ -53,8 +53,8 @@ public class LauncherWithCounterWidgetProvider : AppWidgetProvider
 	{
 		try
 		{
-			Setup.Initialize(createSettingsIfNull: false);
-			var data = GetLocalInfoOnHomeQuery.ExecuteLocal(onlyFavorites: false, LocalSettingsService.Instance.Data_IgnoreTraktHiddenShows);
+			Setup.Initialize(inWidget: true);
+			var data = GetLocalInfoOnHomeQuery.ExecuteLocal(overrideEpisodeLeft: false, LocalSettingsService.Instance.Data_IgnoreTraktHiddenShows);
 			if (data != null)
 			{
 				// Check settings : included shows to start or not.

@@ -31,7 +31,7 @@ public class NextEpisodeWidgetProvider : AppWidgetProvider
 			defineServiceIntent.SetPackage(context.PackageName);
 			defineServiceIntent.PutExtra(AppWidgetManager.ExtraAppwidgetId, i);
 			// Makes the service intent unique per widget id so each instance gets its own factory.
-			defineServiceIntent.SetData(Uri.Parse(defineServiceIntent.ToUri(IntentUriType.AndroidAppScheme)));
+			defineServiceIntent.SetData(Android.Net.Uri.Parse(defineServiceIntent.ToUri(IntentUriType.AndroidAppScheme)));
 
 			RemoteViews remoteViews = new(context.PackageName, Resource.Layout.next_episode_widget);
 

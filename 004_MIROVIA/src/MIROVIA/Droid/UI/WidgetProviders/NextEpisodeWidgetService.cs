@@ -26,13 +26,13 @@ namespace MIROVIA.Droid.UI.WidgetProviders;
 [Service(Permission = "android.permission.BIND_REMOTEVIEWS", Exported = false)]
 public class NextEpisodeWidgetService : RemoteViewsService
 {
-	public override IRemoteViewsService.IRemoteViewsFactory OnGetViewFactory(Intent intent)
+	public override RemoteViewsService.IRemoteViewsFactory OnGetViewFactory(Intent intent)
 	{
 		return new NextEpisodeRemoteViewsFactory(this.ApplicationContext);
 	}
 }
 
-public class NextEpisodeRemoteViewsFactory : Java.Lang.Object, IRemoteViewsService.IRemoteViewsFactory
+public class NextEpisodeRemoteViewsFactory : Java.Lang.Object, RemoteViewsService.IRemoteViewsFactory
 {
 	/// <summary>
 	/// Poster size of 34 by 52 dp turned into pixels once, using system display metrics.
@@ -60,11 +60,11 @@ public class NextEpisodeRemoteViewsFactory : Java.Lang.Object, IRemoteViewsServi
 	{
 		try
 		{
-			Setup.Initialize(createSettingsIfNull: false);
-			var data = GetLocalInfoOnHomeQuery.ExecuteLocal(onlyFavorites: false, excludeHiddenShows: false);
+			Setup.Initialize(inWidget: true);
+			var data = GetLocalInfoOnHomeQuery.ExecuteLocal(overrideEpisodeLeft: false, includeHidden: true);
 			if (data != null)
 			{
-				_infoOnHomeToDisplay = HomeSortHelper.OrderInfoOnHome(data, Core.ViewModels.Home.HomeShowGroupType.UpToDate).ToList();
+				_infoOnHomeToDisplay = HomeSortHelper.OrderInfoOnHome(data, Core.ViewModels.Home.HomeShowGroupType.CurrentShowWithEpisodeToSee).ToList();
 			}
 		}
 		catch (System.Exception e)
@@ -116,8 +116,8 @@ public class NextEpisodeRemoteViewsFactory : Java.Lang.Object, IRemoteViewsServi
 				var pendingIntent = PendingIntent.GetActivity(_context, 12, defineIntentToLaunchMainActivity, PendingIntentFlags.Mutable);
 				headerView.SetOnClickPendingIntent(Resource.Id.headerRoot, pendingIntent);
 
-				var openEpisodeIntent = new Intent();
-				headerView.SetOnClickFillInIntent(Resource.Id.headerRoot, openEpisodeIntent);
+				var headerFillInIntent = new Intent();
+				headerView.SetOnClickFillInIntent(Resource.Id.headerRoot, headerFillInIntent);
 				return headerView;
 			}
 

@@ -5,6 +5,7 @@ using Firebase.Analytics;
 using Firebase.Crashlytics;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
+using MIROVIA;
 using MIROVIA.Core.Common;
 using MIROVIA.Core.Infra;
 using AppAndroid = Android.App.Application;

@@ -3,6 +3,7 @@ using System.IO;
 using Android.Content;
 using Android.Net;
 using Android.Runtime;
+using MIROVIA;
 using MIROVIA.Core.Infra;
 using MIROVIA.i18n;
 using AppAndroid = Android.App.Application;
@@ -77,7 +78,7 @@ namespace com.lorvavex.mirovia.Services
             Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity.StartActivityForResult(Intent.CreateChooser(intent, Translations.RestoreSettings_ChooserTitle), FILE_CHOOSER_SETTINGS_REQUEST_CODE);
         }
 
-        public override void StartRestoreDatabaseProcess()
+        public void StartRestoreDatabaseProcess()
         {
             var intent = new Intent(Intent.ActionGetContent);
             intent.SetType("*/*");

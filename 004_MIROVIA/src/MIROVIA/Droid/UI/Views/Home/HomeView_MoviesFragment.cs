@@ -12,7 +12,6 @@ using MIROVIA.Core.Common;
 using MIROVIA.Core.DataManagement;
 using MIROVIA.Core.ViewModels.MoviesLists;
 using MIROVIA.Droid.UI.Infra;
-using MIROVIA.Droid.UI.Infra.Utils;
 using MIROVIA.Helpers;
 using MIROVIA.Helpers.IOC;
 using MIROVIA.i18n;
@@ -72,7 +71,7 @@ public class HomeView_MoviesFragment : Fragment, IReselected
 					                                      }
 					                                      catch (System.Exception ex)
 					                                      {
-						                                      System.ExceptionExtensions.WriteLineIfDebuggerAttached(ex);
+						                                      MIROVIA.ExceptionExtensions.WriteLineIfDebuggerAttached(ex);
 					                                      }
 					                                      // The sync is started without awaiting it.
 					                                      // Refreshing is then set from IsLoading so the
@@ -98,6 +97,8 @@ public class HomeView_MoviesFragment : Fragment, IReselected
 		// Instance is set last, so Reselect and UserVisibleHint only see a fragment whose views
 		// are fully built.
 		Instance = this;
+		// The fresh view model reads the movies once; until then it reports loading.
+		ViewModel.InitAsync().FireAndForgetSafeAsync();
 		return toReturn;
 	}
 

@@ -201,15 +201,16 @@ namespace MIROVIA.Droid.UI.Views.Home
                 var item = GetItemForPosition(position);
                 if (item.Item2 is not null)
                 {
-                    var status = item.Item1?.MovieStartupPage ?? MovieStartupPage.ReLookAtTheseLater;
+                    // The group's list gives the date shown under the movie; the watchlist and
+                    // collection group (None) shows the latest of the three dates.
+                    var status = item.Item1?.MovieStartupPage ?? MovieStartupPage.collectionAndWatchList;
                     var domainStatus = status switch
                     {
-                        MovieStartupPage.HavntStartedWatching => MediaItemStatus.EndlessWish,
-                        MovieStartupPage.StartedWatching => MediaItemStatus.RunningForSeen,
-                        MovieStartupPage.Ignored => MediaItemStatus.EndlessAlreadySeen,
-                        MovieStartupPage.AlreadySeen => MediaItemStatus.EndlessAlreadySeen,
-                        MovieStartupPage.ReLookAtTheseLater => MediaItemStatus.RunningForToSee,
-                        _ => MediaItemStatus.RunningForToSee,
+                        MovieStartupPage.Watchlist => MediaItemStatus.Watchlist,
+                        MovieStartupPage.Collected => MediaItemStatus.Collected,
+                        MovieStartupPage.Watched => MediaItemStatus.Watched,
+                        MovieStartupPage.ToRate => MediaItemStatus.Watched,
+                        _ => MediaItemStatus.None,
                     };
 
                     casted.Fill(item.Item2, domainStatus, false);

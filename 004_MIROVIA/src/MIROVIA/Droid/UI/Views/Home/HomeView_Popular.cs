@@ -11,10 +11,8 @@ using Android.Widget;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
 using AndroidX.SwipeRefreshLayout.Widget;
-using MIROVIA.Android.UI;
 using MIROVIA.Domain.Enums;
 using MIROVIA.Droid.UI.Infra;
-using MIROVIA.Droid.UI.Infra.Utils;
 using MIROVIA.Helpers;
 using MIROVIA.Helpers.IOC;
 using MIROVIA.Helpers.WeakSubscription;
@@ -99,7 +97,7 @@ public class HomeView_Popular : Fragment, IReselected
 
             // The load is not awaited. The spinner follows IsLoadingSuggestions through the
             // property-changed handler.
-            _homeViewModel.LoadPopularAndTrendingShowsAsync(userRequested: true);
+            _homeViewModel.LoadPopularAndTrendingShowsAsync(ignoreCache: true);
             VibrationService.ConfirmPullToRefresh();
         };
         _swipeContainer.SetDistanceToTriggerSync(_swipeContainer.ProgressViewEndOffset * 3);
@@ -110,6 +108,8 @@ public class HomeView_Popular : Fragment, IReselected
         InitProgressBar();
         InitEmptyPlaceholder(toReturn);
         Instance = this;
+        // Read once (nothing when the tab is turned off); later only a pull reads it again.
+        _homeViewModel.LoadPopularAndTrendingShowsAsync();
 
         return toReturn;
     }

@@ -17,10 +17,7 @@ using MIROVIA.Core.Infra;
 using MIROVIA.Core.ViewModels.MovieDetails;
 using MIROVIA.Core.ViewModels.MoviesLists;
 using MIROVIA.Droid.UI.Views.Settings;
-using MIROVIA.Droid.UI.Views.Splash;
 using MIROVIA.Enumerables;
-using MIROVIA.Helpers.Helpers;
-using MIROVIA.Settings.Interfaces;
 using static MIROVIA.Droid.UI.Views.Home.PopularMediaItemViewHolder;
 using Object = Java.Lang.Object;
 using String = Java.Lang.String;
@@ -215,9 +212,9 @@ namespace MIROVIA.Droid.UI.Views.Home
                     } 
                     else if (popularMediaItemViewHolder.IsViewMoreButton)
                     {
-                        // Every show-more button is filled as SimilarMovies, whatever section it
-                        // belongs to.
-                        popularMediaItemViewHolder.FillViewMore(MediaItemType.SimilarMovies);
+                        // Every show-more button opens the movie recommendations, whatever
+                        // section it belongs to.
+                        popularMediaItemViewHolder.FillViewMore(MediaItemType.Movie);
                     }
                     else if (popularMediaItemViewHolder is not null)
                     {

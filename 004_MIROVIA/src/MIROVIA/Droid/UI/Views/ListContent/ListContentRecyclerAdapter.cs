@@ -7,7 +7,6 @@ using Android.Views;
 using MIROVIA.Core.Common;
 using MIROVIA.Core.ViewModels.ListContent;
 using MIROVIA.Droid.UI.Infra;
-using MIROVIA.DataAccess.Entity;
 using MIROVIA.Core.ViewModels;
 using MIROVIA.DataAccess;
 using MIROVIA.Helpers.IOC;
@@ -20,7 +19,6 @@ using Plugin.CurrentActivity;
 using RoundedRectangleTransformation = com.lorvavex.mirovia.Helpers.RoundedRectangleTransformation;
 using Square.Picasso;
 using MIROVIA.Domain.Enums;
-using MIROVIA.Core.ViewModels.Shows;
 using MIROVIA.Helpers;
 using MIROVIA.Domain;
 using MIROVIA.Helpers.WeakSubscription;
@@ -166,7 +164,7 @@ namespace MIROVIA.Droid.UI.Views.ListContent
 
                 switch (item.Data.UserListItemType)
                 {
-                    case UserListItemType.TvShow:
+                    case UserListItemType.Show:
                         Title.Text = item.Data.Title;
                         // Year 2019 and status S give "2019 - S". With no year the line is just S.
                         // A non-empty aired-episode text A is appended as " - A".
@@ -367,9 +365,9 @@ namespace MIROVIA.Droid.UI.Views.ListContent
                     return;
                 }
 
-                if (serie.UserListItemType == UserListItemType.TvShow)
+                if (serie.UserListItemType == UserListItemType.Show)
                 {
-                    ServiceLocatorMirovia.NavigationService.NavigateToShowPage(serie.ShowId, serie.Title, string.Empty, isOnlineSearch: true, aggregateNestedListPage_unused: false, currentUserList_unused: string.Empty, serie.Overview, serie.Year);
+                    ServiceLocatorMirovia.NavigationService.NavigateToShowPage(serie.ShowId, serie.Title, string.Empty, displayShowInfo: true, isRecommendations: false, posterUrl: string.Empty, serie.Overview, serie.Year);
                     return;
                 }
 

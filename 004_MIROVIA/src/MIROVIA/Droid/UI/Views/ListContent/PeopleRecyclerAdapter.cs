@@ -271,7 +271,7 @@ namespace MIROVIA.Droid.UI.Views.ListContent
                 }
                 catch (Exception ex)
                 {
-                    ErrorManagementService.RecordExceptionForAnalytic(ex, nameof(PopularRecyclerAdapter), "OnBindViewHolder - Image loading");
+                    ErrorManagementService.RecordExceptionForAnalytic(ex, nameof(PeopleRecyclerAdapter), "OnBindViewHolder - Image loading");
                 }
             }
 
@@ -296,7 +296,7 @@ namespace MIROVIA.Droid.UI.Views.ListContent
                     }
                     else
                     {
-                        ServiceLocatorMirovia.NavigationService.NavigateToShowPageUsingTmdbId(tmdbShowId, item.Person.NameToDisplay, isOnlineSearch: true, item.Person.ReleaseYear);
+                        ServiceLocatorMirovia.NavigationService.NavigateToShowPageUsingTmdbId(tmdbShowId, item.Person.NameToDisplay, displayShowInfo: true, item.Person.ReleaseYear);
                     }
                 }
                 catch (Exception e)

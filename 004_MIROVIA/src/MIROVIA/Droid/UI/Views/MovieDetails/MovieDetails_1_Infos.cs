@@ -30,10 +30,6 @@ namespace MIROVIA.Droid.UI.Views.MovieDetails {
     
     using MIROVIA;
     using MIROVIA.Common;
-    using MIROVIA.Contract.Clients;
-    using MIROVIA.Contract.Clients.Messages;
-    using MIROVIA.Contract.Clients.Navigation;
-    using MIROVIA.Contract.Data;
     using MIROVIA.Core.Common;
     using MIROVIA.Core.ViewModels;
     using MIROVIA.Core.ViewModels.MovieDetails;
@@ -229,7 +225,7 @@ namespace MIROVIA.Droid.UI.Views.MovieDetails {
             TextView genreValueHeader = rootInfosView.FindViewById<TextView>(Resource.Id.ShowDetails_ShowInfoContent_GenreHeader);
             // Header text is lowered, then capitalised, then given a " : " suffix, so every label
             // has the same shape whatever casing the translation uses.
-            genreValueHeader.Text = StringExtensions.Capitalize(Translations.ShowDetails_ShowInfo_Genre.ToLower()) + " : " ;
+            genreValueHeader.Text = StringHelpers.Capitalize(Translations.ShowDetails_ShowInfo_Genre.ToLower()) + " : " ;
 
             _userRatingIconNotRated = rootInfosView.FindViewById(Resource.Id.userRatingAction_iconNotRated_Icon);
             _userRatingIconRated = rootInfosView.FindViewById(Resource.Id.userRatingAction_iconYouRated_Icon);
@@ -240,19 +236,19 @@ namespace MIROVIA.Droid.UI.Views.MovieDetails {
 
             this._infosRuntime = rootInfosView.FindViewById<TextView>(Resource.Id.ShowDetails_ShowInfoContent_Runtime);
             TextView infoRuntimeHeader = rootInfosView.FindViewById<TextView>(Resource.Id.ShowDetails_ShowInfoContent_RuntimeHeader);
-            infoRuntimeHeader.Text = StringExtensions.Capitalize(Translations.MovieDetails_Runtime_Text.ToLowerInvariant()).TrimEnd() + " : ";
+            infoRuntimeHeader.Text = StringHelpers.Capitalize(Translations.MovieDetails_Runtime_Text.ToLowerInvariant()).TrimEnd() + " : ";
 
             this._infosReleaseDate = rootInfosView.FindViewById<TextView>(Resource.Id.ShowDetails_ShowInfoContent_ReleasedDate);
             TextView _infosReleaseDateHeader = rootInfosView.FindViewById<TextView>(Resource.Id.ShowDetails_ShowInfoContent_ReleasedDateHeader);
-            _infosReleaseDateHeader.Text = StringExtensions.Capitalize(Translations.MovieDetails_ReleaseDateHeader.ToLowerInvariant()).TrimEnd() + " : ";
+            _infosReleaseDateHeader.Text = StringHelpers.Capitalize(Translations.MovieDetails_ReleaseDateHeader.ToLowerInvariant()).TrimEnd() + " : ";
 
             this._infos_DirectorsContainer = rootInfosView.FindViewById<Com.Google.Android.Flexbox.FlexboxLayout>(Resource.Id.ShowDetails_ShowInfoContent_Directors);
             _infos_DirectorsHeader = rootInfosView.FindViewById<TextView>(Resource.Id.ShowDetails_ShowInfoContent_DirectorHeader);
-            _infos_DirectorsHeader.Text = StringExtensions.Capitalize(Translations.MovieDetails_Info_Director_Single.ToLowerInvariant()).TrimEnd() + " : ";
+            _infos_DirectorsHeader.Text = StringHelpers.Capitalize(Translations.MovieDetails_Info_Director_Single.ToLowerInvariant()).TrimEnd() + " : ";
 
             this._tmdbRating = rootInfosView.FindViewById<TextView>(Resource.Id.ShowDetails_ShowInfoContent_ShowRatingTmdb);
             this._tmdbRatingHeader = rootInfosView.FindViewById<TextView>(Resource.Id.ShowDetails_ShowInfoContent_ShowRatingTmdbHeader);
-            _tmdbRatingHeader.Text = StringExtensions.Capitalize(Translations.ShowDetails_ShowInfo_TmdbRatingHeader.ToLowerInvariant()).TrimEnd() + " : ";
+            _tmdbRatingHeader.Text = StringHelpers.Capitalize(Translations.ShowDetails_ShowInfo_TmdbRatingHeader.ToLowerInvariant()).TrimEnd() + " : ";
             
             TextView openInTrakt = rootInfosView.FindViewById<TextView>(Resource.Id.showDetails_openInTrakt);
             openInTrakt.Text = Translations.ShowDetails_OpenInTrakt;
@@ -675,7 +671,7 @@ namespace MIROVIA.Droid.UI.Views.MovieDetails {
             // A movie with no genres gets a single "MOVIE" entry, so the row is never empty.
             // Clicking it opens the genre page with an empty genre.
             if(showgenres.Any() == false) {
-                showgenres = showgenres.Union(new string[] { "MOVIE" } );
+                showgenres = showgenres.Union(new string[] { "MOVIE" } ).ToArray();
             }
 
             // Removes the children added by the previous fill, going backwards and stopping at
@@ -695,7 +691,7 @@ namespace MIROVIA.Droid.UI.Views.MovieDetails {
                 // The trailing ", " is left off the final entry by its index in the sorted list.
                 var isLast = genres == sortGenreByLength.Count() - 1;
                 TextView genreTextView = (TextView)this.Activity.LayoutInflater.Inflate(Resource.Layout.simple_textview, this._infosGenresContainer, false);
-                genreTextView.Text = StringExtensions.Capitalize(StringHelpers.TranslateGenreSlug(genre).ToLower()) + (isLast ? string.Empty : ", ");
+                genreTextView.Text = StringHelpers.Capitalize(StringHelpers.TranslateGenreSlug(genre).ToLower()) + (isLast ? string.Empty : ", ");
                 genreTextView.Clickable = true;
                 genreTextView.Click += (_, __) => {
                     // Each handler captures its own genre, because the local is declared inside
@@ -777,7 +773,7 @@ namespace MIROVIA.Droid.UI.Views.MovieDetails {
         private void FillDirectors() {
             // The header switches to the plural text when there are more than one director. It is
             // set before the early return, so it updates even when the list is empty.
-            _infos_DirectorsHeader.Text = this._MovieDetailsViewModel?.Directors?.Length > 1 ? StringExtensions.Capitalize(Translations.MovieDetails_Info_Director_Plural.ToLowerInvariant()).TrimEnd() + " : " : StringExtensions.Capitalize(Translations.MovieDetails_Info_Director_Single.ToLowerInvariant()).TrimEnd() + " : ";
+            _infos_DirectorsHeader.Text = this._MovieDetailsViewModel?.Directors?.Length > 1 ? StringHelpers.Capitalize(Translations.MovieDetails_Info_Director_Plural.ToLowerInvariant()).TrimEnd() + " : " : StringHelpers.Capitalize(Translations.MovieDetails_Info_Director_Single.ToLowerInvariant()).TrimEnd() + " : ";
 
             // With no directors, the previous children are left in the container.
             if (this._MovieDetailsViewModel?.Directors == null || this._MovieDetailsViewModel?.Directors?.Any() != true) {

@@ -46,10 +46,10 @@ namespace MIROVIA.Droid.UI.Views.MoviesLists
             // the status is read back from the saved bundle; a missing key yields Watchlisted.
             if (MediaItemStatus == null && savedInstanceState != null)
             {
-                MediaItemStatus = (MediaItemStatus)savedInstanceState.GetInt("MediaItemStatus", (int)MIROVIA.Domain.Enums.MediaItemStatus.Watchlisted);
-                // IsItemsToRate is not saved separately, so it is rebuilt from the status: only
-                // Rateable means the to-rate list.
-                IsItemsToRate = MediaItemStatus == MIROVIA.Domain.Enums.MediaItemStatus.Rateable;
+                MediaItemStatus = (MediaItemStatus)savedInstanceState.GetInt("MediaItemStatus", (int)MIROVIA.Domain.Enums.MediaItemStatus.Watchlist);
+                // IsItemsToRate is not saved separately, so it is rebuilt from the status: the
+                // to-rate list has no status of its own and is the only one saved as None.
+                IsItemsToRate = MediaItemStatus == MIROVIA.Domain.Enums.MediaItemStatus.None;
             }
 
             // Assumes the host activity is MoviesListsView; any other host throws an invalid cast
@@ -184,7 +184,7 @@ namespace MIROVIA.Droid.UI.Views.MoviesLists
                             SetRecyclerAdapter();
                         }
                         break;
-                    case MIROVIA.Domain.Enums.MediaItemStatus.Watchlisted:
+                    case MIROVIA.Domain.Enums.MediaItemStatus.Watchlist:
                         if (e.PropertyName == nameof(_moviesListViewModel.WatchlistedMovies))
                         {
                             SetRecyclerAdapter();
@@ -232,7 +232,7 @@ namespace MIROVIA.Droid.UI.Views.MoviesLists
                     case MIROVIA.Domain.Enums.MediaItemStatus.Collected:
                         moviesListViewModels = _moviesListViewModel.CollectedMovies;
                         break;
-                    case MIROVIA.Domain.Enums.MediaItemStatus.Watchlisted:
+                    case MIROVIA.Domain.Enums.MediaItemStatus.Watchlist:
                         moviesListViewModels = _moviesListViewModel.WatchlistedMovies;
                         break;
                     default:
@@ -255,7 +255,7 @@ namespace MIROVIA.Droid.UI.Views.MoviesLists
             if (_curAdapter == null)
             {
                 // The first call builds the adapter; later calls reuse it and only swap its data.
-                _curAdapter = new MoviesList_RecyclerAdapter(moviesListViewModels, MediaItemStatus ?? MIROVIA.Domain.Enums.MediaItemStatus.Watchlisted)
+                _curAdapter = new MoviesList_RecyclerAdapter(moviesListViewModels, MediaItemStatus ?? MIROVIA.Domain.Enums.MediaItemStatus.Watchlist)
                 {
                     DisplayedAsGrid = !LocalSettingsService.Instance.UI_MoviesListsDisplayedInList,
                     IsItemsToRate = IsItemsToRate

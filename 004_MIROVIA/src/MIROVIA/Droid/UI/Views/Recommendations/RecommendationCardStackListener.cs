@@ -6,7 +6,7 @@ namespace MIROVIA.Droid.UI.Views.Recommendations {
 	/// <summary>
 	/// Implémentation de l'interface ICardStackListener permettant de gérer des événements de notre <see cref="Com.Pridalin.Android.Cardstackview.CardStackView"/>
 	/// </summary>
-	class RecommendationCardStackListener : Object, ICardStackListener {
+	class RecommendationCardStackListener : Java.Lang.Object, ICardStackListener {
 		private readonly RecommendationView _recommendationView;
 
 		public RecommendationCardStackListener(RecommendationView recommendationView) {
@@ -35,7 +35,7 @@ namespace MIROVIA.Droid.UI.Views.Recommendations {
 
 			if (p0 == Direction.Top) {
 				var pos = _recommendationView._cardStackLayoutManager.TopPosition - 1;
-				_recommendationView.ViewModel.AddSuggestion(ref pos);
+				_recommendationView.ViewModel.AddSuggestion(in pos);
 			}
 		}
 	}

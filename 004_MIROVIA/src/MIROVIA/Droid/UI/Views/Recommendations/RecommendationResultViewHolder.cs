@@ -13,8 +13,6 @@ using MIROVIA.Helpers;
 using MIROVIA.Helpers.IOC;
 using MIROVIA.Helpers.WeakSubscription;
 using MIROVIA.i18n;
-using MIROVIA.i18n.Extensions;
-using MIROVIA.i18n.Helpers;
 using i18nTranslations = MIROVIA.i18n.Translations;
 
 namespace MIROVIA.Droid.UI.Views.Recommendations {
@@ -101,7 +99,7 @@ namespace MIROVIA.Droid.UI.Views.Recommendations {
 							.Into(ShowImage);
 				}
 				catch (Exception ex) {
-					Common.ErrorManagementService.RecordExceptionForAnalytic(ex, nameof(Popular.RecyclerAdapters.PopularRecyclerAdapter), "OnBindViewHolder - Image loading");
+					Common.ErrorManagementService.RecordExceptionForAnalytic(ex, nameof(RecommendationResultViewHolder), "OnBindViewHolder - Image loading");
 				}
 			}
 		}

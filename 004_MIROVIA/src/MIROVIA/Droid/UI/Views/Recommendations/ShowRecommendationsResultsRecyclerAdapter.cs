@@ -7,7 +7,6 @@ using Android.Views;
 using AndroidX.RecyclerView.Widget;
 
 using MIROVIA.Common;
-using MIROVIA.Core.Enums;
 using MIROVIA.Core.ViewModels.Home;
 using MIROVIA.Core.ViewModels.Recommendations;
 using Java.Lang;

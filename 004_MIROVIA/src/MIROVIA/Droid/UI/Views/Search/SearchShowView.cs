@@ -198,7 +198,7 @@ namespace MIROVIA.Droid.UI.Views.Search
 
             public class SearchResultViewHolder : RecyclerView.ViewHolder
             {
-                private WeakSubscription.NotifyPropertyChangedEventSubscription? _inpcSubscription;
+                private NotifyPropertyChangedEventSubscription? _inpcSubscription;
                 private SearchResultViewModel? _item;
                 private readonly MediaItemSearchDatasource? _data;
                 public bool IsHeader { get; }
@@ -476,14 +476,13 @@ namespace MIROVIA.Droid.UI.Views.Search
 
                     if (item.MediaItemType == MIROVIA.Domain.Enums.MediaItemType.Show)
                     {
-                        // Shows navigate with forceRefresh set to true and movies with
-                        // forceRefresh set to false. Empty strings are passed for the values that
-                        // search results do not have.
-                        ServiceLocatorMirovia.NavigationService.NavigateToShowPage(item.Id, item.Title, "", forceRefresh: true, withImmediateNavigation: false, airTime: "", item.Overview, year: item.Year);
+                        // Shows open on their information and movies as no recommendation. Empty
+                        // strings are passed for the values that search results do not have.
+                        ServiceLocatorMirovia.NavigationService.NavigateToShowPage(item.Id, item.Title, "", displayShowInfo: true, isRecommendations: false, posterUrl: "", item.Overview, year: item.Year);
                     }
                     else
                     {
-                        ServiceLocatorMirovia.NavigationService.NavigateToMoviePage(item.Id, item.Title, item.Overview, item.Year, item.Tagline, "", forceRefresh: false);
+                        ServiceLocatorMirovia.NavigationService.NavigateToMoviePage(item.Id, item.Title, item.Overview, item.Year, item.Tagline, "", isRecommendation: false);
                     }
                 }
 

@@ -9,7 +9,6 @@ using AndroidX.Fragment.App;
 using AndroidX.AppCompat.Widget;
 using MIROVIA.Core.Common;
 using MIROVIA.Droid.UI.Views.Home;
-using MIROVIA.Droid.UI.Views.Series;
 using MIROVIA.Helpers;
 using MIROVIA.Helpers.IOC;
 using MIROVIA.i18n;
@@ -95,7 +94,7 @@ namespace MIROVIA.Droid.UI.Views.Settings
 			var createForIncomingEpisodes = view.FindViewById<SwitchCompat>(Resource.Id.settings_2_notifications_createNotifForIncomingEpisodes);
 			createForIncomingEpisodes.Text = Translations.Settings_Notifications_CreateNotificationsForIncomingEpisodes_Text;
 			// SetTypeface(false) runs on all three switches alike, so they share one text style.
-			createForIncomingEpisodes.SetTypeface(false);
+			RegularTypeFacedTextView.SetTypeface(createForIncomingEpisodes, false);
 			createForIncomingEpisodes.Checked = LocalSettingsService.Instance.Notifications_CreateForIncomingEpisodes;
 
 			createForIncomingEpisodes.CheckedChange += (_, b) =>
@@ -110,7 +109,7 @@ namespace MIROVIA.Droid.UI.Views.Settings
 			// Create notif for season release date announced switch
 			var createForSeasonReleaseDateAnnounced = view.FindViewById<SwitchCompat>(Resource.Id.settings_2_notifications_createNotifForSeasonReleaseDateAnnounced);
 			createForSeasonReleaseDateAnnounced.Text = Translations.Settings_Notifications_CreateNotificationsForSeasonReleaseDateAnnounced_Text;
-			createForSeasonReleaseDateAnnounced.SetTypeface(false);
+			RegularTypeFacedTextView.SetTypeface(createForSeasonReleaseDateAnnounced, false);
 			createForSeasonReleaseDateAnnounced.Checked = LocalSettingsService.Instance.Notifications_CreateForSeasonReleaseDateAnnounced;
 
 			createForSeasonReleaseDateAnnounced.CheckedChange += (_, b) =>
@@ -123,7 +122,7 @@ namespace MIROVIA.Droid.UI.Views.Settings
 			// Create notif for show status change switch
 			var createForShowStatusChange = view.FindViewById<SwitchCompat>(Resource.Id.settings_2_notifications_createNotifForShowStatusChange);
 			createForShowStatusChange.Text = Translations.Settings_Notifications_CreateNotificationsForShowStatusChange_Text;
-			createForShowStatusChange.SetTypeface(false);
+			RegularTypeFacedTextView.SetTypeface(createForShowStatusChange, false);
 			createForShowStatusChange.Checked = LocalSettingsService.Instance.Notifications_CreateForShowStatusChange;
 
 			createForShowStatusChange.CheckedChange += (_, b) =>

@@ -10,7 +10,6 @@ using AndroidX.Fragment.App;
 using com.lorvavex.mirovia.Services.Calendar;
 using Microsoft.AppCenter;
 using MIROVIA.Core.Common;
-using MIROVIA.Core.Services.InAppPurchase;
 using MIROVIA.Core.ViewModels.Settings;
 using MIROVIA.Droid.UI.Infra;
 using MIROVIA.Droid.UI.Views.Home;
@@ -371,7 +370,7 @@ public class Settings_3_Various : Fragment
     /// </summary>
     private void FillWhereToWatchSpinner()
     {
-        var dataSetAdapter = new SettingsSpinnerArrayAdapter<AvailableValue<string>>(Context, _viewModel.AvailableWhereToWatchs, i => i.Label, sender: _whereToWatchSpinner, tintColor: null);
+        var dataSetAdapter = new SettingsSpinnerArrayAdapter<AvailableValue<string>>(Context, _viewModel.AvailableWhereToWatchs, i => i.Label, spinner: _whereToWatchSpinner, textviewCusto: null);
         dataSetAdapter.SetDropDownViewResource(Resource.Layout.support_simple_spinner_dropdown_item);
         _whereToWatchSpinner.Adapter = dataSetAdapter;
 
@@ -387,7 +386,7 @@ public class Settings_3_Various : Fragment
     /// </summary>
     void FillSetAsSeenActionChoiceSpinner()
     {
-        var dataSetAdapter = new SettingsSpinnerArrayAdapter<AvailableSetAsSeenAction>(Context, _viewModel.AvailableSetAsSeenActions, i => i.Label, sender: _setAsSeenBehaviorSpinner, tintColor: null);
+        var dataSetAdapter = new SettingsSpinnerArrayAdapter<AvailableSetAsSeenAction>(Context, _viewModel.AvailableSetAsSeenActions, i => i.Label, spinner: _setAsSeenBehaviorSpinner, textviewCusto: null);
         dataSetAdapter.SetDropDownViewResource(Resource.Layout.support_simple_spinner_dropdown_item);
         _setAsSeenBehaviorSpinner.Adapter = dataSetAdapter;
 
@@ -397,7 +396,7 @@ public class Settings_3_Various : Fragment
 
     private void FillTrackingTargetsChoiceSpinner()
     {
-        var dataSetAdapter = new SettingsSpinnerArrayAdapter<AvailableTrackingTarget>(Context, _viewModel.AvailableTrackingTargets, i => i.Label, sender: _trackingTargetSpinner, tintColor: null);
+        var dataSetAdapter = new SettingsSpinnerArrayAdapter<AvailableTrackingTarget>(Context, _viewModel.AvailableTrackingTargets, i => i.Label, spinner: _trackingTargetSpinner, textviewCusto: null);
         dataSetAdapter.SetDropDownViewResource(Resource.Layout.support_simple_spinner_dropdown_item);
         _trackingTargetSpinner.Adapter = dataSetAdapter;
 
@@ -407,7 +406,7 @@ public class Settings_3_Various : Fragment
 
     private void FillBackgroundSyncChoiceSpinner()
     {
-        var dataSetAdapter = new SettingsSpinnerArrayAdapter<AvailableBackgroundSyncFrequency>(Context, _viewModel.AvailableAvailableBackgroundSyncFrequencies, i => i.Label, sender: _backgroundSyncChoiceSpinner, tintColor: null);
+        var dataSetAdapter = new SettingsSpinnerArrayAdapter<AvailableBackgroundSyncFrequency>(Context, _viewModel.AvailableAvailableBackgroundSyncFrequencies, i => i.Label, spinner: _backgroundSyncChoiceSpinner, textviewCusto: null);
         dataSetAdapter.SetDropDownViewResource(Resource.Layout.support_simple_spinner_dropdown_item);
         _backgroundSyncChoiceSpinner.Adapter = dataSetAdapter;
 
@@ -421,7 +420,7 @@ public class Settings_3_Various : Fragment
     /// </summary>
     private void FillAutoSyncChoiceSpinner()
     {
-        var dataSetAdapter = new SettingsSpinnerArrayAdapter<AvailableSyncTrigger>(Context, _viewModel.AvailableSyncTriggers, i => i.Label, sender: _autoSyncChoiceSpinner, tintColor: null);
+        var dataSetAdapter = new SettingsSpinnerArrayAdapter<AvailableSyncTrigger>(Context, _viewModel.AvailableSyncTriggers, i => i.Label, spinner: _autoSyncChoiceSpinner, textviewCusto: null);
         dataSetAdapter.SetDropDownViewResource(Resource.Layout.support_simple_spinner_dropdown_item);
         _autoSyncChoiceSpinner.Adapter = dataSetAdapter;
 

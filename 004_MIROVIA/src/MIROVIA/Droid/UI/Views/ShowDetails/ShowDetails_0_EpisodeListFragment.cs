@@ -16,10 +16,7 @@ using MIROVIA.Common;
 using MIROVIA.Core.Common;
 using MIROVIA.Core.ViewModels.ShowDetails;
 using MIROVIA.DataManagement;
-using MIROVIA.Droid.UI.Views.Show;
 using MIROVIA.Droid.UI.Views.ShowDetails;
-using MIROVIA.Droid.UI.Views.ShowDetails.Adapter;
-using MIROVIA.Droid.UI.Views.ShowDetails.Adapters;
 using MIROVIA.Enumerables;
 using MIROVIA.Helpers;
 using MIROVIA.Helpers.IOC;
@@ -76,7 +73,7 @@ public class ShowDetails_0_EpisodeListFragment : Fragment
                 ServiceLocatorMirovia.AnalyticsService.SendAction(nameof(ShowDetails_0_EpisodeListFragment), "swipeRefresh");
             }
             catch{}
-            _viewModel.InitAsync(refreshFromDistant:true);
+            _viewModel.InitAsync(reload:true);
             VibrationService.ConfirmPullToRefresh();
         };
         // Pull-to-refresh only triggers after a drag three times the spinner's end offset, which
@@ -200,7 +197,7 @@ public class ShowDetails_0_EpisodeListFragment : Fragment
     {
         try
         {
-            var reversed = LocalSettingsService.Instance.Display_EpisodesSorting == EpisodesSortOption.reverse;
+            var reversed = LocalSettingsService.Instance.Display_EpisodesSorting == EpisodesSortOption.AiredDateReverse;
             var shouldTakeIntoAccountSpecials = LocalSettingsService.Instance.Data_UsesSpecialsEpisodesInEpisodeLeftCount;
             if (_viewModel.Seasons == null)
             {

@@ -32,7 +32,6 @@ using MIROVIA.i18n;
 using MIROVIA.Views.Show;
 using Debug = System.Diagnostics.Debug;
 using Console = System.Console;
-using MIROVIA.Helpers.strings;
 
 namespace MIROVIA.Droid.UI.Views.ShowDetails
 {
@@ -220,7 +219,7 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
             runtimeHeader.Text = Translations.ShowDetails_ShowInfo_Runtime_Text.ToLowerInvariant().Capitalize()
                 .TrimEnd()+" ";
             var minLabel = layout.FindViewById<TextView>(Resource.Id.show_info_runtime_min_header);
-            minLabel.Text = " "+ MIROVIA.Helpers.strings.Resource.MinutePlural.ToLowerInvariant();
+            minLabel.Text = " "+ string.Format(Translations.Global_TimeSpan_Minute_Plural, string.Empty).Trim().ToLowerInvariant();
             _infosTotalRuntime = layout.FindViewById<TextView>(Resource.Id.show_info_total_runtime);
             var totalRuntimeHeader = layout.FindViewById<TextView>(Resource.Id.show_info_total_runtime_header);
             totalRuntimeHeader.Text = Translations.ShowDetails_ShowInfo_TotalRuntime.ToLowerInvariant().Capitalize()

@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using MIROVIA.Core.ViewModels.ShowDetails;
 using MIROVIA.Domain;
-using MIROVIA.Droid.UI.Views.Discussion;
 using MIROVIA.Helpers;
 
 namespace MIROVIA.Droid.UI.Views.ShowDetails

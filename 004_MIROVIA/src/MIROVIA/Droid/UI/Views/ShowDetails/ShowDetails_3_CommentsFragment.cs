@@ -9,7 +9,6 @@ using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
 using Google.Android.Material.FloatingActionButton;
 using MIROVIA.Core.ViewModels.ShowDetails;
-using MIROVIA.Droid.UI.Controls;
 using MIROVIA.Droid.UI.Infra;
 using MIROVIA.Helpers.IOC;
 using MIROVIA.i18n;

@@ -15,7 +15,6 @@ using Android.Views;
 using MIROVIA.Droid.UI.Infra;
 using MIROVIA.Core.Common;
 using com.lorvavex.mirovia.Helpers;
-using AttributeSetBuilder = MIROVIA.Droid.UI.Services.AttributeSetBuilder;
 using AndroidX.RecyclerView.Widget;
 using MIROVIA.Helpers.WeakSubscription;
 using MIROVIA.Domain;
@@ -86,7 +85,7 @@ namespace MIROVIA.Droid.UI.Views.ShowStatusChanges
                 
                 // Not awaited; the refresh indicator follows IsLoading through property change
                 // notifications.
-                ViewModel.RefreshAsync(forceWsHit: true);
+                ViewModel.RefreshAsync(reload: true);
                 
                 // Copies the current loading state at once, in case the refresh finishes
                 // synchronously and no change is raised.
@@ -110,7 +109,7 @@ namespace MIROVIA.Droid.UI.Views.ShowStatusChanges
             ViewModel.PropertyChanged += OnViewModelPropertyChanged;
             
             // The first load may use cached data; only pull-to-refresh forces a web service hit.
-            ViewModel.RefreshAsync(forceWsHit: false);
+            ViewModel.RefreshAsync(reload: false);
             
         }
 
@@ -150,7 +149,7 @@ namespace MIROVIA.Droid.UI.Views.ShowStatusChanges
         private void InitEmptyPlaceholder()
         {
             _emptyPlaceholder = FindViewById(Resource.Id.empty_placeholder)!;
-            FindViewById<TextView>(Resource.Id.empty_text)!.Text = Translations.ShowStatusChangesPage_EmptyPlaceholder;
+            FindViewById<TextView>(Resource.Id.empty_text)!.Text = Translations.Global_NothingToDisplayHere_Text;
 
             ComputeEmptyPlaceholderVisibility();
         }

@@ -322,7 +322,7 @@ namespace MIROVIA.Droid.UI.Views.UserHistory
 
             SupportActionBar.SetDisplayHomeAsUpEnabled(true);
 
-            float scale = Resources.System.DisplayMetrics.Density;
+            float scale = Android.Content.Res.Resources.System.DisplayMetrics.Density;
             // The offset scales with density relative to 3.5 and the cast truncates toward zero:
             // density 3.5 gives -14 px and density 1.75 gives -7 px.
             var pixelOffset = (int) (-14f * (scale / 3.5f));

@@ -192,7 +192,7 @@ namespace MIROVIA.Droid.UI.Views.Home.Incoming
                     else
                     {
                         h.ShowTitle.Text = episode.ShowInfo.Title;
-                        h.EpisodeTitle.Text = $"{episode.Episode.FormatEpisodeNumber()}: {episode.EpisodeTitle}";
+                        h.EpisodeTitle.Text = $"{EpisodeNumberFormatter.FormatEpisodeNumber(episode.Episode)}: {episode.EpisodeTitle}";
                         h.AirInfos.Text = $"{episode.RealAirtime} {Translations.Home_Incoming_OnChannelLink_Text} {episode.ShowInfo.Network}";
                     }
                     // The previous request on this ImageView is cancelled first. Otherwise a
@@ -390,7 +390,7 @@ namespace MIROVIA.Droid.UI.Views.Home.Incoming
                 else
                 {
                     var e = new EpisodeWithShowInfo(Item.Episode, Item.ShowInfo);
-                    ServiceLocatorMirovia.MessageService.DisplayEpisodeDetails(e);
+                    ServiceLocatorMirovia.MessageService.DisplayEpisodeDetails(e, Item.Episode.LastWatchedAt);
                 }
             }
 
@@ -538,6 +538,8 @@ namespace MIROVIA.Droid.UI.Views.Home.Incoming
                 // The static instance lets Reselect reach the most recently created view's scroll
                 // action.
                 _instance = this;
+                // Read once; later only a pull or the end of a sync reads the calendar again.
+                _homeViewModel.LoadCalendarEpisodesAsync();
 
                 return toReturn;
             }

@@ -20,16 +20,13 @@ using AndroidX.Fragment.App;
 using AndroidX.SwipeRefreshLayout.Widget;
 using com.lorvavex.mirovia.Helpers;
 using Java.Lang;
-using Square;
+using Picasso = Square.Picasso;
 using MIROVIA.Common;
 using MIROVIA.Core;
 using MIROVIA.Core.ViewModels.Home;
 using MIROVIA.Droid.UI.Infra;
-using MIROVIA.Droid.UI.Views.ShowPage;
 using MIROVIA.Domain;
 using MIROVIA.Domain.Enums;
-using MIROVIA.Droid.UI.Views.TabDetail;
-using MIROVIA.Extensions;
 using MIROVIA.Helpers;
 using MIROVIA.Helpers.IOC;
 using MIROVIA.Helpers.WeakSubscription;
@@ -187,6 +184,8 @@ namespace MIROVIA.Droid.UI.Views.Home.Stats
 			FillNetworksRepart();
 
 			Instance = this;
+			// Read once; later only a pull or the end of a sync reads the stats again.
+			_homeViewModel.LoadUsersStatsAsync();
 			return toReturn;
 		}
 
@@ -429,7 +428,7 @@ namespace MIROVIA.Droid.UI.Views.Home.Stats
 			headerView.Clickable = true;
 			headerView.Click += (_, _) =>
 			{
-				ServiceLocatorMirovia.NavigationService.NavigateToShowPage(topShow.ShowId);
+				ServiceLocatorMirovia.NavigationService.NavigateToShowPage(topShow.ShowId, string.Empty);
 			};
 			
 			// A later FinalImageUrl change reloads the banner, because the URL may still be
@@ -547,7 +546,7 @@ namespace MIROVIA.Droid.UI.Views.Home.Stats
 				viewToSet.Clickable = true;
 				viewToSet.Click += (_, _) =>
 				{
-					ServiceLocatorMirovia.NavigationService.NavigateToShowPage(show.ShowId);
+					ServiceLocatorMirovia.NavigationService.NavigateToShowPage(show.ShowId, string.Empty);
 				};
 				
 				// Each row keeps its own subscription so a late image URL still reaches the right
@@ -677,7 +676,7 @@ namespace MIROVIA.Droid.UI.Views.Home.Stats
 					viewToSet.Clickable = true;
 					viewToSet.Click += (_, _) =>
 					{
-						ServiceLocatorMirovia.NavigationService.NavigateToShowPage(show.ShowId);
+						ServiceLocatorMirovia.NavigationService.NavigateToShowPage(show.ShowId, string.Empty);
 					};
 				
 					// The cast to INotifyPropertyChanged selects the WeakSubscribe overload for
@@ -746,7 +745,7 @@ namespace MIROVIA.Droid.UI.Views.Home.Stats
 	        headerView.Clickable = true;
 	        headerView.Click += (_, _) =>
 	        {
-		        ServiceLocatorMirovia.NavigationService.NavigateToShowPage(topShow.ShowId);
+		        ServiceLocatorMirovia.NavigationService.NavigateToShowPage(topShow.ShowId, string.Empty);
 	        };
 				
 	        var subImageUrl = ((INotifyPropertyChanged)topShow.BannerImageUrlManager).WeakSubscribe((_, __) =>

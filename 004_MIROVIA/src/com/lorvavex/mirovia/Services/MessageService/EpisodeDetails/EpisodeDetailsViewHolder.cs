@@ -12,12 +12,14 @@ using Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using Plugin.CurrentActivity;
 using Square.Picasso;
+using MIROVIA;
 using MIROVIA.Common;
 using MIROVIA.Core.Common;
 using MIROVIA.Core.Helpers;
 using MIROVIA.Core.Infra;
 using MIROVIA.Core.ViewModels.ShowDetails;
 using MIROVIA.DataAccess;
+using MIROVIA.DataAccess.Infra;
 using MIROVIA.DataAccess.InfoOnHomeLocal;
 using MIROVIA.DataAccess.Ratings;
 using MIROVIA.DataManagement;
@@ -25,6 +27,7 @@ using MIROVIA.Domain;
 using MIROVIA.Droid.UI.Infra;
 using MIROVIA.Droid.UI.Views.WidgetTarget;
 using MIROVIA.Helpers.IOC;
+using MIROVIA.i18n;
 using MIROVIA.Views.Show;
 using static MIROVIA.Droid.UI.ToastNotificationService;
 
@@ -145,7 +148,7 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
             _widthAtStart[SetAsSeenAtAGivenDateButton] = SetAsSeenAtAGivenDateButton.MeasuredWidth;
 
             SetAsSeenAgainButton = popUpView.FindViewById<TextView>(Resource.Id.episodeDetails_card_episode_setAsSeenAgain);
-            SetAsSeenAgainButton.Text = MIROVIA.i18n.Translations.ShowDetails_EpisodeMenu_MarkAsSeenAgain_Content.ToUpperInvariant();
+            SetAsSeenAgainButton.Text = MIROVIA.i18n.Translations.MovieDetails_Menu_SetAsSeenAgain.ToUpperInvariant();
             SetAsSeenAgainButton.Measure(0, 0);
             _widthAtStart[SetAsSeenAgainButton] = SetAsSeenAgainButton.MeasuredWidth;
 
@@ -253,7 +256,7 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
                 }
                 catch (Exception e)
                 {
-                    e.RecordExceptionForAnalytic(analyticsService: "AndroidMessageService", action: "LoadWatchedAtAsync:Date");
+                    e.RecordExceptionForAnalytic(category: "AndroidMessageService", action: "LoadWatchedAtAsync:Date");
                 }
 
             }
@@ -272,7 +275,7 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
             }
             catch (Exception e)
             {
-                e.RecordExceptionForAnalytic(analyticsService: "AndroidMessageService", action: "LoadWatchedAtAsync:Date");
+                e.RecordExceptionForAnalytic(category: "AndroidMessageService", action: "LoadWatchedAtAsync:Date");
             }
         }
 
@@ -321,7 +324,7 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
                                         {
                                             return;
                                         }
-                                        var confirmed = await ServiceLocatorMirovia.MessageService.AskQuestionAsync(seenAtText, MIROVIA.i18n.Translations.EpisodeDetails_SeenAt_RemoveItemQuestion);
+                                        var confirmed = await ServiceLocatorMirovia.MessageService.AskQuestionAsync(seenAtText, MIROVIA.i18n.Translations.HistoryItem_Remove);
                                         if (!confirmed)
                                         {
                                             return;
@@ -395,14 +398,14 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
             }
             catch (TraktNotAvailableException tnae)
             {
-                tnae.RecordExceptionForAnalytic(analyticsService: nameof(EpisodeDetailsViewHolder), action: nameof(LoadEpisodeCastAsync));
+                tnae.RecordExceptionForAnalytic(category: nameof(EpisodeDetailsViewHolder), action: nameof(LoadEpisodeCastAsync));
                 CastError.Text = MIROVIA.i18n.Translations.Global_Error_SyncFailureBecauseOfTrakt;
                 CastError.Visibility = ViewStates.Visible;
                 CastLoader.Visibility = ViewStates.Invisible;
             }
             catch (Exception e)
             {
-                e.RecordExceptionForAnalytic(analyticsService: nameof(EpisodeDetailsViewHolder), action: nameof(LoadEpisodeCastAsync));
+                e.RecordExceptionForAnalytic(category: nameof(EpisodeDetailsViewHolder), action: nameof(LoadEpisodeCastAsync));
 
                 CastError.Text = MIROVIA.i18n.Translations.Error_GenericText_Part1_Text;
                 CastError.Visibility = ViewStates.Visible;
@@ -491,7 +494,7 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
             }
             catch (Exception ex)
             {
-                ex.RecordExceptionForAnalytic(analyticsService: "AndroidMessageService", action: "DisplayEpisodeDetails - Image loading");
+                ex.RecordExceptionForAnalytic(category: "AndroidMessageService", action: "DisplayEpisodeDetails - Image loading");
             }
         }
 
@@ -622,11 +625,11 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
                         setAsSeenAction = choice.Value;
                         switch (setAsSeenAction)
                         {
-                            case MIROVIA.Core.ViewModels.Settings.SetAsSeenAction.Asking:
+                            case MIROVIA.Core.ViewModels.Settings.SetAsSeenAction.SetAsSeenAtAGivenDate:
                                 await MessageService.DisplaySetEpisodeAsSeenAtAGivenDateAsync(episodeViewModel);
                                 break;
-                            case MIROVIA.Core.ViewModels.Settings.SetAsSeenAction.Direct:
-                                // For managed shows, Direct marks the episode seen on its
+                            case MIROVIA.Core.ViewModels.Settings.SetAsSeenAction.SetAsSeenAtAiredDate:
+                                // For managed shows, the aired-date choice marks the episode seen on its
                                 // first-air date when known. Without an air date it falls back to
                                 // the MarkEpisodeAsSeenView screen. Shows not on the home list
                                 // just toggle seen.
@@ -650,7 +653,7 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
                                     await episodeViewModel.ToggleIsSeenAsync();
                                 }
                                 break;
-                            case MIROVIA.Core.ViewModels.Settings.SetAsSeenAction.Menu:
+                            case MIROVIA.Core.ViewModels.Settings.SetAsSeenAction.SetAsSeenAtCurrentDate:
                             default:
                                 if (isShowManaged)
                                 {
@@ -668,9 +671,9 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
                     };
                 }
                 setAsSeenButton.Visibility = ViewStates.Visible;
-                // The "seen at a given date" button shows only for the Direct and Menu actions.
-                // With Asking, the main button already asks for a date.
-                if (setAsSeenAction == MIROVIA.Core.ViewModels.Settings.SetAsSeenAction.Direct || setAsSeenAction == MIROVIA.Core.ViewModels.Settings.SetAsSeenAction.Menu)
+                // The "seen at a given date" button shows only for the aired-date and current-date
+                // actions. With the given-date action, the main button already asks for a date.
+                if (setAsSeenAction == MIROVIA.Core.ViewModels.Settings.SetAsSeenAction.SetAsSeenAtAiredDate || setAsSeenAction == MIROVIA.Core.ViewModels.Settings.SetAsSeenAction.SetAsSeenAtCurrentDate)
                 {
                     setAsSeenAtAGivenDateButton.Visibility = ViewStates.Visible;
                 }
@@ -682,7 +685,7 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
             }
             catch (Exception e)
             {
-                e.RecordExceptionForAnalytic(analyticsService: "HomeView", action: "DisplayEpisodeDetailsAsync");
+                e.RecordExceptionForAnalytic(category: "HomeView", action: "DisplayEpisodeDetailsAsync");
             }
         }
 
@@ -753,7 +756,7 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
                 }
                 catch (Exception e)
                 {
-                    e.RecordExceptionForAnalytic(analyticsService: "AndroidMessageService", action: nameof(SetInfoSpecificToEpisodeAsync));
+                    e.RecordExceptionForAnalytic(category: "AndroidMessageService", action: nameof(SetInfoSpecificToEpisodeAsync));
                 }
             }
             // The episode's runtime is used first. If it is not positive, the show's runtime is
@@ -761,11 +764,11 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
             // runtime.
             if (0 < episode.Runtime)
             {
-                EpisodeRuntime.Text = $"{MIROVIA.i18n.Translations.EpisodeDetails_Runtime}{TimeSpan.FromMinutes(episode.Runtime).ToHumanReadableTimeSpanString(false)}";
+                EpisodeRuntime.Text = string.Format(MIROVIA.i18n.Translations.EpisodeDetails_Runtime, TimeSpan.FromMinutes(episode.Runtime).ToHumanReadableTimeSpanString(false));
             }
             else if (episodeWithShowInfo.ShowInfo.Runtime > 0)
             {
-                EpisodeRuntime.Text = $"{MIROVIA.i18n.Translations.EpisodeDetails_Runtime}{TimeSpan.FromMinutes(episodeWithShowInfo.ShowInfo.Runtime).ToHumanReadableTimeSpanString(false)}";
+                EpisodeRuntime.Text = string.Format(MIROVIA.i18n.Translations.EpisodeDetails_Runtime, TimeSpan.FromMinutes(episodeWithShowInfo.ShowInfo.Runtime).ToHumanReadableTimeSpanString(false));
             }
             else
             {
@@ -775,7 +778,7 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
                     var show = await new GetShowInfoQuery(episodeWithShowInfo.ShowInfo.Id, LocalSettingsService.Instance.UI_SelectedDataLanguage).ExecuteAsync();
                     // Replaces the bound ShowInfo with the fresh query result.
                     episodeWithShowInfo.ShowInfo = show;
-                    EpisodeRuntime.Text = $"{MIROVIA.i18n.Translations.EpisodeDetails_Runtime}{TimeSpan.FromMinutes(episodeWithShowInfo.ShowInfo.Runtime).ToHumanReadableTimeSpanString(false)}";
+                    EpisodeRuntime.Text = string.Format(MIROVIA.i18n.Translations.EpisodeDetails_Runtime, TimeSpan.FromMinutes(episodeWithShowInfo.ShowInfo.Runtime).ToHumanReadableTimeSpanString(false));
 
                 }
             }
@@ -844,12 +847,12 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
             // missing, so later shares skip the query.
             if (episode.ShowInfo != null && (episode.ShowInfo != null && string.IsNullOrEmpty(episode.ShowInfo.SlugId)))
             {
-                var s = await new MIROVIA.DataAccess.GetShowInfoQuery(episode.ShowInfo?.Id).ExecuteAsync();
+                var s = await new MIROVIA.DataAccess.GetShowInfoQuery(episode.ShowInfo?.Id, LocalSettingsService.Instance.UI_SelectedDataLanguage).ExecuteAsync();
                 episode.ShowInfo.SlugId = s?.SlugId;
             }
             var epUrl = $"https://trakt.tv/shows/{episode.ShowInfo?.SlugId}/seasons/{episode.Episode.Season}/episodes/{episode.Episode.Number}";
             var msg = $"{episode.ShowInfo.Title} - {EpisodeNumberFormatter.FormatEpisodeNumber(episode.Episode)} - {episode.EpisodeTitle} : {epUrl}";
-            MessageService.ShareLinkAsync(msg);
+            MessageService.ShareLinkAsync(msg, string.Empty);
         }
 
         private void OnCheckinClicked(object sender, EventArgs e)
@@ -882,7 +885,7 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
             catch (ObjectDisposedException) { }
             catch (Exception e)
             {
-                e.RecordExceptionForAnalytic(analyticsService: nameof(AndroidMessageService), action: nameof(ManageYourRatingDisplayAsync));
+                e.RecordExceptionForAnalytic(category: nameof(AndroidMessageService), action: nameof(ManageYourRatingDisplayAsync));
             }
 
         }
@@ -902,7 +905,7 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
             {
                 return;
             }
-            ServiceLocatorMirovia.NavigationService.NavigateToShowPage(item.ShowInfo.Id, item.ShowInfo?.Title, canLoadImage: true, useDeleteButton: false, tvdbId: "", overview: item.ShowInfo?.Overview, premiereDate: item.ShowInfo?.Year);
+            ServiceLocatorMirovia.NavigationService.NavigateToShowPage(item.ShowInfo.Id, item.ShowInfo?.Title, overview: item.ShowInfo?.Overview, year: item.ShowInfo?.Year);
             // The back-key handling runs right after navigating to the show page.
             ServiceLocatorMirovia.MessageService.HandleBackKey();
         }

@@ -1,0 +1,40 @@
+using Android.App;
+using MIROVIA.Core.Common;
+
+namespace MIROVIA.Droid.UI.Infra;
+
+/// <summary>
+/// Resource ids that follow the user's theme (light or dark) and accent colour. Read from the
+/// settings on each call, so a change shows on the next screen built.
+/// </summary>
+public static class ThemeHelper
+{
+    private const string AccentColorPrefix = "accent_";
+
+    private static bool IsLightTheme => LocalSettingsService.Instance.UI_IsLightThemeSelected;
+
+    public static int SelectedTheme => IsLightTheme ? Resource.Style.AppTheme_Light : Resource.Style.AppTheme_Dark;
+
+    /// <summary>
+    /// The colour resource of the selected accent (UI_SelectedFontColor, "#RRGGBB"); the default
+    /// accent when the stored code has no resource.
+    /// </summary>
+    public static int SelectedColor
+    {
+        get
+        {
+            var hexa = LocalSettingsService.Instance.UI_SelectedFontColor?.TrimStart('#').ToUpperInvariant();
+            var context = Application.Context;
+            var id = string.IsNullOrEmpty(hexa) || context == null
+                ? 0
+                : context.Resources.GetIdentifier(AccentColorPrefix + hexa, "color", context.PackageName);
+            return id != 0 ? id : Resource.Color.accent_32DF8A;
+        }
+    }
+
+    public static int BackgroundPlaceHolder => IsLightTheme ? Resource.Drawable.placeholder : Resource.Drawable.placeholderBlack;
+
+    public static int WidePlaceholder => IsLightTheme ? Resource.Drawable.placeholder_wide : Resource.Drawable.placeholder_wide_black;
+
+    public static int MoreActionDrawable => IsLightTheme ? Resource.Drawable.more_action_black : Resource.Drawable.more_action_white;
+}

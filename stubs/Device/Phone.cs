@@ -1,0 +1,306 @@
+// Stands in for the phone: it creates the app's Application and runs OnCreate, starts the MainLauncher activity,
+// pumps the main-thread queue, and plays the user from stdin, one command a line, printing what the screen shows.
+// Nothing of the app is done here.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using Android.App;
+using Android.Appwidget;
+using Android.Content;
+using Android.Content.Res;
+using Android.OS;
+using Android.Runtime;
+using Android.Views;
+using Android.Widget;
+
+namespace MIROVIA.Device
+{
+    public sealed class Phone
+    {
+        private static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(300), Patience = TimeSpan.FromSeconds(20);
+        private readonly TextWriter _out;
+        private readonly Assembly _app;
+        private long _lastLogShown, _lastBrowsed;
+
+        /// <summary>Switches the phone on: the app's Application is created and started, then its launcher activity.</summary>
+        public Phone(string servicesUrl, TextWriter output)
+        {
+            _out = output;
+            Environment.SetEnvironmentVariable("MIROVIA_SERVICES_URL", servicesUrl);
+            var callersContext = System.Threading.SynchronizationContext.Current;
+            MainThread.Install();
+            // The screens of an earlier run in this process are closed first, as a phone starts with none.
+            foreach (var left in StandInScreen.Activities)
+                left.Finish();
+            MainThread.RunUntilIdle(Quiet, Patience);
+            _lastLogShown = _lastBrowsed = StandInLog.LastSequence;
+            _app = typeof(MIROVIA.Droid.Resource).Assembly;
+            ResourceRegistry.Register(typeof(_Microsoft.Android.Resource.Designer.ResourceConstant), Path.Combine(AppContext.BaseDirectory, "Resources"));
+            var applicationType = _app.GetTypes().Single(t => typeof(Application).IsAssignableFrom(t) && !t.IsAbstract);
+            var application = (Application)Activator.CreateInstance(applicationType, IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
+            application.OnCreate();
+            Application.Context.StartActivity(Application.Context.PackageManager.GetLaunchIntentForPackage(null));
+            Settle();
+            System.Threading.SynchronizationContext.SetSynchronizationContext(callersContext);
+        }
+
+        public static int Main(string[] args)
+        {
+            var phone = new Phone(args.FirstOrDefault() ?? Environment.GetEnvironmentVariable("MIROVIA_SERVICES_URL") ?? "http://127.0.0.1:5080", Console.Out);
+            phone.PrintScreen();
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                if (line.Trim() == "quit")
+                    break;
+                phone.Do(line);
+            }
+            return 0;
+        }
+
+        /// <summary>Runs one command: screen, tap ID, type ID TEXT, back, menu ID, swipe ID DIRECTION, open URL, widget NAME.</summary>
+        public void Do(string line)
+        {
+            var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+                return;
+            // The user's touch reaches the app on its main thread.
+            var callersContext = System.Threading.SynchronizationContext.Current;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(MainThread.SynchronizationContext);
+            try
+            {
+                switch (words[0])
+                {
+                    case "screen":
+                        break;
+                    case "tap":
+                        Tap(Arg(words, 1));
+                        break;
+                    case "type":
+                        Find<TextView>(Arg(words, 1)).Text = words.Length > 2 ? words[2] : string.Empty;
+                        break;
+                    case "back":
+                        StandInScreen.Back();
+                        break;
+                    case "menu":
+                        var menu = StandInScreen.GetOptionsMenu(StandInScreen.TopActivity) ?? throw new InvalidOperationException("this screen has no menu");
+                        menu.PerformIdentifierAction(Id(Arg(words, 1)), MenuPerformFlags.None);
+                        break;
+                    case "swipe":
+                        Swipe(Arg(words, 1), Arg(words, 2));
+                        break;
+                    case "open":
+                        Open(Arg(words, 1));
+                        break;
+                    case "widget":
+                        Widget(Arg(words, 1));
+                        break;
+                    default:
+                        _out.WriteLine("? commands: screen, tap ID, type ID TEXT, back, menu ID, swipe ID DIRECTION, open URL, widget NAME, quit");
+                        return;
+                }
+            }
+            catch (Exception ex) when (ex is InvalidOperationException || ex is ArgumentException)
+            {
+                _out.WriteLine("! " + ex.Message);
+            }
+            Settle();
+            System.Threading.SynchronizationContext.SetSynchronizationContext(callersContext);
+            PrintScreen();
+        }
+
+        private static string Arg(string[] words, int index) => words.Length > index ? words[index] : throw new ArgumentException("missing argument");
+
+        /// <summary>
+        /// Lets the app work until nothing more happens for a moment (its network answers, timers, the queue); a web page
+        /// the app asked to view is loaded by the phone's browser, as the user would follow it.
+        /// </summary>
+        public void Settle()
+        {
+            MainThread.RunUntilIdle(Quiet, Patience);
+            foreach (var entry in StandInLog.Since(_lastBrowsed).Where(e => e.Kind == "intent"))
+            {
+                _lastBrowsed = entry.Sequence;
+                if (entry.Source is Intent intent && intent.Action == Intent.ActionView && intent.Data?.ToString() is string url && url.StartsWith("http"))
+                    Browse(url);
+            }
+        }
+
+        /// <summary>
+        /// The phone's browser: it loads the page through the phone's network; when the page sends the browser on to a link
+        /// one of the app's screens takes (a sign-in callback), that screen is opened.
+        /// </summary>
+        private void Browse(string url)
+        {
+            using var browser = new System.Net.Http.HttpClient(new Xamarin.Android.Net.AndroidMessageHandler { AllowAutoRedirect = false });
+            using var page = browser.GetAsync(url).GetAwaiter().GetResult();
+            var next = page.Headers.Location;
+            if (next != null && next.IsAbsoluteUri && TakerOf(next) != null)
+            {
+                Open(next.ToString());
+                Settle();
+            }
+        }
+
+        #region Reading the screen
+        public void PrintScreen() => _out.Write(DescribeScreen());
+
+        public string DescribeScreen()
+        {
+            var text = new StringBuilder();
+            var activity = StandInScreen.TopActivity;
+            text.AppendLine("== " + (activity?.GetType().Name ?? "(no activity)"));
+            if (activity != null)
+                Describe(activity.Window.DecorView, 1, text);
+            foreach (var popup in StandInScreen.OpenPopups)
+            {
+                text.AppendLine("== popup " + popup.GetType().Name);
+                switch (popup)
+                {
+                    case Dialog dialog:
+                        Describe(dialog.Window.DecorView, 1, text);
+                        break;
+                    case PopupWindow window:
+                        Describe(window.ContentView, 1, text);
+                        break;
+                    case PopupMenu menu:
+                        for (var i = 0; i < menu.Menu.Size(); i++)
+                            text.AppendLine("  menu " + menu.Menu.GetItem(i));
+                        break;
+                }
+            }
+            foreach (var entry in StandInLog.Since(_lastLogShown).Where(e => e.Kind != "layout" && e.Kind != "log" && e.Kind != "analytics"))
+                text.AppendLine("-- " + entry);
+            _lastLogShown = StandInLog.LastSequence;
+            return text.ToString();
+        }
+
+        private static void Describe(View view, int depth, StringBuilder text)
+        {
+            if (view == null || view.Visibility != ViewStates.Visible)
+                return;
+            var line = new StringBuilder();
+            var name = view.Id > 0 ? ResourceRegistry.GetName(view.Id) : null;
+            if (name != null)
+                line.Append('#').Append(name).Append(' ');
+            switch (view)
+            {
+                case CompoundButton button:
+                    line.Append(button.Checked ? "[x] " : "[ ] ").Append(button.Text);
+                    break;
+                case TextView textView when !string.IsNullOrEmpty(textView.Text):
+                    line.Append('"').Append(textView.Text.Replace("\n", " / ")).Append('"');
+                    break;
+                case ImageView image when image.StandInImageUrl != null:
+                    line.Append("image ").Append(image.StandInImageUrl);
+                    break;
+            }
+            if (line.Length > 0)
+                text.Append(' ', depth * 2).AppendLine(line.ToString().TrimEnd());
+            if (view is ViewGroup group)
+                for (var i = 0; i < group.ChildCount; i++)
+                    Describe(group.GetChildAt(i), depth + 1, text);
+        }
+        #endregion
+
+        #region Acting on it
+        private static int Id(string name)
+        {
+            var id = ResourceRegistry.GetId("id", name);
+            return id != 0 ? id : throw new ArgumentException("no id " + name);
+        }
+
+        /// <summary>The view with that id on the top popup, else on the top activity; "#N" picks the Nth (from 1) of several.</summary>
+        private static T Find<T>(string name) where T : View
+        {
+            var parts = name.Split('#');
+            var index = parts.Length > 1 ? int.Parse(parts[1]) - 1 : 0;
+            var roots = StandInScreen.OpenPopups.Reverse().Select(p => p switch
+            {
+                Dialog dialog => dialog.Window.DecorView,
+                PopupWindow window => window.ContentView,
+                _ => null,
+            }).Append(StandInScreen.TopActivity?.Window.DecorView);
+            foreach (var root in roots.Where(r => r != null))
+            {
+                var found = All(root).Where(v => v.Id == Id(parts[0]) && v.Visibility == ViewStates.Visible).OfType<T>().ToList();
+                if (found.Count > index)
+                    return found[index];
+            }
+            throw new ArgumentException("nothing #" + name + " on the screen");
+        }
+
+        private static IEnumerable<View> All(View view)
+        {
+            yield return view;
+            if (view is ViewGroup group)
+                for (var i = 0; i < group.ChildCount; i++)
+                    foreach (var child in All(group.GetChildAt(i)))
+                        yield return child;
+        }
+
+        private static void Tap(string name)
+        {
+            if (StandInScreen.OpenPopups.LastOrDefault() is PopupMenu menu)
+            {
+                menu.Menu.PerformIdentifierAction(Id(name), MenuPerformFlags.None);
+                menu.Dismiss();
+                return;
+            }
+            Find<View>(name).PerformClick();
+        }
+
+        /// <summary>A swipe on a list item (left/right) or a pull to refresh (down) or a page change (left/right) on a pager.</summary>
+        private static void Swipe(string name, string direction)
+        {
+            var view = Find<View>(name);
+            switch (view)
+            {
+                case AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout refresh when direction == "down":
+                    refresh.StandInPullToRefresh();
+                    break;
+                case AndroidX.ViewPager.Widget.ViewPager pager:
+                    pager.CurrentItem += direction == "left" ? 1 : -1;
+                    break;
+                default:
+                    throw new ArgumentException("can't swipe " + direction + " on #" + name);
+            }
+        }
+
+        /// <summary>A link opened from elsewhere (a browser, a message): the activity whose intent filter takes it is started.</summary>
+        private void Open(string url)
+        {
+            var activity = TakerOf(new Uri(url)) ?? throw new ArgumentException("no screen opens " + url);
+            var intent = new Intent(Application.Context, activity).SetAction(Intent.ActionView).SetData(Android.Net.Uri.Parse(url));
+            Application.Context.StartActivity(intent);
+        }
+
+        private Type TakerOf(Uri uri)
+            => _app.GetTypes().FirstOrDefault(t => typeof(Activity).IsAssignableFrom(t) && t.GetCustomAttributes<IntentFilterAttribute>().Any(f => Takes(f, uri)));
+
+        private static bool Takes(IntentFilterAttribute filter, Uri uri)
+            => filter.Actions.Contains(Intent.ActionView)
+               && (filter.DataSchemes?.Contains(uri.Scheme) ?? true)
+               && (filter.DataHosts ?? new[] { filter.DataHost }).Contains(uri.Host)
+               && (filter.DataPathPrefixes?.Any(p => uri.AbsolutePath.StartsWith(p)) ?? true);
+
+        /// <summary>Places the widget whose provider is named so on the home screen and has it update, then prints it.</summary>
+        private void Widget(string name)
+        {
+            var provider = _app.GetTypes().FirstOrDefault(t => typeof(AppWidgetProvider).IsAssignableFrom(t) && t.Name.StartsWith(name, StringComparison.OrdinalIgnoreCase))
+                ?? throw new ArgumentException("no widget " + name);
+            var manager = AppWidgetManager.GetInstance(Application.Context);
+            var id = manager.StandInAddWidget(provider);
+            ((AppWidgetProvider)Activator.CreateInstance(provider)).OnReceive(Application.Context, new Intent(AppWidgetManager.ActionAppwidgetUpdate));
+            Settle();
+            var views = manager.StandInWidgets[id];
+            var text = new StringBuilder("== widget " + provider.Name + Environment.NewLine);
+            Describe(views.StandInApply(Application.Context), 1, text);
+            _out.Write(text);
+        }
+        #endregion
+    }
+}
