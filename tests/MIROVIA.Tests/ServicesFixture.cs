@@ -31,6 +31,9 @@ namespace MIROVIA.Tests
         {
             Directory.CreateDirectory(_folder);
             Environment.SetEnvironmentVariable("MIROVIA_SETTINGS_DIR", _folder);
+            // The app keeps its cache under the user's folders: this run's own, so runs side by side don't share it.
+            Environment.SetEnvironmentVariable("HOME", _folder);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(_folder, "data"));
             Services = await ServicesApp.StartAsync(extraArgs: "--quiet");
             Address = ServicesApp.Address(Services);
             StandardQueryBase.SetAppValues(_folder, () => new ServicesNetwork(Address), 10, "test-client-id", "test-client-secret", CallbackUrl);
