@@ -2,6 +2,7 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
+using MIROVIA.Core.DataManagement;
 using MIROVIA.DataAccess.Infra;
 using MIROVIA.DataAccess.Login;
 using MIROVIA.Device;
@@ -79,6 +80,9 @@ namespace MIROVIA.Tests
         {
             await _services.SignInAsync();
             var phone = SwitchOn();
+            // The home's first synchronisation ends before the token is revoked.
+            for (var sync = SynchronisationService.StartAsync(); !sync.IsCompleted;)
+                phone.Settle();
             RemoteQueryBase.AccessTokenInfo = new LoginQueryResponse { access_token = "revoked", refresh_token = "revoked", created_at = RemoteQueryBase.AccessTokenInfo.created_at, expires_in = RemoteQueryBase.AccessTokenInfo.expires_in };
 
             phone.Do("swipe myShowsFragment_SwipeRefreshLayout down");

@@ -36,7 +36,9 @@ namespace MIROVIA.Tests
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(_folder, "data"));
             Services = await ServicesApp.StartAsync(extraArgs: "--quiet");
             Address = ServicesApp.Address(Services);
-            StandardQueryBase.SetAppValues(_folder, () => new ServicesNetwork(Address), 10, "test-client-id", "test-client-secret", CallbackUrl);
+            // The cache folder is the one the app's own start gives (LocalApplicationData).
+            var cache = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
+            StandardQueryBase.SetAppValues(cache, () => new ServicesNetwork(Address), 10, "test-client-id", "test-client-secret", CallbackUrl);
             PlatformDouble.RegisterAll();
         }
 
