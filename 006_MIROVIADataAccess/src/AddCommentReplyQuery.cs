@@ -32,7 +32,7 @@ namespace MIROVIA.DataAccess
         {
             // The comment-specific handling runs first, then the base handling, so an error it
             // raises takes precedence over the generic one.
-            AddCommentToShowQuery.ManageCommentError(resp, content);
+            AddCommentToShowQuery.ManageCommentError(resp, type);
             base.ManageNonSuccessStatusCode(resp, type, content, contentInOnOneLine);
         }
 

@@ -26,7 +26,7 @@ namespace MIROVIA.DataAccess
         {
             // Runs first so that 401, 404 and 422 become comment-specific exceptions; any other
             // status falls through to the base handling.
-            AddCommentToShowQuery.ManageCommentError(httpResponse, url);
+            AddCommentToShowQuery.ManageCommentError(httpResponse, content);
             base.ManageNonSuccessStatusCode(httpResponse, content, url, parameters);
         }
 

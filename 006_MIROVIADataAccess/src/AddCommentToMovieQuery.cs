@@ -30,7 +30,7 @@ namespace MIROVIA.DataAccess
         {
             // Must come before the base call: it throws for the statuses it knows, so the base
             // handler only sees the rest.
-            ManageCommentError(httpResponse, url);
+            ManageCommentError(httpResponse, content);
             base.ManageNonSuccessStatusCode(httpResponse, content, url, parameters);
         }
 

@@ -64,7 +64,7 @@ namespace MIROVIA.Device
             return 0;
         }
 
-        /// <summary>Runs one command: screen, tap ID, type ID TEXT, back, menu ID, swipe ID DIRECTION, open URL, widget NAME.</summary>
+        /// <summary>Runs one command: screen, tap ID (tap ID long: a long press), type ID TEXT, back, menu ID, swipe ID DIRECTION, open URL, widget NAME.</summary>
         public void Do(string line)
         {
             var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
@@ -80,7 +80,7 @@ namespace MIROVIA.Device
                     case "screen":
                         break;
                     case "tap":
-                        Tap(Arg(words, 1));
+                        Tap(Arg(words, 1), words.Length > 2 && words[2] == "long");
                         break;
                     case "type":
                         Find<TextView>(Arg(words, 1)).Text = words.Length > 2 ? words[2] : string.Empty;
@@ -245,7 +245,7 @@ namespace MIROVIA.Device
                         yield return child;
         }
 
-        private static void Tap(string name)
+        private static void Tap(string name, bool longPress)
         {
             if (StandInScreen.OpenPopups.LastOrDefault() is PopupMenu menu)
             {
@@ -253,7 +253,8 @@ namespace MIROVIA.Device
                 menu.Dismiss();
                 return;
             }
-            Find<View>(name).PerformClick();
+            // A touch on a view that takes no click goes to the nearest ancestor that does (a list item's row).
+            for (var view = Find<View>(name); view != null && !(longPress ? view.PerformLongClick() : view.PerformClick()); view = view.Parent as View) { }
         }
 
         /// <summary>A swipe on a list item (left/right) or a pull to refresh (down) or a page change (left/right) on a pager.</summary>
@@ -269,6 +270,11 @@ namespace MIROVIA.Device
                     pager.CurrentItem += direction == "left" ? 1 : -1;
                     break;
                 default:
+                    // A list item swiped aside: the list's ItemTouchHelper takes the swipe of the row holding the view.
+                    for (var row = view; row?.Parent is View parent; row = parent)
+                        if (parent is AndroidX.RecyclerView.Widget.RecyclerView list && (direction == "left" || direction == "right"))
+                            if (list.StandInSwipe(row, direction == "left" ? AndroidX.RecyclerView.Widget.ItemTouchHelper.Left : AndroidX.RecyclerView.Widget.ItemTouchHelper.Right))
+                                return;
                     throw new ArgumentException("can't swipe " + direction + " on #" + name);
             }
         }

@@ -2198,7 +2198,7 @@ namespace MIROVIA.i18n {
         }
         
         /// <summary>
-        ///   Recherche une chaîne localisée semblable à Lists {0} likes.
+        ///   Recherche une chaîne localisée semblable à Lists you like.
         /// </summary>
         public static string Home_UserLists_Code_LikedLists {
             get {

@@ -157,6 +157,9 @@ namespace MIROVIA.DataAccess.Infra
 
             if (string.IsNullOrWhiteSpace(content) || typeof(TResult) == typeof(object))
                 return default;
+            // A string answer is the content as sent (the rating queries read no field of it).
+            if (typeof(TResult) == typeof(string))
+                return (TResult)(object)content;
 
             var result = NoNeedToDezerializeOnASeparateThread
                 ? Deserialize<TResult>(content, url)

@@ -31,7 +31,7 @@ namespace AndroidX.RecyclerView.Widget
             _standInCallback = callback;
         }
 
-        /// <summary>Keeps what to do on a swipe; no touch reaches the stand-in, so nothing calls it.</summary>
+        /// <summary>Keeps what to do on a swipe; the phone's swipe on a list item calls it (Added/Jobs_home.cs).</summary>
         public abstract partial class Callback : Java.Lang.Object
         {
             protected Callback()

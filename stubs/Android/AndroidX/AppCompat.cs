@@ -184,7 +184,7 @@ namespace AndroidX.AppCompat.App
                 for (int i = 0; i < _items.Length; i++)
                 {
                     int which = i;
-                    var item = new TextView(Context) { Text = _items[i] };
+                    var item = new TextView(Context) { Id = ResourceRegistry.GetOrAddId("android:text1"), Text = _items[i] };
                     item.Click += (s, e) =>
                     {
                         _itemsHandler?.Invoke(this, new DialogClickEventArgs(which));

@@ -435,6 +435,7 @@ namespace AndroidX.RecyclerView.Widget
 
         public virtual void AttachToRecyclerView(RecyclerView recyclerView)
         {
+            StandInAttach(recyclerView);
         }
     }
 

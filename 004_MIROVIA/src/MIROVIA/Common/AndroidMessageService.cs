@@ -561,17 +561,17 @@ namespace MIROVIA.Common
 
         public Task<float> DisplayRateShowAsync(string showId, string title)
         {
-            return RateAsync($"{Translations.RateAShow_Title_Text} {title}", nameof(DisplayRateShowAsync), r => RatingManagementService.Instance.RateAShowAsync(showId, r));
+            return RateAsync(string.Format(Translations.RateAShow_Title_Text, title), nameof(DisplayRateShowAsync), r => RatingManagementService.Instance.RateAShowAsync(showId, r));
         }
 
         public Task<float> DisplayRateSeasonAsync(string showId, int season, string seasonId, string title)
         {
-            return RateAsync($"{Translations.RateASeason_Title_Text} {title}", nameof(DisplayRateSeasonAsync), r => RatingManagementService.Instance.RateASeasonAsync(showId, season, seasonId, r));
+            return RateAsync(string.Format(Translations.RateASeason_Title_Text, title), nameof(DisplayRateSeasonAsync), r => RatingManagementService.Instance.RateASeasonAsync(showId, season, seasonId, r));
         }
 
         public Task<float> DisplayRateMovieAsync(string id, string title)
         {
-            return RateAsync($"{Translations.RateAMovie_Title_Text} {title}", nameof(DisplayRateMovieAsync), r => RatingManagementService.Instance.RateAMovieAsync(id, r));
+            return RateAsync(string.Format(Translations.RateAMovie_Title_Text, title), nameof(DisplayRateMovieAsync), r => RatingManagementService.Instance.RateAMovieAsync(id, r));
         }
 
         public Task DisplayRateAnEpisodeAsync(EpisodeWithShowInfo episodeWithShowInfo)
@@ -582,7 +582,7 @@ namespace MIROVIA.Common
                 return Task.CompletedTask;
             }
 
-            var title = $"{Translations.RateAnEpisode_Title_Text} {episodeWithShowInfo.ShowInfo?.Title} - {episodeWithShowInfo.EpisodeTitle}";
+            var title = string.Format(Translations.RateAnEpisode_Title_Text, $"{episodeWithShowInfo.ShowInfo?.Title} - {episodeWithShowInfo.EpisodeTitle}");
             return RateAsync(title, nameof(DisplayRateAnEpisodeAsync), r => RatingManagementService.Instance.RateAnEpisodeAsync(episodeId, r));
         }
 

@@ -215,8 +215,8 @@ namespace MIROVIA.Views.Show
             var showIsManagedError = false;
             if (ParentVm?.IsShowManaged == false)
             {
-                var userChoice = await ServiceLocatorMirovia.MessageService.AskQuestionAsync(Translations.Episode_Code_Add_QuestionTitle,
-                    Translations.Episode_Code_Add_QuestionContent);
+                var userChoice = await ServiceLocatorMirovia.MessageService.AskQuestionAsync(string.Format(Translations.Episode_Code_Add_QuestionTitle, ParentVm.ShowInfo?.Title),
+                    string.Format(Translations.Episode_Code_Add_QuestionContent, ParentVm.ShowInfo?.Title));
 
                 // Declining to add the show aborts the whole update, with no loading state and no
                 // save.

@@ -65,8 +65,7 @@ namespace MIROVIA.Views.Show
         public string Label { get; set; }
 
         public string LabelWithEpisode => Label + " - " + 
-                                          Season.EpisodeCount +
-                                          $" {(Season.EpisodeCount > 1 ? Translations.ShowDetails_Code_EpisodePlural : Translations.ShowDetails_Code_EpisodeSingle)}".ToUpperInvariant();
+                                          string.Format(Season.EpisodeCount > 1 ? Translations.ShowDetails_Code_EpisodePlural : Translations.ShowDetails_Code_EpisodeSingle, Season.EpisodeCount).ToUpperInvariant();
 
         public int EpisodeNumber { get; set; }
         

@@ -179,12 +179,12 @@ namespace MIROVIA.Core.ViewModels.ShowDetails
                 var cast = await new GetMediaItemCastQuery(showInfo.Id, showInfo.TmdbId, MediaItemType.Show).ExecuteAsync();
 
                 var castToDisplayFromCast = cast
-                    .Where(c => c.Type == ShowPeopleType.Cast)
+                    .Where(c => c.Type == ShowPeopleType.Cast || c.Type == ShowPeopleType.Guest)
                     .Select(c => new CastToDisplay(c))
                     .ToList();
 
                 var crewToDisplayFromCrew = cast
-                    .Where(c => c.Type != ShowPeopleType.Cast)
+                    .Where(c => c.Type != ShowPeopleType.Cast && c.Type != ShowPeopleType.Guest)
                     .Select(c => new CastToDisplay(c))
                     .ToList();
 
@@ -1098,6 +1098,9 @@ namespace MIROVIA.Core.ViewModels.ShowDetails
                         }
 
                         this.ShowInfo = showInfo;
+                        // A page opened from a trakt link knows the show by its slug until its info is loaded.
+                        this.ShowId = showInfo.Id;
+                        TaskUtilities.FireAndForgetSafeAsync(ComputeIsShowManagedAsync());
                         // Total runtime is aired episodes times the per-episode runtime, in
                         // minutes. Example: 20 × 45 gives 900 minutes. This is replaced later with
                         // a per-episode sum when the show is collected.

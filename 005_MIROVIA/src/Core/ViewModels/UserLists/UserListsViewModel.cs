@@ -139,11 +139,11 @@ namespace MIROVIA.Core.ViewModels.UserLists
                         {
                             DisableRemoteReading = true
                         }.ExecuteAsync();
-                        var watchlistMovies = await new GetWatchedMoviesQuery
+                        var watchlistMovies = await new GetWatchListMoviesQuery("me")
                         {
                             DisableRemoteReading = true
                         }.ExecuteAsync();
-                        // This counts watchlist shows plus watched movies. For example, 3 shows
+                        // This counts watchlist shows plus watchlist movies. For example, 3 shows
                         // and 5 movies give 8.
                         _watchlistCount = watchlistShows.Count + watchlistMovies.Count;
                     }

@@ -114,7 +114,7 @@ namespace MIROVIA.Droid.UI.Views
             iiaManager.ValueChanged += IiaManager_ValueChanged;
             
             InitButtons(iiaManager);
-            FindViewById<TextView>(Resource.Id.DonationView_PaypalButtonTextView).Text = Translations.Donation_Paypal;
+            FindViewById<TextView>(Resource.Id.DonationView_PaypalButtonTextView).Text = string.Format(Translations.Donation_Paypal, System.Environment.NewLine);
             FindViewById<View>(Resource.Id.DonationView_PaypalButtonCard).Click +=
                 (_, __) => ServiceLocatorMirovia.MessageService.OpenPaypalDonationPage();
             FindViewById<TextView>(Resource.Id.DonationView_OneTimeExplanation).Text = Translations.Donation_OneTime_Header;
@@ -192,7 +192,7 @@ namespace MIROVIA.Droid.UI.Views
             _comboSubB.SetBackgroundColor(iiaManager.IsComboSubscriptionBuyed ? _buyedButtonBackgroundColor : _notBuyedButtonBackgroundColor);
             // The recurring price gets a suffix naming its billing period. The same text is used
             // both on the button and inside the explanation sentence.
-            var comboPriceText = $"{LocalSettingsService.Instance.IAP_LastSeenComboSubscriptionPrice} {Translations.Donation_SubscriptionEvery3Month_PriceAddition}";
+            var comboPriceText = string.Format(Translations.Donation_SubscriptionEvery3Month_PriceAddition, LocalSettingsService.Instance.IAP_LastSeenComboSubscriptionPrice);
             _comboSubBPrice.Text = comboPriceText;
             _subscriptionExplanation.Text = string.Format(Translations.Donation_SubscriptionExplanation, comboPriceText);
 
@@ -234,14 +234,14 @@ namespace MIROVIA.Droid.UI.Views
         }
 
 		/// <summary>
-		/// Handles only the calendar request. It does nothing unless exactly one permission came
+		/// Handles only the calendar request. It does nothing unless every permission asked came
 		/// back granted and the permission check confirms it.
 		/// </summary>
 		public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [GeneratedEnum]Permission[] grantResults)
         {
             if(requestCode == DroidCalendarService.REQUEST_CALENDAR)
             {
-                if (grantResults.Length != 1 || grantResults[0] != Permission.Granted)
+                if (grantResults.Length == 0 || Array.Exists(grantResults, r => r != Permission.Granted))
                 {
                     return;
                 }

@@ -186,10 +186,11 @@ public class HomeView_MoviesFragment : Fragment, IReselected
 	{
 		switch (e.PropertyName)
 		{
-			// AllMoviesGrouped and IsLoading both rebind the list. The empty placeholder depends
-			// on IsLoading too, so it is recomputed only on that change.
+			// AllMoviesGrouped and IsLoading both rebind the list, and the empty placeholder
+			// follows both: a reload after a sync fills the list without a change of IsLoading.
 			case nameof(ViewModel.AllMoviesGrouped):
 				SetMovieListAdapter();
+				ComputeMyMovieEmptyPlaceholderVisibility();
 				break;
 			case nameof(ViewModel.IsLoading):
 				ComputeProgressBarVisibility();

@@ -631,7 +631,7 @@ namespace MIROVIA.Droid.UI.Views.Search
         {
             try
             {
-                var data = ViewModel?.ShowSearchResults;
+                var data = ViewModel?.TargetMediaType == MediaItemType.Movie ? ViewModel.MovieSearchResults : ViewModel?.ShowSearchResults;
                 if (_previousSearchResults != null)
                 {
                     _previousSearchResults.DataLoaded -= SearchResults_DataLoaded;
@@ -649,7 +649,7 @@ namespace MIROVIA.Droid.UI.Views.Search
                 _emptyPlaceHolder.Visibility = data?.IsNoResultSearch ?? false ? ViewStates.Visible : ViewStates.Gone;
                 // A new adapter is created for each result source, because an adapter stays tied
                 // to the data source it was built with.
-                _recyclerView.SetAdapter(new SearchResultRecyclerAdapter(ViewModel.ShowSearchResults));
+                _recyclerView.SetAdapter(new SearchResultRecyclerAdapter(data));
             }
             catch (Exception ex)
             {
@@ -668,7 +668,7 @@ namespace MIROVIA.Droid.UI.Views.Search
 
         private void SearchResults_DataLoaded(object? sender, EventArgs e)
         {
-            var data = ViewModel.ShowSearchResults;
+            var data = (MediaItemSearchDatasource)sender;
             // An error hides the placeholder, because the footer shows the error message. An empty
             // result shows it. Any other outcome leaves it unchanged.
             if (data.IsInError || data.IsNoResultSearch)
@@ -682,7 +682,7 @@ namespace MIROVIA.Droid.UI.Views.Search
         /// </summary>
         private void _viewModel_PropertyChanged(object? sender, PropertyChangedEventArgs e)
         {
-            if (e.PropertyName == "ShowSearchResults")
+            if (e.PropertyName == "ShowSearchResults" || e.PropertyName == "MovieSearchResults")
             {
                 SetRecyclerAdapter();
             }
@@ -736,6 +736,8 @@ namespace MIROVIA.Droid.UI.Views.Search
             // is opened several times.
             ViewModel.PropertyChanged -= _viewModel_PropertyChanged;
             ViewModel.PropertyChanged += _viewModel_PropertyChanged;
+            ViewModel.SwitchSearchTargetType(mediaItemType);
+            SetRecyclerAdapter();
             Visibility = ViewStates.Visible;
 
             if(LocalSettingsService.Instance.UI_Search_OpenKeyboardOnSearch)

@@ -57,7 +57,7 @@ public class Settings_3_Various : Fragment
         targetSwitch.Text = MIROVIA.i18n.Translations.Settings_CalendarSync_Text;
         RegularTypeFacedTextView.SetTypeface(targetSwitch);
         targetSwitch.Checked = LocalSettingsService.Instance.Calendar_SyncEnabled;
-        targetSwitch.CheckedChange += (_, b) =>
+        targetSwitch.CheckedChange += (calendarSwitch, b) =>
         {
             // Without the purchase the setting is forced back to false and the switch unchecked.
             // Unchecking raises CheckedChange again and re-enters this handler, which takes the
@@ -65,7 +65,7 @@ public class Settings_3_Various : Fragment
             if (!ServiceLocatorMirovia.InAppPurchaseManager.ShouldLetYouSyncCalendar)
             {
                 LocalSettingsService.Instance.Calendar_SyncEnabled = false;
-                targetSwitch.Checked = false;
+                ((SwitchCompat)calendarSwitch).Checked = false;
                 ServiceLocatorMirovia.MessageService.DisplayUICustomizeNeededAsync();
                 return;
             }

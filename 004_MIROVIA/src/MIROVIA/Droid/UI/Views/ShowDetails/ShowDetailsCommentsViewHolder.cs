@@ -186,7 +186,7 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
             IsReview.Visibility = item.Comment.Review ? ViewStates.Gone : (item.Comment.Spoiler ? ViewStates.Visible : ViewStates.Gone);
             CommentDate.Text = item.Comment.CreatedAtLabel;
             // The main view shows only the like count. Elsewhere the text becomes, for example, "3
-            // <plural reply word> - 12", or "<no-reply word> - 12" when replies are 0 or fewer.
+            // replies - 12", or "<no-reply word> - 12" when replies are 0 or fewer.
             if (forMainView)
             {
                 LikeNumber.Text = $"{item.Comment.Likes}";
@@ -200,7 +200,7 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
                 var replyNmberText = item.Comment.Replies > 1
                     ? Translations.ShowDetails_ShowComments_Code_ReplyNumberPlural
                     : Translations.ShowDetails_ShowComments_Code_ReplyNumberSingular;
-                LikeNumber.Text = $"{item.Comment.Replies} {replyNmberText} - {item.Comment.Likes}";
+                LikeNumber.Text = $"{string.Format(replyNmberText, item.Comment.Replies)} - {item.Comment.Likes}";
             }
             
             var avatar = item?.Comment?.User?.Avatar;
@@ -264,12 +264,12 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
             itemRemove.SetTitle(Translations.Global_Delete_Text);
             
             var itemLike = DisplayedPopupMenu.Menu.FindItem(Resource.Id.show_details_comments_item_small_cell_menu_like);
-            itemLike.SetTitle(Translations.ShowDetails_ShowComments_Code_Like);
+            itemLike.SetTitle(string.Format(Translations.ShowDetails_ShowComments_Code_Like, Item.Comment.User?.DisplayableName));
 
             itemLike.SetVisible(!isLiked);
             
             var itemUnLike = DisplayedPopupMenu.Menu.FindItem(Resource.Id.show_details_comments_item_small_cell_menu_unlike);
-            itemUnLike.SetTitle(Translations.ShowDetails_ShowComments_Code_UnLike);
+            itemUnLike.SetTitle(string.Format(Translations.ShowDetails_ShowComments_Code_UnLike, Item.Comment.User?.DisplayableName));
 
             itemUnLike.SetVisible(isLiked);
 

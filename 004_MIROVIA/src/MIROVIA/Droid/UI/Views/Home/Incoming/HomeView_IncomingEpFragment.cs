@@ -20,6 +20,7 @@ using Android.Runtime;
 using MIROVIA.Domain;
 using MIROVIA.Core.ViewModels.ShowDetails;
 using MIROVIA.Core.Helpers;
+using MIROVIA.Core.Common;
 
 namespace MIROVIA.Droid.UI.Views.Home.Incoming
 {
@@ -181,6 +182,10 @@ namespace MIROVIA.Droid.UI.Views.Home.Incoming
                     IncomingEpisodeViewModel episode = item.Item2;
                     h.Item = episode;
                     h.IsSeenIndicator.Visibility = episode.IsSeen ? ViewStates.Visible : ViewStates.Gone;
+                    // "Seen at {time}{new line}On {date}" when the watch date is known (the calendar's
+                    // episodes are read without it), else the plain watched label.
+                    var seenAt = (episode.Episode?.LastWatchedAt ?? episode.MovieInfo?.WatchedAt)?.ToLocalTime();
+                    h.IsSeenIndicator.Text = seenAt is DateTime at ? string.Format(Translations.PastEpisode_Seen_Text, DateFormatHelper.GetFormattedValueForHour(at), Environment.NewLine, DateFormatHelper.GetFormattedValueForDate(at)) : Translations.MoviesLists_PanelHeader_Watched;
                     h.InsideContent.Alpha = episode.IsSeen ? 0.6f : 1;
 
                     if (episode.IsMovie)
@@ -368,7 +373,6 @@ namespace MIROVIA.Droid.UI.Views.Home.Incoming
 
                 InsideContent = view.FindViewById<View>(Resource.Id.insideContent);
                 IsSeenIndicator = view.FindViewById<TextView>(Resource.Id.isSeenIndicator);
-                IsSeenIndicator.Text = Translations.PastEpisode_Seen_Text;
 
                 ShowTitle = view.FindViewById<TextView>(Resource.Id.showTitle);
                 EpisodeTitle = view.FindViewById<TextView>(Resource.Id.episodeTitle);

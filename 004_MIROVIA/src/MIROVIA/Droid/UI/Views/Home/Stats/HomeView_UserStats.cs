@@ -949,21 +949,16 @@ namespace MIROVIA.Droid.UI.Views.Home.Stats
 			var colorFb =
 				$"<font color='{hexFormatted}'>";
 
-			var message = colorFb +
-			              $"{_homeViewModel.UserStats.TotalEpisodeWatchedCount.ToString()}</font> {Translations.Home_UserStats_WatchTime_EpSeenIn_Text} " +
-			              colorFb + $"{_homeViewModel.UserStats.TotalWatchTime}</font><br/>";
-			message += colorFb +
-			           $"{_homeViewModel.UserStats.TotalNotWatchedEpisodeCount.ToString()}</font> {Translations.Home_UserStats_WatchTime_EpLeftToSeeIn_Text} " +
-			           colorFb + $"{_homeViewModel.UserStats.LefToWatchTime}</font><br/>";
-			message += colorFb +
-			           $"{_homeViewModel.UserStats.TotalNotWatchedAndNotStartedEpisodeCount.ToString()}</font> {Translations.Home_UserStats_WatchTime_ShowNotStartedEpLeftToSeeIn_Text} " +
-			           colorFb + $"{_homeViewModel.UserStats.NotStartedLeftToWatchTime}</font><br/>";
-			message += colorFb + _homeViewModel.UserStats.TotalShowCount + "</font> " +
-			           _homeViewModel.UserStats.TotalShowCountSuffixLabel + "<br/>";
-			message += colorFb + _homeViewModel.UserStats.AllSeenShowCount + "</font> " +
-			           _homeViewModel.UserStats.AllSeenShowCountSuffixLabel + "<br/>";
-			message += colorFb + _homeViewModel.UserStats.NotAllSeenShowCount + "</font> " +
-			           _homeViewModel.UserStats.NotAllSeenShowCountSuffixLabel;
+			// The counts and times go in the strings' placeholders, in the accent colour.
+			var stats = _homeViewModel.UserStats;
+			string Colored(object value) => colorFb + value + "</font>";
+			var message = Colored(stats.TotalEpisodeWatchedCount) + " " +
+			              string.Format(Translations.Home_UserStats_WatchTime_EpSeenIn_Text, Colored(stats.TotalWatchTime)) + "<br/>";
+			message += string.Format(Translations.Home_UserStats_WatchTime_EpLeftToSeeIn_Text, Colored(stats.TotalNotWatchedEpisodeCount), Colored(stats.LefToWatchTime)) + "<br/>";
+			message += string.Format(Translations.Home_UserStats_WatchTime_ShowNotStartedEpLeftToSeeIn_Text, Colored(stats.TotalNotWatchedAndNotStartedEpisodeCount), Colored(stats.NotStartedLeftToWatchTime)) + "<br/>";
+			message += string.Format(stats.TotalShowCountSuffixLabel, Colored(stats.TotalShowCount)) + "<br/>";
+			message += string.Format(stats.AllSeenShowCountSuffixLabel, Colored(stats.AllSeenShowCount)) + "<br/>";
+			message += string.Format(stats.NotAllSeenShowCountSuffixLabel, Colored(stats.NotAllSeenShowCount));
 			// The flags overload of FromHtml exists only from API 24 (N), and ModeLegacy keeps the
 			// older line-break handling for the <br/> tags.
 			var result = Build.VERSION.SdkInt >= BuildVersionCodes.N
@@ -981,8 +976,8 @@ namespace MIROVIA.Droid.UI.Views.Home.Stats
 				$"<font color='{hexFormatted}'>";
 
 			var message = colorFb +
-			              $"{_homeViewModel.UserStats.TotalEpisodeWatchedLastMonthCount.ToString()}</font> {Translations.Home_UserStats_WatchTime_EpSeenIn_Text} " +
-			              colorFb + $"{_homeViewModel.UserStats.TotalEpisodeWatchedLastMonthWatchTime}</font>";
+			              $"{_homeViewModel.UserStats.TotalEpisodeWatchedLastMonthCount.ToString()}</font> " +
+			              string.Format(Translations.Home_UserStats_WatchTime_EpSeenIn_Text, colorFb + $"{_homeViewModel.UserStats.TotalEpisodeWatchedLastMonthWatchTime}</font>");
 			var result = Build.VERSION.SdkInt >= BuildVersionCodes.N
 				? Html.FromHtml(message, FromHtmlOptions.ModeLegacy)!
 				: Html.FromHtml(message)!;
