@@ -72,7 +72,7 @@ namespace MIROVIA.Device
                 return;
             // The user's touch reaches the app on its main thread.
             var callersContext = System.Threading.SynchronizationContext.Current;
-            System.Threading.SynchronizationContext.SetSynchronizationContext(MainThread.SynchronizationContext);
+            MainThread.Install();
             try
             {
                 switch (words[0])
@@ -123,6 +123,10 @@ namespace MIROVIA.Device
         /// </summary>
         public void Settle()
         {
+            // The thread that plays the user is the phone's main thread (a test may come back on another one after an await).
+            var callersContext = System.Threading.SynchronizationContext.Current;
+            MainThread.Install();
+            System.Threading.SynchronizationContext.SetSynchronizationContext(callersContext);
             MainThread.RunUntilIdle(Quiet, Patience);
             foreach (var entry in StandInLog.Since(_lastBrowsed).Where(e => e.Kind == "intent"))
             {
