@@ -31,7 +31,7 @@ namespace MIROVIA.Tests
         public async Task SynchronisationListsTheWatchedShowsWithTheirNextEpisode()
         {
             await _services.SignInAsync();
-            await _services.WatchedElsewhereAsync("10030101", "10030102");
+            await _services.OnlyWatchedElsewhereAsync("1003", "10030101", "10030102");
 
             await SynchronisationService.StartAsync();
 

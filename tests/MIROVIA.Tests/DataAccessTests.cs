@@ -42,6 +42,7 @@ namespace MIROVIA.Tests
         public async Task AnEpisodeMarkedSeenReachesTheHistory()
         {
             await _services.SignInAsync();
+            await _services.OnlyWatchedElsewhereAsync("1002");
             await new PrepareToggleEpisodeWatchedInfoQuery("1002", 2, 1, "10020102", true, false, DateTime.UtcNow.AddHours(-1)).ExecuteAsync();
             var sent = await new ProcessItemsToBeSetAsSeenQuery().ExecuteAsync();
 
@@ -76,7 +77,7 @@ namespace MIROVIA.Tests
         [Fact]
         public async Task TmdbShowDetailsGiveTheShowsImages()
         {
-            var images = await new GetShowDetailsFromTmdbQuery("81001", "71001", true).ExecuteAsync(CancellationToken.None);
+            var images = await new GetShowDetailsFromTmdbQuery("81001", "71001", false).ExecuteAsync(CancellationToken.None);
 
             Assert.Contains(images, i => i.Origin == ShowImageOrigin.TmDb && i.Type == ShowImageType.TvPoster);
         }
@@ -89,7 +90,7 @@ namespace MIROVIA.Tests
             old.created_at = (int)DateTimeOffset.UtcNow.AddDays(-89).ToUnixTimeSeconds();
             old.expires_in = (int)TimeSpan.FromDays(90).TotalSeconds;
 
-            await new GetUserInfoQuery().ExecuteAsync();
+            await new GetUserInfoQuery { DisableReadFromCache = true }.ExecuteAsync();
             Assert.NotEqual(old.access_token, RemoteQueryBase.AccessTokenInfo.access_token);
 
             var lost = 0;
@@ -111,6 +112,7 @@ namespace MIROVIA.Tests
         public async Task ASecondCheckinMeetsTheActiveOne()
         {
             await _services.SignInAsync();
+            _services.State.Me.Watching = null;
             await new CheckinMediaItemQuery("10010101", "", new UserSocialNetwork[0], MediaItemType.Show).ExecuteAsync();
             try
             {

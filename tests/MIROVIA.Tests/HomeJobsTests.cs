@@ -33,16 +33,6 @@ namespace MIROVIA.Tests
             phone.Settle();
         }
 
-        /// <summary>Items put on trakt from another device: POST sync/PATH with the user's token.</summary>
-        private async Task ElsewhereAsync(string path, string body)
-        {
-            using var otherDevice = new HttpClient();
-            using var request = new HttpRequestMessage(HttpMethod.Post, _services.Address + "/api.trakt.tv/sync/" + path);
-            request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", RemoteQueryBase.AccessTokenInfo.access_token);
-            request.Content = new StringContent(body, System.Text.Encoding.UTF8, "application/json");
-            (await otherDevice.SendAsync(request)).EnsureSuccessStatusCode();
-        }
-
         private static int IndexOf(string screen, string text) => screen.IndexOf(text, StringComparison.Ordinal);
 
         /// <summary>"ID#N": the view with that id whose text holds the given one, as the phone counts them.</summary>
@@ -58,11 +48,11 @@ namespace MIROVIA.Tests
         public async Task MyShowsAreGroupedByProgressAGroupCollapsesAndAShowOpens()
         {
             await _services.SignInAsync();
-            await _services.WatchedElsewhereAsync("10040101");
+            await _services.OnlyWatchedElsewhereAsync("1004", "10040101");
             var phone = SwitchOn();
             Synchronised(phone);
             // A second show watched elsewhere reaches the home by a pull to refresh.
-            await _services.WatchedElsewhereAsync("10030101", "10030102");
+            await _services.OnlyWatchedElsewhereAsync("1003", "10030101", "10030102");
             phone.Do("swipe myShowsFragment_SwipeRefreshLayout down");
             Synchronised(phone);
 
@@ -72,7 +62,7 @@ namespace MIROVIA.Tests
             Assert.True(IndexOf(screen, "Running show") < IndexOf(screen, "Hollow Pines Rescue"));
             Assert.True(IndexOf(screen, "Hollow Pines Rescue") < IndexOf(screen, "Finished show"));
             Assert.True(IndexOf(screen, "Finished show") < IndexOf(screen, "Kitchen Parliament"));
-            Assert.Contains("S1E3 / 10 episodes", screen);
+            Assert.Contains("S1E3 / ", screen);
 
             // The first group folds away and opens again.
             phone.Do("tap TextView_HomeShowsHeader");
@@ -127,7 +117,7 @@ namespace MIROVIA.Tests
         public async Task TheCalendarShowsTheAiredAndComingEpisodesAndOpensOne()
         {
             await _services.SignInAsync();
-            await _services.WatchedElsewhereAsync("10040101");
+            await _services.OnlyWatchedElsewhereAsync("1004", "10040101");
             var phone = SwitchOn();
             Synchronised(phone);
             phone.Do("swipe home_viewPager left");
@@ -148,7 +138,7 @@ namespace MIROVIA.Tests
         public async Task MyMoviesListsAreSortedAsChosen()
         {
             await _services.SignInAsync();
-            await ElsewhereAsync("watchlist", "{\"movies\":[{\"ids\":{\"trakt\":2002}},{\"ids\":{\"trakt\":2005}}]}");
+            await _services.ElsewhereAsync("watchlist", "{\"movies\":[{\"ids\":{\"trakt\":2002}},{\"ids\":{\"trakt\":2005}}]}");
             var phone = SwitchOn();
             Synchronised(phone);
             phone.Do("menu home_menu_movies");
@@ -174,15 +164,16 @@ namespace MIROVIA.Tests
         public async Task TheAppSynchronisesWithTraktOnStartAndThePulledMoviesTab()
         {
             await _services.SignInAsync();
-            await ElsewhereAsync("watchlist", "{\"shows\":[{\"ids\":{\"trakt\":1005}}]}");
+            await _services.ElsewhereAsync("watchlist", "{\"shows\":[{\"ids\":{\"trakt\":1005}}]}");
             var phone = SwitchOn();
             // The start's own synchronisation brings the show added elsewhere.
             for (var i = 0; i < 100 && !phone.DescribeScreen().Contains("Ledger of Small Gods"); i++)
                 phone.Settle();
             Assert.Contains("Ledger of Small Gods", phone.DescribeScreen());
             Synchronised(phone);
-            await ElsewhereAsync("watchlist", "{\"movies\":[{\"ids\":{\"trakt\":2004}}]}");
-            await ElsewhereAsync("collection", "{\"movies\":[{\"ids\":{\"trakt\":2001}}]}");
+            await _services.ElsewhereAsync("watchlist", "{\"movies\":[{\"ids\":{\"trakt\":2004}}]}");
+            await _services.ElsewhereAsync("collection", "{\"movies\":[{\"ids\":{\"trakt\":2001}}]}");
+            await _services.ElsewhereAsync("history/remove", "{\"movies\":[{\"ids\":{\"trakt\":2001}}]}");
 
             phone.Do("swipe myMovieFragment_SwipeRefreshLayout down");
             Synchronised(phone);

@@ -56,20 +56,38 @@ namespace MIROVIA.Tests
         public async Task SignInAsync() => await new LoginQuery(await AuthorizeAsync(), CallbackUrl).ExecuteAsync();
 
         /// <summary>Episodes marked seen on trakt from another device.</summary>
-        public async Task WatchedElsewhereAsync(params string[] episodeIds)
+        public Task WatchedElsewhereAsync(params string[] episodeIds) =>
+            ElsewhereAsync("history", "{\"episodes\":[" + string.Join(",", episodeIds.Select(id => "{\"ids\":{\"trakt\":" + id + "}}")) + "]}");
+
+        /// <summary>On another device, the show's plays removed from trakt, then only these episodes watched: the show's progress whatever earlier tests did.</summary>
+        public async Task OnlyWatchedElsewhereAsync(string showId, params string[] episodeIds)
+        {
+            await ElsewhereAsync("history/remove", "{\"shows\":[{\"ids\":{\"trakt\":" + showId + "}}]}");
+            await WatchedElsewhereAsync(episodeIds);
+        }
+
+        /// <summary>Items put on trakt from another device: POST sync/PATH with the user's token.</summary>
+        public async Task ElsewhereAsync(string path, string body)
         {
             using var otherDevice = new HttpClient();
-            using var request = new HttpRequestMessage(HttpMethod.Post, Address + "/api.trakt.tv/sync/history");
+            using var request = new HttpRequestMessage(HttpMethod.Post, Address + "/api.trakt.tv/sync/" + path);
             request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", RemoteQueryBase.AccessTokenInfo.access_token);
-            request.Content = new StringContent("{\"episodes\":[" + string.Join(",", episodeIds.Select(id => "{\"ids\":{\"trakt\":" + id + "}}")) + "]}", System.Text.Encoding.UTF8, "application/json");
+            request.Content = new StringContent(body, System.Text.Encoding.UTF8, "application/json");
             (await otherDevice.SendAsync(request)).EnsureSuccessStatusCode();
         }
 
-        /// <summary>Polls until the condition holds, as a screen waits for its view model to load.</summary>
+        /// <summary>Polls until the condition holds, as a screen waits for its view model to load; the app's main thread runs meanwhile.</summary>
         public static async Task WaitForAsync(Func<bool> condition)
         {
-            for (var i = 0; i < 200 && !condition(); i++)
+            var deadline = DateTime.UtcNow.AddSeconds(30);
+            while (DateTime.UtcNow < deadline && !condition())
+            {
                 await Task.Delay(50);
+                var callersContext = SynchronizationContext.Current;
+                Android.OS.MainThread.Install();
+                SynchronizationContext.SetSynchronizationContext(callersContext);
+                Android.OS.MainThread.RunPending();
+            }
             Assert.True(condition());
         }
 

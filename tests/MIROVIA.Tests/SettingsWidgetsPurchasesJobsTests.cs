@@ -252,7 +252,7 @@ namespace MIROVIA.Tests
         public async Task DisplayAndLanguageSettingsAreReadByTheHomeAndByTheNextStart()
         {
             await _services.SignInAsync();
-            await _services.WatchedElsewhereAsync("10030101", "10030102");
+            await _services.OnlyWatchedElsewhereAsync("1003", "10030101", "10030102");
             var phone = await SwitchOnAsync();
             try
             {
@@ -293,14 +293,8 @@ namespace MIROVIA.Tests
         public async Task TheLauncherWidgetCountsTheShowsToStartOnceTheSettingSaysSo()
         {
             await _services.SignInAsync();
-            await _services.WatchedElsewhereAsync("10030101", "10030102");
-            using (var otherDevice = new System.Net.Http.HttpClient())
-            using (var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Post, _services.Address + "/api.trakt.tv/sync/watchlist"))
-            {
-                request.Headers.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", MIROVIA.DataAccess.Infra.RemoteQueryBase.AccessTokenInfo.access_token);
-                request.Content = new System.Net.Http.StringContent("{\"shows\":[{\"ids\":{\"trakt\":1001}}]}", System.Text.Encoding.UTF8, "application/json");
-                (await otherDevice.SendAsync(request)).EnsureSuccessStatusCode();
-            }
+            await _services.OnlyWatchedElsewhereAsync("1003", "10030101", "10030102");
+            await _services.ElsewhereAsync("watchlist", "{\"shows\":[{\"ids\":{\"trakt\":1001}}]}");
             var output = new StringWriter();
             var phone = new Phone(_services.Address, output);
             try

@@ -107,16 +107,11 @@ namespace Android.OS
                 {
                     return false;
                 }
-                if (!_signal.Wait(left < quiet ? left : quiet))
+                // A signal may outlive its item (a post that lands between the dequeue and the count), so it only
+                // wakes the pump; the queue itself says whether work is left.
+                if (!_signal.Wait(left < quiet ? left : quiet) && !HasPending)
                 {
-                    if (!HasPending)
-                    {
-                        return DateTime.UtcNow < deadline;
-                    }
-                }
-                else
-                {
-                    _signal.Release();
+                    return DateTime.UtcNow < deadline;
                 }
             }
         }
