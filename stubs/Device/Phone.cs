@@ -24,6 +24,7 @@ namespace MIROVIA.Device
         private readonly TextWriter _out;
         private readonly Assembly _app;
         private long _lastLogShown, _lastBrowsed;
+        private readonly List<View> _widgetRows = new List<View>();
 
         /// <summary>Switches the phone on: the app's Application is created and started, then its launcher activity.</summary>
         public Phone(string servicesUrl, TextWriter output)
@@ -64,7 +65,7 @@ namespace MIROVIA.Device
             return 0;
         }
 
-        /// <summary>Runs one command: screen, tap ID (tap ID long: a long press), type ID TEXT, back, menu ID, swipe ID DIRECTION, open URL, widget NAME.</summary>
+        /// <summary>Runs one command: screen, tap ID (tap ID long: a long press; tap widget ROW: a row of the last widget shown), type ID TEXT, back, menu ID, swipe ID DIRECTION, open URL, widget NAME.</summary>
         public void Do(string line)
         {
             var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
@@ -78,6 +79,9 @@ namespace MIROVIA.Device
                 switch (words[0])
                 {
                     case "screen":
+                        break;
+                    case "tap" when Arg(words, 1) == "widget":
+                        TapWidgetRow(Arg(words, 2));
                         break;
                     case "tap":
                         Tap(Arg(words, 1), words.Length > 2 && words[2] == "long");
@@ -102,7 +106,7 @@ namespace MIROVIA.Device
                         Widget(Arg(words, 1));
                         break;
                     default:
-                        _out.WriteLine("? commands: screen, tap ID, type ID TEXT, back, menu ID, swipe ID DIRECTION, open URL, widget NAME, quit");
+                        _out.WriteLine("? commands: screen, tap ID, tap widget ROW, type ID TEXT, back, menu ID, swipe ID DIRECTION, open URL, widget NAME, quit");
                         return;
                 }
             }
@@ -273,6 +277,9 @@ namespace MIROVIA.Device
                 case AndroidX.ViewPager.Widget.ViewPager pager:
                     pager.CurrentItem += direction == "left" ? 1 : -1;
                     break;
+                case AndroidX.RecyclerView.Widget.RecyclerView cards when cards.StandInSwipeCard(direction):
+                    // A card stack: the finger swipes its top card away.
+                    break;
                 default:
                     // A list item swiped aside: the list's ItemTouchHelper takes the swipe of the row holding the view.
                     for (var row = view; row?.Parent is View parent; row = parent)
@@ -300,7 +307,11 @@ namespace MIROVIA.Device
                && (filter.DataHosts ?? new[] { filter.DataHost }).Contains(uri.Host)
                && (filter.DataPathPrefixes?.Any(p => uri.AbsolutePath.StartsWith(p)) ?? true);
 
-        /// <summary>Places the widget whose provider is named so on the home screen and has it update, then prints it.</summary>
+        /// <summary>
+        /// Places the widget whose provider is named so on the home screen and has it update, then prints it; a list the
+        /// provider gave a remote adapter is filled as the launcher does: it binds the RemoteViewsService the adapter intent
+        /// names, asks its factory for the rows off the main thread, and prints them ("row N", for tap widget N).
+        /// </summary>
         private void Widget(string name)
         {
             var provider = _app.GetTypes().FirstOrDefault(t => typeof(AppWidgetProvider).IsAssignableFrom(t) && t.Name.StartsWith(name, StringComparison.OrdinalIgnoreCase))
@@ -312,7 +323,41 @@ namespace MIROVIA.Device
             var views = manager.StandInWidgets[id];
             var text = new StringBuilder("== widget " + provider.Name + Environment.NewLine);
             Describe(views.StandInApply(Application.Context), 1, text);
+            _widgetRows.Clear();
+            foreach (var adapter in views.StandInRemoteAdapters)
+            {
+                var factory = RemoteViewsService.StandInBind(adapter.Value);
+                var rows = OffTheMainThread(() =>
+                {
+                    factory.OnDataSetChanged();
+                    return Enumerable.Range(0, factory.Count).Select(factory.GetViewAt).ToList();
+                });
+                views.StandInPendingIntentTemplates.TryGetValue(adapter.Key, out var template);
+                foreach (var row in rows)
+                {
+                    _widgetRows.Add(row.StandInApply(Application.Context, listItem: true, template));
+                    text.AppendLine("  row " + _widgetRows.Count + " of #" + ResourceRegistry.GetName(adapter.Key));
+                    Describe(_widgetRows.Last(), 2, text);
+                }
+            }
             _out.Write(text);
+        }
+
+        /// <summary>A tap on a row of the last widget shown (from 1): the outermost view of the row that takes a click gets it.</summary>
+        private void TapWidgetRow(string row)
+        {
+            var view = int.TryParse(row, out var n) && n >= 1 && n <= _widgetRows.Count ? _widgetRows[n - 1] : throw new ArgumentException("no widget row " + row);
+            if (!All(view).Any(v => v.PerformClick()))
+                throw new ArgumentException("widget row " + row + " takes no tap");
+        }
+
+        /// <summary>Runs work on another thread (as the binder threads a widget's factory answers on) while the main thread goes on.</summary>
+        private static T OffTheMainThread<T>(Func<T> work)
+        {
+            var task = System.Threading.Tasks.Task.Run(work);
+            while (!task.Wait(10))
+                MainThread.RunPending();
+            return task.GetAwaiter().GetResult();
         }
         #endregion
     }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Android.App;
+using MIROVIA.Core.Common;
 using MIROVIA.Core.DataManagement;
 using MIROVIA.DataAccess.Infra;
 using MIROVIA.Device;
@@ -143,6 +144,8 @@ namespace MIROVIA.Tests
             Synchronised(phone);
             phone.Do("menu home_menu_movies");
             Assert.IsType<MoviesListsView>(StandInScreen.TopActivity);
+            // The watchlist is the tab after discover.
+            phone.Do("swipe MoviesListsView_ViewPager left");
             var screen = phone.DescribeScreen();
             Assert.True(IndexOf(screen, "Brass Meridian") < IndexOf(screen, "Fourth Signal"));
 
@@ -182,6 +185,77 @@ namespace MIROVIA.Tests
             Assert.Contains("Glacier Nine", screen);
             Assert.Contains("Paper Lanterns Over Vell", screen);
             Assert.DoesNotContain("Nothing to display here", screen);
+        }
+
+        private static string Translations(string key) => MIROVIA.i18n.Translations.ResourceManager.GetString(key);
+
+        /// <summary>What the phone printed after the screen ("-- intent: ...") since the given log entry.</summary>
+        private static string PrintedSince(long sequence) => string.Join("\n", StandInLog.Since(sequence).Select(e => "-- " + e));
+
+        [Fact]
+        public async Task TheHomeMenuShowsTheAboutTextAndTheChangeLog()
+        {
+            await _services.SignInAsync();
+            var phone = SwitchOn();
+
+            phone.Do("menu home_menu_about");
+            var screen = phone.DescribeScreen();
+            Assert.Contains(Translations("Home_UserMenu_About_Content"), screen);
+            Assert.Contains("Do you like this app and want to support it?", screen);
+            phone.Do("tap android:button1");
+
+            phone.Do("menu home_menu_changeLog");
+            screen = phone.DescribeScreen();
+            Assert.Contains(MIROVIA.Core.strings.ChangelogiOS.ChangelogStrings.Version016_8, screen);
+            Assert.Contains(MIROVIA.Core.strings.ChangelogiOS.ChangelogStrings.Version002_0, screen);
+            phone.Do("tap android:button1");
+            Assert.Empty(StandInScreen.OpenPopups);
+        }
+
+        [Fact]
+        public async Task TheHomeMenuContactsTheDeveloperByMailAndOpensTheFacebookPage()
+        {
+            await _services.SignInAsync();
+            var phone = SwitchOn();
+
+            phone.Do("menu home_menu_contactMe");
+            var screen = phone.DescribeScreen();
+            Assert.Contains(Translations("Home_Menu_ContactMe_Reason_DataMissing"), screen);
+            Assert.Contains(Translations("Home_Menu_ContactMe_Reason_WannaTalk"), screen);
+            var before = StandInLog.LastSequence;
+            phone.Do("tap android:text1#2");
+            var printed = PrintedSince(before);
+            Assert.Contains("-- intent: VIEW mailto:contact@lorvavex.com?subject=", printed);
+            Assert.Contains(Uri.EscapeDataString(Translations("Home_Menu_ContactMe_Reason_WannaTalk")), printed);
+
+            before = StandInLog.LastSequence;
+            phone.Do("menu home_menu_followOnFacebook");
+            Assert.Contains("-- intent: VIEW https://www.facebook.com/", PrintedSince(before));
+        }
+
+        [Fact]
+        public async Task AUserOfSomeDaysIsAskedToRateTheAppAndALikeOpensTheStore()
+        {
+            await _services.SignInAsync();
+            // The app's rate-me state of a user who started it six days ago and was never asked.
+            Microsoft.Maui.Storage.Preferences.Default.Set("FirstRateMeStartDate", DateTime.UtcNow.AddDays(-6));
+            Microsoft.Maui.Storage.Preferences.Default.Set("AndroidRateMeStartDate", DateTime.UtcNow.AddDays(-6));
+            Microsoft.Maui.Storage.Preferences.Default.Set("NotificationScheduledTime", DateTime.UtcNow.AddDays(-1));
+            LocalSettingsService.Instance.RateMeDisplayedCount = 0;
+            var phone = SwitchOn();
+
+            Assert.Contains(Translations("RateMe_Content_Text"), phone.DescribeScreen());
+            var before = StandInLog.LastSequence;
+            phone.Do("tap android:button1");
+            Assert.Contains("-- intent: VIEW market://details?id=", PrintedSince(before));
+            Assert.Equal(1, LocalSettingsService.Instance.RateMeDisplayedCount);
+
+            // Not asked again at the next start; the menu still leads to the store.
+            phone = SwitchOn();
+            Assert.DoesNotContain(Translations("RateMe_Content_Text"), phone.DescribeScreen());
+            before = StandInLog.LastSequence;
+            phone.Do("menu home_menu_rateTheApp");
+            Assert.Contains("-- intent: VIEW market://details?id=", PrintedSince(before));
         }
     }
 }

@@ -200,5 +200,67 @@ namespace MIROVIA.Tests
             phone.Do("tap android:button1");
             await WaitForAsync(phone, () => _services.State.Me.Watching?.Id == 2001);
         }
+
+        /// <summary>Lets the running synchronisation (or a new one) end, as the user waits for it.</summary>
+        private static void Synchronised(Phone phone)
+        {
+            for (var sync = MIROVIA.Core.DataManagement.SynchronisationService.StartAsync(); !sync.IsCompleted;)
+                phone.Settle();
+            phone.Settle();
+        }
+
+        private static object Internal(object o, string property) =>
+            o.GetType().GetProperty(property, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
+
+        [Fact]
+        public async Task AFollowedShowThatChangesStatusIsNotifiedListedAndOpensFromTheStatusChanges()
+        {
+            var settings = MIROVIA.Core.Common.LocalSettingsService.Instance;
+            var kitchen = _services.State.Catalogue.Shows.Single(s => s.Id == 1003);
+            await _services.SignInAsync();
+            await _services.OnlyWatchedElsewhereAsync("1003", "10030101");
+            var phone = new Phone(_services.Address, _output);
+            Synchronised(phone);
+            try
+            {
+                // Kitchen Parliament, ended, is renewed on trakt; the user pulls to refresh a day later (a full refresh is due).
+                lock (_services.State.Sync)
+                    kitchen.Ended = false;
+                settings.Sync_LastFullSyncDate = DateTime.UtcNow.AddDays(-1);
+                var before = StandInLog.LastSequence;
+                phone.Do("swipe myShowsFragment_SwipeRefreshLayout down");
+                Synchronised(phone);
+                var change = T("Global_ShowStatus_Ended") + " → " + T("Global_ShowStatus_Returning");
+                var notification = StandInLog.Since(before).LastOrDefault(e => e.Kind == "notification" && e.Text.Contains("Kitchen Parliament : "));
+                Assert.Contains("Kitchen Parliament : " + change, notification?.Text);
+
+                // The notification's tap opens the app on the status changes.
+                var intent = (Android.Content.Intent)Internal(Internal(notification.Source, "ContentIntent"), "Intent");
+                var callersContext = System.Threading.SynchronizationContext.Current;
+                System.Threading.SynchronizationContext.SetSynchronizationContext(Android.OS.MainThread.SynchronizationContext);
+                try
+                {
+                    Application.Context.StartActivity(intent);
+                }
+                finally
+                {
+                    System.Threading.SynchronizationContext.SetSynchronizationContext(callersContext);
+                }
+                await WaitForScreenAsync(phone, "#SubTitle \"" + change + "\"");
+                Assert.IsType<MIROVIA.Droid.UI.Views.ShowStatusChanges.ShowStatusChangesView>(StandInScreen.TopActivity);
+
+                var row = Regex.Matches(phone.DescribeScreen(), "#Title \"([^\"]*)\"").Select(m => m.Groups[1].Value).ToList().FindIndex(t => t.StartsWith("Kitchen Parliament - "));
+                phone.Do("tap Title#" + (row + 1));
+                await WaitForAsync(phone, () => StandInScreen.TopActivity is ShowDetailsView show && show.ViewModel.ShowInfo?.Title == "Kitchen Parliament");
+            }
+            finally
+            {
+                // The show ends again and the app's cache learns it, as the other tests expect.
+                lock (_services.State.Sync)
+                    kitchen.Ended = true;
+                settings.Sync_LastFullSyncDate = DateTime.UtcNow.AddDays(-1);
+                Synchronised(phone);
+            }
+        }
     }
 }

@@ -33,6 +33,9 @@ namespace MIROVIA.Tests
             });
         }
 
+        /// <summary>What the search panel shows: it covers the movie tabs, which the phone still reads below it.</summary>
+        private static string SearchPanel(Phone phone) => phone.DescribeScreen().Split("#MoviesListsView_SearchView")[^1];
+
         /// <summary>The movie's page, opened from the movie search as the user finds it.</summary>
         private async Task<Phone> OpenMoviePageAsync(string search, string title)
         {
@@ -41,8 +44,9 @@ namespace MIROVIA.Tests
             phone.Do("menu home_menu_movies");
             phone.Do("menu MoviesListsView_MenuItems_Search");
             phone.Do("type editText2 " + search);
-            await SettleUntilAsync(phone, () => phone.DescribeScreen().Contains("#show_title \"" + title + "\""));
-            phone.Do("tap show_title");
+            await SettleUntilAsync(phone, () => SearchPanel(phone).Contains("#show_title \"" + title + "\""));
+            var shown = System.Text.RegularExpressions.Regex.Matches(phone.DescribeScreen(), "#show_title \"([^\"]*)\"").Select(m => m.Groups[1].Value).ToList();
+            phone.Do("tap show_title#" + (shown.LastIndexOf(title) + 1));
             await SettleUntilAsync(phone, () => StandInScreen.TopActivity is MovieDetailsView page && page.ViewModel.IsMovieManagedComputedOnce && phone.DescribeScreen().Contains("#abc_movie_detail_actor_item_realName"));
             return phone;
         }
@@ -56,17 +60,17 @@ namespace MIROVIA.Tests
 
             // An empty search lists the popular movies, not the shows.
             phone.Do("menu MoviesListsView_MenuItems_Search");
-            await SettleUntilAsync(phone, () => phone.DescribeScreen().Contains("Glacier Nine"));
-            Assert.Contains(Translations("Home_Code_Popular_Popular"), phone.DescribeScreen());
-            Assert.DoesNotContain("Copper Orbit", phone.DescribeScreen());
+            await SettleUntilAsync(phone, () => SearchPanel(phone).Contains("Glacier Nine"));
+            Assert.Contains(Translations("Home_Code_Popular_Popular"), SearchPanel(phone));
+            Assert.DoesNotContain("Copper Orbit", SearchPanel(phone));
 
             // A search that finds nothing says so.
             phone.Do("type editText2 zzqx");
             await SettleUntilAsync(phone, () => phone.DescribeScreen().Contains(Translations("Search_EmptyPlaceholder_Text")));
 
             phone.Do("type editText2 brass");
-            await SettleUntilAsync(phone, () => !phone.DescribeScreen().Contains("Glacier Nine"));
-            Assert.Contains("Brass Meridian", phone.DescribeScreen());
+            await SettleUntilAsync(phone, () => !SearchPanel(phone).Contains("Glacier Nine"));
+            Assert.Contains("Brass Meridian", SearchPanel(phone));
 
             phone.Do("tap AddButton");
             Assert.Contains(Translations("MovieDetails_Add_Where_Title"), phone.DescribeScreen());
@@ -124,37 +128,12 @@ namespace MIROVIA.Tests
             await SettleUntilAsync(phone, () => !me.Collection.Any(l => l.Kind == "movie" && l.Id == 2003) && !me.Watchlist.Any(l => l.Kind == "movie" && l.Id == 2003));
         }
 
-        /// <summary>The user's touch on a text the screen shows that has no id of its own (a genre or a director chip).</summary>
-        private static void TapText(string text)
-        {
-            Android.Views.View Find(Android.Views.View view)
-            {
-                if (view is Android.Widget.TextView tv && tv.Text == text)
-                    return view;
-                if (view is Android.Views.ViewGroup group)
-                    for (var i = 0; i < group.ChildCount; i++)
-                        if (Find(group.GetChildAt(i)) is Android.Views.View found)
-                            return found;
-                return null;
-            }
-            var callersContext = System.Threading.SynchronizationContext.Current;
-            System.Threading.SynchronizationContext.SetSynchronizationContext(Android.OS.MainThread.SynchronizationContext);
-            try
-            {
-                Assert.True(Find(StandInScreen.TopActivity.Window.DecorView).PerformClick());
-            }
-            finally
-            {
-                System.Threading.SynchronizationContext.SetSynchronizationContext(callersContext);
-            }
-        }
-
         [Fact]
         public async Task AGenreOfAMovieOpensTheTopMoviesOfThatGenreAndTheShowsOfItOnASwitch()
         {
             var phone = await OpenMoviePageAsync("velvet", "The Velvet Heist of Ormond Street");
 
-            TapText("Comedy, ");
+            ShowJobsTests.TapText("Comedy, ");
             await SettleUntilAsync(phone, () => StandInScreen.TopActivity is MIROVIA.Droid.UI.Views.Genre.GenreView && phone.DescribeScreen().Contains("The Velvet Heist of Ormond Street"));
             Assert.DoesNotContain("Glacier Nine", phone.DescribeScreen());
 
@@ -168,7 +147,7 @@ namespace MIROVIA.Tests
             var phone = await OpenMoviePageAsync("velvet", "The Velvet Heist of Ormond Street");
 
             // The director's chip opens their page.
-            TapText("Anselm Greaves");
+            ShowJobsTests.TapText("Anselm Greaves");
             await SettleUntilAsync(phone, () => StandInScreen.TopActivity is PeopleView && phone.DescribeScreen().Contains("#people_name \"Anselm Greaves\""));
             phone.Do("back");
 
@@ -202,6 +181,41 @@ namespace MIROVIA.Tests
             Assert.Contains("\"" + Translations("Home_Code_Popular_Trending") + "\"", screen);
             Assert.Contains("\"COMEDY\"", screen);
             Assert.Contains("Kitchen Parliament", screen);
+        }
+
+        [Fact]
+        public async Task TheMoviesDiscoverTabShowsTheRecommendedReleasedTrendingAndPopularRows()
+        {
+            await _services.SignInAsync();
+            // A movie the user has in no list, so the rows suggest it.
+            foreach (var list in new[] { "watchlist", "collection", "history" })
+                await _services.ElsewhereAsync(list + "/remove", "{\"movies\":[{\"ids\":{\"trakt\":2003}}]}");
+            var phone = SwitchOn();
+            for (var sync = MIROVIA.Core.DataManagement.SynchronisationService.StartAsync(); !sync.IsCompleted;)
+                phone.Settle();
+            phone.Do("menu home_menu_movies");
+            // Discover is the first tab, whichever tab the movie start page setting opens.
+            for (var i = 0; i < 4; i++)
+                phone.Do("swipe MoviesListsView_ViewPager right");
+            await SettleUntilAsync(phone, () => phone.DescribeScreen().Contains("\"SCIENCE-FICTION\"")
+                && phone.DescribeScreen().Contains("#show_title \"The Velvet Heist of Ormond Street\""));
+
+            var screen = phone.DescribeScreen();
+            var month = System.DateTime.Now.ToString("MMMM").ToUpper();
+            var nextMonth = System.DateTime.Now.AddMonths(1).ToString("MMMM").ToUpper();
+            Assert.Contains("\"" + Translations("Home_Code_Popular_Recommandations") + "\"", screen);
+            Assert.Contains(string.Format(Translations("Home_Code_Popular_MoviesReleasedThisMonthFormat"), month), screen);
+            Assert.Contains(string.Format(Translations("Home_Code_Popular_MoviesReleasedThisMonthFormat"), nextMonth), screen);
+            Assert.Contains("\"" + Translations("Home_Code_Popular_Anticipated") + "\"", screen);
+            Assert.Contains("\"US BOX OFFICE\"", screen);
+            Assert.Contains("\"" + Translations("Home_Code_Popular_MovieTrending") + "\"", screen);
+            Assert.Contains("\"" + Translations("Home_Code_Popular_MoviePopular") + "\"", screen);
+
+            // A movie's tile opens its quick peek, whose button opens the movie's page.
+            var shown = System.Text.RegularExpressions.Regex.Matches(screen, "#show_title \"([^\"]*)\"").Select(m => m.Groups[1].Value).ToList();
+            phone.Do("tap show_title#" + (shown.IndexOf("The Velvet Heist of Ormond Street") + 1));
+            phone.Do("tap messageService_quickPeekOpenButton");
+            await SettleUntilAsync(phone, () => StandInScreen.TopActivity is MovieDetailsView page && page.ViewModel.MovieInfo?.Title == "The Velvet Heist of Ormond Street");
         }
     }
 }

@@ -1,7 +1,10 @@
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Text;
 using System.Threading.Tasks;
 using Android.App;
+using Android.Content;
 using Android.Content.Res;
 using Android.Widget;
 using MIROVIA.Core.Common;
@@ -9,6 +12,7 @@ using MIROVIA.Infra;
 using MIROVIA.Device;
 using MIROVIA.Droid.UI.Views;
 using MIROVIA.Helpers.IOC;
+using Newtonsoft.Json.Linq;
 using Plugin.InAppBilling;
 using Xunit;
 
@@ -31,7 +35,7 @@ namespace MIROVIA.Tests
             return new Phone(_services.Address, TextWriter.Null);
         }
 
-        /// <summary>Opens the settings from the home menu on the page of that index (0 display … 3 various).</summary>
+        /// <summary>Opens the settings from the home menu on the page of that index (0 display … 3 various, 4 backup and restore).</summary>
         private static void OpenSettings(Phone phone, int page)
         {
             phone.Do("menu home_menu_settings");
@@ -325,5 +329,141 @@ namespace MIROVIA.Tests
         }
 
         private static string Translations(string key) => MIROVIA.i18n.Translations.ResourceManager.GetString(key);
+
+        [Fact]
+        public async Task TheNextEpisodeWidgetListsMyShowWithItsNextEpisodeAndATapOnItsRowMarksItSeen()
+        {
+            await _services.SignInAsync();
+            await _services.OnlyWatchedElsewhereAsync("1003", "10030101", "10030102");
+            var output = new StringWriter();
+            var phone = new Phone(_services.Address, output);
+            Synchronised(phone);
+            phone.Do("widget NextEpisode");
+
+            var row = WidgetRow(output, "Kitchen Parliament");
+            Assert.Contains("S1E3", row.Text);
+            bool Seen() { lock (_services.State.Sync) return _services.State.Me.History.Any(h => h.ItemId == 10030103); }
+            Assert.False(Seen());
+            phone.Do("tap widget " + row.Number);
+            await ServicesFixture.WaitForAsync(Seen);
+        }
+
+        [Fact]
+        public async Task TheUpcomingEpisodesWidgetListsTheComingEpisodeOfMyShowAndATapOpensTheHome()
+        {
+            await _services.SignInAsync();
+            await _services.OnlyWatchedElsewhereAsync("1004", "10040101");
+            var output = new StringWriter();
+            var phone = new Phone(_services.Address, output);
+            Synchronised(phone);
+            phone.Do("widget IncomingEpisode");
+
+            var row = WidgetRow(output, "S1E3: Whiteout");
+            Assert.Contains("Hollow Pines Rescue", row.Text);
+            phone.Do("tap widget " + row.Number);
+            // The home the tap opens goes on to the episode on its show's page.
+            var home = StandInScreen.Activities.OfType<HomeView>().Last();
+            Assert.Equal("10040103", home.Intent.GetStringExtra("OPEN_INTENT_SHOWID_KEY"));
+            Assert.IsType<ShowDetailsView>(StandInScreen.TopActivity);
+            Assert.Contains("#episodeDetails_card_episode_name \"S1E3 - Whiteout\"", phone.DescribeScreen());
+            phone.Do("back");
+        }
+
+        /// <summary>Lets the start's synchronisation (or a new one) end, as the user waits for it.</summary>
+        private static void Synchronised(Phone phone)
+        {
+            for (var sync = MIROVIA.Core.DataManagement.SynchronisationService.StartAsync(); !sync.IsCompleted;)
+                phone.Settle();
+        }
+
+        /// <summary>The number and text of the row of the widget printed last that holds the given text.</summary>
+        private static (int Number, string Text) WidgetRow(StringWriter output, string text)
+        {
+            var widget = ("\n" + output).Split("\n==").Last(w => w.StartsWith(" widget "));
+            var rows = widget.Split("  row ").Skip(1);
+            return rows.Select(r => (int.Parse(r.Split(' ')[0]), r)).Single(r => r.r.Contains(text));
+        }
+
+        /// <summary>The user taps the button; the share chooser it records holds a SEND of a file of this app: that file.</summary>
+        private static (Android.Net.Uri Uri, string Path) TapAndGetSharedFile(Phone phone, string buttonId, string extension)
+        {
+            var before = StandInLog.LastSequence;
+            phone.Do("tap " + buttonId);
+            var chooser = Assert.Single(StandInLog.Since(before).Where(e => e.Kind == "intent").Select(e => e.Source).OfType<Intent>());
+            Assert.Equal("android.intent.action.CHOOSER", chooser.Action);
+            var send = Assert.IsType<Intent>(chooser.GetParcelableExtra("android.intent.extra.INTENT"));
+            Assert.Equal(Intent.ActionSend, send.Action);
+            Assert.True((send.Flags & ActivityFlags.GrantReadUriPermission) != 0);
+            var uri = Assert.IsAssignableFrom<Android.Net.Uri>(send.GetParcelableExtra(Intent.ExtraStream));
+            Assert.StartsWith("content://com.lorvavex.mirovia.fileprovider/", uri.ToString());
+            Assert.EndsWith(extension, uri.ToString());
+            var path = Path.Combine(Application.Context.CacheDir.AbsolutePath, "backups", uri.ToString().Split('/').Last());
+            Assert.True(File.Exists(path), path);
+            return (uri, path);
+        }
+
+        private static string Gunzip(string path)
+        {
+            using var file = File.OpenRead(path);
+            using var unzipped = new GZipStream(file, CompressionMode.Decompress);
+            using var text = new StreamReader(unzipped, Encoding.Latin1);
+            return text.ReadToEnd();
+        }
+
+        [Fact]
+        public async Task TheBackupPageExportsTheSettingsAndTheDatabaseAsFilesSharedThroughTheChooser()
+        {
+            var phone = await SwitchOnAsync();
+            OpenSettings(phone, 4);
+            var screen = phone.DescribeScreen();
+            foreach (var key in new[] { "Settings_ExportHeaderText", "Settings_Various_ExportSettings", "Settings_Various_ExportDatabase", "Settings_RestoreSettingsButtonTitle" })
+                Assert.Contains("\"" + Translations(key).ToUpperInvariant() + "\"", screen);
+
+            var settings = TapAndGetSharedFile(phone, "Settings_Backup_ExportSettingsButton", ".tvstsettings");
+            var json = JObject.Parse(Gunzip(settings.Path));
+            Assert.Equal(LocalSettingsService.Instance.HideRatingsOfNotYetRatedItems, (bool)json["HideRatingsOfNotYetRatedItems"]);
+            Assert.Equal(LocalSettingsService.Instance.JustwatchSelectedCountry, (string)json["JustwatchSelectedCountry"]);
+
+            var database = TapAndGetSharedFile(phone, "Settings_Backup_ExportDatabaseButton", ".tvstbackup");
+            Assert.StartsWith("SQLite format 3", Gunzip(database.Path));
+        }
+
+        [Fact]
+        public async Task TheSettingsComeBackFromTheChosenBackupFileButNotTheUnpaidCalendarSync()
+        {
+            var phone = await SwitchOnAsync();
+            var settings = LocalSettingsService.Instance;
+            var hideRatings = settings.HideRatingsOfNotYetRatedItems;
+            try
+            {
+                settings.Calendar_SyncEnabled = true;
+                OpenSettings(phone, 4);
+                var backup = TapAndGetSharedFile(phone, "Settings_Backup_ExportSettingsButton", ".tvstsettings");
+                Assert.True((bool)JObject.Parse(Gunzip(backup.Path))["Calendar_SyncEnabled"]);
+                settings.Calendar_SyncEnabled = false;
+                phone.Do("swipe settings_viewPager right");
+                phone.Do("tap Settings_Various_HideRatingsForNotYetRatedItem_Switch");
+                Assert.Equal(!hideRatings, settings.HideRatingsOfNotYetRatedItems);
+
+                // The restore asks for a file; the user picks the exported one.
+                phone.Do("swipe settings_viewPager left");
+                var before = StandInLog.LastSequence;
+                phone.Do("tap Settings_Backup_RestoreSettingsButton");
+                var chooser = Assert.Single(StandInScreen.WaitingForResult);
+                Assert.Equal(Intent.ActionGetContent, Assert.IsType<Intent>(chooser.GetParcelableExtra("android.intent.extra.INTENT")).Action);
+                StandInScreen.AnswerForResult(Result.Ok, new Intent().SetData(backup.Uri));
+                phone.Settle();
+
+                await ServicesFixture.WaitForAsync(() => settings.HideRatingsOfNotYetRatedItems == hideRatings);
+                // Without the calendar purchase that setting is not restored.
+                Assert.False(settings.Calendar_SyncEnabled);
+                Assert.Contains(Logged(before, "toast"), t => t.StartsWith(Translations("Restore_CompleteToast").Split('\n')[0]));
+            }
+            finally
+            {
+                settings.HideRatingsOfNotYetRatedItems = hideRatings;
+                settings.Calendar_SyncEnabled = false;
+            }
+        }
     }
 }

@@ -211,5 +211,70 @@ namespace MIROVIA.Tests
             var full = phone.DescribeScreen();
             Assert.Contains("#messageService_fullScreenImage image http", full);
         }
+
+        /// <summary>Clicks the view showing that text, on the top popup or else on the top screen (rows and chips without an id).</summary>
+        internal static void TapText(string text)
+        {
+            Android.Views.View Find(Android.Views.View view)
+            {
+                if (view is TextView tv && tv.Text == text)
+                    return view;
+                if (view is Android.Views.ViewGroup group)
+                    for (var i = 0; i < group.ChildCount; i++)
+                        if (Find(group.GetChildAt(i)) is Android.Views.View found)
+                            return found;
+                return null;
+            }
+            var roots = StandInScreen.OpenPopups.Reverse().Select(p => p switch
+            {
+                Dialog dialog => dialog.Window.DecorView,
+                PopupWindow window => window.ContentView,
+                _ => null,
+            }).Append(StandInScreen.TopActivity.Window.DecorView);
+            var callersContext = System.Threading.SynchronizationContext.Current;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(Android.OS.MainThread.SynchronizationContext);
+            try
+            {
+                Assert.True(roots.Select(Find).FirstOrDefault(v => v != null)?.PerformClick());
+            }
+            finally
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(callersContext);
+            }
+        }
+
+        [Fact]
+        public async Task APlayOfAnEpisodeSeenTwiceIsRemovedFromItsSeenAtDates()
+        {
+            const long e1 = 10030101;
+            await _services.SignInAsync();
+            await _services.OnlyWatchedElsewhereAsync("1003", e1.ToString());
+            var earlier = DateTime.UtcNow.AddDays(-20);
+            await _services.ElsewhereAsync("history", "{\"episodes\":[{\"ids\":{\"trakt\":" + e1 + "},\"watched_at\":\"" + earlier.ToString("yyyy-MM-ddTHH:mm:ss.fffZ") + "\"}]}");
+            var (phone, page) = await OpenShowAsync("Kitchen Parliament");
+            Assert.Contains("#EpisodeListItem_HowManyPlays \"2\"", phone.DescribeScreen());
+
+            var mains = phone.DescribeScreen().Split('\n').Where(l => l.Contains("#EpisodeListItem_MainText ")).ToList();
+            phone.Do("tap EpisodeListItem_MainText#" + (mains.FindIndex(l => l.Contains("\"Order, Order\"")) + 1));
+            string[] SeenAt() => phone.DescribeScreen().Split('\n').Where(l => l.Contains("\"Watched at: ")).Select(l => l.Trim().Trim('"')).ToArray();
+            WaitOn(phone, () => SeenAt().Length == 2);
+
+            // The rows list the newest play first: the second one is the earlier play.
+            var kept = SeenAt()[0];
+            TapText(SeenAt()[1]);
+            Assert.Contains("#android:message \"Remove\"", phone.DescribeScreen());
+            phone.Do("tap android:button1");
+            WaitOn(phone, () => Plays(e1) == 1);
+            lock (_services.State.Sync)
+                Assert.True(_services.State.Me.History.Single(h => h.ItemId == e1).WatchedAt > earlier.AddDays(1));
+            WaitOn(phone, () => SeenAt().SequenceEqual(new[] { kept }));
+
+            // Back on the show page the episode is still seen, once.
+            phone.Do("back");
+            WaitOn(phone, () => !phone.DescribeScreen().Contains("#EpisodeListItem_HowManyPlays"));
+            var episode = page.ViewModel.Seasons.SelectMany(s => s).Single(e => e.Episode.Id == e1.ToString());
+            Assert.True(episode.IsSeen);
+            Assert.Equal(1, episode.NumberOfPlays);
+        }
     }
 }

@@ -98,11 +98,13 @@ namespace MIROVIA.DataManagement
 
         /// <summary>
         /// A play of the episode was removed from the history: the same follow-up as a change of
-        /// its watched state.
+        /// its watched state, but not a toggle (other plays may remain), so the episode lists read
+        /// the episode's plays again instead.
         /// </summary>
         public void HistoryItemRemovedForEpisode(string episodeId, string showId)
         {
-            ManageEpisodeWatchedPostProcessingAsync(showId, episodeId).FireAndForgetSafeAsync();
+            ManageEpisodeWatchedPostProcessingAsync(showId).FireAndForgetSafeAsync();
+            Mediator.RaiseEpisodeListNeedRefresh();
         }
 
         public async Task MarkEpisodesAsNotSeenAsync(string showId, List<Episode> extraEpisodes)

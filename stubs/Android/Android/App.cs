@@ -65,6 +65,8 @@ namespace Android.App
 
         public virtual void StartActivityForResult(Intent intent, int requestCode)
         {
+            // A request another app answers (a file chooser) waits for StandInScreen.AnswerForResult (Added/Backup.cs).
+            StandInScreen.WaitForResult(this, intent, requestCode);
             StandInStart(intent, requestCode);
         }
 
@@ -407,24 +409,27 @@ namespace Android.App
 
     public sealed partial class PendingIntent : Java.Lang.Object, IParcelable
     {
-        PendingIntent(string kind, Intent intent)
+        PendingIntent(string kind, Intent intent, PendingIntentFlags flags)
         {
             Kind = kind;
             Intent = intent;
+            Flags = flags;
         }
 
         internal string Kind { get; }
 
         internal Intent Intent { get; }
 
+        internal PendingIntentFlags Flags { get; }
+
         public static PendingIntent GetActivity(Android.Content.Context context, int requestCode, Intent intent, PendingIntentFlags flags)
         {
-            return new PendingIntent("activity", intent);
+            return new PendingIntent("activity", intent, flags);
         }
 
         public static PendingIntent GetBroadcast(Android.Content.Context context, int requestCode, Intent intent, PendingIntentFlags flags)
         {
-            return new PendingIntent("broadcast", intent);
+            return new PendingIntent("broadcast", intent, flags);
         }
 
         public override string ToString() => "PendingIntent(" + Kind + " " + Intent?.Describe() + ")";

@@ -400,10 +400,14 @@ namespace Android.Content
 
     public abstract partial class ContentResolver : Java.Lang.Object
     {
-        /// <summary>Opens file: and plain-path URIs from the host's file system.</summary>
+        /// <summary>Opens file: and plain-path URIs from the host's file system, content: URIs through the app's provider (Added/Backup.cs).</summary>
         public Stream OpenInputStream(Android.Net.Uri uri)
         {
             var text = uri?.ToString() ?? throw new ArgumentNullException(nameof(uri));
+            if (text.StartsWith("content://", StringComparison.Ordinal))
+            {
+                return StandInOpenContent(uri);
+            }
             var path = text.StartsWith("file://", StringComparison.Ordinal) ? new System.Uri(text).LocalPath : text;
             return File.OpenRead(path);
         }
@@ -488,6 +492,13 @@ namespace Android.Content.PM
     {
         public override Intent GetLaunchIntentForPackage(string packageName)
         {
+            var launcher = LoadedTypes().FirstOrDefault(type => typeof(Activity).IsAssignableFrom(type) && type.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+            return launcher == null ? null : new Intent(Application.Context, launcher);
+        }
+
+        /// <summary>The types of every loaded assembly (those of them that load).</summary>
+        internal static IEnumerable<Type> LoadedTypes()
+        {
             foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
             {
                 Type[] types;
@@ -501,13 +512,9 @@ namespace Android.Content.PM
                 }
                 foreach (var type in types)
                 {
-                    if (typeof(Activity).IsAssignableFrom(type) && type.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)
-                    {
-                        return new Intent(Application.Context, type);
-                    }
+                    yield return type;
                 }
             }
-            return null;
         }
     }
 }

@@ -943,13 +943,17 @@ namespace Android.Widget
 
     /// <summary>
     /// The views of a home-screen widget, kept as a list of operations. The device gets a view tree
-    /// with StandInApply; list adapters set with SetRemoteAdapter are in StandInRemoteAdapters.
+    /// with StandInApply; list adapters set with SetRemoteAdapter are in StandInRemoteAdapters, and
+    /// the lists' click templates set with SetPendingIntentTemplate in StandInPendingIntentTemplates.
     /// </summary>
     public partial class RemoteViews : Java.Lang.Object, IParcelable
     {
         readonly int _layoutId;
         readonly List<Action<View>> _actions = new List<Action<View>>();
         readonly Dictionary<int, Intent> _adapters = new Dictionary<int, Intent>();
+        readonly Dictionary<int, PendingIntent> _templates = new Dictionary<int, PendingIntent>();
+        bool _listItem;
+        PendingIntent _template;
 
         public RemoteViews(string packageName, int layoutId)
         {
@@ -959,10 +963,19 @@ namespace Android.Widget
         /// <summary>Stand-in only: the intents given to SetRemoteAdapter, by view id.</summary>
         public IReadOnlyDictionary<int, Intent> StandInRemoteAdapters => new Dictionary<int, Intent>(_adapters);
 
-        /// <summary>Stand-in only: inflates the layout and applies what was set on it.</summary>
-        public View StandInApply(Context context)
+        /// <summary>Stand-in only: the pending intents given to SetPendingIntentTemplate, by view id.</summary>
+        public IReadOnlyDictionary<int, PendingIntent> StandInPendingIntentTemplates => new Dictionary<int, PendingIntent>(_templates);
+
+        /// <summary>
+        /// Stand-in only: inflates the layout and applies what was set on it. As an item of a list (listItem), a click
+        /// on a view with a fill-in intent sends the list's template with it filled in, and click pending intents are
+        /// ignored, as Android does; otherwise a click sends the view's pending intent.
+        /// </summary>
+        public View StandInApply(Context context, bool listItem = false, PendingIntent template = null)
         {
             var view = LayoutInflater.From(context).Inflate(_layoutId, null);
+            _listItem = listItem;
+            _template = template;
             foreach (var action in _actions)
             {
                 action(view);
@@ -1005,14 +1018,29 @@ namespace Android.Widget
 
         public virtual void SetOnClickPendingIntent(int viewId, PendingIntent pendingIntent)
         {
+            On<View>(viewId, v =>
+            {
+                if (!_listItem)
+                {
+                    v.Click += (sender, e) => pendingIntent.Send(v.Context, Result.Ok, null);
+                }
+            });
         }
 
         public virtual void SetOnClickFillInIntent(int viewId, Intent fillInIntent)
         {
+            On<View>(viewId, v =>
+            {
+                if (_listItem && _template is PendingIntent template)
+                {
+                    v.Click += (sender, e) => template.Send(v.Context, Result.Ok, fillInIntent);
+                }
+            });
         }
 
         public virtual void SetPendingIntentTemplate(int viewId, PendingIntent pendingIntentTemplate)
         {
+            _templates[viewId] = pendingIntentTemplate;
         }
 
         public virtual void SetRemoteAdapter(int viewId, Intent intent)
@@ -1045,6 +1073,21 @@ namespace Android.Widget
         }
 
         public abstract IRemoteViewsFactory OnGetViewFactory(Intent intent);
+
+        /// <summary>
+        /// Stand-in only: what the launcher does to fill a widget's list: creates the service the adapter intent names
+        /// (OnCreate), takes its factory and calls the factory's OnCreate, all on the calling (main) thread.
+        /// </summary>
+        public static IRemoteViewsFactory StandInBind(Intent intent)
+        {
+            var service = (RemoteViewsService)Activator.CreateInstance(intent.ComponentType, nonPublic: true);
+            service.StandInAttach(Application.Context);
+            service.OnCreate();
+            service.OnBind(intent);
+            var factory = service.OnGetViewFactory(intent);
+            factory.OnCreate();
+            return factory;
+        }
 
         public partial interface IRemoteViewsFactory : IJavaObject
         {

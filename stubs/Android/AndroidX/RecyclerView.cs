@@ -145,6 +145,7 @@ namespace AndroidX.RecyclerView.Widget
             try
             {
                 BindAll();
+                StandInAfterLayout();
             }
             finally
             {

@@ -48,6 +48,9 @@ namespace Java.Interop
         {
             _value = value is IJavaObject o ? (long)JNIEnv.ToLocalJniHandle(o) : 0;
         }
+
+        /// <summary>Stand-in: the raw value, read by the managed Java side (a handle, an int, a bool or float bits).</summary>
+        internal long StandInRaw => _value;
     }
 
     public partial class JniType
@@ -60,6 +63,9 @@ namespace Java.Interop
         internal string Name { get; }
 
         public JniObjectReference PeerReference => default;
+
+        /// <summary>Stand-in: the JNI name, e.g. com/pridalin/android/cardstackview/Direction.</summary>
+        internal string StandInName => Name;
     }
 
     /// <summary>
@@ -77,9 +83,9 @@ namespace Java.Interop
         {
             JniPeerType = new JniType(jniPeerTypeName);
             ManagedPeerType = managedPeerType;
-            InstanceMethods = new JniInstanceMethods();
+            InstanceMethods = new JniInstanceMethods(jniPeerTypeName);
             StaticMethods = new JniStaticMethods();
-            StaticFields = new JniStaticFields();
+            StaticFields = new JniStaticFields(jniPeerTypeName, managedPeerType);
         }
 
         public JniType JniPeerType { get; }
@@ -94,31 +100,38 @@ namespace Java.Interop
 
         public sealed partial class JniInstanceMethods
         {
-            internal JniInstanceMethods()
+            // Stand-in: a class the managed Java side implements (StandInJava) gets its instances made and its
+            // methods run there; any other class still does nothing and returns defaults.
+            readonly string _jniTypeName;
+
+            internal JniInstanceMethods(string jniTypeName)
             {
+                _jniTypeName = jniTypeName;
             }
 
             public unsafe JniObjectReference StartCreateInstance(string constructorSignature, Type declaringType, JniArgumentValue* parameters)
             {
-                return default;
+                return new JniObjectReference(StandInJava.Create(_jniTypeName, StandInJava.Args(constructorSignature, parameters)));
             }
 
             public unsafe void FinishCreateInstance(string constructorSignature, IJavaPeerable self, JniArgumentValue* parameters)
             {
+                StandInJava.Attach(self);
             }
 
             public unsafe JniObjectReference InvokeVirtualObjectMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters)
             {
-                return default;
+                return new JniObjectReference((IntPtr)StandInJava.Invoke(self, encodedMember, parameters));
             }
 
             public unsafe int InvokeVirtualInt32Method(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters)
             {
-                return 0;
+                return (int)StandInJava.Invoke(self, encodedMember, parameters);
             }
 
             public unsafe void InvokeVirtualVoidMethod(string encodedMember, IJavaPeerable self, JniArgumentValue* parameters)
             {
+                StandInJava.Invoke(self, encodedMember, parameters);
             }
         }
 
@@ -136,13 +149,19 @@ namespace Java.Interop
 
         public sealed partial class JniStaticFields
         {
-            internal JniStaticFields()
+            readonly string _jniTypeName;
+            readonly Type _managedType;
+
+            internal JniStaticFields(string jniTypeName, Type managedType)
             {
+                _jniTypeName = jniTypeName;
+                _managedType = managedType;
             }
 
+            /// <summary>Stand-in: an enum constant of a bound Java enum is one peer per field, so == works as in Java.</summary>
             public JniObjectReference GetObjectValue(string encodedMember)
             {
-                return default;
+                return new JniObjectReference(StandInJava.StaticField(_jniTypeName, _managedType, encodedMember));
             }
         }
     }
@@ -201,7 +220,7 @@ namespace Android.Runtime
     {
         public static IntPtr NewString(string text) => IntPtr.Zero;
 
-        public static IntPtr ToLocalJniHandle(IJavaObject value) => IntPtr.Zero;
+        public static IntPtr ToLocalJniHandle(IJavaObject value) => value is Java.Lang.Object o ? o.Handle : IntPtr.Zero;
 
         public static void DeleteLocalRef(IntPtr jobject)
         {
@@ -246,7 +265,7 @@ namespace Android.Runtime
     {
         public static new IList<T> FromJniHandle(IntPtr handle, JniHandleOwnership transfer) => null;
 
-        public static IntPtr ToLocalJniHandle(IList<T> items) => IntPtr.Zero;
+        public static IntPtr ToLocalJniHandle(IList<T> items) => items == null ? IntPtr.Zero : StandInJava.Register(new List<T>(items), null);
     }
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Constructor | AttributeTargets.Field | AttributeTargets.Interface | AttributeTargets.Method | AttributeTargets.Property, AllowMultiple = false)]

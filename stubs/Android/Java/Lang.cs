@@ -18,13 +18,16 @@ namespace Java.Lang
 
         IntPtr _handle;
 
+        /// <summary>Stand-in: a managed peer made in .NET gets its handle at once, as its Java instance would be made.</summary>
         public Object()
         {
+            _handle = StandInJava.Register(this, null);
         }
 
         public Object(IntPtr handle, JniHandleOwnership transfer)
         {
             _handle = handle;
+            StandInJava.Wrap(handle, this);
         }
 
         public IntPtr Handle => _handle;
@@ -38,19 +41,20 @@ namespace Java.Lang
         protected void SetHandle(IntPtr value, JniHandleOwnership transfer)
         {
             _handle = value;
+            StandInJava.Wrap(value, this);
         }
 
         /// <summary>
-        /// There is no Java side, so no handle ever maps to a peer: the answer is always null.
+        /// The managed peer of a handle (see StandInJava); null for a null or unknown handle.
         /// </summary>
         public static T GetObject<T>(IntPtr handle, JniHandleOwnership transfer) where T : class, IJavaObject
         {
-            return null;
+            return StandInJava.PeerOf(handle) as T;
         }
 
         public static T GetObject<T>(IntPtr jnienv, IntPtr handle, JniHandleOwnership transfer) where T : class, IJavaObject
         {
-            return null;
+            return GetObject<T>(handle, transfer);
         }
 
         public void Wait()

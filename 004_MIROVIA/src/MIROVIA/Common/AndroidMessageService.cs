@@ -13,6 +13,7 @@ using Square.Picasso;
 using MIROVIA.Core.Common;
 using MIROVIA.Core.DataManagement;
 using MIROVIA.Core.Infra;
+using MIROVIA.Core.strings.ChangelogiOS;
 using MIROVIA.Core.ViewModels.Home;
 using MIROVIA.Core.ViewModels.MovieDetails;
 using MIROVIA.Core.ViewModels.Settings;
@@ -359,9 +360,37 @@ namespace MIROVIA.Common
             return ShowMessageAsync(Translations.Home_UserMenu_About_Content, string.Format(Translations.About_DescriptionFormat, AppVersion));
         }
 
+        /// <summary>
+        /// The intro, then the changes (ChangelogStrings, in the UI language when translated),
+        /// newest first.
+        /// </summary>
         public Task DisplayChangeLogAsync()
         {
-            return ShowMessageAsync(string.Format(Translations.Changelog_CurrentVersionFormat, AppVersion), Translations.ChangeLog_Intro);
+            return ShowMessageAsync(string.Format(Translations.Changelog_CurrentVersionFormat, AppVersion), Translations.ChangeLog_Intro + Environment.NewLine + ChangeLogEntries());
+        }
+
+        private static string ChangeLogEntries()
+        {
+            try
+            {
+                var resources = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName switch
+                {
+                    "fr" => ChangelogStrings_fr.ResourceManager,
+                    "pt" => ChangelogStrings_pt.ResourceManager,
+                    _ => ChangelogStrings.ResourceManager,
+                };
+                var entries = resources.GetResourceSet(CultureInfo.InvariantCulture, true, false)?
+                    .Cast<System.Collections.DictionaryEntry>()
+                    .Where(e => e.Value is string)
+                    .OrderByDescending(e => (string)e.Key, StringComparer.Ordinal)
+                    .Select(e => (string)e.Value);
+                return entries == null ? string.Empty : string.Join(Environment.NewLine, entries);
+            }
+            catch (Exception ex)
+            {
+                ErrorManagementService.RecordExceptionForAnalytic(ex, nameof(AndroidMessageService), nameof(ChangeLogEntries));
+                return string.Empty;
+            }
         }
 
         /// <summary>

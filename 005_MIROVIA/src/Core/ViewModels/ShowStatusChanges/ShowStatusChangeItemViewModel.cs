@@ -14,8 +14,8 @@ namespace MIROVIA.Core.ViewModels.ShowStatusChanges {
             // argument is passed through as given and the image fills in later.
             TaskUtilities.FireAndForgetSafeAsync(ImageUrlManager.InitImageUrlAsync(showStatusChange.TvdbId, ShowImageType.TvPoster, ShowImageType.PosterSmall, showStatusChange.TmdbId, false), null);
             // Both statuses pass through ConvertShowStatus before formatting, so the label reads
-            // as the translated old status followed by the new one.
-            Label = string.Format(Translations.ToastNotifications_Code_ShowChangeOfStatusFormat, showStatusChange.PreviousStatus.ConvertShowStatus(), showStatusChange.NewStatus.ConvertShowStatus());
+            // as the translated old status followed by the new one (as the notification's title).
+            Label = $"{showStatusChange.PreviousStatus.ConvertShowStatus()} → {showStatusChange.NewStatus.ConvertShowStatus()}";
         }
 
         public ShowStatusChange Data { get; set; }

@@ -233,7 +233,10 @@ internal class AndroidRateMeManagementService : IRateMeManagementService
         MIROVIA.Helpers.IOC.ServiceLocatorMirovia.MessageService.OpenContactMeMailAsync();
     }
 
-    private void OpenStoreReview()
+    /// <summary>
+    /// The app's page in the store, to rate it: from the prompt's "like" and from the home menu.
+    /// </summary>
+    internal void OpenStoreReview()
     {
         MIROVIA.Helpers.IOC.ServiceLocatorMirovia.AnalyticsService.SendAction(nameof(AndroidRateMeManagementService), nameof(OpenStoreReview));
 

@@ -12,6 +12,7 @@ using Google.Android.Material.BottomNavigation;
 using MIROVIA.Common;
 using MIROVIA.Core.Common;
 using MIROVIA.Core.DataManagement;
+using MIROVIA.Core.Infra;
 using MIROVIA.Core.ViewModels.Home;
 using MIROVIA.DataAccess.InfoOnHomeLocal;
 using MIROVIA.DataAccess.Infra;
@@ -109,6 +110,18 @@ namespace MIROVIA.Droid.UI.Views
                 SynchronisationService.StartAsync(isSilent: true).FireAndForgetSafeAsync();
 
             HandleOpeningIntentAsync().FireAndForgetSafeAsync();
+
+            // After an update, what's new in this version; then the rate-the-app prompt when it is
+            // due, and its reminder notification.
+            ServiceLocatorMirovia.MessageService.DisplayNewVersionScreenIfNecessaryAsync().FireAndForgetSafeAsync();
+            try
+            {
+                ServiceLocatorMirovia.Resolve<IRateMeManagementService>()?.ManageRateMe();
+            }
+            catch (Exception e)
+            {
+                ErrorManagementService.RecordExceptionForAnalytic(e, nameof(HomeView), nameof(IRateMeManagementService.ManageRateMe));
+            }
         }
 
         protected override void OnResume()
@@ -210,6 +223,11 @@ namespace MIROVIA.Droid.UI.Views
             menu.FindItem(Resource.Id.home_menu_userHistory)?.SetTitle(Translations.Home_UserHistory_PanelTitle_Header);
             menu.FindItem(Resource.Id.home_menu_settings)?.SetTitle(Translations.Home_UserMenu_AppSetting_Content);
             menu.FindItem(Resource.Id.home_menu_donation)?.SetTitle(Translations.Home_UserMenu_SayThankYou_Content);
+            menu.FindItem(Resource.Id.home_menu_rateTheApp)?.SetTitle(Translations.Home_Menu_RateTheApp_Text);
+            menu.FindItem(Resource.Id.home_menu_contactMe)?.SetTitle(Translations.Home_Menu_ContactMe_Text);
+            menu.FindItem(Resource.Id.home_menu_followOnFacebook)?.SetTitle(Translations.Home_Menu_FollowOnFacebook_Text);
+            menu.FindItem(Resource.Id.home_menu_changeLog)?.SetTitle(Translations.Home_UserMenu_ChangeLog_Content);
+            menu.FindItem(Resource.Id.home_menu_about)?.SetTitle(Translations.Home_UserMenu_About_Content);
             // In demo mode there is no account to sign out from: the item leaves the demo.
             menu.FindItem(Resource.Id.home_menu_signout)?.SetTitle(StandardQueryBase.IsDemoMode ? Translations.Global_ExitDemo : Translations.Home_UserMenu_Signout_Content);
 
@@ -241,6 +259,21 @@ namespace MIROVIA.Droid.UI.Views
                     return true;
                 case Resource.Id.home_menu_donation:
                     navigationService.NavigateToDonationPage();
+                    return true;
+                case Resource.Id.home_menu_rateTheApp:
+                    (ServiceLocatorMirovia.Resolve<IRateMeManagementService>() as AndroidRateMeManagementService)?.OpenStoreReview();
+                    return true;
+                case Resource.Id.home_menu_contactMe:
+                    ServiceLocatorMirovia.MessageService.OpenContactMeReasonChooserAsync().FireAndForgetSafeAsync();
+                    return true;
+                case Resource.Id.home_menu_followOnFacebook:
+                    ServiceLocatorMirovia.MessageService.OpenFacebookPage();
+                    return true;
+                case Resource.Id.home_menu_changeLog:
+                    ServiceLocatorMirovia.MessageService.DisplayChangeLogAsync().FireAndForgetSafeAsync();
+                    return true;
+                case Resource.Id.home_menu_about:
+                    ServiceLocatorMirovia.MessageService.DisplayAboutAsync().FireAndForgetSafeAsync();
                     return true;
                 case Resource.Id.home_menu_signout:
                     SignOutAsync().FireAndForgetSafeAsync();

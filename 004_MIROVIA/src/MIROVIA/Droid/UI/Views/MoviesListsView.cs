@@ -25,9 +25,9 @@ using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 namespace MIROVIA.Droid.UI.Views
 {
     /// <summary>
-    /// The user's movies: one tab per list (watchlist, collected, watched, to rate), each a
-    /// MoviesLists_ListFragment over the lists of the shared view model, and a search panel for
-    /// movies.
+    /// The user's movies: a discover tab, then one tab per list (watchlist, collected, watched, to
+    /// rate), each a MoviesLists_ListFragment over the lists of the shared view model, and a search
+    /// panel for movies.
     /// </summary>
     [Activity(Label = "MIROVIA", ScreenOrientation = Android.Content.PM.ScreenOrientation.Portrait)]
     public class MoviesListsView : AppCompatActivity
@@ -141,8 +141,7 @@ namespace MIROVIA.Droid.UI.Views
             _pageAdapter = new MoviesListsPageAdapter(SupportFragmentManager);
             _viewPager.Adapter = _pageAdapter;
 
-            // The movie start page setting picks the first tab; any page that is not a list opens
-            // the watchlist.
+            // The movie start page setting picks the first tab; any other page opens discover.
             _viewPager.CurrentItem = MoviesListsPageAdapter.PositionOf(LocalSettingsService.Instance.Display_MovieStartupPage);
         }
 
@@ -235,12 +234,13 @@ namespace MIROVIA.Droid.UI.Views
         #endregion
 
         /// <summary>
-        /// The four list tabs; each page is created once per adapter.
+        /// The discover tab and the four list tabs; each page is created once per adapter.
         /// </summary>
         private class MoviesListsPageAdapter : FragmentPagerAdapter
         {
             private readonly Fragment[] _fragments =
             {
+                new MoviesLists_DiscoverFragment(),
                 new MoviesLists_ListFragment { MediaItemStatus = MediaItemStatus.Watchlist },
                 new MoviesLists_ListFragment { MediaItemStatus = MediaItemStatus.Collected },
                 new MoviesLists_ListFragment { MediaItemStatus = MediaItemStatus.Watched },
@@ -264,13 +264,15 @@ namespace MIROVIA.Droid.UI.Views
                 switch (position)
                 {
                     case 1:
-                        return new Java.Lang.String(Translations.MoviesLists_PanelHeader_Collected);
+                        return new Java.Lang.String(Translations.MoviesLists_PanelHeader_Watchlist);
                     case 2:
-                        return new Java.Lang.String(Translations.MoviesLists_PanelHeader_Watched);
+                        return new Java.Lang.String(Translations.MoviesLists_PanelHeader_Collected);
                     case 3:
+                        return new Java.Lang.String(Translations.MoviesLists_PanelHeader_Watched);
+                    case 4:
                         return new Java.Lang.String(Translations.MoviesLists_PanelHeader_MoviesToRate);
                     default:
-                        return new Java.Lang.String(Translations.MoviesLists_PanelHeader_Watchlist);
+                        return new Java.Lang.String(Translations.Global_TabSection_Discover);
                 }
             }
 
@@ -278,12 +280,14 @@ namespace MIROVIA.Droid.UI.Views
             {
                 switch (startupPage)
                 {
-                    case MovieStartupPage.Collected:
+                    case MovieStartupPage.Watchlist:
                         return 1;
-                    case MovieStartupPage.Watched:
+                    case MovieStartupPage.Collected:
                         return 2;
-                    case MovieStartupPage.ToRate:
+                    case MovieStartupPage.Watched:
                         return 3;
+                    case MovieStartupPage.ToRate:
+                        return 4;
                     default:
                         return 0;
                 }
@@ -294,13 +298,15 @@ namespace MIROVIA.Droid.UI.Views
                 switch (position)
                 {
                     case 1:
-                        return MovieStartupPage.Collected;
+                        return MovieStartupPage.Watchlist;
                     case 2:
-                        return MovieStartupPage.Watched;
+                        return MovieStartupPage.Collected;
                     case 3:
+                        return MovieStartupPage.Watched;
+                    case 4:
                         return MovieStartupPage.ToRate;
                     default:
-                        return MovieStartupPage.Watchlist;
+                        return MovieStartupPage.Discover;
                 }
             }
         }

@@ -3,12 +3,15 @@ using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.OS;
+using Android.Runtime;
 using Android.Views;
 using AndroidX.AppCompat.App;
 using AndroidX.Fragment.App;
 using AndroidX.ViewPager.Widget;
 using com.lorvavex.mirovia.Helpers;
+using com.lorvavex.mirovia.Services;
 using MIROVIA.Core.Common;
+using MIROVIA.Core.Infra;
 using MIROVIA.Core.ViewModels.Settings;
 using MIROVIA.Droid.UI.Infra;
 using MIROVIA.Droid.UI.Services;
@@ -21,8 +24,9 @@ using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 namespace MIROVIA.Droid.UI.Views
 {
     /// <summary>
-    /// Settings page: four pages (display, UI customization, notifications, various) that edit one
-    /// shared view model. Opened with "goToCusto=true", it shows the UI customization page.
+    /// Settings page: five pages (display, UI customization, notifications, various, backup and restore)
+    /// that edit one shared view model. Opened with "goToCusto=true", it shows the UI customization page.
+    /// The file chosen for a settings restore comes back here (OnActivityResult).
     /// </summary>
     [Activity(Label = "MIROVIA", ScreenOrientation = ScreenOrientation.Unspecified)]
     public class SettingsView : AppCompatActivity
@@ -30,7 +34,7 @@ namespace MIROVIA.Droid.UI.Views
         private const int UiCustomizationPageIndex = 1;
 
         /// <summary>
-        /// Read by the four settings pages when they build their views.
+        /// Read by the settings pages when they build their views.
         /// </summary>
         public SettingsViewModel ViewModel { get; set; }
 
@@ -100,6 +104,25 @@ namespace MIROVIA.Droid.UI.Views
             ViewModel?.OnNavigatedFromAsync(PageNavigationMode.Back).FireAndForgetSafeAsync();
         }
 
+        /// <summary>
+        /// The file chooser the backup page started (DroidBackupAndRestoreService) answers here: the chosen
+        /// settings file (its content URI) is handed to the restore, which reads it and shows its own toasts.
+        /// A cancelled chooser gives no file and nothing happens. The database backup has no restore to
+        /// complete, so its request code is not taken.
+        /// </summary>
+        protected override void OnActivityResult(int requestCode, [GeneratedEnum] Result resultCode, Intent data)
+        {
+            base.OnActivityResult(requestCode, resultCode, data);
+            var chosenFile = data?.Data?.ToString();
+            if (resultCode != Result.Ok || string.IsNullOrEmpty(chosenFile))
+                return;
+
+            if (requestCode == DroidBackupAndRestoreService.FILE_CHOOSER_SETTINGS_REQUEST_CODE)
+            {
+                ServiceLocator.Resolve<IBackupAndRestoreService>().CompleteRestoreSettingsProcessAsync(chosenFile).FireAndForgetSafeAsync();
+            }
+        }
+
         public override bool OnOptionsItemSelected(IMenuItem item)
         {
             // Up is the only item: it closes the page.
@@ -108,7 +131,7 @@ namespace MIROVIA.Droid.UI.Views
         }
 
         /// <summary>
-        /// The four settings pages, in this order; the titles are the pages' headers.
+        /// The five settings pages, in this order; the titles are the pages' headers.
         /// </summary>
         private class SettingsPagerAdapter : FragmentPagerAdapter
         {
@@ -116,7 +139,7 @@ namespace MIROVIA.Droid.UI.Views
             {
             }
 
-            public override int Count => 4;
+            public override int Count => 5;
 
             public override Fragment GetItem(int position)
             {
@@ -128,8 +151,10 @@ namespace MIROVIA.Droid.UI.Views
                         return new Settings_1_UiCustomization();
                     case 2:
                         return new Settings_2_Notifications();
-                    default:
+                    case 3:
                         return new Settings_3_Various();
+                    default:
+                        return new Settings_4_BackupAndRestore();
                 }
             }
 
@@ -140,7 +165,8 @@ namespace MIROVIA.Droid.UI.Views
                     0 => Translations.Settings_MainDisplayHeader_Header,
                     UiCustomizationPageIndex => Translations.Settings_MainUiCustomizationHeader_Header,
                     2 => Translations.Settings_ToastNotificationsHeader_Text,
-                    _ => Translations.Settings_Other_Header,
+                    3 => Translations.Settings_Other_Header,
+                    _ => Translations.Settings_BackupAndRestoreTabHeader,
                 };
                 return new Java.Lang.String(title?.ToUpperInvariant() ?? string.Empty);
             }
