@@ -81,8 +81,7 @@ namespace MIROVIA.Tests
             await _services.SignInAsync();
             var phone = SwitchOn();
             // The home's first synchronisation ends before the token is revoked.
-            for (var sync = SynchronisationService.StartAsync(); !sync.IsCompleted;)
-                phone.Settle();
+            ServicesFixture.Synchronised(phone);
             RemoteQueryBase.AccessTokenInfo = new LoginQueryResponse { access_token = "revoked", refresh_token = "revoked", created_at = RemoteQueryBase.AccessTokenInfo.created_at, expires_in = RemoteQueryBase.AccessTokenInfo.expires_in };
 
             phone.Do("swipe myShowsFragment_SwipeRefreshLayout down");

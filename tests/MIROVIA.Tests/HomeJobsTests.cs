@@ -26,13 +26,6 @@ namespace MIROVIA.Tests
 
         private Phone SwitchOn() => new Phone(_services.Address, TextWriter.Null);
 
-        /// <summary>Lets the running synchronisation (or a new one) end, as the user waits for it.</summary>
-        private static void Synchronised(Phone phone)
-        {
-            for (var sync = SynchronisationService.StartAsync(); !sync.IsCompleted;)
-                phone.Settle();
-            phone.Settle();
-        }
 
         private static int IndexOf(string screen, string text) => screen.IndexOf(text, StringComparison.Ordinal);
 
@@ -51,11 +44,11 @@ namespace MIROVIA.Tests
             await _services.SignInAsync();
             await _services.OnlyWatchedElsewhereAsync("1004", "10040101");
             var phone = SwitchOn();
-            Synchronised(phone);
+            ServicesFixture.Synchronised(phone);
             // A second show watched elsewhere reaches the home by a pull to refresh.
             await _services.OnlyWatchedElsewhereAsync("1003", "10030101", "10030102");
             phone.Do("swipe myShowsFragment_SwipeRefreshLayout down");
-            Synchronised(phone);
+            ServicesFixture.Synchronised(phone);
 
             var screen = phone.DescribeScreen();
             // The running show with an episode left comes in the first group, the ended one in the group of finished shows.
@@ -84,7 +77,7 @@ namespace MIROVIA.Tests
             await _services.SignInAsync();
             await _services.WatchedElsewhereAsync("10020101", "10020102", "10020103");
             var phone = SwitchOn();
-            Synchronised(phone);
+            ServicesFixture.Synchronised(phone);
             var row = Nth(phone, "ShowPageDetailsRelatedShowCardView_NameTextView", "Copper Orbit");
             var next = phone.DescribeScreen().Split('\n').Where(l => l.Contains("#ShowPageDetailsRelatedShowCardView_EpisodesLeftTextView ")).ElementAt(int.Parse(row.Split('#')[1]) - 1);
             int Seen() { lock (_services.State.Sync) return _services.State.Me.History.Count; }
@@ -103,7 +96,7 @@ namespace MIROVIA.Tests
             var number = System.Text.RegularExpressions.Regex.Match(next, @"S(\d+)E(\d+)");
             lock (_services.State.Sync)
                 Assert.Equal(10020000 + int.Parse(number.Groups[1].Value) * 100 + int.Parse(number.Groups[2].Value), _services.State.Me.History.Last().ItemId);
-            Synchronised(phone);
+            ServicesFixture.Synchronised(phone);
             var after = phone.DescribeScreen().Split('\n').Where(l => l.Contains("#ShowPageDetailsRelatedShowCardView_EpisodesLeftTextView ")).ElementAt(int.Parse(row.Split('#')[1]) - 1);
             Assert.NotEqual(next, after);
 
@@ -120,7 +113,7 @@ namespace MIROVIA.Tests
             await _services.SignInAsync();
             await _services.OnlyWatchedElsewhereAsync("1004", "10040101");
             var phone = SwitchOn();
-            Synchronised(phone);
+            ServicesFixture.Synchronised(phone);
             phone.Do("swipe home_viewPager left");
             phone.Do("swipe home_viewPager left");
 
@@ -141,7 +134,7 @@ namespace MIROVIA.Tests
             await _services.SignInAsync();
             await _services.ElsewhereAsync("watchlist", "{\"movies\":[{\"ids\":{\"trakt\":2002}},{\"ids\":{\"trakt\":2005}}]}");
             var phone = SwitchOn();
-            Synchronised(phone);
+            ServicesFixture.Synchronised(phone);
             phone.Do("menu home_menu_movies");
             Assert.IsType<MoviesListsView>(StandInScreen.TopActivity);
             // The watchlist is the tab after discover.
@@ -173,13 +166,13 @@ namespace MIROVIA.Tests
             for (var i = 0; i < 100 && !phone.DescribeScreen().Contains("Ledger of Small Gods"); i++)
                 phone.Settle();
             Assert.Contains("Ledger of Small Gods", phone.DescribeScreen());
-            Synchronised(phone);
+            ServicesFixture.Synchronised(phone);
             await _services.ElsewhereAsync("watchlist", "{\"movies\":[{\"ids\":{\"trakt\":2004}}]}");
             await _services.ElsewhereAsync("collection", "{\"movies\":[{\"ids\":{\"trakt\":2001}}]}");
             await _services.ElsewhereAsync("history/remove", "{\"movies\":[{\"ids\":{\"trakt\":2001}}]}");
 
             phone.Do("swipe myMovieFragment_SwipeRefreshLayout down");
-            Synchronised(phone);
+            ServicesFixture.Synchronised(phone);
 
             var screen = phone.DescribeScreen();
             Assert.Contains("Glacier Nine", screen);

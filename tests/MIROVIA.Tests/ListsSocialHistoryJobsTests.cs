@@ -125,11 +125,38 @@ namespace MIROVIA.Tests
             phone.Do("menu ShowDetailsView_MenuItems_AddToList");
             Assert.IsType<AddMediaItemToAListView>(StandInScreen.TopActivity);
             await WaitForScreenAsync(phone, "Weekend queue");
-            var box = "enable#" + (Regex.Matches(phone.DescribeScreen(), "#enable \\[.\\] ([^\\r\\n]*)").Select(m => m.Groups[1].Value.Trim()).ToList().IndexOf("Weekend queue") + 1);
+            string Box() => "enable#" + (Regex.Matches(phone.DescribeScreen(), "#enable \\[.\\] ([^\\r\\n]*)").Select(m => m.Groups[1].Value.Trim()).ToList().IndexOf("Weekend queue") + 1);
 
-            phone.Do("tap " + box);
+            phone.Do("tap " + Box());
             await WaitForAsync(phone, () => MyList("Weekend queue").Items.Any(i => i.Kind == "show" && i.Id == 1003));
             Assert.Contains("[x] Weekend queue", phone.DescribeScreen());
+            phone.Do("tap " + Box());
+            await WaitForAsync(phone, () => !MyList("Weekend queue").Items.Any(i => i.Kind == "show" && i.Id == 1003));
+            await WaitForScreenAsync(phone, "[ ] Weekend queue");
+            phone.Do("tap " + Box());
+            await WaitForAsync(phone, () => MyList("Weekend queue").Items.Any(i => i.Kind == "show" && i.Id == 1003));
+
+            // A movie joins the list too, then the show is removed from inside the list.
+            phone.Do("back");
+            phone.Do("back");
+            phone.Do($"tap {title}#{Nth(phone, title, "The Velvet Heist of Ormond Street")}");
+            phone.Do("menu MovieDetailsView_MenuItems_AddToList");
+            await WaitForScreenAsync(phone, "[ ] Weekend queue");
+            phone.Do("tap " + Box());
+            await WaitForAsync(phone, () => MyList("Weekend queue").Items.Any(i => i.Kind == "movie" && i.Id == 2003));
+            phone.Do("back");
+            phone.Do("back");
+            phone.Do("back");
+            Assert.IsType<UserListsView>(StandInScreen.TopActivity);
+            phone.Do("tap name#" + Nth(phone, "name", "Weekend queue"));
+            await WaitForScreenAsync(phone, "Kitchen Parliament");
+            title = phone.DescribeScreen().Contains("#list_content_row_title_details") ? "list_content_row_title_details" : "list_content_row_title";
+            phone.Do($"tap {title}#{Nth(phone, title, "Kitchen Parliament")} long");
+            phone.Do("tap remove_from_list");
+            await WaitForAsync(phone, () => !MyList("Weekend queue").Items.Any(i => i.Kind == "show" && i.Id == 1003));
+            Assert.Contains(MyList("Weekend queue").Items, i => i.Kind == "movie" && i.Id == 2003);
+            Assert.DoesNotContain("Kitchen Parliament", phone.DescribeScreen());
+            Assert.Contains("The Velvet Heist of Ormond Street", phone.DescribeScreen());
         }
 
         [Fact]
@@ -201,13 +228,6 @@ namespace MIROVIA.Tests
             await WaitForAsync(phone, () => _services.State.Me.Watching?.Id == 2001);
         }
 
-        /// <summary>Lets the running synchronisation (or a new one) end, as the user waits for it.</summary>
-        private static void Synchronised(Phone phone)
-        {
-            for (var sync = MIROVIA.Core.DataManagement.SynchronisationService.StartAsync(); !sync.IsCompleted;)
-                phone.Settle();
-            phone.Settle();
-        }
 
         private static object Internal(object o, string property) =>
             o.GetType().GetProperty(property, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
@@ -220,7 +240,7 @@ namespace MIROVIA.Tests
             await _services.SignInAsync();
             await _services.OnlyWatchedElsewhereAsync("1003", "10030101");
             var phone = new Phone(_services.Address, _output);
-            Synchronised(phone);
+            ServicesFixture.Synchronised(phone);
             try
             {
                 // Kitchen Parliament, ended, is renewed on trakt; the user pulls to refresh a day later (a full refresh is due).
@@ -229,7 +249,7 @@ namespace MIROVIA.Tests
                 settings.Sync_LastFullSyncDate = DateTime.UtcNow.AddDays(-1);
                 var before = StandInLog.LastSequence;
                 phone.Do("swipe myShowsFragment_SwipeRefreshLayout down");
-                Synchronised(phone);
+                ServicesFixture.Synchronised(phone);
                 var change = T("Global_ShowStatus_Ended") + " → " + T("Global_ShowStatus_Returning");
                 var notification = StandInLog.Since(before).LastOrDefault(e => e.Kind == "notification" && e.Text.Contains("Kitchen Parliament : "));
                 Assert.Contains("Kitchen Parliament : " + change, notification?.Text);
@@ -259,7 +279,7 @@ namespace MIROVIA.Tests
                 lock (_services.State.Sync)
                     kitchen.Ended = true;
                 settings.Sync_LastFullSyncDate = DateTime.UtcNow.AddDays(-1);
-                Synchronised(phone);
+                ServicesFixture.Synchronised(phone);
             }
         }
     }

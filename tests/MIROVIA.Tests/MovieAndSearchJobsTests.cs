@@ -191,8 +191,7 @@ namespace MIROVIA.Tests
             foreach (var list in new[] { "watchlist", "collection", "history" })
                 await _services.ElsewhereAsync(list + "/remove", "{\"movies\":[{\"ids\":{\"trakt\":2003}}]}");
             var phone = SwitchOn();
-            for (var sync = MIROVIA.Core.DataManagement.SynchronisationService.StartAsync(); !sync.IsCompleted;)
-                phone.Settle();
+            ServicesFixture.Synchronised(phone);
             phone.Do("menu home_menu_movies");
             // Discover is the first tab, whichever tab the movie start page setting opens.
             for (var i = 0; i < 4; i++)

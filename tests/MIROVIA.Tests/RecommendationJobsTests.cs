@@ -91,5 +91,35 @@ namespace MIROVIA.Tests
             Assert.Equal(second, TopCardTitle(phone));
             Assert.DoesNotContain(view.ViewModel.ShowsDatasource, s => s.ShowInfo.Title == first);
         }
+
+        [Fact]
+        public async Task WithTheAnimeSettingOnAnAnimeMovieIsLeftOutOfTheStackAndHiddenOnTrakt()
+        {
+            await _services.SignInAsync();
+            _services.State.Me.Hidden.RemoveAll(h => h.Section == "recommendations");
+            // Fourth Signal, the catalogue's anime, neither watched nor kept.
+            foreach (var path in new[] { "history/remove", "watchlist/remove", "collection/remove" })
+                await _services.ElsewhereAsync(path, "{\"movies\":[{\"ids\":{\"trakt\":2002}}]}");
+            var phone = new Phone(_services.Address, TextWriter.Null);
+            try
+            {
+                phone.Do("menu home_menu_settings");
+                for (var page = 0; page < 3; page++)
+                    phone.Do("swipe settings_viewPager left");
+                phone.Do("tap Settings_Various_RemoveAnimeFromRecommentations_Switch");
+                phone.Do("back");
+
+                phone.Do("menu home_menu_recommendations");
+                phone.Do("tap RecommendationView_SwitchMediaTypeButton");
+                var view = (RecommendationView)StandInScreen.TopActivity;
+                await SettleUntilAsync(phone, () => view.ViewModel.MoviesDatasource?.Count > 0 && _services.State.Me.Hidden.Any(h => h.Section == "recommendations" && h.Kind == "movie" && h.Id == 2002));
+                Assert.DoesNotContain(view.ViewModel.MoviesDatasource, m => m.MovieInfo.Title == "Fourth Signal");
+            }
+            finally
+            {
+                MIROVIA.Core.Common.LocalSettingsService.Instance.RemoveAnimeFromRecommendations = false;
+                _services.State.Me.Hidden.RemoveAll(h => h.Section == "recommendations");
+            }
+        }
     }
 }

@@ -76,6 +76,17 @@ namespace MIROVIA.Tests
             (await otherDevice.SendAsync(request)).EnsureSuccessStatusCode();
         }
 
+        /// <summary>Lets the running synchronisation (or a new one) end, as the user waits for it; one that never ends fails the test.</summary>
+        public static void Synchronised(MIROVIA.Device.Phone phone)
+        {
+            var sync = MIROVIA.Core.DataManagement.SynchronisationService.StartAsync();
+            var deadline = DateTime.UtcNow.AddSeconds(60);
+            while (!sync.IsCompleted && DateTime.UtcNow < deadline)
+                phone.Settle();
+            Assert.True(sync.IsCompleted, "the synchronisation did not end");
+            phone.Settle();
+        }
+
         /// <summary>Polls until the condition holds, as a screen waits for its view model to load; the app's main thread runs meanwhile.</summary>
         public static async Task WaitForAsync(Func<bool> condition)
         {

@@ -337,7 +337,7 @@ namespace MIROVIA.Tests
             await _services.OnlyWatchedElsewhereAsync("1003", "10030101", "10030102");
             var output = new StringWriter();
             var phone = new Phone(_services.Address, output);
-            Synchronised(phone);
+            ServicesFixture.Synchronised(phone);
             phone.Do("widget NextEpisode");
 
             var row = WidgetRow(output, "Kitchen Parliament");
@@ -355,7 +355,7 @@ namespace MIROVIA.Tests
             await _services.OnlyWatchedElsewhereAsync("1004", "10040101");
             var output = new StringWriter();
             var phone = new Phone(_services.Address, output);
-            Synchronised(phone);
+            ServicesFixture.Synchronised(phone);
             phone.Do("widget IncomingEpisode");
 
             var row = WidgetRow(output, "S1E3: Whiteout");
@@ -369,12 +369,6 @@ namespace MIROVIA.Tests
             phone.Do("back");
         }
 
-        /// <summary>Lets the start's synchronisation (or a new one) end, as the user waits for it.</summary>
-        private static void Synchronised(Phone phone)
-        {
-            for (var sync = MIROVIA.Core.DataManagement.SynchronisationService.StartAsync(); !sync.IsCompleted;)
-                phone.Settle();
-        }
 
         /// <summary>The number and text of the row of the widget printed last that holds the given text.</summary>
         private static (int Number, string Text) WidgetRow(StringWriter output, string text)

@@ -115,7 +115,8 @@ namespace MIROVIA.Core.ViewModels.AddShowToAList
 
                     // The watchlist entry is inserted after both fetch attempts, so the list
                     // always holds at least this one item. Its id is a fixed placeholder, not a
-                    // stored list id.
+                    // stored list id. A copy takes it: the query's list is its in-memory cache.
+                    userLists = userLists.ToList();
                     userLists.Insert(0,
                                      new UserList
                                      {

@@ -305,9 +305,9 @@ namespace MIROVIA.Droid.UI.Views.ListContent
                 ServiceLocatorMirovia.AnalyticsService.SendAction("action", "open context menu");
 
                 var userList = Item?.ParentViewModel?.UserListViewModel;
-                // The menu appears only for lists whose IsLikedList is true. It is anchored on the
-                // title view.
-                if (userList is null || userList.UserList?.IsLikedList != true)
+                // The menu appears only for lists whose IsLikedList is false (the user's own). It is
+                // anchored on the title view.
+                if (userList is null || userList.UserList?.IsLikedList != false)
                 {
                     return;
                 }
