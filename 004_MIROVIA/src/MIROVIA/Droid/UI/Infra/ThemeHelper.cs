@@ -37,4 +37,31 @@ public static class ThemeHelper
     public static int WidePlaceholder => IsLightTheme ? Resource.Drawable.placeholder_wide : Resource.Drawable.placeholder_wide_black;
 
     public static int MoreActionDrawable => IsLightTheme ? Resource.Drawable.more_action_black : Resource.Drawable.more_action_white;
+
+    /// <summary>
+    /// What each screen does first: the selected theme, full screen as the settings say, and the
+    /// screen's view sent to the analytics.
+    /// </summary>
+    public static void PrepareScreen(Activity activity, string viewName)
+    {
+        activity.SetTheme(SelectedTheme);
+
+        if (LocalSettingsService.Instance.Various_DisplayAppInFullscreen)
+        {
+            activity.Window?.AddFlags(Android.Views.WindowManagerFlags.Fullscreen);
+        }
+        else
+        {
+            activity.Window?.ClearFlags(Android.Views.WindowManagerFlags.Fullscreen);
+        }
+
+        try
+        {
+            MIROVIA.Helpers.IOC.ServiceLocatorMirovia.AnalyticsService.SendView(viewName);
+        }
+        catch (System.Exception e)
+        {
+            e.WriteLineIfDebuggerAttached();
+        }
+    }
 }

@@ -55,25 +55,7 @@ namespace MIROVIA.Droid.UI.Views
         {
             // The theme is set before base.OnCreate and inflation so that the inflated views pick
             // it up.
-            SetTheme(ThemeHelper.SelectedTheme);
-
-            if (LocalSettingsService.Instance.Various_DisplayAppInFullscreen)
-            {
-                Window?.AddFlags(WindowManagerFlags.Fullscreen);
-            }
-            else
-            {
-                Window?.ClearFlags(WindowManagerFlags.Fullscreen);
-            }
-
-            try
-            {
-                ServiceLocatorMirovia.AnalyticsService.SendView(nameof(MoviesListsView));
-            }
-            catch (Exception e)
-            {
-                e.WriteLineIfDebuggerAttached();
-            }
+            ThemeHelper.PrepareScreen(this, nameof(MoviesListsView));
 
             base.OnCreate(savedInstanceState);
             RequestWindowFeature(WindowFeatures.NoTitle);

@@ -85,25 +85,7 @@ namespace MIROVIA.Droid.UI.Views
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
-            SetTheme(ThemeHelper.SelectedTheme);
-
-            if (LocalSettingsService.Instance.Various_DisplayAppInFullscreen)
-            {
-                Window?.AddFlags(WindowManagerFlags.Fullscreen);
-            }
-            else
-            {
-                Window?.ClearFlags(WindowManagerFlags.Fullscreen);
-            }
-
-            try
-            {
-                ServiceLocatorMirovia.AnalyticsService.SendView(nameof(ShowDetailsView));
-            }
-            catch (Exception e)
-            {
-                e.WriteLineIfDebuggerAttached();
-            }
+            ThemeHelper.PrepareScreen(this, nameof(ShowDetailsView));
 
             base.OnCreate(savedInstanceState);
             RequestWindowFeature(WindowFeatures.NoTitle);

@@ -41,25 +41,7 @@ namespace MIROVIA.Droid.UI.Views.Genre
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
-            SetTheme(ThemeHelper.SelectedTheme);
-
-            if (LocalSettingsService.Instance.Various_DisplayAppInFullscreen)
-            {
-                Window?.AddFlags(WindowManagerFlags.Fullscreen);
-            }
-            else
-            {
-                Window?.ClearFlags(WindowManagerFlags.Fullscreen);
-            }
-
-            try
-            {
-                ServiceLocatorMirovia.AnalyticsService.SendView(nameof(GenreView));
-            }
-            catch (Exception e)
-            {
-                e.WriteLineIfDebuggerAttached();
-            }
+            ThemeHelper.PrepareScreen(this, nameof(GenreView));
 
             base.OnCreate(savedInstanceState);
             RequestWindowFeature(WindowFeatures.NoTitle);

@@ -50,25 +50,7 @@ namespace MIROVIA.Droid.UI.Views.Recommendations
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
-            SetTheme(ThemeHelper.SelectedTheme);
-
-            if (LocalSettingsService.Instance.Various_DisplayAppInFullscreen)
-            {
-                Window?.AddFlags(WindowManagerFlags.Fullscreen);
-            }
-            else
-            {
-                Window?.ClearFlags(WindowManagerFlags.Fullscreen);
-            }
-
-            try
-            {
-                ServiceLocatorMirovia.AnalyticsService.SendView(nameof(RecommendationView));
-            }
-            catch (Exception e)
-            {
-                e.WriteLineIfDebuggerAttached();
-            }
+            ThemeHelper.PrepareScreen(this, nameof(RecommendationView));
 
             base.OnCreate(savedInstanceState);
             RequestWindowFeature(WindowFeatures.NoTitle);
