@@ -117,19 +117,17 @@ namespace MIROVIA.DataAccess
                 }
             }
 
+            // The cache read already holds the query lock (ReadLocalWithRetryAsync), so it is not taken again here.
             if (!_ignoreTranslations)
             {
-                using (await _DbQueryLock.LockAsync())
-                {
-                    var episodeIds = results.Select(dto => dto.EpisodeId).ToArray();
-                    var translations = await DbConnectionAsync.Table<EpisodeTranslation>()
-                        .Where(t => episodeIds.Contains(t.Id)).ToListAsync();
+                var episodeIds = results.Select(dto => dto.EpisodeId).ToArray();
+                var translations = await DbConnectionAsync.Table<EpisodeTranslation>()
+                    .Where(t => episodeIds.Contains(t.Id)).ToListAsync();
 
-                    foreach (var item in results)
-                    {
-                        var episodeId = item.EpisodeId;
-                        item.Translations = translations.Where(t => t.Id == episodeId).ToList();
-                    }
+                foreach (var item in results)
+                {
+                    var episodeId = item.EpisodeId;
+                    item.Translations = translations.Where(t => t.Id == episodeId).ToList();
                 }
             }
 

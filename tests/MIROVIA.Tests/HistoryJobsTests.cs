@@ -94,5 +94,44 @@ namespace MIROVIA.Tests
             Toggle();
             await ScreenWhenAsync(phone, s => s.Contains("\"" + friend + "\""));
         }
+
+        /// <summary>Each show's plays set to one episode (a show left with none keeps its rows in the cache, as the query says), then the home's stats tab.</summary>
+        private async Task<Phone> StatsPageAsync()
+        {
+            await _services.SignInAsync();
+            foreach (var show in new[] { "1001", "1002", "1003", "1004", "1005" })
+                await _services.OnlyWatchedElsewhereAsync(show, show + "0101");
+            // Ledger of Small Gods has not aired yet: on the watchlist, it stands on the home all the same.
+            await _services.ElsewhereAsync("watchlist", "{\"shows\":[{\"ids\":{\"trakt\":1005}}]}");
+            var phone = SwitchOn();
+            ServicesFixture.Synchronised(phone);
+            var settings = LocalSettingsService.Instance;
+            var tab = 1 + new[] { settings.IsMoviesDisplayedOnHomeScreen, settings.IsCalendarDisplayed, settings.IsPopularShowsDisplayed }.Count(shown => shown);
+            for (var i = 0; i < tab; i++)
+                phone.Do("swipe home_viewPager left");
+            return phone;
+        }
+
+        [Fact]
+        public async Task MyStatsSumTheEpisodesIWatchedAndTheirRuntimes()
+        {
+            var phone = await StatsPageAsync();
+            // One episode of each of the five shows on my home, with their runtimes.
+            var watchTime = TimeSpan.FromMinutes(48 + 52 + 24 + 44 + 23).ToHumanReadableTimeSpanString();
+            var screen = await ScreenWhenAsync(phone, s => s.Contains("#userStats_summaryLabel \"5 "));
+            Assert.Contains(watchTime, screen.Substring(IndexOf(screen, "#userStats_summaryLabel")));
+            Assert.Contains("/ 5 shows /", screen);
+        }
+
+        [Fact]
+        public async Task MyStatsAreComparedWithThePeopleIFollow()
+        {
+            var phone = await StatsPageAsync();
+            var screen = await ScreenWhenAsync(phone, s => s.Contains("Tess Okafor") && s.Contains("(You)"));
+            // The friend's watch time: the runtimes of the three episodes they watched.
+            Assert.Contains(TimeSpan.FromMinutes(140).ToHumanReadableTimeSpanString(), screen);
+            // A sync still ends after the stats page has loaded.
+            ServicesFixture.Synchronised(phone);
+        }
     }
 }
