@@ -45,7 +45,7 @@ namespace MIROVIA.Tests
         private static string Iso(DateTime at) => at.ToUniversalTime().ToString("yyyy-MM-dd'T'HH:mm:ss.fff'Z'");
 
         [Fact]
-        public async Task MyHistoryListsTheEpisodesIWatchedNewestFirst()
+        public async Task MyHistoryListsTheEpisodesIWatchedNewestFirstAndALongPressRemovesOne()
         {
             await _services.SignInAsync();
             await _services.ElsewhereAsync("history/remove", "{\"shows\":[{\"ids\":{\"trakt\":1003}},{\"ids\":{\"trakt\":1005}}]}");
@@ -63,6 +63,14 @@ namespace MIROVIA.Tests
             Assert.True(IndexOf(screen, "Ledger of Small Gods") < IndexOf(screen, "Kitchen Parliament"));
             Assert.Contains("The Soup Vote", screen.Substring(IndexOf(screen, "Kitchen Parliament")));
             Assert.True(IndexOf(screen, "A God of Lost Buttons") < IndexOf(screen, "Kitchen Parliament"));
+
+            // A long press on a play of mine asks, then removes it from my history, on trakt too.
+            var titles = screen.Split('\n').Where(l => l.Contains("#showTitle ")).ToList();
+            phone.Do("tap showTitle#" + (titles.FindIndex(l => l.Contains("\"Kitchen Parliament\"")) + 1) + " long");
+            Assert.Contains("#android:message \"Remove\"", phone.DescribeScreen());
+            phone.Do("tap android:button1");
+            await ServicesFixture.WaitForAsync(() => { lock (_services.State.Sync) return !_services.State.Me.History.Any(h => h.ItemId == 10030102); });
+            await ScreenWhenAsync(phone, s => !s.Contains("Kitchen Parliament") && s.Contains("Ledger of Small Gods"));
         }
 
         [Fact]

@@ -64,4 +64,26 @@ public static class ThemeHelper
             e.WriteLineIfDebuggerAttached();
         }
     }
+
+    /// <summary>
+    /// The screen's toolbar as its action bar, with the up button and its title in the bold font.
+    /// </summary>
+    public static void PrepareToolbar(AndroidX.AppCompat.App.AppCompatActivity activity, int toolbarId)
+    {
+        var toolbar = activity.FindViewById<AndroidX.AppCompat.Widget.Toolbar>(toolbarId);
+        activity.SetSupportActionBar(toolbar);
+        activity.SupportActionBar.SetDisplayHomeAsUpEnabled(true);
+
+        int offsetY = (int)(-14f * ((Android.Content.Res.Resources.System?.DisplayMetrics?.Density ?? 1f) / 3.5f));
+
+        for (int i = 0; i < toolbar.ChildCount; i++)
+        {
+            if (toolbar.GetChildAt(i) is Android.Widget.TextView tv)
+            {
+                tv.Typeface = BoldTypeFacedTextView.BoldTypeface.Value;
+                tv.SetTextSize(Android.Util.ComplexUnitType.Px, tv.TextSize * BoldTypeFacedTextView.FontSizeFactor);
+                tv.SetPadding(0, offsetY, 0, 0);
+            }
+        }
+    }
 }

@@ -61,21 +61,7 @@ namespace MIROVIA.Droid.UI.Views
         protected override void OnCreate(Bundle savedInstanceState)
         {
             // The theme is set before base.OnCreate so that the inflated views use it.
-            SetTheme(ThemeHelper.SelectedTheme);
-
-            if (LocalSettingsService.Instance.Various_DisplayAppInFullscreen)
-                Window?.AddFlags(WindowManagerFlags.Fullscreen);
-            else
-                Window?.ClearFlags(WindowManagerFlags.Fullscreen);
-
-            try
-            {
-                ServiceLocatorMirovia.AnalyticsService.SendView("HomeView");
-            }
-            catch (Exception e)
-            {
-                e.WriteLineIfDebuggerAttached();
-            }
+            ThemeHelper.PrepareScreen(this, nameof(HomeView));
 
             base.OnCreate(savedInstanceState);
 

@@ -20,7 +20,6 @@ using MIROVIA.Droid.UI.Views.Search;
 using MIROVIA.Helpers.IOC;
 using MIROVIA.i18n;
 using Exception = System.Exception;
-using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 
 namespace MIROVIA.Droid.UI.Views
 {
@@ -129,22 +128,7 @@ namespace MIROVIA.Droid.UI.Views
 
         private void InitToolBar()
         {
-            var toolbar = FindViewById<Toolbar>(Resource.Id.MoviesListsView_Toolbar);
-            SetSupportActionBar(toolbar);
-            SupportActionBar.SetDisplayHomeAsUpEnabled(true);
-
-            int offsetY = (int)(-14f * ((Android.Content.Res.Resources.System?.DisplayMetrics?.Density ?? 1f) / 3.5f));
-
-            for (int i = 0; i < toolbar.ChildCount; i++)
-            {
-                if (toolbar.GetChildAt(i) is TextView tv)
-                {
-                    tv.Typeface = BoldTypeFacedTextView.BoldTypeface.Value;
-                    tv.SetTextSize(Android.Util.ComplexUnitType.Px, tv.TextSize * BoldTypeFacedTextView.FontSizeFactor);
-                    tv.SetPadding(0, offsetY, 0, 0);
-                }
-            }
-
+            ThemeHelper.PrepareToolbar(this, Resource.Id.MoviesListsView_Toolbar);
             SupportActionBar.Title = ViewModel.PageTitle;
         }
 

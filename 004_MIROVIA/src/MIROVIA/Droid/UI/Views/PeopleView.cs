@@ -16,7 +16,6 @@ using MIROVIA.Droid.UI.Services;
 using MIROVIA.Droid.UI.Views.ListContent;
 using MIROVIA.Helpers.IOC;
 using MIROVIA.MVVM.NavigationFramework;
-using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 
 namespace MIROVIA.Droid.UI.Views
 {
@@ -99,22 +98,7 @@ namespace MIROVIA.Droid.UI.Views
 
         private void InitToolBar()
         {
-            var toolbar = FindViewById<Toolbar>(Resource.Id.PeopleView_Toolbar);
-            SetSupportActionBar(toolbar);
-            SupportActionBar.SetDisplayHomeAsUpEnabled(true);
-
-            int offsetY = (int)(-14f * ((Android.Content.Res.Resources.System?.DisplayMetrics?.Density ?? 1f) / 3.5f));
-
-            for (int i = 0; i < toolbar.ChildCount; i++)
-            {
-                if (toolbar.GetChildAt(i) is TextView tv)
-                {
-                    tv.Typeface = BoldTypeFacedTextView.BoldTypeface.Value;
-                    tv.SetTextSize(Android.Util.ComplexUnitType.Px, tv.TextSize * BoldTypeFacedTextView.FontSizeFactor);
-                    tv.SetPadding(0, offsetY, 0, 0);
-                }
-            }
-
+            ThemeHelper.PrepareToolbar(this, Resource.Id.PeopleView_Toolbar);
             SupportActionBar.Title = string.Empty;
         }
 

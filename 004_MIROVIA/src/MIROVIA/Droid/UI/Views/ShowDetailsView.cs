@@ -24,7 +24,6 @@ using MIROVIA.i18n;
 using MIROVIA.MVVM.NavigationFramework;
 using MIROVIA.Views.Show;
 using PopupMenu = Android.Widget.PopupMenu;
-using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 
 namespace MIROVIA.Droid.UI.Views
 {
@@ -252,22 +251,7 @@ namespace MIROVIA.Droid.UI.Views
 
         private void InitToolBar()
         {
-            var toolbar = FindViewById<Toolbar>(Resource.Id.ShowDetailsView_Toolbar);
-            SetSupportActionBar(toolbar);
-            SupportActionBar.SetDisplayHomeAsUpEnabled(true);
-
-            int offsetY = (int)(-14f * ((Android.Content.Res.Resources.System?.DisplayMetrics?.Density ?? 1f) / 3.5f));
-
-            for (int i = 0; i < toolbar.ChildCount; i++)
-            {
-                if (toolbar.GetChildAt(i) is TextView tv)
-                {
-                    tv.Typeface = BoldTypeFacedTextView.BoldTypeface.Value;
-                    tv.SetTextSize(Android.Util.ComplexUnitType.Px, tv.TextSize * BoldTypeFacedTextView.FontSizeFactor);
-                    tv.SetPadding(0, offsetY, 0, 0);
-                }
-            }
-
+            ThemeHelper.PrepareToolbar(this, Resource.Id.ShowDetailsView_Toolbar);
             ComputeTitle();
         }
 

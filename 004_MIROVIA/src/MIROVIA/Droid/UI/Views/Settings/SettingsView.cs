@@ -48,21 +48,7 @@ namespace MIROVIA.Droid.UI.Views
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
-            SetTheme(ThemeHelper.SelectedTheme);
-
-            if (LocalSettingsService.Instance.Various_DisplayAppInFullscreen)
-                Window?.AddFlags(WindowManagerFlags.Fullscreen);
-            else
-                Window?.ClearFlags(WindowManagerFlags.Fullscreen);
-
-            try
-            {
-                ServiceLocatorMirovia.AnalyticsService.SendView("SettingsView");
-            }
-            catch (Exception e)
-            {
-                e.WriteLineIfDebuggerAttached();
-            }
+            ThemeHelper.PrepareScreen(this, nameof(SettingsView));
 
             base.OnCreate(savedInstanceState);
 

@@ -47,21 +47,7 @@ namespace MIROVIA.Droid.UI.Views.UserLists
 
         protected override void OnCreate(Bundle savedInstanceState)
         {
-            SetTheme(ThemeHelper.SelectedTheme);
-
-            if (LocalSettingsService.Instance.Various_DisplayAppInFullscreen)
-                Window?.AddFlags(WindowManagerFlags.Fullscreen);
-            else
-                Window?.ClearFlags(WindowManagerFlags.Fullscreen);
-
-            try
-            {
-                ServiceLocatorMirovia.AnalyticsService.SendView("UserListsView");
-            }
-            catch (Exception e)
-            {
-                e.WriteLineIfDebuggerAttached();
-            }
+            ThemeHelper.PrepareScreen(this, nameof(UserListsView));
 
             base.OnCreate(savedInstanceState);
 

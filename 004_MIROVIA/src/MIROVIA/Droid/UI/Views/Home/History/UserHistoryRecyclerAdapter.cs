@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Threading.Tasks;
 using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
@@ -14,6 +15,7 @@ using MIROVIA.Domain.Enums;
 using MIROVIA.Droid.UI.Infra;
 using MIROVIA.Enumerables;
 using MIROVIA.Helpers.IOC;
+using MIROVIA.i18n;
 using MIROVIA.Helpers.WeakSubscription;
 
 namespace MIROVIA.Droid.UI.Views.Home.History
@@ -146,6 +148,8 @@ namespace MIROVIA.Droid.UI.Views.Home.History
 
                 view.Clickable = true;
                 view.Click += (_, _) => Click();
+                view.LongClickable = true;
+                view.LongClick += (_, _) => RemoveAsync().FireAndForgetSafeAsync();
             }
 
             internal void Fill(FriendHistoryGroup group)
@@ -206,6 +210,20 @@ namespace MIROVIA.Droid.UI.Views.Home.History
                     .Fit()
                     .CenterInside()
                     .Into(Image);
+            }
+
+            /// <summary>
+            /// A long press on one of my own plays asks, then removes it from my history, through
+            /// the view model of the page the list stands on (the history page has its own).
+            /// </summary>
+            private async Task RemoveAsync()
+            {
+                var item = _item;
+                if (item?.IsCurrentUser != true)
+                    return;
+
+                if (await ServiceLocatorMirovia.MessageService.AskQuestionAsync(Title.Text + " " + WatchedAt.Text, Translations.HistoryItem_Remove))
+                    await ((ItemView.Context as UserHistory.UserHistoryView)?.ViewModel ?? HomeView.ViewModel).RemoveFromHistoryAsync(item);
             }
 
             /// <summary>
