@@ -10,6 +10,8 @@ using Android.Widget;
 using MIROVIA.Core.Common;
 using MIROVIA.Infra;
 using MIROVIA.Device;
+using MIROVIA.Common;
+using MIROVIA.Droid.UI.Services;
 using MIROVIA.Droid.UI.Views;
 using MIROVIA.Helpers.IOC;
 using Newtonsoft.Json.Linq;
@@ -138,6 +140,33 @@ namespace MIROVIA.Tests
             finally
             {
                 InAppBillingTestHook.Clear();
+                store.ReInit();
+                await store.EnsureInitAsync();
+            }
+        }
+
+        [Fact]
+        public async Task APurchaseTheStoreHoldsIsRestoredAtTheNextStart()
+        {
+            var store = ServiceLocatorMirovia.InAppPurchaseManager;
+            try
+            {
+                InAppBillingTestHook.Clear();
+                store.ReInit();
+                await store.EnsureInitAsync();
+                Assert.False(store.ShouldLetYouSyncCalendar);
+
+                // Bought before (another device, a reinstall): the stored flag knows nothing of it.
+                InAppBillingTestHook.SetPurchase("mirovia.calendarsync");
+                // A new process: its manager starts from the stored flags.
+                ServiceLocatorMirovia.RegisterSingleton<IInAppPurchaseManager>(new AndroidInAppPurchaseManager());
+                await SwitchOnAsync();
+                await ServicesFixture.WaitForAsync(() => ServiceLocatorMirovia.InAppPurchaseManager.ShouldLetYouSyncCalendar);
+            }
+            finally
+            {
+                InAppBillingTestHook.Clear();
+                store = ServiceLocatorMirovia.InAppPurchaseManager;
                 store.ReInit();
                 await store.EnsureInitAsync();
             }

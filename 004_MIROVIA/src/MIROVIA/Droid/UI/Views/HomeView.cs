@@ -97,6 +97,10 @@ namespace MIROVIA.Droid.UI.Views
 
             HandleOpeningIntentAsync().FireAndForgetSafeAsync();
 
+            // The purchases and their prices as the store has them now; until then the flags
+            // stored before are read.
+            ServiceLocatorMirovia.InAppPurchaseManager.EnsureInitAsync().FireAndForgetSafeAsync();
+
             // After an update, what's new in this version; then the rate-the-app prompt when it is
             // due, and its reminder notification.
             ServiceLocatorMirovia.MessageService.DisplayNewVersionScreenIfNecessaryAsync().FireAndForgetSafeAsync();
