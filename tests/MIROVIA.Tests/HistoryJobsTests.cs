@@ -54,6 +54,7 @@ namespace MIROVIA.Tests
                                                       "\"},{\"ids\":{\"trakt\":10050103},\"watched_at\":\"" + Iso(now.AddMinutes(-5)) + "\"}]}");
             var phone = SwitchOn();
             ServicesFixture.Synchronised(phone);
+            LocalSettingsService.Instance.IncludeFriendsHistoryInDisplayedHistory = true;
 
             phone.Do("menu home_menu_userHistory");
             Assert.IsType<UserHistoryView>(StandInScreen.TopActivity);
@@ -70,7 +71,12 @@ namespace MIROVIA.Tests
             Assert.Contains("#android:message \"Remove\"", phone.DescribeScreen());
             phone.Do("tap android:button1");
             await ServicesFixture.WaitForAsync(() => { lock (_services.State.Sync) return !_services.State.Me.History.Any(h => h.ItemId == 10030102); });
-            await ScreenWhenAsync(phone, s => !s.Contains("Kitchen Parliament") && s.Contains("Ledger of Small Gods"));
+            screen = await ScreenWhenAsync(phone, s => !s.Contains("Kitchen Parliament") && s.Contains("Ledger of Small Gods"));
+
+            // A friend's play is not mine to remove: a long press on it asks nothing.
+            var rows = screen.Split("#showTitle ").Skip(1).ToList();
+            phone.Do("tap showTitle#" + (rows.FindIndex(r => r.Contains("#name \"Tess Okafor\"")) + 1) + " long");
+            Assert.DoesNotContain("#android:message", phone.DescribeScreen());
         }
 
         [Fact]
