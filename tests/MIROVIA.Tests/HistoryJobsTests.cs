@@ -31,7 +31,7 @@ namespace MIROVIA.Tests
         {
             try
             {
-                await ServicesFixture.WaitForAsync(() => { phone.Settle(); return condition(phone.DescribeScreen()); });
+                await ServicesFixture.SettleUntilAsync(phone, () => condition(phone.DescribeScreen()));
             }
             catch (Exception e)
             {

@@ -24,15 +24,6 @@ namespace MIROVIA.Tests
 
         private static string Translations(string key) => MIROVIA.i18n.Translations.ResourceManager.GetString(key);
 
-        private async Task SettleUntilAsync(Phone phone, System.Func<bool> condition)
-        {
-            await ServicesFixture.WaitForAsync(() =>
-            {
-                phone.Settle();
-                return condition();
-            });
-        }
-
         /// <summary>What the search panel shows: it covers the movie tabs, which the phone still reads below it.</summary>
         private static string SearchPanel(Phone phone) => phone.DescribeScreen().Split("#MoviesListsView_SearchView")[^1];
 
@@ -44,10 +35,10 @@ namespace MIROVIA.Tests
             phone.Do("menu home_menu_movies");
             phone.Do("menu MoviesListsView_MenuItems_Search");
             phone.Do("type editText2 " + search);
-            await SettleUntilAsync(phone, () => SearchPanel(phone).Contains("#show_title \"" + title + "\""));
+            await ServicesFixture.SettleUntilAsync(phone, () => SearchPanel(phone).Contains("#show_title \"" + title + "\""));
             var shown = System.Text.RegularExpressions.Regex.Matches(phone.DescribeScreen(), "#show_title \"([^\"]*)\"").Select(m => m.Groups[1].Value).ToList();
             phone.Do("tap show_title#" + (shown.LastIndexOf(title) + 1));
-            await SettleUntilAsync(phone, () => StandInScreen.TopActivity is MovieDetailsView page && page.ViewModel.IsMovieManagedComputedOnce && phone.DescribeScreen().Contains("#abc_movie_detail_actor_item_realName"));
+            await ServicesFixture.SettleUntilAsync(phone, () => StandInScreen.TopActivity is MovieDetailsView page && page.ViewModel.IsMovieManagedComputedOnce && phone.DescribeScreen().Contains("#abc_movie_detail_actor_item_realName"));
             return phone;
         }
 
@@ -60,25 +51,25 @@ namespace MIROVIA.Tests
 
             // An empty search lists the popular movies, not the shows.
             phone.Do("menu MoviesListsView_MenuItems_Search");
-            await SettleUntilAsync(phone, () => SearchPanel(phone).Contains("Glacier Nine"));
+            await ServicesFixture.SettleUntilAsync(phone, () => SearchPanel(phone).Contains("Glacier Nine"));
             Assert.Contains(Translations("Home_Code_Popular_Popular"), SearchPanel(phone));
             Assert.DoesNotContain("Copper Orbit", SearchPanel(phone));
 
             // A search that finds nothing says so.
             phone.Do("type editText2 zzqx");
-            await SettleUntilAsync(phone, () => phone.DescribeScreen().Contains(Translations("Search_EmptyPlaceholder_Text")));
+            await ServicesFixture.SettleUntilAsync(phone, () => phone.DescribeScreen().Contains(Translations("Search_EmptyPlaceholder_Text")));
 
             phone.Do("type editText2 brass");
-            await SettleUntilAsync(phone, () => !SearchPanel(phone).Contains("Glacier Nine"));
+            await ServicesFixture.SettleUntilAsync(phone, () => !SearchPanel(phone).Contains("Glacier Nine"));
             Assert.Contains("Brass Meridian", SearchPanel(phone));
 
             phone.Do("tap AddButton");
             Assert.Contains(Translations("MovieDetails_Add_Where_Title"), phone.DescribeScreen());
             phone.Do("tap android:text1");
 
-            await SettleUntilAsync(phone, () => _services.State.Me.Watchlist.Any(l => l.Kind == "movie" && l.Id == 2005));
+            await ServicesFixture.SettleUntilAsync(phone, () => _services.State.Me.Watchlist.Any(l => l.Kind == "movie" && l.Id == 2005));
             phone.Do("back");
-            await SettleUntilAsync(phone, () => phone.DescribeScreen().Contains("#listCardTitle \"Brass Meridian\""));
+            await ServicesFixture.SettleUntilAsync(phone, () => phone.DescribeScreen().Contains("#listCardTitle \"Brass Meridian\""));
         }
 
         [Fact]
@@ -93,13 +84,13 @@ namespace MIROVIA.Tests
             Assert.Contains("Silly in the best way", screen);
 
             phone.Do("menu MovieDetailsView_MenuItems_AddToCollection");
-            await SettleUntilAsync(phone, () => me.Collection.Any(l => l.Kind == "movie" && l.Id == 2003));
+            await ServicesFixture.SettleUntilAsync(phone, () => me.Collection.Any(l => l.Kind == "movie" && l.Id == 2003));
 
             // Asked for the date, the user first changes their mind: nothing is marked.
             LocalSettingsService.Instance.Movies_SetAsWatchedAtCurrentDate = false;
             try
             {
-                await SettleUntilAsync(phone, () => StandInScreen.GetOptionsMenu(StandInScreen.TopActivity).FindItem(MIROVIA.Droid.Resource.Id.MovieDetailsView_MenuItems_SetAsWatched).IsVisible);
+                await ServicesFixture.SettleUntilAsync(phone, () => StandInScreen.GetOptionsMenu(StandInScreen.TopActivity).FindItem(MIROVIA.Droid.Resource.Id.MovieDetailsView_MenuItems_SetAsWatched).IsVisible);
                 phone.Do("menu MovieDetailsView_MenuItems_SetAsWatched");
                 phone.Do("tap android:button2");
                 phone.Do("menu MovieDetailsView_MenuItems_SetAsWatched");
@@ -110,22 +101,22 @@ namespace MIROVIA.Tests
             {
                 LocalSettingsService.Instance.Movies_SetAsWatchedAtCurrentDate = true;
             }
-            await SettleUntilAsync(phone, () => me.History.Count(h => h.Kind == "movie" && h.ItemId == 2003) == 1);
+            await ServicesFixture.SettleUntilAsync(phone, () => me.History.Count(h => h.Kind == "movie" && h.ItemId == 2003) == 1);
             Assert.Equal(new System.DateTime(2026, 12, 1), me.History.Single(h => h.ItemId == 2003).WatchedAt.ToLocalTime().Date);
 
-            await SettleUntilAsync(phone, () => StandInScreen.GetOptionsMenu(StandInScreen.TopActivity).FindItem(MIROVIA.Droid.Resource.Id.MovieDetailsView_MenuItems_SetReWatched).IsVisible);
+            await ServicesFixture.SettleUntilAsync(phone, () => StandInScreen.GetOptionsMenu(StandInScreen.TopActivity).FindItem(MIROVIA.Droid.Resource.Id.MovieDetailsView_MenuItems_SetReWatched).IsVisible);
             phone.Do("menu MovieDetailsView_MenuItems_SetReWatched");
-            await SettleUntilAsync(phone, () => me.History.Count(h => h.Kind == "movie" && h.ItemId == 2003) == 2);
+            await ServicesFixture.SettleUntilAsync(phone, () => me.History.Count(h => h.Kind == "movie" && h.ItemId == 2003) == 2);
 
             phone.Do("menu MovieDetailsView_MenuItems_SetAsNotWatched");
-            await SettleUntilAsync(phone, () => !me.History.Any(h => h.Kind == "movie" && h.ItemId == 2003));
+            await ServicesFixture.SettleUntilAsync(phone, () => !me.History.Any(h => h.Kind == "movie" && h.ItemId == 2003));
 
-            await SettleUntilAsync(phone, () => StandInScreen.GetOptionsMenu(StandInScreen.TopActivity).FindItem(MIROVIA.Droid.Resource.Id.MovieDetailsView_MenuItems_RemoveFromAllLists).IsVisible);
+            await ServicesFixture.SettleUntilAsync(phone, () => StandInScreen.GetOptionsMenu(StandInScreen.TopActivity).FindItem(MIROVIA.Droid.Resource.Id.MovieDetailsView_MenuItems_RemoveFromAllLists).IsVisible);
             phone.Do("menu MovieDetailsView_MenuItems_RemoveFromAllLists");
             phone.Settle();
             if (phone.DescribeScreen().Contains("android:button1"))
                 phone.Do("tap android:button1");
-            await SettleUntilAsync(phone, () => !me.Collection.Any(l => l.Kind == "movie" && l.Id == 2003) && !me.Watchlist.Any(l => l.Kind == "movie" && l.Id == 2003));
+            await ServicesFixture.SettleUntilAsync(phone, () => !me.Collection.Any(l => l.Kind == "movie" && l.Id == 2003) && !me.Watchlist.Any(l => l.Kind == "movie" && l.Id == 2003));
         }
 
         [Fact]
@@ -134,11 +125,11 @@ namespace MIROVIA.Tests
             var phone = await OpenMoviePageAsync("velvet", "The Velvet Heist of Ormond Street");
 
             ShowJobsTests.TapText("Comedy, ");
-            await SettleUntilAsync(phone, () => StandInScreen.TopActivity is MIROVIA.Droid.UI.Views.Genre.GenreView && phone.DescribeScreen().Contains("The Velvet Heist of Ormond Street"));
+            await ServicesFixture.SettleUntilAsync(phone, () => StandInScreen.TopActivity is MIROVIA.Droid.UI.Views.Genre.GenreView && phone.DescribeScreen().Contains("The Velvet Heist of Ormond Street"));
             Assert.DoesNotContain("Glacier Nine", phone.DescribeScreen());
 
             phone.Do("tap GenreView_SwitchMediaTypeButton");
-            await SettleUntilAsync(phone, () => phone.DescribeScreen().Contains("Kitchen Parliament"));
+            await ServicesFixture.SettleUntilAsync(phone, () => phone.DescribeScreen().Contains("Kitchen Parliament"));
         }
 
         [Fact]
@@ -148,19 +139,19 @@ namespace MIROVIA.Tests
 
             // The director's chip opens their page.
             ShowJobsTests.TapText("Anselm Greaves");
-            await SettleUntilAsync(phone, () => StandInScreen.TopActivity is PeopleView && phone.DescribeScreen().Contains("#people_name \"Anselm Greaves\""));
+            await ServicesFixture.SettleUntilAsync(phone, () => StandInScreen.TopActivity is PeopleView && phone.DescribeScreen().Contains("#people_name \"Anselm Greaves\""));
             phone.Do("back");
 
             // A cast member's tile opens theirs: bio and credits, and a credit opens that show.
             phone.Do("tap abc_movie_detail_actor_item_realName");
-            await SettleUntilAsync(phone, () => StandInScreen.TopActivity is PeopleView && phone.DescribeScreen().Contains("Kitchen Parliament"));
+            await ServicesFixture.SettleUntilAsync(phone, () => StandInScreen.TopActivity is PeopleView && phone.DescribeScreen().Contains("Kitchen Parliament"));
             var screen = phone.DescribeScreen();
             Assert.Contains("#people_name \"Tomas Brevik\"", screen);
             Assert.Contains("Comedian and writer", screen);
             Assert.Contains("Acting as Gus", screen);
 
             phone.Do("tap show_placeholer");
-            await SettleUntilAsync(phone, () => StandInScreen.TopActivity is ShowDetailsView show && show.ViewModel.ShowInfo?.Title == "Kitchen Parliament");
+            await ServicesFixture.SettleUntilAsync(phone, () => StandInScreen.TopActivity is ShowDetailsView show && show.ViewModel.ShowInfo?.Title == "Kitchen Parliament");
         }
 
         [Fact]
@@ -171,7 +162,7 @@ namespace MIROVIA.Tests
             phone.Do("swipe home_viewPager left");
             phone.Do("swipe home_viewPager left");
             phone.Do("swipe home_viewPager left");
-            await SettleUntilAsync(phone, () => phone.DescribeScreen().Contains("\"SCIENCE-FICTION\""));
+            await ServicesFixture.SettleUntilAsync(phone, () => phone.DescribeScreen().Contains("\"SCIENCE-FICTION\""));
 
             var screen = phone.DescribeScreen();
             var month = System.DateTime.Now.ToString("MMMM").ToUpper();
@@ -196,7 +187,7 @@ namespace MIROVIA.Tests
             // Discover is the first tab, whichever tab the movie start page setting opens.
             for (var i = 0; i < 4; i++)
                 phone.Do("swipe MoviesListsView_ViewPager right");
-            await SettleUntilAsync(phone, () => phone.DescribeScreen().Contains("\"SCIENCE-FICTION\"")
+            await ServicesFixture.SettleUntilAsync(phone, () => phone.DescribeScreen().Contains("\"SCIENCE-FICTION\"")
                 && phone.DescribeScreen().Contains("#show_title \"The Velvet Heist of Ormond Street\""));
 
             var screen = phone.DescribeScreen();
@@ -214,7 +205,7 @@ namespace MIROVIA.Tests
             var shown = System.Text.RegularExpressions.Regex.Matches(screen, "#show_title \"([^\"]*)\"").Select(m => m.Groups[1].Value).ToList();
             phone.Do("tap show_title#" + (shown.IndexOf("The Velvet Heist of Ormond Street") + 1));
             phone.Do("tap messageService_quickPeekOpenButton");
-            await SettleUntilAsync(phone, () => StandInScreen.TopActivity is MovieDetailsView page && page.ViewModel.MovieInfo?.Title == "The Velvet Heist of Ormond Street");
+            await ServicesFixture.SettleUntilAsync(phone, () => StandInScreen.TopActivity is MovieDetailsView page && page.ViewModel.MovieInfo?.Title == "The Velvet Heist of Ormond Street");
         }
     }
 }

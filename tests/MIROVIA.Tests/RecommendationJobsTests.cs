@@ -20,15 +20,6 @@ namespace MIROVIA.Tests
             _services = services;
         }
 
-        private async Task SettleUntilAsync(Phone phone, System.Func<bool> condition)
-        {
-            await ServicesFixture.WaitForAsync(() =>
-            {
-                phone.Settle();
-                return condition();
-            });
-        }
-
         /// <summary>The title on the top card, the one the user sees first; null while no show card is shown.</summary>
         private static string TopCardTitle(Phone phone)
         {
@@ -48,7 +39,7 @@ namespace MIROVIA.Tests
                 await _services.ElsewhereAsync(path, twoShows);
             var phone = new Phone(_services.Address, TextWriter.Null);
             phone.Do("menu home_menu_recommendations");
-            await SettleUntilAsync(phone, () => StandInScreen.TopActivity is RecommendationView && TopCardTitle(phone) != null);
+            await ServicesFixture.SettleUntilAsync(phone, () => StandInScreen.TopActivity is RecommendationView && TopCardTitle(phone) != null);
             return phone;
         }
 
@@ -63,7 +54,7 @@ namespace MIROVIA.Tests
 
             phone.Do("swipe RecommendationView_CardStack up");
 
-            await SettleUntilAsync(phone, () => _services.State.Me.Watchlist.Concat(_services.State.Me.Collection).Any(l => l.Kind == "show" && l.Id == firstId));
+            await ServicesFixture.SettleUntilAsync(phone, () => _services.State.Me.Watchlist.Concat(_services.State.Me.Collection).Any(l => l.Kind == "show" && l.Id == firstId));
             Assert.Equal(second, TopCardTitle(phone));
             Assert.DoesNotContain("\"" + first + "\"", phone.DescribeScreen());
             Assert.DoesNotContain(_services.State.Me.Hidden, h => h.Kind == "show" && h.Id == firstId);
@@ -80,14 +71,14 @@ namespace MIROVIA.Tests
 
             phone.Do("swipe RecommendationView_CardStack left");
 
-            await SettleUntilAsync(phone, () => _services.State.Me.Hidden.Any(h => h.Section == "recommendations" && h.Kind == "show" && h.Id == firstId));
+            await ServicesFixture.SettleUntilAsync(phone, () => _services.State.Me.Hidden.Any(h => h.Section == "recommendations" && h.Kind == "show" && h.Id == firstId));
             Assert.Equal(second, TopCardTitle(phone));
             Assert.DoesNotContain(_services.State.Me.Watchlist.Concat(_services.State.Me.Collection), l => l.Kind == "show" && l.Id == firstId);
 
             // Loaded again (switching to movies and back reloads), the hidden show does not come back.
             phone.Do("tap RecommendationView_SwitchMediaTypeButton");
             phone.Do("tap RecommendationView_SwitchMediaTypeButton");
-            await SettleUntilAsync(phone, () => TopCardTitle(phone) != null && view.ViewModel.ShowsDatasource.Count > 0 && !view.ViewModel.ShowsDatasource.IsLoading);
+            await ServicesFixture.SettleUntilAsync(phone, () => TopCardTitle(phone) != null && view.ViewModel.ShowsDatasource.Count > 0 && !view.ViewModel.ShowsDatasource.IsLoading);
             Assert.Equal(second, TopCardTitle(phone));
             Assert.DoesNotContain(view.ViewModel.ShowsDatasource, s => s.ShowInfo.Title == first);
         }
@@ -112,7 +103,7 @@ namespace MIROVIA.Tests
                 phone.Do("menu home_menu_recommendations");
                 phone.Do("tap RecommendationView_SwitchMediaTypeButton");
                 var view = (RecommendationView)StandInScreen.TopActivity;
-                await SettleUntilAsync(phone, () => view.ViewModel.MoviesDatasource?.Count > 0 && _services.State.Me.Hidden.Any(h => h.Section == "recommendations" && h.Kind == "movie" && h.Id == 2002));
+                await ServicesFixture.SettleUntilAsync(phone, () => view.ViewModel.MoviesDatasource?.Count > 0 && _services.State.Me.Hidden.Any(h => h.Section == "recommendations" && h.Kind == "movie" && h.Id == 2002));
                 Assert.DoesNotContain(view.ViewModel.MoviesDatasource, m => m.MovieInfo.Title == "Fourth Signal");
             }
             finally

@@ -102,6 +102,14 @@ namespace MIROVIA.Tests
             Assert.True(condition());
         }
 
+        /// <summary>WaitForAsync with the phone settled before each look, as the user waits on the screen.</summary>
+        public static Task SettleUntilAsync(MIROVIA.Device.Phone phone, Func<bool> condition) =>
+            WaitForAsync(() =>
+            {
+                phone.Settle();
+                return condition();
+            });
+
         /// <summary>Sends https://HOST/PATH to the services as ADDRESS/HOST/PATH.</summary>
         private sealed class ServicesNetwork : DelegatingHandler
         {
