@@ -44,6 +44,8 @@ namespace MIROVIA.Device
             _app = typeof(MIROVIA.Droid.Resource).Assembly;
             ResourceRegistry.Register(typeof(_Microsoft.Android.Resource.Designer.ResourceConstant), Path.Combine(AppContext.BaseDirectory, "Resources"));
             var applicationType = _app.GetTypes().Single(t => typeof(Application).IsAssignableFrom(t) && !t.IsAbstract);
+            // A phone's data folder is there before any app starts.
+            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create);
             var application = (Application)Activator.CreateInstance(applicationType, IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
             application.OnCreate();
             Application.Context.StartActivity(Application.Context.PackageManager.GetLaunchIntentForPackage(null));
@@ -65,12 +67,17 @@ namespace MIROVIA.Device
             return 0;
         }
 
-        /// <summary>Runs one command: screen, tap ID (tap ID long: a long press; tap widget ROW: a row of the last widget shown), type ID TEXT, back, menu ID, swipe ID DIRECTION, open URL, widget NAME.</summary>
+        /// <summary>
+        /// Runs one command: screen, tap ID (tap ID long: a long press; tap "TEXT": the view showing that text; tap widget ROW:
+        /// a row of the last widget shown; tap notification N), type ID TEXT, pick ID [ROW], choose PATH|URI|cancel, back,
+        /// menu ID, swipe ID DIRECTION, open URL, widget NAME, notifications, alarms, alarm N, jobs.
+        /// </summary>
         public void Do(string line)
         {
             var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0)
                 return;
+            var rest = line.Trim().Substring(words[0].Length).Trim();
             // The user's touch reaches the app on its main thread.
             var callersContext = System.Threading.SynchronizationContext.Current;
             MainThread.Install();
@@ -83,11 +90,46 @@ namespace MIROVIA.Device
                     case "tap" when Arg(words, 1) == "widget":
                         TapWidgetRow(Arg(words, 2));
                         break;
+                    case "tap" when Arg(words, 1) == "notification":
+                        Notifications.StandInTap(Number(Arg(words, 2)) - 1);
+                        break;
+                    case "tap" when rest.StartsWith('"') && rest.IndexOf('"', 1) > 0:
+                        var text = rest.Substring(1, rest.IndexOf('"', 1) - 1);
+                        Tap(FindWhere<View>(v => v is TextView t && t.Text == text, 0, "nothing shows \"" + text + "\""), rest.EndsWith("\" long"));
+                        break;
                     case "tap":
                         Tap(Arg(words, 1), words.Length > 2 && words[2] == "long");
                         break;
                     case "type":
                         Find<TextView>(Arg(words, 1)).Text = words.Length > 2 ? words[2] : string.Empty;
+                        break;
+                    case "pick" when words.Length > 2:
+                        // The user's choice in the spinner's drop-down: the item-selected event fires.
+                        Find<AbsSpinner>(Arg(words, 1)).SetSelection(Number(words[2]) - 1);
+                        break;
+                    case "pick":
+                        PrintRows(Arg(words, 1));
+                        break;
+                    case "choose":
+                        // The file chooser the app waits on closes with the user's file, or with nothing on cancel.
+                        if (Arg(words, 1) == "cancel")
+                            StandInScreen.AnswerForResult(Result.Canceled, null);
+                        else
+                            StandInScreen.AnswerForResult(Result.Ok, new Intent().SetData(Android.Net.Uri.Parse(rest.Contains("://") ? rest : Path.GetFullPath(rest))));
+                        break;
+                    case "notifications":
+                        PrintList("notifications", Notifications.StandInPosted);
+                        break;
+                    case "alarms":
+                        PrintList("alarms", Alarms.StandInAlarms);
+                        break;
+                    case "alarm":
+                        Alarms.StandInDeliver(Number(Arg(words, 1)) - 1);
+                        break;
+                    case "jobs":
+                        // The time of each scheduled job has come: the system starts it.
+                        if (Android.App.Job.JobScheduler.StandInRunAll().Count == 0)
+                            _out.WriteLine("no job is scheduled");
                         break;
                     case "back":
                         StandInScreen.Back();
@@ -106,7 +148,7 @@ namespace MIROVIA.Device
                         Widget(Arg(words, 1));
                         break;
                     default:
-                        _out.WriteLine("? commands: screen, tap ID, tap widget ROW, type ID TEXT, back, menu ID, swipe ID DIRECTION, open URL, widget NAME, quit");
+                        _out.WriteLine("? commands: screen, tap ID, tap \"TEXT\", tap widget ROW, tap notification N, type ID TEXT, pick ID [ROW], choose PATH|cancel, back, menu ID, swipe ID DIRECTION, open URL, widget NAME, notifications, alarms, alarm N, jobs, quit");
                         return;
                 }
             }
@@ -120,6 +162,12 @@ namespace MIROVIA.Device
         }
 
         private static string Arg(string[] words, int index) => words.Length > index ? words[index] : throw new ArgumentException("missing argument");
+
+        private static int Number(string word) => int.TryParse(word, out var n) ? n : throw new ArgumentException("not a number: " + word);
+
+        private static NotificationManager Notifications => (NotificationManager)Application.Context.GetSystemService(Context.NotificationService);
+
+        private static AlarmManager Alarms => (AlarmManager)Application.Context.GetSystemService(Context.AlarmService);
 
         /// <summary>
         /// Lets the app work until nothing more happens for a moment (its network answers, timers, the queue); a web page
@@ -189,6 +237,26 @@ namespace MIROVIA.Device
             return text.ToString();
         }
 
+        private void PrintList(string title, IReadOnlyList<string> items)
+        {
+            _out.WriteLine("== " + title + (items.Count == 0 ? ": none" : string.Empty));
+            for (var i = 0; i < items.Count; i++)
+                _out.WriteLine("  " + (i + 1) + " " + items[i].Replace("\n\n", "\n").Replace("\n", " / "));
+        }
+
+        /// <summary>The rows of a spinner's drop-down, as the user sees them when it opens; the chosen one is marked.</summary>
+        private void PrintRows(string name)
+        {
+            var spinner = Find<AbsSpinner>(name);
+            var text = new StringBuilder("== rows of #" + name + Environment.NewLine);
+            for (var i = 0; i < (spinner.Adapter?.Count ?? 0); i++)
+            {
+                text.AppendLine("  row " + (i + 1) + (i == spinner.SelectedItemPosition ? " (chosen)" : string.Empty));
+                Describe(spinner.Adapter.GetView(i, null, spinner), 2, text);
+            }
+            _out.Write(text);
+        }
+
         private static void Describe(View view, int depth, StringBuilder text)
         {
             if (view == null || view.Visibility != ViewStates.Visible)
@@ -228,7 +296,13 @@ namespace MIROVIA.Device
         private static T Find<T>(string name) where T : View
         {
             var parts = name.Split('#');
-            var index = parts.Length > 1 ? int.Parse(parts[1]) - 1 : 0;
+            var id = Id(parts[0]);
+            return FindWhere<T>(v => v.Id == id, parts.Length > 1 ? int.Parse(parts[1]) - 1 : 0, "nothing #" + name + " on the screen");
+        }
+
+        /// <summary>The Nth (from 0) visible view that matches, on the top popup, else on the top activity.</summary>
+        private static T FindWhere<T>(Func<View, bool> match, int index, string notFound) where T : View
+        {
             var roots = StandInScreen.OpenPopups.Reverse().Select(p => p switch
             {
                 Dialog dialog => dialog.Window.DecorView,
@@ -237,11 +311,11 @@ namespace MIROVIA.Device
             }).Append(StandInScreen.TopActivity?.Window.DecorView);
             foreach (var root in roots.Where(r => r != null))
             {
-                var found = All(root).Where(v => v.Id == Id(parts[0]) && v.Visibility == ViewStates.Visible).OfType<T>().ToList();
+                var found = All(root).Where(v => match(v) && v.Visibility == ViewStates.Visible).OfType<T>().ToList();
                 if (found.Count > index)
                     return found[index];
             }
-            throw new ArgumentException("nothing #" + name + " on the screen");
+            throw new ArgumentException(notFound);
         }
 
         private static IEnumerable<View> All(View view)
@@ -261,8 +335,13 @@ namespace MIROVIA.Device
                 menu.Dismiss();
                 return;
             }
+            Tap(Find<View>(name), longPress);
+        }
+
+        private static void Tap(View touched, bool longPress)
+        {
             // A touch on a view that takes no click goes to the nearest ancestor that does (a list item's row).
-            for (var view = Find<View>(name); view != null && !(longPress ? view.PerformLongClick() : view.PerformClick()); view = view.Parent as View) { }
+            for (var view = touched; view != null && !(longPress ? view.PerformLongClick() : view.PerformClick()); view = view.Parent as View) { }
         }
 
         /// <summary>A swipe on a list item (left/right) or a pull to refresh (down) or a page change (left/right) on a pager.</summary>

@@ -228,10 +228,6 @@ namespace MIROVIA.Tests
             await WaitForAsync(phone, () => _services.State.Me.Watching?.Id == 2001);
         }
 
-
-        private static object Internal(object o, string property) =>
-            o.GetType().GetProperty(property, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(o);
-
         [Fact]
         public async Task AFollowedShowThatChangesStatusIsNotifiedListedAndOpensFromTheStatusChanges()
         {
@@ -255,17 +251,8 @@ namespace MIROVIA.Tests
                 Assert.Contains("Kitchen Parliament : " + change, notification?.Text);
 
                 // The notification's tap opens the app on the status changes.
-                var intent = (Android.Content.Intent)Internal(Internal(notification.Source, "ContentIntent"), "Intent");
-                var callersContext = System.Threading.SynchronizationContext.Current;
-                System.Threading.SynchronizationContext.SetSynchronizationContext(Android.OS.MainThread.SynchronizationContext);
-                try
-                {
-                    Application.Context.StartActivity(intent);
-                }
-                finally
-                {
-                    System.Threading.SynchronizationContext.SetSynchronizationContext(callersContext);
-                }
+                var posted = ((NotificationManager)Application.Context.GetSystemService(Android.Content.Context.NotificationService)).StandInPosted.ToList();
+                phone.Do("tap notification " + (posted.FindLastIndex(n => n.Contains("Kitchen Parliament : ")) + 1));
                 await WaitForScreenAsync(phone, "#SubTitle \"" + change + "\"");
                 Assert.IsType<MIROVIA.Droid.UI.Views.ShowStatusChanges.ShowStatusChangesView>(StandInScreen.TopActivity);
 

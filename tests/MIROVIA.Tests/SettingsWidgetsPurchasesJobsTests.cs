@@ -46,12 +46,6 @@ namespace MIROVIA.Tests
         }
 
         /// <summary>The user picks the item at that position in the spinner's list.</summary>
-        private static void Pick(Phone phone, string spinnerId, int position)
-        {
-            StandInScreen.TopActivity.FindViewById<AdapterView>(ResourceRegistry.GetId("id", spinnerId)).SetSelection(position);
-            phone.Do("screen");
-        }
-
         private static string[] Logged(long since, string kind) => StandInLog.Since(since).Where(e => e.Kind == kind).Select(e => e.Text).ToArray();
 
         [Fact]
@@ -63,7 +57,7 @@ namespace MIROVIA.Tests
                 OpenSettings(phone, 3);
 
                 var before = StandInLog.LastSequence;
-                Pick(phone, "Settings_BackgroundSync_Choice_Spinner", 0);
+                phone.Do("pick Settings_BackgroundSync_Choice_Spinner 1");
                 Assert.Contains(Logged(before, "job"), j => j.Contains("#1100") && j.Contains("every 00:30:00"));
 
                 phone.Do("tap Settings_BackgroundSync_Switch");
@@ -93,7 +87,7 @@ namespace MIROVIA.Tests
 
                 var before = StandInLog.LastSequence;
                 // 60 minutes before the air time.
-                Pick(phone, "settings_2_notifications_notifDelayChoice", 3);
+                phone.Do("pick settings_2_notifications_notifDelayChoice 4");
                 var alarms = Logged(before, "alarm").Where(a => a.StartsWith("set") && a.Contains("Hollow Pines Rescue - S1E3")).ToArray();
                 var alarm = Assert.Single(alarms);
                 Assert.Contains("04:00:00Z", alarm);
@@ -180,7 +174,7 @@ namespace MIROVIA.Tests
             try
             {
                 OpenSettings(phone, 1);
-                Pick(phone, "SettingthemeSpinner", 1);
+                phone.Do("pick SettingthemeSpinner 2");
                 Assert.Contains("dialog: " + Translations("Settings_MainUiCustomizationHeader_Header"), string.Join("\n", StandInLog.Entries.Where(e => e.Kind == "dialog").Select(e => e.ToString())), System.StringComparison.OrdinalIgnoreCase);
                 Assert.False(LocalSettingsService.Instance.UI_IsLightThemeSelected);
                 phone.Do("tap android:button2");
@@ -192,7 +186,7 @@ namespace MIROVIA.Tests
                 phone.Do("back");
 
                 OpenSettings(phone, 1);
-                Pick(phone, "SettingthemeSpinner", 1);
+                phone.Do("pick SettingthemeSpinner 2");
                 Assert.True(LocalSettingsService.Instance.UI_IsLightThemeSelected);
                 Assert.IsType<SettingsView>(StandInScreen.TopActivity);
             }
@@ -290,11 +284,11 @@ namespace MIROVIA.Tests
             try
             {
                 OpenSettings(phone, 0);
-                Pick(phone, "settings_epFormattingSpinner", 1);
-                Pick(phone, "settings_translationDataSpinner", 1);
-                Pick(phone, "settings_startupPage_Spinner", 1);
+                phone.Do("pick settings_epFormattingSpinner 2");
+                phone.Do("pick settings_translationDataSpinner 2");
+                phone.Do("pick settings_startupPage_Spinner 2");
                 var before = StandInLog.LastSequence;
-                Pick(phone, "settings_translationSpinner", 2);
+                phone.Do("pick settings_translationSpinner 3");
                 Assert.Contains(Translations("Settings_Display_Code_AvailableOnNextLaunchReminder"), string.Join("\n", Logged(before, "toast")));
                 phone.Do("back");
 
@@ -314,10 +308,10 @@ namespace MIROVIA.Tests
             {
                 // Back to the first choices, through the same page, so the cache is in English again.
                 OpenSettings(phone, 0);
-                Pick(phone, "settings_translationSpinner", 0);
-                Pick(phone, "settings_epFormattingSpinner", 0);
-                Pick(phone, "settings_translationDataSpinner", 0);
-                Pick(phone, "settings_startupPage_Spinner", 0);
+                phone.Do("pick settings_translationSpinner 1");
+                phone.Do("pick settings_epFormattingSpinner 1");
+                phone.Do("pick settings_translationDataSpinner 1");
+                phone.Do("pick settings_startupPage_Spinner 1");
                 phone.Do("back");
             }
         }
@@ -474,8 +468,7 @@ namespace MIROVIA.Tests
                 phone.Do("tap Settings_Backup_RestoreSettingsButton");
                 var chooser = Assert.Single(StandInScreen.WaitingForResult);
                 Assert.Equal(Intent.ActionGetContent, Assert.IsType<Intent>(chooser.GetParcelableExtra("android.intent.extra.INTENT")).Action);
-                StandInScreen.AnswerForResult(Result.Ok, new Intent().SetData(backup.Uri));
-                phone.Settle();
+                phone.Do("choose " + backup.Uri);
 
                 await ServicesFixture.WaitForAsync(() => settings.HideRatingsOfNotYetRatedItems == hideRatings);
                 // Without the calendar purchase that setting is not restored.

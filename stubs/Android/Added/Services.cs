@@ -412,11 +412,13 @@ namespace Android.App
         public virtual void Cancel(int id)
         {
             StandInLog.Add("notification", "cancel #" + id);
+            StandInKeep(id, null);
         }
 
         public virtual void CancelAll()
         {
             StandInLog.Add("notification", "cancel all");
+            StandInKeep(null, null);
         }
     }
 }
@@ -433,7 +435,7 @@ namespace Android.App.Job
         public int JobId { get; }
     }
 
-    /// <summary>A scheduled job never runs in the stand-in (see StandInJobScheduler).</summary>
+    /// <summary>A scheduled job runs when the device runs it (see StandInJobScheduler).</summary>
     public abstract partial class JobService : Service
     {
         public sealed override IBinder OnBind(Intent intent) => null;

@@ -376,7 +376,7 @@ namespace Android.App
         Rtc = 1,
     }
 
-    /// <summary>Alarms are recorded in StandInLog ("alarm"); none ever fires.</summary>
+    /// <summary>Alarms are recorded in StandInLog ("alarm") and kept until cancelled; one fires when the device delivers it (Added/SystemPart.cs).</summary>
     public partial class AlarmManager : Java.Lang.Object
     {
         internal AlarmManager()
@@ -386,16 +386,19 @@ namespace Android.App
         public virtual void Set(AlarmType type, long triggerAtMillis, PendingIntent operation)
         {
             StandInLog.Add("alarm", "set " + type + " at " + DateTimeOffset.FromUnixTimeMilliseconds(triggerAtMillis).ToString("u") + " " + operation, operation);
+            StandInKeep(operation, "at " + DateTimeOffset.FromUnixTimeMilliseconds(triggerAtMillis).ToString("u"), false);
         }
 
         public virtual void SetInexactRepeating(AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation)
         {
             StandInLog.Add("alarm", "repeat " + type + " every " + TimeSpan.FromMilliseconds(intervalMillis) + " " + operation, operation);
+            StandInKeep(operation, "every " + TimeSpan.FromMilliseconds(intervalMillis), true);
         }
 
         public virtual void Cancel(PendingIntent operation)
         {
             StandInLog.Add("alarm", "cancel " + operation, operation);
+            StandInKeep(operation, null, false);
         }
     }
 
@@ -409,14 +412,17 @@ namespace Android.App
 
     public sealed partial class PendingIntent : Java.Lang.Object, IParcelable
     {
-        PendingIntent(string kind, Intent intent, PendingIntentFlags flags)
+        PendingIntent(string kind, int requestCode, Intent intent, PendingIntentFlags flags)
         {
             Kind = kind;
+            RequestCode = requestCode;
             Intent = intent;
             Flags = flags;
         }
 
         internal string Kind { get; }
+
+        internal int RequestCode { get; }
 
         internal Intent Intent { get; }
 
@@ -424,12 +430,12 @@ namespace Android.App
 
         public static PendingIntent GetActivity(Android.Content.Context context, int requestCode, Intent intent, PendingIntentFlags flags)
         {
-            return new PendingIntent("activity", intent, flags);
+            return new PendingIntent("activity", requestCode, intent, flags);
         }
 
         public static PendingIntent GetBroadcast(Android.Content.Context context, int requestCode, Intent intent, PendingIntentFlags flags)
         {
-            return new PendingIntent("broadcast", intent, flags);
+            return new PendingIntent("broadcast", requestCode, intent, flags);
         }
 
         public override string ToString() => "PendingIntent(" + Kind + " " + Intent?.Describe() + ")";
@@ -492,7 +498,7 @@ namespace Android.App
         public override string ToString() => Title + " | " + Text;
     }
 
-    /// <summary>Posted notifications are recorded in StandInLog ("notification").</summary>
+    /// <summary>Posted notifications are recorded in StandInLog ("notification") and kept until cancelled (Added/SystemPart.cs).</summary>
     public partial class NotificationManager : Java.Lang.Object
     {
         readonly Dictionary<string, NotificationChannel> _channels = new Dictionary<string, NotificationChannel>();
@@ -517,6 +523,7 @@ namespace Android.App
         public virtual void Notify(int id, Notification notification)
         {
             StandInLog.Add("notification", "#" + id + " " + notification, notification);
+            StandInKeep(id, notification);
         }
     }
 
@@ -608,18 +615,20 @@ namespace Android.App.Job
         public abstract void CancelAll();
     }
 
-    /// <summary>Jobs are recorded in StandInLog ("job"); none ever runs.</summary>
+    /// <summary>Jobs are recorded in StandInLog ("job") and kept until cancelled; one runs when the device runs it (Added/SystemPart.cs).</summary>
     sealed class StandInJobScheduler : JobScheduler
     {
         public override int Schedule(JobInfo job)
         {
             StandInLog.Add("job", "schedule " + job, job);
+            StandInKeep(job);
             return 1;
         }
 
         public override void CancelAll()
         {
             StandInLog.Add("job", "cancel all");
+            StandInKeep(null);
         }
     }
 }
