@@ -172,6 +172,10 @@ namespace MIROVIA.Tests
             Assert.Contains("\"" + Translations("Home_Code_Popular_Trending") + "\"", screen);
             Assert.Contains("\"COMEDY\"", screen);
             Assert.Contains("Kitchen Parliament", screen);
+
+            // The top-by-genre entry opens the top shows of every genre.
+            phone.Do("tap \"" + Translations("Home_Popular_TopByGenreSectionHeader") + "\"");
+            Assert.IsType<MIROVIA.Droid.UI.Views.Genre.GenreView>(StandInScreen.TopActivity);
         }
 
         [Fact]

@@ -28,6 +28,7 @@ namespace MIROVIA.Droid.UI.Views.Home
         private const int ViewTypeCaroussel = 3;
         private const int ViewTypePadding = 4;
         private const int ViewTypeShowMoreButton = 5;
+        private const int ViewTypeTopByGenre = 6;
 
         private readonly ObservableCollection<ObservableKeyedList<ShowSuggestionGroup, ShowSuggestion>> _allPopularShows;
         private readonly HomeViewModel _homeViewModel;
@@ -44,8 +45,8 @@ namespace MIROVIA.Droid.UI.Views.Home
         }
 
         /// <summary>
-        /// Row layout per group: ad gives [Ads, Padding]; carousel gives [Header, Carousel,
-        /// Padding]; otherwise [Header, items..., Padding].
+        /// Row layout per group: ad gives [Ads, Padding]; the top-by-genre entry gives [TopByGenre,
+        /// Padding]; carousel gives [Header, Carousel, Padding]; otherwise [Header, items..., Padding].
         /// </summary>
         private void Flatten()
         {
@@ -62,6 +63,13 @@ namespace MIROVIA.Droid.UI.Views.Home
                     types.Add(ViewTypeAds);
                     sections.Add(headerPosition);
                     items.Add(null);
+                }
+                else if (group.Key.IsTopByGenrePlaceholder)
+                {
+                    headerPosition = types.Count;
+                    types.Add(ViewTypeTopByGenre);
+                    sections.Add(headerPosition);
+                    items.Add(group.Key);
                 }
                 else if (group.Key.ShouldBeDisplayedAsCarousel)
                 {
@@ -179,6 +187,13 @@ namespace MIROVIA.Droid.UI.Views.Home
             {
                 case ViewTypeHeader:
                     return new PopularMediaItemViewHolder(inflater.Inflate(Resource.Layout.popular_media_item_header, parent, false), true);
+
+                case ViewTypeTopByGenre:
+                    // The entry shows its header; a tap opens the top shows of every genre.
+                    var entryView = inflater.Inflate(Resource.Layout.popular_media_item_header, parent, false);
+                    entryView.Clickable = true;
+                    entryView.Click += (_, _) => ServiceLocatorMirovia.NavigationService.NavigateToTopGenrePage(string.Empty, MediaItemType.Show);
+                    return new PopularMediaItemViewHolder(entryView, true);
 
                 case ViewTypeCaroussel:
                     return new HorizontalRecyclerViewHolder(inflater.Inflate(Resource.Layout.popular_media_caroussel, parent, false));
