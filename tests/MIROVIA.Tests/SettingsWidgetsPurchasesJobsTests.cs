@@ -95,6 +95,10 @@ namespace MIROVIA.Tests
                 before = StandInLog.LastSequence;
                 phone.Do("tap settings_2_notifications_testNotificationButton");
                 Assert.Contains(Logged(before, "notification"), n => n.StartsWith("#901 Hollow Pines Rescue - S1E3"));
+
+                // "Do not notify me at all": no upcoming episode alarm is left.
+                phone.Do("pick settings_2_notifications_notifDelayChoice 1");
+                Assert.DoesNotContain(((AlarmManager)Application.Context.GetSystemService(Android.Content.Context.AlarmService)).StandInAlarms, a => a.Contains("Hollow Pines Rescue"));
             }
             finally
             {

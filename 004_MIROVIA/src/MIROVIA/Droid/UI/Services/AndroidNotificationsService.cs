@@ -307,7 +307,9 @@ namespace MIROVIA.Droid.UI.Services
                 {
                     ClearAllScheduledIncomingEpisodes();
 
-                    if (!LocalSettingsService.Instance.Notifications_CreateForIncomingEpisodes || !CheckNotificationsAllowed())
+                    // NotificationDelay.None is "do not notify me at all".
+                    if (!LocalSettingsService.Instance.Notifications_CreateForIncomingEpisodes
+                        || LocalSettingsService.Instance.LiveTile_NotificationDelay == NotificationDelay.None || !CheckNotificationsAllowed())
                     {
                         return;
                     }
