@@ -62,12 +62,21 @@ namespace MIROVIA.Tests
         {
             LoginQuery.Disconnect();
             var phone = SwitchOn();
+            var before = StandInLog.LastSequence;
             try
             {
                 phone.Do("tap startup_demoButton");
 
                 Assert.IsType<HomeView>(StandInScreen.TopActivity);
                 Assert.True(StandardQueryBase.IsDemoMode);
+                // The home lists the demo database's shows and movies, without an error.
+                await ServicesFixture.SettleUntilAsync(phone, () => phone.DescribeScreen().Contains("\"The Saltmarsh Ledger\""));
+                Assert.Contains("\"Brass Meridian\"", phone.DescribeScreen());
+                Assert.DoesNotContain(StandInLog.Since(before), e => e.Kind == "toast" && e.Text.Contains(Translations("Error_GenericText_Part1_Text")));
+
+                phone.Do("menu home_menu_signout");
+                Assert.IsType<StartupView>(StandInScreen.TopActivity);
+                Assert.False(StandardQueryBase.IsDemoMode);
             }
             finally
             {
