@@ -33,10 +33,13 @@ namespace MIROVIA.Device
             Environment.SetEnvironmentVariable("MIROVIA_SERVICES_URL", servicesUrl);
             var callersContext = System.Threading.SynchronizationContext.Current;
             MainThread.Install();
-            // The screens and dialogs of an earlier run in this process are closed first, as a phone starts with none.
+            // The screens, dialogs and popups of an earlier run in this process are closed first, as a phone starts with none.
             MainThread.RunUntilIdle(Quiet, Patience);
             foreach (var popup in StandInScreen.OpenPopups)
+            {
                 (popup as Dialog)?.Dismiss();
+                (popup as PopupWindow)?.Dismiss();
+            }
             foreach (var left in StandInScreen.Activities)
                 left.Finish();
             MainThread.RunUntilIdle(Quiet, Patience);
