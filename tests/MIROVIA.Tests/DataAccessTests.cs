@@ -113,7 +113,7 @@ namespace MIROVIA.Tests
         {
             await _services.SignInAsync();
             _services.State.Me.Watching = null;
-            await new CheckinMediaItemQuery("10010101", "", new UserSocialNetwork[0], MediaItemType.Show).ExecuteAsync();
+            await new CheckinMediaItemQuery("10010101", "", new UserSocialNetwork[0], MediaItemType.Episode).ExecuteAsync();
             try
             {
                 await Assert.ThrowsAsync<AlreadyOneActiveCheckinException>(() => new CheckinMediaItemQuery("10010102", "", new UserSocialNetwork[0], MediaItemType.Show).ExecuteAsync());

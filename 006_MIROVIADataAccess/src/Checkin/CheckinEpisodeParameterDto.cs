@@ -13,9 +13,8 @@ namespace MIROVIA.DataAccess.Checkin
     {
         public CheckinEpisodeParameterDto(string episodeId, MediaItemType mediaItemType)
         {
-            // Only TVShow is sent as an episode; every other media type, whatever it is, is sent
-            // as a movie.
-            if (mediaItemType == MediaItemType.Show)
+            // A movie is sent as a movie; a show or an episode (the episode check-in) as an episode.
+            if (mediaItemType != MediaItemType.Movie)
             {
                 Episode = new MediaItemToCheckinParameter()
                 {

@@ -16,7 +16,7 @@ namespace MIROVIA.DataAccess.Checkin
         private readonly UserSocialNetwork[] _socialNetworks;
 
         /// <summary>
-        /// episodeId holds a movie id when mediaItemType is not TVShow.
+        /// episodeId holds a movie id when mediaItemType is Movie.
         /// </summary>
         public CheckinMediaItemQuery(string episodeId, string textToShare, UserSocialNetwork[] socialNetworks, MediaItemType mediaItemType)
         {
