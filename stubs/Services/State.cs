@@ -45,6 +45,8 @@ namespace MIROVIA.Services
         public long HistoryId;
         public DateTime StartedAt;
         public DateTime ExpiresAt;
+        /// <summary>The networks the check-in was shared to, as the app sent them.</summary>
+        public string Sharing;
     }
 
     public class UserList

@@ -163,7 +163,7 @@ namespace MIROVIA.Services
                     images = new { avatar = new { full = $"https://avatars.example/{u.Username}.png" } }
                 },
                 account = new { timezone = "UTC", date_format = "dd/mm/yy", time_24hr = true, cover_image = ImageBase + "original" + cover.BackdropPath },
-                connections = new { facebook = false, twitter = false, google = false, tumblr = false, medium = false, slack = false },
+                connections = new { facebook = false, twitter = true, google = false, tumblr = false, medium = false, slack = false },
                 sharing_text = new { watching = "I'm watching [item]", watched = "I just watched [item]", rated = "[item] [stars]" },
                 limits = new { recommendations = new { item_count = r.S.RecommendationLimit } }
             });

@@ -512,7 +512,7 @@ namespace MIROVIA.Services
             var runtime = found is Movie m ? m.Runtime : ((Episode)found).Show.Runtime;
             var h = new HistoryEntry { Id = r.S.NextId(), Kind = kind, ItemId = IdOf(found), WatchedAt = r.Now, Action = "checkin" };
             u.History.Add(h);
-            u.Watching = new Checkin { Kind = kind, Id = h.ItemId, HistoryId = h.Id, StartedAt = r.Now, ExpiresAt = r.Now.AddMinutes(runtime) };
+            u.Watching = new Checkin { Kind = kind, Id = h.ItemId, HistoryId = h.Id, StartedAt = r.Now, ExpiresAt = r.Now.AddMinutes(runtime), Sharing = J.Get(r.Body, "sharing")?.ToJsonString() };
             u.Touch(kind + "s.watched_at");
             var d = Item(r, kind, h.ItemId);
             d.Remove("type");

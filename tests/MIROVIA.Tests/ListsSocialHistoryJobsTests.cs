@@ -195,7 +195,7 @@ namespace MIROVIA.Tests
         }
 
         [Fact]
-        public async Task AMovieIsRecommendedRatedAndCheckedInAndASecondCheckinReplacesTheFirst()
+        public async Task AMovieIsRecommendedRatedAndCheckedInAndTheNextCheckinShowsAndCancelsTheActiveOne()
         {
             _services.State.Me.Watching = null;
             var phone = await SignedInPhoneAsync();
@@ -215,15 +215,19 @@ namespace MIROVIA.Tests
             await WaitForAsync(phone, () => _services.State.Me.Ratings.Any(r => r.Kind == "movie" && r.Id == 2003 && r.Rating == 9));
 
             phone.Do("menu MovieDetailsView_MenuItems_CheckIn");
+            await WaitForScreenAsync(phone, "#messageService_checkinNetwork [x]");
             phone.Do("type messageService_textInput Popcorn ready");
             phone.Do("tap android:button1");
             await WaitForAsync(phone, () => _services.State.Me.Watching?.Id == 2003);
+            Assert.Contains("\"twitter\":true", _services.State.Me.Watching.Sharing);
 
             phone.Do("back");
             phone.Do($"tap {title}#{Nth(phone, title, "Paper Lanterns Over Vell")}");
             phone.Do("menu MovieDetailsView_MenuItems_CheckIn");
-            phone.Do("tap android:button1");
-            Assert.Contains(T("CheckinEpisodeView_YouAreAlreadyWatchingSomething_Text"), phone.DescribeScreen());
+            await WaitForScreenAsync(phone, T("CheckinEpisodeView_YouAreAWatchingSomething_Text") + " The Velvet Heist of Ormond Street");
+            phone.Do("tap android:button3");
+            await WaitForAsync(phone, () => _services.State.Me.Watching == null);
+            await WaitForScreenAsync(phone, "#android:button1");
             phone.Do("tap android:button1");
             await WaitForAsync(phone, () => _services.State.Me.Watching?.Id == 2001);
         }

@@ -14,13 +14,13 @@ using MIROVIA.Core.Common;
 using MIROVIA.Core.DataManagement;
 using MIROVIA.Core.Infra;
 using MIROVIA.Core.strings.ChangelogiOS;
+using MIROVIA.Core.ViewModels.Checkin;
 using MIROVIA.Core.ViewModels.Home;
 using MIROVIA.Core.ViewModels.MovieDetails;
 using MIROVIA.Core.ViewModels.Settings;
 using MIROVIA.Core.ViewModels.ShowDetails;
 using MIROVIA.Core.ViewModels.UserLists;
 using MIROVIA.DataAccess;
-using MIROVIA.DataAccess.Checkin;
 using MIROVIA.DataAccess.Infra;
 using MIROVIA.Domain;
 using MIROVIA.Domain.Enums;
@@ -621,55 +621,78 @@ namespace MIROVIA.Common
 
         public Task DisplayCheckinEpisodeAsync(EpisodeViewModel episodeVm)
         {
-            var title = $"{episodeVm?.ParentVm?.ShowInfo?.Title} - {episodeVm?.DisplayableEpisodeNumber}";
-            return CheckinAsync(episodeVm?.Episode?.Id, title, MediaItemType.Show);
+            return CheckinAsync($"{episodeVm?.ParentVm?.ShowInfo?.Title} - {episodeVm?.DisplayableEpisodeNumber}", () => new CheckinEpisodeViewModel(episodeVm));
         }
 
         public Task DisplayCheckinMovieAsync(MovieInfo movieInfo)
         {
-            return CheckinAsync(movieInfo?.Id, movieInfo?.Title, MediaItemType.Movie);
+            return CheckinAsync(movieInfo?.Title, () => new CheckinMovieViewModel(movieInfo));
         }
 
         /// <summary>
-        /// The user may add a message; a check-in already running can be cancelled to start this
-        /// one.
+        /// The text to share (from the user's trakt template) and the networks to share to; when
+        /// something is watched already, what it is and a button to cancel that check-in. Shown
+        /// again after a cancel, or when the check-in met the active one.
         /// </summary>
-        private async Task CheckinAsync(string mediaItemId, string title, MediaItemType mediaItemType)
+        private async Task CheckinAsync(string title, Func<ICheckinViewModel> createViewModel)
         {
-            if (string.IsNullOrEmpty(mediaItemId))
+            await CheckinManager.Instance.RetrieveAndSetActiveCheckinAsync();
+            var viewModel = createViewModel();
+            await viewModel.WaitInitEndAsync();
+            while (true)
             {
-                return;
-            }
-
-            var message = await AskForTextAsync($"{Translations.CheckinEpisodeView_CheckinAction_Content} {title}", Translations.CheckinEpisodeView_PlaceholderText, string.Empty);
-            if (message == null)
-            {
-                return;
-            }
-
-            try
-            {
-                try
+                var checkin = await ShowDialogAsync<bool?>(null, (activity, tcs) =>
                 {
-                    CheckinManager.Instance.LastCheckin = await new CheckinMediaItemQuery(mediaItemId, message, new UserSocialNetwork[0], mediaItemType).ExecuteAsync();
-                }
-                catch (AlreadyOneActiveCheckinException)
-                {
-                    if (!await AskQuestionAsync(Translations.CheckinEpisodeView_YouAreAlreadyWatchingSomething_Text, Translations.CheckinEpisodeView_CancelCurrentCheckinQuestion_Text))
+                    var view = activity.LayoutInflater.Inflate(Resource.Layout.message_text_input, null);
+                    var watching = view.FindViewById<TextView>(Resource.Id.messageService_subtitle);
+                    var current = viewModel.CurrentChecking;
+                    watching.Text = string.Join(Environment.NewLine, Translations.CheckinEpisodeView_YouAreAlreadyWatchingSomething_Text,
+                        $"{Translations.CheckinEpisodeView_YouAreAWatchingSomething_Text} {current?.movie?.title ?? $"{current?.show?.title} - {current?.episode?.title}"}",
+                        Translations.CheckinEpisodeView_CancelCurrentCheckinQuestion_Text);
+                    watching.Visibility = viewModel.IsAlreadyWatchingSomething ? ViewStates.Visible : ViewStates.Gone;
+                    view.FindViewById<View>(Resource.Id.messageService_spoilerCheckBox).Visibility = ViewStates.Gone;
+                    var input = view.FindViewById<EditText>(Resource.Id.messageService_textInput);
+                    input.Text = viewModel.TextToShare;
+                    input.Hint = Translations.CheckinEpisodeView_PlaceholderText;
+                    foreach (var network in viewModel.AvailableSocialNetworks)
                     {
-                        return;
+                        var box = new CheckBox(activity) { Id = Resource.Id.messageService_checkinNetwork, Text = network.Label, Checked = network.IsChecked };
+                        box.CheckedChange += (_, e) => network.IsChecked = e.IsChecked;
+                        ((ViewGroup)view).AddView(box);
                     }
 
-                    await new DeleteActiveCheckinQuery().ExecuteAsync();
-                    CheckinManager.Instance.LastCheckin = await new CheckinMediaItemQuery(mediaItemId, message, new UserSocialNetwork[0], mediaItemType).ExecuteAsync();
+                    var builder = new AlertDialog.Builder(activity)
+                        .SetTitle(title)
+                        .SetView(view)
+                        .SetPositiveButton(Translations.CheckinEpisodeView_CheckinAction_Content, (_, __) =>
+                        {
+                            viewModel.TextToShare = input.Text;
+                            tcs.TrySetResult(true);
+                        })
+                        .SetNegativeButton(Translations.CheckinEpisodeView_CancelAction_Content, (_, __) => tcs.TrySetResult(null));
+                    return viewModel.IsAlreadyWatchingSomething
+                        ? builder.SetNeutralButton(Translations.CheckinEpisodeView_CancelQuestionSmall_Text, (_, __) => tcs.TrySetResult(false))
+                        : builder;
+                });
+
+                if (checkin == null)
+                {
+                    return;
                 }
 
-                await DisplayToastAsync(Translations.Global_ItsDone);
-            }
-            catch (Exception ex)
-            {
-                ErrorManagementService.RecordExceptionForAnalytic(ex, nameof(AndroidMessageService), nameof(CheckinAsync));
-                await DisplayErrorToastAsync(ex);
+                if (checkin == false)
+                {
+                    await viewModel.TryCancelCheckinAsync();
+                }
+                else if (await viewModel.TryCheckinAsync())
+                {
+                    await DisplayToastAsync(Translations.Global_ItsDone);
+                    return;
+                }
+                else if (!viewModel.IsAlreadyWatchingSomething)
+                {
+                    return;
+                }
             }
         }
 

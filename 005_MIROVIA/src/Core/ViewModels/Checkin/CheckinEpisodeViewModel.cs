@@ -21,7 +21,7 @@ namespace MIROVIA.Core.ViewModels.Checkin
     /// Check-in screen for one episode. It shows any active check-in and lets the user check in,
     /// with optional sharing, or cancel.
     /// </summary>
-    public class CheckinEpisodeViewModel : BindableBase
+    public class CheckinEpisodeViewModel : BindableBase, ICheckinViewModel
     {
         bool _isAlreadyWatchingSomething;
         CheckinEpisodeResponse _currentChecking;

@@ -19,7 +19,7 @@ namespace MIROVIA.Core.ViewModels.Checkin
     /// Check-in screen for one movie. It shows any active check-in and lets the user check in, with
     /// optional sharing, or cancel.
     /// </summary>
-    public class CheckinMovieViewModel : BindableBase
+    public class CheckinMovieViewModel : BindableBase, ICheckinViewModel
     {
         bool _isAlreadyWatchingSomething;
         CheckinEpisodeResponse _currentChecking;
