@@ -196,6 +196,10 @@ namespace MIROVIA.Tests
             phone.Do("tap android:button1");
             phone.Do("swipe ShowDetailsView_ViewPager left");
             Assert.Contains("Rewatch with Sam", phone.DescribeScreen());
+            phone.Do("menu ShowDetailsView_MenuItems_PersonalNote");
+            phone.Do("type messageService_textInput Not this one");
+            phone.Do("tap android:button2");
+            Assert.Contains("Rewatch with Sam", phone.DescribeScreen());
 
             var before = StandInLog.LastSequence;
             phone.Do("tap show_info_OpenInTrakt_button");

@@ -230,9 +230,12 @@ namespace MIROVIA.Common
                 .SetItems(choices, (_, e) => tcs.TrySetResult(choices.ElementAtOrDefault(e.Which))));
         }
 
+        /// <summary>
+        /// Cancel, or the back key, gives previousValue back, so the caller keeps what it had.
+        /// </summary>
         public Task<string> AskForTextAsync(string title, string subtitle, string previousValue)
         {
-            return ShowDialogAsync<string>(null, (activity, tcs) =>
+            return ShowDialogAsync(previousValue, (activity, tcs) =>
             {
                 var view = activity.LayoutInflater.Inflate(Resource.Layout.message_text_input, null);
                 view.FindViewById<TextView>(Resource.Id.messageService_subtitle).Text = subtitle;
@@ -243,7 +246,7 @@ namespace MIROVIA.Common
                     .SetTitle(title)
                     .SetView(view)
                     .SetPositiveButton(Translations.Global_Validate, (_, __) => tcs.TrySetResult(input.Text))
-                    .SetNegativeButton(Translations.Global_Cancel, (_, __) => tcs.TrySetResult(null));
+                    .SetNegativeButton(Translations.Global_Cancel, (_, __) => tcs.TrySetResult(previousValue));
             });
         }
 
