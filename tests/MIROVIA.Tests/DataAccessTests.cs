@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -10,6 +11,7 @@ using MIROVIA.DataAccess.Search;
 using MIROVIA.DataAccess.Show;
 using MIROVIA.Domain;
 using MIROVIA.Domain.Enums;
+using SQLite;
 using Xunit;
 
 namespace MIROVIA.Tests
@@ -121,6 +123,53 @@ namespace MIROVIA.Tests
             finally
             {
                 await new DeleteActiveCheckinQuery().ExecuteAsync();
+            }
+        }
+
+        [Fact]
+        public async Task ALocalQueryThatMeetsACorruptedCacheFileRunsTheRepairAndEnds()
+        {
+            // The demo cache is the file the app opens next: the start's set-up of the user's cache ends first.
+            await StandardQueryBase.EnsureInitAsync();
+            await StandardQueryBase.EnterDemoModeAsync();
+            var file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "LocalCache.Demo.db");
+            // An earlier demo run's connection to the file stays open in sqlite-net's pool: closed, so the app opens this one.
+            Func<Task> closeDemoCache = () => new SQLiteAsyncConnection(file, SQLiteOpenFlags.ReadWrite | SQLiteOpenFlags.Create | SQLiteOpenFlags.FullMutex).CloseAsync();
+            try
+            {
+                await closeDemoCache();
+                // That file: a pending play whose row claims a record header longer than the row, and a dropped table's free pages.
+                File.Delete(file);
+                int page;
+                using (var corrupted = new SQLiteConnection(file))
+                {
+                    corrupted.CreateTable<ItemToSetAsSeenOrUnseen>();
+                    corrupted.Insert(new ItemToSetAsSeenOrUnseen { ShowId = "1002", EpisodeId = "10020102", EpisodeNumber = 2, SeasonNumber = 1 });
+                    corrupted.Execute("CREATE TABLE Dropped AS SELECT zeroblob(20000) AS Data");
+                    corrupted.Execute("DROP TABLE Dropped");
+                    page = (corrupted.ExecuteScalar<int>("SELECT rootpage FROM sqlite_master WHERE name = 'ItemToSetAsSeenOrUnseen'") - 1) * corrupted.ExecuteScalar<int>("PRAGMA page_size");
+                }
+                // The page's one cell: its payload size, its row id, then the record's header size.
+                using (var bytes = File.Open(file, FileMode.Open))
+                {
+                    bytes.Position = page + 8;
+                    bytes.Position = page + (bytes.ReadByte() << 8 | bytes.ReadByte()) + 2;
+                    bytes.WriteByte(0x7F);
+                }
+
+                // Marking an episode seen first deletes its pending plays locally: sqlite-net reports the corrupt row there (its plain reads stop without an error).
+                var marking = new PrepareToggleEpisodeWatchedInfoQuery("1002", 2, 1, "10020102", true, false, DateTime.UtcNow).ExecuteAsync();
+
+                Assert.Same(marking, await Task.WhenAny(marking, Task.Delay(TimeSpan.FromSeconds(20))));
+                Assert.Equal(SQLite3.Result.Corrupt, (await Assert.ThrowsAsync<SQLiteException>(() => marking)).Result);
+                // The repair's VACUUM ran (no free page left); it can't mend that row, so the retry throws.
+                using var repaired = new SQLiteConnection(file);
+                Assert.Equal(0, repaired.ExecuteScalar<int>("PRAGMA freelist_count"));
+            }
+            finally
+            {
+                await StandardQueryBase.ExitDemoModeAsync();
+                await closeDemoCache();
             }
         }
     }

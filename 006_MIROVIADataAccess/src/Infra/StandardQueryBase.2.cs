@@ -124,11 +124,12 @@ namespace MIROVIA.DataAccess.Infra
                         case SQLite3.Result.Corrupt:
                         case SQLite3.Result.Full:
                             {
+                                // Database in bad state, try to repair it and retry afterwards;
+                                // the repair is a query of its own and takes the query lock itself.
+                                await new TryToRepairDbQuery().ExecuteAsync().ConfigureAwait(false);
+
                                 using (await _DbQueryLock.LockAsync().ConfigureAwait(false))
                                 {
-                                    // Database in bad state, try to repair it and retry afterwards
-                                    await new TryToRepairDbQuery().ExecuteAsync().ConfigureAwait(false);
-
                                     return await ExecuteLocalAsync().ConfigureAwait(false);
                                 }
                             }
