@@ -146,6 +146,12 @@ namespace MIROVIA.Tests
             Assert.Contains(TimeSpan.FromMinutes(140).ToHumanReadableTimeSpanString(), screen);
             // A sync still ends after the stats page has loaded.
             ServicesFixture.Synchronised(phone);
+
+            // The history with my friends' plays then shows each play of mine once.
+            LocalSettingsService.Instance.IncludeFriendsHistoryInDisplayedHistory = true;
+            phone.Do("menu home_menu_userHistory");
+            screen = await ScreenWhenAsync(phone, s => s.Contains("#name \"Tess Okafor\"") && s.Contains("Low Tide"));
+            Assert.Single(screen.Split('\n'), l => l.Contains("\"S1E1 - Low Tide\""));
         }
     }
 }

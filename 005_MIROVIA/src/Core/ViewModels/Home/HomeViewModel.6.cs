@@ -337,7 +337,8 @@ namespace MIROVIA.Core.ViewModels.Home
                 statsViewModel.IsFriendStatsInError = false;
                 statsViewModel.IsLoadingFriendStats = true;
 
-                var friends = await new GetFollowedUsersQuery().ExecuteAsync();
+                // A copy takes "me" below: the query's list is its in-memory cache.
+                var friends = (await new GetFollowedUsersQuery().ExecuteAsync()).ToList();
                 var myInfo = await new GetUserInfoQuery().ExecuteAsync();
                 var meUserName = (myInfo.Name ?? myInfo.UserName) + " (" + Translations.Global_You + ")";
                 // The current user is added under the username "me" so their stats are ranked
