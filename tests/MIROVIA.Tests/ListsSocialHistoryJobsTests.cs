@@ -230,6 +230,16 @@ namespace MIROVIA.Tests
             await WaitForScreenAsync(phone, "#android:button1");
             phone.Do("tap android:button1");
             await WaitForAsync(phone, () => _services.State.Me.Watching?.Id == 2001);
+
+            // Back on the lists page, loaded before the movie was recommended: my recommendations count it, and open on what they count.
+            phone.Do("back");
+            phone.Do("back");
+            var count = _services.State.Me.Recommendations.Count;
+            var countText = string.Format(T(count > 1 ? "Home_UserLists_Code_NumberOfElementPlural" : "Home_UserLists_Code_NumberOfElementSingle"), count, "-");
+            await WaitForAsync(phone, () => phone.DescribeScreen().Split("#name ").Any(row => row.StartsWith("\"" + T("MyRecommendations_Name") + "\"") && row.Contains(countText)));
+            phone.Do("tap name#" + Nth(phone, "name", T("MyRecommendations_Name")));
+            await WaitForScreenAsync(phone, "The Velvet Heist of Ormond Street");
+            Assert.Equal(count, Regex.Matches(phone.DescribeScreen(), "#" + title + " ").Count);
         }
 
         [Fact]

@@ -55,6 +55,8 @@ namespace MIROVIA.Core.DataManagement
                 try
                 {
                     await new TogglePersonalRecommendationQuery(id, setAsRecommended, mediaItemType).ExecuteAsync();
+                    // The lists page shows their count: it loads again.
+                    Mediator.RaiseUserListsNeedRefresh();
                     ServiceLocatorMirovia.MessageService.DisplayToastAsync(i18n.Translations.Global_ItsDone, isLonger: false).FireAndForgetSafeAsync();
                 }
                 catch (Exception e)

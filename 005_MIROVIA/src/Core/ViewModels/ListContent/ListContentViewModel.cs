@@ -93,7 +93,10 @@ namespace MIROVIA.Core.ViewModels.ListContent
                 UserListViewModel = new UserListViewModel(new UserList { Id = listId, Name = string.Empty, UserName = "me" });
             }
 
+            // The lists page counts the items as they are now, while the cached ones may be those
+            // read when that page first loaded (its images): shown first, they are read from trakt.
             await RefreshAsync(false);
+            await RefreshAsync(true);
         }
 
         #endregion
