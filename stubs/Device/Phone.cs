@@ -73,7 +73,7 @@ namespace MIROVIA.Device
         /// <summary>
         /// Runs one command: screen, tap ID (tap ID long: a long press; tap "TEXT": the view showing that text; tap widget ROW:
         /// a row of the last widget shown; tap notification N), type ID TEXT, pick ID [ROW], choose PATH|URI|cancel, back,
-        /// menu ID, swipe ID DIRECTION, open URL, widget NAME, notifications, alarms, alarm N, jobs.
+        /// menu [ID], swipe ID DIRECTION, open URL, widget NAME, notifications, alarms, alarm N, jobs.
         /// </summary>
         public void Do(string line)
         {
@@ -139,7 +139,12 @@ namespace MIROVIA.Device
                         break;
                     case "menu":
                         var menu = StandInScreen.GetOptionsMenu(StandInScreen.TopActivity) ?? throw new InvalidOperationException("this screen has no menu");
-                        menu.PerformIdentifierAction(Id(Arg(words, 1)), MenuPerformFlags.None);
+                        if (words.Length == 1)
+                            _out.WriteLine("== menu " + menu);
+                        else if (menu.FindItem(Id(words[1]))?.IsVisible != true)
+                            throw new ArgumentException("#" + words[1] + " is not on the menu");
+                        else
+                            menu.PerformIdentifierAction(Id(words[1]), MenuPerformFlags.None);
                         break;
                     case "swipe":
                         Swipe(Arg(words, 1), Arg(words, 2));
@@ -151,7 +156,7 @@ namespace MIROVIA.Device
                         Widget(Arg(words, 1));
                         break;
                     default:
-                        _out.WriteLine("? commands: screen, tap ID, tap \"TEXT\", tap widget ROW, tap notification N, type ID TEXT, pick ID [ROW], choose PATH|cancel, back, menu ID, swipe ID DIRECTION, open URL, widget NAME, notifications, alarms, alarm N, jobs, quit");
+                        _out.WriteLine("? commands: screen, tap ID, tap \"TEXT\", tap widget ROW, tap notification N, type ID TEXT, pick ID [ROW], choose PATH|cancel, back, menu [ID], swipe ID DIRECTION, open URL, widget NAME, notifications, alarms, alarm N, jobs, quit");
                         return;
                 }
             }
