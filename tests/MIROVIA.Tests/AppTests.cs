@@ -117,7 +117,7 @@ namespace MIROVIA.Tests
         }
 
         [Fact]
-        public async Task ATraktShowLinkOpensThatShow()
+        public async Task ATraktShowOrMovieLinkOpensThatShowOrMovie()
         {
             await _services.SignInAsync();
             var phone = SwitchOn();
@@ -126,6 +126,10 @@ namespace MIROVIA.Tests
 
             var show = Assert.IsType<ShowDetailsView>(StandInScreen.TopActivity);
             Assert.Equal("The Saltmarsh Ledger", show.ViewModel.ShowInfo.Title);
+
+            // A movie link: the page knows the movie by its id once loaded (its cast shows).
+            phone.Do("open https://trakt.tv/movies/the-velvet-heist-of-ormond-street-2026");
+            await ServicesFixture.SettleUntilAsync(phone, () => phone.DescribeScreen().Contains("\"Tomas Brevik\""));
         }
 
         private static string Translations(string key) => MIROVIA.i18n.Translations.ResourceManager.GetString(key);

@@ -570,6 +570,8 @@ namespace MIROVIA.Core.ViewModels.MovieDetails
                     if (movieInfo != null)
                     {
                         MovieInfo = movieInfo;
+                        // A page opened from a trakt link knows the movie by its slug until its info is loaded.
+                        MovieId = movieId = movieInfo.Id;
                     }
                     else
                     {
