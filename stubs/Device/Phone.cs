@@ -141,10 +141,10 @@ namespace MIROVIA.Device
                         var menu = StandInScreen.GetOptionsMenu(StandInScreen.TopActivity) ?? throw new InvalidOperationException("this screen has no menu");
                         if (words.Length == 1)
                             _out.WriteLine("== menu " + menu);
-                        else if (menu.FindItem(Id(words[1]))?.IsVisible != true)
-                            throw new ArgumentException("#" + words[1] + " is not on the menu");
+                        else if (menu.FindItem(Id(words[1])) is IMenuItem item && item.IsVisible)
+                            menu.PerformIdentifierAction(item.ItemId, MenuPerformFlags.None);
                         else
-                            menu.PerformIdentifierAction(Id(words[1]), MenuPerformFlags.None);
+                            throw new ArgumentException("#" + words[1] + " is not on the menu");
                         break;
                     case "swipe":
                         Swipe(Arg(words, 1), Arg(words, 2));

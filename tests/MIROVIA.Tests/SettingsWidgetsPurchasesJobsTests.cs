@@ -45,7 +45,6 @@ namespace MIROVIA.Tests
                 phone.Do("swipe settings_viewPager left");
         }
 
-        /// <summary>The user picks the item at that position in the spinner's list.</summary>
         private static string[] Logged(long since, string kind) => StandInLog.Since(since).Where(e => e.Kind == kind).Select(e => e.Text).ToArray();
 
         [Fact]

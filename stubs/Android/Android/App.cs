@@ -385,14 +385,16 @@ namespace Android.App
 
         public virtual void Set(AlarmType type, long triggerAtMillis, PendingIntent operation)
         {
-            StandInLog.Add("alarm", "set " + type + " at " + DateTimeOffset.FromUnixTimeMilliseconds(triggerAtMillis).ToString("u") + " " + operation, operation);
-            StandInKeep(operation, "at " + DateTimeOffset.FromUnixTimeMilliseconds(triggerAtMillis).ToString("u"), false);
+            var when = "at " + DateTimeOffset.FromUnixTimeMilliseconds(triggerAtMillis).ToString("u");
+            StandInLog.Add("alarm", "set " + type + " " + when + " " + operation, operation);
+            StandInKeep(operation, when, false);
         }
 
         public virtual void SetInexactRepeating(AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation)
         {
-            StandInLog.Add("alarm", "repeat " + type + " every " + TimeSpan.FromMilliseconds(intervalMillis) + " " + operation, operation);
-            StandInKeep(operation, "every " + TimeSpan.FromMilliseconds(intervalMillis), true);
+            var when = "every " + TimeSpan.FromMilliseconds(intervalMillis);
+            StandInLog.Add("alarm", "repeat " + type + " " + when + " " + operation, operation);
+            StandInKeep(operation, when, true);
         }
 
         public virtual void Cancel(PendingIntent operation)
