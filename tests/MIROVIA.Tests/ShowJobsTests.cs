@@ -214,6 +214,15 @@ namespace MIROVIA.Tests
             phone.Do("menu ShowDetailsView_MenuItems_ViewFullImage");
             var full = phone.DescribeScreen();
             Assert.Contains("#messageService_fullScreenImage image http", full);
+
+            // A movie's page sets its own note; the show's does not show on it.
+            phone.Do("open https://trakt.tv/movies/the-velvet-heist-of-ormond-street-2026");
+            await ServicesFixture.SettleUntilAsync(phone, () => phone.DescribeScreen().Contains("\"Tomas Brevik\""));
+            phone.Do("menu MovieDetailsView_MenuItems_PersonalNote");
+            phone.Do("type messageService_textInput Movie night");
+            phone.Do("tap android:button1");
+            Assert.Contains("Your personal note : Movie night", phone.DescribeScreen());
+            Assert.DoesNotContain("Rewatch with Sam", phone.DescribeScreen());
         }
 
         /// <summary>Clicks the view showing that text, on the top popup or else on the top screen (rows and chips without an id).</summary>

@@ -20,6 +20,7 @@ using MIROVIA.Domain;
 using MIROVIA.Domain.Enums;
 using MIROVIA.Helpers;
 using MIROVIA.Helpers.IOC;
+using MIROVIA.i18n;
 using MIROVIA.MVVM.NavigationFramework;
 
 namespace MIROVIA.Core.ViewModels.MovieDetails
@@ -191,6 +192,18 @@ namespace MIROVIA.Core.ViewModels.MovieDetails
         /// Notes are stored in settings under a key per movie id, apart from the show notes.
         /// </summary>
         public string UserPersonalNote => CrossSettings.Current.GetValueOrDefault($"PersonalNotes_Movie_{MovieId}", string.Empty);
+
+        public async Task<string> AskUserPersonalNoteUpdateAsync()
+        {
+            string message = await ServiceLocatorMirovia.MessageService.AskForTextAsync(Translations.MediaItem_AskPersonalNoteTitle,
+                MovieInfo?.Title ?? MovieInfoOnHome?.Title, UserPersonalNote);
+
+            CrossSettings.Current.AddOrUpdateValue($"PersonalNotes_Movie_{MovieId}", message);
+
+            RaisePropertyChanged(nameof(UserPersonalNote));
+
+            return message;
+        }
 
         public ImageUrlManager TopInfoImageUrlManager { get; } = new ImageUrlManager(false) { TargetMediaItemType = MediaItemType.Movie };
         public ImageUrlManager TvBannerImageUrlManager { get; } = new ImageUrlManager(false) { TargetMediaItemType = MediaItemType.Movie };

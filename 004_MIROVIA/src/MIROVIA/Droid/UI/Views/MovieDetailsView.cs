@@ -195,6 +195,9 @@ namespace MIROVIA.Droid.UI.Views
                 case Resource.Id.MovieDetailsView_MenuItems_Rate:
                     ServiceLocatorMirovia.MessageService.DisplayRateMovieAsync(movie.Id, movie.Title).FireAndForgetSafeAsync();
                     break;
+                case Resource.Id.MovieDetailsView_MenuItems_PersonalNote:
+                    ViewModel.AskUserPersonalNoteUpdateAsync().FireAndForgetSafeAsync();
+                    break;
                 case Resource.Id.MovieDetailsView_MenuItems_AddToMyMovies:
                     MovieManagementService.TryToAddAsync(movie.Id, movie.Title, string.Empty).FireAndForgetSafeAsync();
                     break;
@@ -247,7 +250,8 @@ namespace MIROVIA.Droid.UI.Views
         /// Titles the items of a menu inflated from MovieDetailsView_MenuItems and shows only the
         /// actions that fit the movie's current state: add or remove for each list, watched or not,
         /// recommended or not. The state actions stay hidden until the state is known. The full
-        /// image is offered from the lists only: the movie page shows it already.
+        /// image is offered from the lists only: the movie page shows it already. The personal
+        /// note is set from the movie page only.
         /// </summary>
         public static void ManageMovieManagementMenuItems(IMenu menu, IMovieInfoHolder movie, bool fromList)
         {
@@ -263,6 +267,7 @@ namespace MIROVIA.Droid.UI.Views
             SetItem(menu, Resource.Id.MovieDetailsView_MenuItems_AddToList, Translations.Movie_List_AddToAList_Label, true);
             SetItem(menu, Resource.Id.MovieDetailsView_MenuItems_Share, Translations.MovieDetails_Menu_Share, true);
             SetItem(menu, Resource.Id.MovieDetailsView_MenuItems_Rate, Translations.RateAMovie_ActionButton_Content.ToLowerInvariant().Capitalize(), true);
+            SetItem(menu, Resource.Id.MovieDetailsView_MenuItems_PersonalNote, Translations.MediaItem_PersonalNoteMenuItem, !fromList);
             SetItem(menu, Resource.Id.MovieDetailsView_MenuItems_ViewFullImage, Translations.MediaItemDetails_DisplayPoster.ToLowerInvariant().Capitalize(), fromList);
             SetItem(menu, Resource.Id.MovieDetailsView_MenuItems_ViewJustWatch, Translations.EpisodeDetails_WhereToWatch, true);
 
