@@ -235,7 +235,8 @@ namespace MIROVIA.Device
                         break;
                     case PopupMenu menu:
                         for (var i = 0; i < menu.Menu.Size(); i++)
-                            text.AppendLine("  menu " + menu.Menu.GetItem(i));
+                            if (menu.Menu.GetItem(i).IsVisible)
+                                text.AppendLine("  menu " + menu.Menu.GetItem(i));
                         break;
                 }
             }
