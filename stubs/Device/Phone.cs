@@ -234,9 +234,7 @@ namespace MIROVIA.Device
                         Describe(window.ContentView, 1, text);
                         break;
                     case PopupMenu menu:
-                        for (var i = 0; i < menu.Menu.Size(); i++)
-                            if (menu.Menu.GetItem(i).IsVisible)
-                                text.AppendLine("  menu " + menu.Menu.GetItem(i));
+                        text.AppendLine("  menu " + menu.Menu);
                         break;
                 }
             }
