@@ -90,7 +90,7 @@ namespace MIROVIA.Common.UI.Services
 
                             // This branch returns early, so US shows for US users are never cached
                             // and are resolved on every call.
-                            return TimeZoneInfo.ConvertTime(inputDateTime, TimeZoneInfo.Utc, timeZoneInfoResult);
+                            return DateTime.SpecifyKind(TimeZoneInfo.ConvertTime(inputDateTime, TimeZoneInfo.Utc, timeZoneInfoResult), DateTimeKind.Local);
                         }
 
 
