@@ -51,6 +51,8 @@ namespace MIROVIA.Droid.UI
                 string FontPath = MIROVIA.Core.Common.LocalSettingsService.Instance.UI_SelectedFontPath;
                 _usedFontPath = FontPath;
                 _usedFontSize = MIROVIA.Core.Common.LocalSettingsService.Instance.UI_FontSize;
+                FontSizeFactor = 1f;
+                FontSizeScaleXFactor = 1f;
                 // With no font chosen, the system sans-serif is used at 85 % height and 90 %
                 // width; "OSFONT" returns null, so each view keeps its own typeface.
                 if (string.IsNullOrEmpty(FontPath))
