@@ -49,6 +49,8 @@ namespace MIROVIA.Droid.UI
                 string FontPath = MIROVIA.Core.Common.LocalSettingsService.Instance.UI_SelectedFontPath;
                 _usedFontPath = FontPath;
                 _usedFontSize = MIROVIA.Core.Common.LocalSettingsService.Instance.UI_FontSize;
+                FontSizeFactor = 1f;
+                FontSizeScaleXFactor = 1f;
                 // With no font chosen, system sans-serif-light is used at 85 % height and 90 %
                 // width; "OSFONT" returns null, so targets keep their own typeface.
                 if (string.IsNullOrEmpty(FontPath))
