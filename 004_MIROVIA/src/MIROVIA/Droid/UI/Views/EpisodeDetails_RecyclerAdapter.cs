@@ -19,6 +19,7 @@ public class EpisodeDetails_RecyclerAdapter : RecyclerView.Adapter
     private readonly EpisodeWithShowInfo _episodeWithShowInfo;
     private readonly DateTime? _watchedAt;
     private readonly EpisodeCommentsDatasource _comments;
+    private int _reportedCommentCount;
 
     public EpisodeDetails_RecyclerAdapter(EpisodeWithShowInfo episodeWithShowInfo, DateTime? watchedAt)
     {
@@ -27,6 +28,7 @@ public class EpisodeDetails_RecyclerAdapter : RecyclerView.Adapter
         // Throws if ShowInfo or Episode is null, because both are dereferenced with the
         // null-forgiving operator.
         _comments = new EpisodeCommentsDatasource(episodeWithShowInfo.ShowInfo!.Id, episodeWithShowInfo.Episode!.Season, episodeWithShowInfo.Episode.Number, false);
+        _reportedCommentCount = _comments.Count;
         _comments.PropertyChanged += OnEpisodeCommentsDatasourcePropertyChanged;
     }
 
@@ -40,10 +42,16 @@ public class EpisodeDetails_RecyclerAdapter : RecyclerView.Adapter
         }
 
         // Comment i sits at adapter position i + 1 because position 0 is taken by the header.
-        for (int i = 0; i < _comments.Count; i++)
+        // A reload (after a comment is deleted) clears the list first: the rows it dropped go.
+        for (int i = _reportedCommentCount; i > _comments.Count; i--)
+        {
+            NotifyItemRemoved(i);
+        }
+        for (int i = _reportedCommentCount; i < _comments.Count; i++)
         {
             NotifyItemInserted(i + 1);
         }
+        _reportedCommentCount = _comments.Count;
     }
 
     public override int ItemCount
