@@ -512,9 +512,10 @@ namespace MIROVIA.Droid.UI.Views.Home.Incoming
                 _homeViewModel.PropertyChanged += HomeViewModel_PropertyChanged;
 
                 _floatingActionButton = Activity.FindViewById<FloatingActionButton>(Resource.Id.fab);
-                // The FAB comes from the activity, so it is shared. Each OnCreateView adds another
-                // click handler to it.
-                _floatingActionButton.Click += (_, __) => _goToToday?.Invoke();
+                // The FAB comes from the activity, so it is shared. This fragment keeps a single
+                // click handler on it, removed again in OnDestroy.
+                _floatingActionButton.Click -= FloatingActionButton_Click;
+                _floatingActionButton.Click += FloatingActionButton_Click;
                 var margin = Resources.DisplayMetrics.Density * 24;
                 _floatingActionButton.TranslationY = (-margin);
                 _floatingActionButton.TranslationX = (-margin);
@@ -549,6 +550,11 @@ namespace MIROVIA.Droid.UI.Views.Home.Incoming
             }
 
         }
+        private void FloatingActionButton_Click(object sender, EventArgs e)
+        {
+            _goToToday?.Invoke();
+        }
+
         public override bool UserVisibleHint
         {
             get => base.UserVisibleHint;
@@ -603,26 +609,20 @@ namespace MIROVIA.Droid.UI.Views.Home.Incoming
         }
 
         /// <summary>
-        /// Flattening and SetData run on a worker thread, so an adapter already attached to the
-        /// RecyclerView has its arrays swapped off the UI thread. NotifyDataSetChanged only follows
-        /// after the await resumes.
+        /// Flattening runs on a worker thread. SetData and NotifyDataSetChanged follow on the UI
+        /// thread after the await resumes.
         /// </summary>
         async Task SetEpisodesAdapterAsync()
         {
             int todayIndex = 0;
 
             CalendarEpisodesRecyclerAdapter adapter = _curAdapter;
-            await Task.Run(() =>
+            var curArray = await Task.Run(() => _homeViewModel.GetCalendarEpisodesFlattened(out todayIndex));
+
+            // With no entries the adapter keeps its old data, and todayIndex stays whatever
+            // the out call set.
+            if (curArray != null && curArray.Any())
             {
-                var curArray = _homeViewModel.GetCalendarEpisodesFlattened(out todayIndex);
-
-                // With no entries the adapter keeps its old data, and todayIndex stays whatever
-                // the out call set.
-                if (curArray == null || !curArray.Any())
-                {
-                    return;
-                }
-
                 if (adapter == null)
                 {
                     adapter = new CalendarEpisodesRecyclerAdapter(curArray);
@@ -631,7 +631,7 @@ namespace MIROVIA.Droid.UI.Views.Home.Incoming
                 {
                     adapter.SetData(curArray);
                 }
-            });
+            }
 
             // This is set before the adapter change, so the next scroll event evaluates the new
             // today position.
@@ -696,6 +696,10 @@ namespace MIROVIA.Droid.UI.Views.Home.Incoming
             // do not finish into a destroyed view.
             Picasso.Get().CancelTag("CalendarEpisodesRecyclerAdapter");
             _homeViewModel.PropertyChanged -= HomeViewModel_PropertyChanged;
+            if (_floatingActionButton != null)
+            {
+                _floatingActionButton.Click -= FloatingActionButton_Click;
+            }
         }
 
         public void Reselect()
