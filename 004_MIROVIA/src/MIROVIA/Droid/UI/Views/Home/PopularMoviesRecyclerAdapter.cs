@@ -141,14 +141,14 @@ namespace MIROVIA.Droid.UI.Views.Home
                     continue;
                 }
 
-                // The RecyclerView is notified before the arrays shrink. Section indexes after i
-                // are not shifted, so headers below the removed row now point one row too far.
+                // The RecyclerView is notified before the arrays shrink. Header indexes after i
+                // are shifted down by one so they still point at their header rows.
                 NotifyItemRemoved(i);
 
                 // All three arrays must lose the same index to stay aligned.
                 var sectionsList = _previousSection.ToList();
                 sectionsList.RemoveAt(i);
-                _previousSection = sectionsList.ToArray();
+                _previousSection = sectionsList.Select(s => s > i ? s - 1 : s).ToArray();
 
                 var itemsFlattenedList = _itemsFlattened.ToList();
                 itemsFlattenedList.RemoveAt(i);
