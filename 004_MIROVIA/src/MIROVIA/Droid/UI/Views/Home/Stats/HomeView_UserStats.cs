@@ -163,6 +163,16 @@ namespace MIROVIA.Droid.UI.Views.Home.Stats
             var groupHeader = toReturn.FindViewById<TextView>(Resource.Id.userStats_friends_groupHeader)!;
             groupHeader.Text = Translations.Home_UserStats_FriendsStatsHeader;
 
+            if (_previousUserStats != null)
+            {
+                _previousUserStats.PropertyChanged -= OnUserStatsPropertyChanged;
+            }
+            _previousUserStats = _homeViewModel.UserStats;
+            if (_previousUserStats != null)
+            {
+                _previousUserStats.PropertyChanged += OnUserStatsPropertyChanged;
+            }
+
             FillFriendsStats();
 
             _lastMonthTopShowsContainer = toReturn.FindViewById<LinearLayout>(Resource.Id.userStats_lastMonth_repartTopShows_container)!;
@@ -1050,6 +1060,10 @@ namespace MIROVIA.Droid.UI.Views.Home.Stats
 			}
 			// Detaching here balances the subscription made in OnCreateView.
 			_homeViewModel.PropertyChanged -= HomeViewModel_PropertyChanged;
+			if (_previousUserStats != null)
+			{
+				_previousUserStats.PropertyChanged -= OnUserStatsPropertyChanged;
+			}
 		}
 
 		public void Reselect()
