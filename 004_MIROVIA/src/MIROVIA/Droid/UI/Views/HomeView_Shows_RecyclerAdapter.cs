@@ -310,7 +310,7 @@ public class HomeView_Shows_RecyclerAdapter : RecyclerView.Adapter, ISwipableIte
 
             //updating shows_seasons combination known by the cache 
             var usesSpecialsEpisodesInEpisodeLeftCount = LocalSettingsService.Instance.Data_UsesSpecialsEpisodesInEpisodeLeftCount;
-            var showSeasonsWithoutEpisodes = await GetShowSeasonsQuery.GetAllShowsSeasonsWithoutEpisodesFromCacheForShowAsync(showId).ConfigureAwait(false);
+            var showSeasonsWithoutEpisodes = await GetShowSeasonsQuery.GetAllShowsSeasonsWithoutEpisodesFromCacheForShowAsync(showId);
             
             var hiddenSeasons = await new GetHiddenSeasonsLocalQuery().ExecuteAsync();
             // Only season numbers whose season id is not in the hidden list are passed on, so the
@@ -367,7 +367,7 @@ public class HomeView_Shows_RecyclerAdapter : RecyclerView.Adapter, ISwipableIte
             tcs.Cancel();
             
             // The popup belongs to the UI, so it is closed through a request on the main thread;
-            // this code may be running off it after ConfigureAwait(false).
+            // this keeps the close on the main thread wherever this code runs.
             if (popupWindow is not null)
                 ServiceLocatorMirovia.MainThreadDispatcher.RequestMainThreadAction(() =>
                 {
