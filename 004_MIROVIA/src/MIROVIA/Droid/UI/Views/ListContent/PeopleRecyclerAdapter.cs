@@ -268,6 +268,11 @@ namespace MIROVIA.Droid.UI.Views.ListContent
                     {
                         Picasso.Get().Load(credit.Person.PosterUrl).Fit().Into(Image);
                     }
+                    else
+                    {
+                        Picasso.Get().CancelRequest(Image);
+                        Image.SetImageResource(0);
+                    }
                 }
                 catch (Exception ex)
                 {
