@@ -477,7 +477,7 @@ namespace MIROVIA.Droid.UI.Views.MovieDetails {
         /// Unbinds the service and drops the manager, so the next CreateChromeTabInfra binds again.
         /// </summary>
         private void ClearChromeTabInfra() {
-            if (this._customTabsActivityManager != null) {
+            if (this._customTabsActivityManager?.Connection != null) {
                 this.Activity.UnbindService(this._customTabsActivityManager.Connection);
             }
 
@@ -810,6 +810,7 @@ namespace MIROVIA.Droid.UI.Views.MovieDetails {
                 this._MovieDetailsViewModel.TopInfoImageUrlManager.PropertyChanged -= BannerImageUrlManager_PropertyChanged;
                 this._MovieDetailsViewModel.TvBannerImageUrlManager.PropertyChanged -= TvBannerImageUrlManager_PropertyChanged;
             }
+            this.ClearChromeTabInfra();
             base.OnDestroy();
         }
 
@@ -901,6 +902,7 @@ namespace MIROVIA.Droid.UI.Views.MovieDetails {
                     this._castGroupHeaderSeparator.Visibility = this._castGroupHeader.Visibility = ViewStates.Visible;
                 }
 
+                castOrCrewContainer.RemoveAllViews();
                 foreach(var cast in castEnumerable) {
                     // Copied into a local so each click handler opens the person of its own row.
                     CastToDisplay closure = cast;
