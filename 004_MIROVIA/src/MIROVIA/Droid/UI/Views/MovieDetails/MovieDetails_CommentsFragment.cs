@@ -42,12 +42,10 @@ namespace MIROVIA.Droid.UI.Views.MovieDetails
             // lives in the shared detail layout.
             _floatingActionButton = Activity.FindViewById<FloatingActionButton>(Resource.Id.movieDetails_root_floatingAction_AddComment);
             _floatingActionButton.Clickable = true;
-            // A new click handler is added each time the view is created and is never removed, so
-            // repeated creation can add more than one handler.
-            _floatingActionButton.Click += delegate
-            {
-                AddACommentClicked();
-            };
+            // The click handler is removed before it is added, so repeated creation keeps a
+            // single handler.
+            _floatingActionButton.Click -= OnFloatingActionButtonClicked;
+            _floatingActionButton.Click += OnFloatingActionButtonClicked;
 
             _recyclerView = view.FindViewById<RecyclerView>(Resource.Id.movieDetails_comments_page_recycler_view);
 
@@ -73,6 +71,8 @@ namespace MIROVIA.Droid.UI.Views.MovieDetails
 
             _movieDetailsViewModel.PropertyChanged -= ViewModel_PropertyChanged;
             _movieDetailsViewModel.PropertyChanged += ViewModel_PropertyChanged;
+            RegisterPropertyChangedMovieComments();
+            ComputeMovieCommentsRelatedFields();
             return view;
         }
 
@@ -89,6 +89,11 @@ namespace MIROVIA.Droid.UI.Views.MovieDetails
                     _floatingActionButton.Visibility = value ? ViewStates.Visible : ViewStates.Gone;
                 }
             }
+        }
+
+        void OnFloatingActionButtonClicked(object sender, System.EventArgs e)
+        {
+            AddACommentClicked();
         }
 
         void AddACommentClicked()
