@@ -82,6 +82,12 @@ namespace MIROVIA.Droid.UI.Views.MoviesLists
 
             _recyclerView.SetLayoutManager(new LinearLayoutManager(Activity));
             _recyclerView.HasFixedSize = true;
+            // A recreated view brings a new recycler, so the kept adapter and the display mode are
+            // applied to it again.
+            _lastSeenDisplayModeInList = null;
+            _linearLayoutManager = null;
+            _gridLayoutManager = null;
+            _recyclerView.SetAdapter(_curAdapter);
             // Called before the placeholders are looked up; SetRecyclerAdapter touches only the
             // recycler, so this order is fine as long as it stays that way.
             SetRecyclerAdapter();
