@@ -181,6 +181,7 @@ namespace AndroidX.RecyclerView.Widget
                 }
                 AddView(holder.ItemView);
                 _holders.Add(holder);
+                adapter.OnViewAttachedToWindow(holder);
             }
             foreach (var holder in old.Where(h => h != null))
             {
@@ -225,6 +226,10 @@ namespace AndroidX.RecyclerView.Widget
             {
                 holder.StandInPosition = position;
                 OnBindViewHolder(holder, position);
+            }
+
+            public virtual void OnViewAttachedToWindow(Java.Lang.Object holder)
+            {
             }
 
             public virtual void OnViewDetachedFromWindow(Java.Lang.Object holder)

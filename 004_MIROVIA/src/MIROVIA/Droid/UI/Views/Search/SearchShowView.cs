@@ -101,6 +101,18 @@ namespace MIROVIA.Droid.UI.Views.Search
                 base.OnViewDetachedFromWindow(holder);
             }
 
+            public override void OnViewAttachedToWindow(Java.Lang.Object holder)
+            {
+                base.OnViewAttachedToWindow(holder);
+                var viewHolder = (SearchResultViewHolder)holder;
+                var position = viewHolder.AdapterPosition;
+                if (viewHolder.Item == null && !viewHolder.IsHeader && !viewHolder.IsFooter && !viewHolder.IsAd
+                    && _data != null && position >= 0 && position < _data.Count)
+                {
+                    viewHolder.Item = _data[position];
+                }
+            }
+
             public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position)
             {
                 try
