@@ -66,6 +66,7 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
         {
             IsFooter = isFooter;
             IsAd = isAd;
+            _data = data;
             if (isFooter)
             {
                 // The footer subscribes to the data source and never unsubscribes, so the source
@@ -313,9 +314,7 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
                     {
                         await new DeleteCommentToShowQuery(Item?.Comment?.Id).ExecuteAsync();
                         ServiceLocatorMirovia.MessageService.DisplayToastAsync(Translations.Global_ItsDone);
-                        // After a successful delete, the list is reloaded from the source. _data
-                        // is set only on footer holders, so on a comment cell this call is
-                        // skipped.
+                        // After a successful delete, the list is reloaded from the source.
                         _data?.ForceReloadAsync();
                     }
                     catch (NotFoundException )
