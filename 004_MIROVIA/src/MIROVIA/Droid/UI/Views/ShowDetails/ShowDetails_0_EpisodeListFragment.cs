@@ -250,13 +250,14 @@ public class ShowDetails_0_EpisodeListFragment : Fragment
                     continue;
                 }
 
-                // Episodes are walked from the last index down. Trailing seen episodes are
-                // counted, and the walk stops at the first unseen one met from the end. Example:
-                // one season of 3 seen episodes, then a season whose last episode is unseen, gives
-                // 1 + 3 + 1 = 5.
-                for (var idx = season.Count - 1; idx >= 0; idx--)
+                // Episodes are walked in airing order: from the first index up, or from the last
+                // index down in reverse order, where a season lists its newest episode first.
+                // Leading seen episodes are counted, and the walk stops at the first unseen one.
+                // Example: one season of 3 seen episodes, then a season whose first episode is
+                // unseen, gives 1 + 3 + 1 = 5.
+                for (var idx = 0; idx < season.Count; idx++)
                 {
-                    var curEp = season[idx];
+                    var curEp = season[reversed ? season.Count - 1 - idx : idx];
                     if (!curEp.IsSeen)
                     {
                         forceResult = true;
