@@ -1070,10 +1070,11 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
                 persons = _showDetailsViewModel.Cast;
             }
 
-            // Rows are appended without clearing the layout first, so each non-empty change adds
-            // rows after any already present.
+            // The layout is cleared first, so each non-empty change replaces any rows already
+            // present.
             if (persons != null && persons.Any())
             {
+                linearLayout.RemoveAllViews();
                 if(crew)
                     _crewGroupHeaderSeparator.Visibility = _crewGroupHeader.Visibility = ViewStates.Visible;
                 else
