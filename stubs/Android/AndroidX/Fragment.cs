@@ -71,6 +71,10 @@ namespace AndroidX.Fragment.App
         {
         }
 
+        public virtual void OnDestroyView()
+        {
+        }
+
         public virtual void OnDestroy()
         {
         }
@@ -237,6 +241,7 @@ namespace AndroidX.Fragment.App
                         break;
                     case 2:
                         fragment.StandInStage = 1;
+                        fragment.OnDestroyView();
                         if (fragment.View?.Parent is ViewGroup parent)
                         {
                             parent.RemoveView(fragment.View);

@@ -37,7 +37,8 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
             // up on Activity.
             _floatingActionButton = Activity.FindViewById<FloatingActionButton>(Resource.Id.show_details_comments_floating_action_button);
             _floatingActionButton.Clickable = true;
-            _floatingActionButton.Click += (_, __) => AddACommentClicked();
+            _floatingActionButton.Click -= OnAddACommentClicked;
+            _floatingActionButton.Click += OnAddACommentClicked;
             
             _recyclerView = view.FindViewById<RecyclerView>(Resource.Id.show_details_comments_recycler_view);
             _recyclerView.SetLayoutManager(new LinearLayoutManager(Activity));
@@ -85,6 +86,18 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
             }
         }
 
+        private void OnAddACommentClicked(object sender, EventArgs e)
+        {
+            AddACommentClicked();
+        }
+
+        public override void OnDestroyView()
+        {
+            if (_floatingActionButton != null)
+                _floatingActionButton.Click -= OnAddACommentClicked;
+            base.OnDestroyView();
+        }
+
         private void AddACommentClicked()
         {
             ServiceLocatorMirovia.MessageService.AddACommentAsync(_showDetailsViewModel.ShowInfo);
@@ -111,7 +124,7 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
             // over to the new source.
             if (e.PropertyName == nameof(_showDetailsViewModel.ShowComments))
             {
-                _floatingActionButton.Visibility =  ViewStates.Visible;
+                _floatingActionButton.Visibility = UserVisibleHint ? ViewStates.Visible : ViewStates.Gone;
                 SetRecyclerAdapter();
                 RegisterPropertyChangedShowComments();
                 ComputeShowCommentsRelatedFields();
