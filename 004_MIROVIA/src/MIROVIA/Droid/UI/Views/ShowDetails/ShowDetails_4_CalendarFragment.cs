@@ -44,6 +44,13 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
 			_showDetailsViewModel.PropertyChanged -= ViewModel_PropertyChanged;
 			_showDetailsViewModel.PropertyChanged += ViewModel_PropertyChanged;
 
+			_loader.Visibility = _showDetailsViewModel.IsLoadingIncomingEpisodes ? ViewStates.Visible : ViewStates.Gone;
+			if (_showDetailsViewModel.IncomingEpisodes != null)
+			{
+				SetIncomingEpisodeAdapter();
+				ComputeEmptyPlaceHolderVisibility();
+			}
+
 			return view;
 		}
 
