@@ -128,6 +128,14 @@ namespace Android.Views
 
         public virtual int Id { get; set; } = -1;
 
+        protected virtual void OnAttachedToWindow()
+        {
+        }
+
+        protected virtual void OnDetachedFromWindow()
+        {
+        }
+
         public virtual Context Context { get; }
 
         public virtual Resources Resources => Context?.Resources ?? Resources.System;

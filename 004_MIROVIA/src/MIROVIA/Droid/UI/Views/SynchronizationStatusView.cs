@@ -36,8 +36,8 @@ public class SynchronizationStatusView : RelativeLayout
     private void Initialize()
     {
         Visibility = ViewStates.Gone;
-        // These are static events, so the service keeps each instance reachable, and the handlers
-        // are never removed in the code shown.
+        // These are static events, so the service keeps each instance reachable until the handlers
+        // are removed when the view is detached from its window.
         SynchronisationService.SynchronisationStarted += OnSynchronisationStarted;
         SynchronisationService.SynchronisationEnded += OnSynchronisationEnded;
         SynchronisationService.SynchronisationProgressing += OnSynchronisationProgressing;
@@ -82,6 +82,25 @@ public class SynchronizationStatusView : RelativeLayout
     private void OnSynchronisationEnded(object? sender, bool success)
     {
         Visibility = ViewStates.Gone;
+    }
+
+    protected override void OnAttachedToWindow()
+    {
+        base.OnAttachedToWindow();
+        SynchronisationService.SynchronisationStarted -= OnSynchronisationStarted;
+        SynchronisationService.SynchronisationEnded -= OnSynchronisationEnded;
+        SynchronisationService.SynchronisationProgressing -= OnSynchronisationProgressing;
+        SynchronisationService.SynchronisationStarted += OnSynchronisationStarted;
+        SynchronisationService.SynchronisationEnded += OnSynchronisationEnded;
+        SynchronisationService.SynchronisationProgressing += OnSynchronisationProgressing;
+    }
+
+    protected override void OnDetachedFromWindow()
+    {
+        SynchronisationService.SynchronisationStarted -= OnSynchronisationStarted;
+        SynchronisationService.SynchronisationEnded -= OnSynchronisationEnded;
+        SynchronisationService.SynchronisationProgressing -= OnSynchronisationProgressing;
+        base.OnDetachedFromWindow();
     }
 
     private void SetSyncLabel(CurrentSyncProgress progress)
