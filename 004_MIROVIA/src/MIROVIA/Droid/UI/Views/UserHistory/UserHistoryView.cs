@@ -218,8 +218,9 @@ namespace MIROVIA.Droid.UI.Views.UserHistory
             switch(e.PropertyName)
             {
                 case nameof(HomeViewModel.IsUserHistoryEmpty):
-                    // This case updates the view on whichever thread raised the change.
-                    ComputeEmptyPlaceholderVisibility();
+                    // Notifications can come from other threads, so the view update is marshalled
+                    // to the main thread.
+                    _mainThreadDispatcher.RequestMainThreadAction(ComputeEmptyPlaceholderVisibility);
                     break;
 
                 case nameof(HomeViewModel.IsFriendsHistoryInErrorBecauseOfTrakt):
