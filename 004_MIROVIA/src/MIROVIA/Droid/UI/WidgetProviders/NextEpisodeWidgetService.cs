@@ -91,6 +91,11 @@ public class NextEpisodeRemoteViewsFactory : Java.Lang.Object, RemoteViewsServic
 
 	public long GetItemId(int position)
 	{
+		if (position <= 0)
+			return -2;
+
+		position--; // header.
+
 		if (_infoOnHomeToDisplay.Count - 1 < position)
 			return -1;
 
