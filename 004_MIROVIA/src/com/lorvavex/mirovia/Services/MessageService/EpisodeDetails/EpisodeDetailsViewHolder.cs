@@ -51,6 +51,9 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
         /// </summary>
         private List<MIROVIA.DataAccess.EpisodeWatchedAtInfo> _watchedAt;
         private bool _disposed;
+        private EventHandler _setAsSeenClick;
+        private EventHandler _setAsSeenAgainClick;
+        private EventHandler _setAsSeenAtAGivenDateClick;
 
         public EpisodeWithShowInfo Item { get; private set; }
 
@@ -515,7 +518,7 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
 
         /// <summary>
         /// Sets the mark-as-seen buttons from the episode's current seen state. Pass
-        /// registerHandler true only once per binding: each true call adds another set of click
+        /// registerHandler true once per binding: each true call replaces the previous click
         /// handlers and event subscriptions. Refreshes after a watched-state change pass false.
         /// Unaired episodes are skipped unless the user setting allows marking them.
         /// </summary>
@@ -538,6 +541,8 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
             {
                 // Subscriptions are removed in Dispose. Subscribing twice would make every change
                 // refresh twice.
+                WatchedListUpdater.Instance.EpisodeWatchedInfoChanged -= OnEpisodeWatchedInfoChanged;
+                WatchedListUpdater.Instance.ShowWatchedInfoChanged -= OnShowWatchedInfoChanged;
                 WatchedListUpdater.Instance.EpisodeWatchedInfoChanged += OnEpisodeWatchedInfoChanged;
                 WatchedListUpdater.Instance.ShowWatchedInfoChanged += OnShowWatchedInfoChanged;
             }
@@ -548,7 +553,8 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
                 {
                     // The handler keeps the episode captured at registration, not the current
                     // Item.
-                    setAsSeenAgainButton.Click += async (object _, EventArgs __) =>
+                    setAsSeenAgainButton.Click -= _setAsSeenAgainClick;
+                    _setAsSeenAgainClick = async (object _, EventArgs __) =>
                     {
                         var onHomes = await new GetLocalInfoOnHomeQuery().ExecuteLocalAsync();
                         var episodeViewModel =
@@ -560,8 +566,10 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
                             seasonGroupViewModel: null);
                         episodeViewModel.SetAsSeenAgainAsync();
                     };
+                    setAsSeenAgainButton.Click += _setAsSeenAgainClick;
 
-                    setAsSeenAtAGivenDateButton.Click += async (object _, EventArgs __) =>
+                    setAsSeenAtAGivenDateButton.Click -= _setAsSeenAtAGivenDateClick;
+                    _setAsSeenAtAGivenDateClick = async (object _, EventArgs __) =>
                     {
                         var onHomes = await new GetLocalInfoOnHomeQuery().ExecuteLocalAsync();
                         MessageService.DisplaySetEpisodeAsSeenAtAGivenDateAsync(new EpisodeViewModel(
@@ -571,6 +579,7 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
                                showViewModel: new MIROVIA.Core.ViewModels.ShowDetails.ShowDetailsViewModel() { ShowInfo = new MIROVIA.Domain.ShowInfo() { Title = episodeWithShowInfo.ShowInfo.Title }, IsShowManaged = onHomes.Any(s => s.Id == episodeWithShowInfo.ShowInfo.Id) },
                            seasonGroupViewModel: null));
                     };
+                    setAsSeenAtAGivenDateButton.Click += _setAsSeenAtAGivenDateClick;
                 }
                 // Checks seen state by show, season and number. A later change refreshes it
                 // through the watched-info events.
@@ -588,7 +597,8 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
 
                 if (registerHandler)
                 {
-                    setAsSeenButton.Click += async (object _, EventArgs __) =>
+                    setAsSeenButton.Click -= _setAsSeenClick;
+                    _setAsSeenClick = async (object _, EventArgs __) =>
                     {
                         // Seen state is queried again on tap because it may have changed since the
                         // button was set up. This also updates the captured value used for
@@ -669,6 +679,7 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
                                 break;
                         }
                     };
+                    setAsSeenButton.Click += _setAsSeenClick;
                 }
                 setAsSeenButton.Visibility = ViewStates.Visible;
                 // The "seen at a given date" button shows only for the aired-date and current-date
