@@ -71,13 +71,13 @@ namespace MIROVIA.Core.DataManagement
             task = Task.Delay(1000);
             await Task.WhenAny(new[] { fanArtImagesTask, task});
 
-            // This await has no timeout, so it still waits for FanArt after the 1 s delay has run
-            // out.
-            var list= await fanArtImagesTask;
-            if (list == null || !list.Any())
+            // The result is read only if FanArt finished within the 1 s wait; a query still
+            // running is left to run on its own.
+            var list = fanArtImagesTask.Status == TaskStatus.RanToCompletion ? fanArtImagesTask.Result : null;
+            if (fanArtImagesTask.IsCompleted && (list == null || !list.Any()))
             {
                 // Retries FanArt with the IMDb id in the first slot and no second id when the
-                // first query gave an empty or null list.
+                // first query failed or gave an empty or null list.
                 fanArtImagesTask = new GetMovieImagesFromFanArtQuery(movie.ImdbId, null, true).ExecuteAsync(CancellationToken.None);
                 task = Task.Delay(1000);
                 await Task.WhenAny(new[] { fanArtImagesTask, task });
