@@ -368,7 +368,7 @@ namespace MIROVIA.Core.ViewModels.Home
 					{
 						ShowInListViewModel show = groupWithShowToStart[i];
 
-						if (show.BasicInfoOnHome.IsHidden)
+						if (useGroupUnfollowedShows && show.BasicInfoOnHome.IsHidden)
 						{
 							groupWithShowToStart.Remove(show);
 							InsertShowInGroup(groupsWithHiddenShows, show);
