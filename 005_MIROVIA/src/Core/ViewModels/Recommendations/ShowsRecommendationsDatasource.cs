@@ -51,10 +51,12 @@ namespace MIROVIA.Core.ViewModels.Recommendations
 
             // The load is started before IsLoading is set to true, because LoadMoreItemsAsync
             // returns at once when IsLoading is already true.
-            Tasks.TaskUtilities.FireAndForgetSafeAsync(LoadMoreItemsAsync());
-
-            IsLoading = true;
             HasMoreItems = true;
+            var loadTask = LoadMoreItemsAsync();
+            Tasks.TaskUtilities.FireAndForgetSafeAsync(loadTask);
+
+            if (!loadTask.IsCompleted)
+                IsLoading = true;
         }
 
 
