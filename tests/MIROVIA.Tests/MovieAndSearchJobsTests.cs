@@ -70,6 +70,11 @@ namespace MIROVIA.Tests
             await ServicesFixture.SettleUntilAsync(phone, () => _services.State.Me.Watchlist.Any(l => l.Kind == "movie" && l.Id == 2005));
             phone.Do("back");
             await ServicesFixture.SettleUntilAsync(phone, () => phone.DescribeScreen().Contains("#listCardTitle \"Brass Meridian\""));
+
+            // Searched again, it is listed among the user's own movies.
+            phone.Do("menu MoviesListsView_MenuItems_Search");
+            phone.Do("type editText2 meridian");
+            await ServicesFixture.SettleUntilAsync(phone, () => SearchPanel(phone).Contains(Translations("Search_GroupHeader_AlreayInYourCollection") + " (1)"));
         }
 
         [Fact]

@@ -27,6 +27,7 @@ namespace MIROVIA.Core.ViewModels.Search
     {
         private readonly bool _isPopularItemsDisplay;
         private int _globallyAddedAds;
+        private int _remoteResultsAdded;
         private readonly MediaItemType _mediaItemType;
         private readonly CancellationTokenSource _cancellationTokenSource;
 
@@ -68,11 +69,10 @@ namespace MIROVIA.Core.ViewModels.Search
 
 
         /// <summary>
-        /// Counts the local header plus local matches. It starts at 0, not null, so the
-        /// local-results branch in the loader, which needs null, is never taken unless this is
-        /// reset.
+        /// Counts the local header plus local matches. It starts at null, so the
+        /// local-results branch in the loader, which needs null, is taken on the first load.
         /// </summary>
-        private int? _addedFromLocalSource = 0;
+        private int? _addedFromLocalSource = null;
 
         public bool HasLocalItems => _addedFromLocalSource > 0;
 
@@ -194,9 +194,9 @@ namespace MIROVIA.Core.ViewModels.Search
                     IsFirstLoadAsked = true;
                     IsLoading = true;
                     IsInError = false;
-                    // Derives the page from the rows already held, e.g. 0 rows gives page 1.
-                    // Headers, local rows and ads are counted too, so the page can advance early.
-                    var page = (Count / PerformShowSearchQuery.PageSize) + 1;
+                    // Derives the page from the remote results already held, e.g. 0 rows gives page 1.
+                    // Headers, local rows and ads are not counted.
+                    var page = (_remoteResultsAdded / PerformShowSearchQuery.PageSize) + 1;
 
                     Task<MediaSearchResultPage> remoteSearchTask = null;
                     Task<TopGenreResultPage> remotePopularsTask = null;
@@ -313,6 +313,7 @@ namespace MIROVIA.Core.ViewModels.Search
                         // Marks remote hits already in the user's collection, comparing ids
                         // without regard to case.
                         Add(new SearchResultViewModel(showSearchResult, alreadyManaged.Any(i => i.Equals(showSearchResult.Id, StringComparison.OrdinalIgnoreCase))));
+                        _remoteResultsAdded++;
 
                         if (!adsRemoved && ++howMuchAdded % 8 == 0)
                         {
@@ -324,8 +325,8 @@ namespace MIROVIA.Core.ViewModels.Search
 
                     var totalReturned = queryResponse.PaginationInfo.TotalNumberOfItems;
                     // Remote rows held, found by taking local rows and ads out of Count. A null
-                    // local count makes this null, so the comparison is false and paging stops.
-                    var totalComputed = (Count - _addedFromLocalSource) - _globallyAddedAds;
+                    // local count is taken as no local rows.
+                    var totalComputed = (Count - (_addedFromLocalSource ?? 0)) - _globallyAddedAds;
 
                     HasMoreItems = totalReturned > totalComputed;
                 }
