@@ -479,6 +479,7 @@ namespace MIROVIA.Core.ViewModels.Search
             catch (Exception e)
             {
                 ErrorManagementService.RecordExceptionForAnalytic(e, nameof(SearchViewModel), nameof(ManageShowAsync));
+                _completionTaskSource.TrySetResult(null);
             }
             IsAddingShow = false;
         }
