@@ -160,6 +160,18 @@ namespace MIROVIA.Tests
             phone.Do("tap ShowDetailsView_EpisodeMenuItems_MarkAsNotSeenWithPrevious");
             WaitOn(phone, () => Enumerable.Range(1, 3).All(n => !Watched(10030100 + n)) && Watched(10030104));
 
+            // From the first episode of season 2, the earlier ones are season 1's: they go not seen too.
+            phone.Do("tap SeasonListItem_MainText#1");
+            phone.Do("tap EpisodeListItem_DetailButton#6");
+            phone.Do("tap ShowDetailsView_EpisodeMenuItems_MarkAsSeen");
+            phone.Do("tap android:button2");
+            if (StandInScreen.OpenPopups.Any())
+                phone.Do("tap android:button1");
+            WaitOn(phone, () => Watched(10030201));
+            phone.Do("tap EpisodeListItem_DetailButton#6");
+            phone.Do("tap ShowDetailsView_EpisodeMenuItems_MarkAsNotSeenWithPrevious");
+            WaitOn(phone, () => !Watched(10030201) && Enumerable.Range(4, 3).All(n => !Watched(10030100 + n)));
+
             phone.Do("tap SeasonListItem_MoreAction#1");
             items = phone.DescribeScreen().Split('\n').Where(l => l.Contains("#android:text1 ")).ToList();
             phone.Do("tap android:text1#" + (items.FindIndex(l => l.Contains("\"Hide season\"")) + 1));

@@ -1804,6 +1804,7 @@ namespace MIROVIA.Core.ViewModels.ShowDetails
                 // the target.
                 foreach (EpisodeViewModel evm in episodeViewModelsToSetAsSeen)
                 {
+                    evm.IsLoading = false;
                     evm.IsSeen = !valueToSet;
                     evm.RaisePropertyChanged(nameof(EpisodeViewModel.CanBeMarkedAsSeen));
                 }
@@ -1830,7 +1831,7 @@ namespace MIROVIA.Core.ViewModels.ShowDetails
 
                 var sEp = season.Where(ep => ep.Episode.Number <= selectedEp.Episode.Number).ToList();
 
-                await this.MarkSeasonAndPreviousAsNotSeenAsync(episodeSeasonNumber - 1, false, sEp);
+                await this.MarkSeasonAndPreviousAsNotSeenAsync(episodeSeasonNumber, false, sEp);
             }
             catch (Exception e)
             {
@@ -2079,7 +2080,7 @@ namespace MIROVIA.Core.ViewModels.ShowDetails
                 ServiceLocatorMirovia.AnalyticsService.SendAction("action", "SuggestionsRemovedAsync");
                 IsAShowRecommandation = false;
 
-                await new HideRecommendationQuery(ShowId, MediaItemType.Movie).ExecuteAsync();
+                await new HideRecommendationQuery(ShowId, MediaItemType.Show).ExecuteAsync();
             }
             catch (Exception e)
             {
