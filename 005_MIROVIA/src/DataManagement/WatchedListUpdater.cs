@@ -28,6 +28,7 @@ namespace MIROVIA.DataManagement
 
         private CancellationTokenSource _processItemsToBeSetAsSeenQueryCancellationTokenSource;
         private CancellationTokenSource _manageEpisodeWatchedInfoAsyncCancellationTokenSource;
+        private readonly HashSet<string> _pendingPostProcessingShowIds = new HashSet<string>();
 
         private readonly AsyncLock _WatchInfoUpdaterAsyncLock = new AsyncLock();
 
@@ -163,6 +164,7 @@ namespace MIROVIA.DataManagement
             lock (_WatchInfoUpdaterAsyncLock)
             {
                 _manageEpisodeWatchedInfoAsyncCancellationTokenSource?.Cancel();
+                _pendingPostProcessingShowIds.Add(showId);
 
                 var cancellationTokenSource = new CancellationTokenSource();
                 token = cancellationTokenSource.Token;
@@ -180,15 +182,24 @@ namespace MIROVIA.DataManagement
 
             using (await _WatchInfoUpdaterAsyncLock.LockAsync())
             {
+                List<string> showIds;
+                lock (_WatchInfoUpdaterAsyncLock)
+                {
+                    showIds = _pendingPostProcessingShowIds.ToList();
+                    _pendingPostProcessingShowIds.Clear();
+                }
+
                 var dataLanguage = LocalSettingsService.Instance.UI_SelectedDataLanguage;
                 var usesSpecialsEpisodesInEpisodeLeftCount = LocalSettingsService.Instance.Data_UsesSpecialsEpisodesInEpisodeLeftCount;
-                await new CreateInfoOnHomeForShowQuery(dataLanguage, DateFormatHelper.GetFormattedValueForDate, EpisodeNumberFormatter.FormatEpisodeNumber, usesSpecialsEpisodesInEpisodeLeftCount).ExecuteAsync(showId);
+                foreach (var pendingShowId in showIds)
+                    await new CreateInfoOnHomeForShowQuery(dataLanguage, DateFormatHelper.GetFormattedValueForDate, EpisodeNumberFormatter.FormatEpisodeNumber, usesSpecialsEpisodesInEpisodeLeftCount).ExecuteAsync(pendingShowId);
 
                 ServiceLocatorMirovia.NotificationsService.ManageNotificationsAndTilesAsync().FireAndForgetSafeAsync();
 
                 ServiceLocator.Resolve<ICalendarService>().FillAsync().FireAndForgetSafeAsync();
 
-                RaiseShowWatchedInfoChanged(showId);
+                foreach (var pendingShowId in showIds)
+                    RaiseShowWatchedInfoChanged(pendingShowId);
             }
         }
 
