@@ -192,9 +192,9 @@ namespace MIROVIA.Views.Show
                     }
                     else
                     {
-                        // With no air date this saves as seen without a date, but the flag itself
-                        // is not set here.
-                        await UpdateSeenInfoAsync(true);
+                        // With no air date this sets the flag, and the setter saves as seen without
+                        // a date.
+                        IsSeen = true;
                     }
 
                     break;
@@ -219,9 +219,13 @@ namespace MIROVIA.Views.Show
                     string.Format(Translations.Episode_Code_Add_QuestionContent, ParentVm.ShowInfo?.Title));
 
                 // Declining to add the show aborts the whole update, with no loading state and no
-                // save.
+                // save, and restores the previous flag.
                 if (!userChoice)
+                {
+                    UpdateSeenInfoOnNextChange = false;
+                    IsSeen = !IsSeen;
                     return;
+                }
 
                 showIsManagedError = true;
             }
