@@ -67,25 +67,30 @@ namespace MIROVIA.DataAccess
             // to it stops too.
             using (cancellationToken.Register(CancelationSource.Cancel))
             {
-                using var request = new HttpRequestMessage(HttpMethod.Get, query);
-                // A client is created per call with a one-minute timeout; the throttle filter is
-                // shared across clients.
-                using var response = await CreateHttpClient().SendAsync(request).ConfigureAwait(false);
-                string getResult;
-                using (response)
-                { getResult = await response.Content.ReadAsStringAsync().ConfigureAwait(false); }
-                tmsId = JsonConvert.DeserializeObject<TmdbModifiedResultsDto>(getResult);
-
-                // Shows without a TmdbId contribute null here and can only match results whose id
-                // is missing.
-                var existing = _showInfos.Select(s => s.TmdbId).ToList();
-                if (tmsId != null)
+                long page = 1;
+                do
                 {
-                    // Ids are compared as strings, so ShowInfo.TmdbId must hold the plain decimal
-                    // form, e.g. "1399".
-                    var tmsIds = tmsId.Results.Select(r => r.Id?.ToString()).ToList();
-                    result = tmsIds.Where(r => existing.Contains(r)).ToList();
-                }
+                    using var request = new HttpRequestMessage(HttpMethod.Get, $"{query}&page={page}");
+                    // A client is created per call with a one-minute timeout; the throttle filter is
+                    // shared across clients.
+                    using var response = await CreateHttpClient().SendAsync(request).ConfigureAwait(false);
+                    string getResult;
+                    using (response)
+                    { getResult = await response.Content.ReadAsStringAsync().ConfigureAwait(false); }
+                    tmsId = JsonConvert.DeserializeObject<TmdbModifiedResultsDto>(getResult);
+
+                    // Shows without a TmdbId contribute null here and can only match results whose id
+                    // is missing.
+                    var existing = _showInfos.Select(s => s.TmdbId).ToList();
+                    if (tmsId != null)
+                    {
+                        // Ids are compared as strings, so ShowInfo.TmdbId must hold the plain decimal
+                        // form, e.g. "1399".
+                        var tmsIds = tmsId.Results.Select(r => r.Id?.ToString()).ToList();
+                        result.AddRange(tmsIds.Where(r => existing.Contains(r)));
+                    }
+                    page++;
+                } while (tmsId != null && page <= tmsId.TotalPages);
             }
             return result;
         }
