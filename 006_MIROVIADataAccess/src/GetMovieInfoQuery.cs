@@ -33,7 +33,7 @@ namespace MIROVIA.DataAccess
             GetParameters.Add("usedForUniqueQueryKeyByLanguage", dataLanguage.ToString("G"));
             // A fresh GUID makes every request key unique, so no earlier cached response can
             // match.
-            if (DisableReadFromCache) GetParameters.Add("noCache", Guid.NewGuid().ToString("G"));
+            if (DisableReadFromCache) GetParameters.Add("noCache", Guid.NewGuid().ToString("D"));
             NeedAConnectedUser = false;
             _movieId = movieId;
             _dataLanguage = dataLanguage;
