@@ -76,10 +76,11 @@ namespace MIROVIA.DataAccess
                 return transformed;
             }
 
-            // A cached TmdbId that was not copied above (because RatingTmdb was null) still skips
-            // the lookups, so the returned show keeps an empty TmdbId.
+            // A cached TmdbId that was not copied above (because RatingTmdb was null) is copied
+            // here and skips the lookups.
             if (!string.IsNullOrEmpty(existingShowSaved?.TmdbId))
             {
+                transformed.TmdbId = existingShowSaved.TmdbId;
                 return transformed;
             }
 
@@ -141,12 +142,14 @@ namespace MIROVIA.DataAccess
                 {
                     var tlIsoCode = LanguageHelper.GetAppCurrentLanguageIsoCode(usedLanguage);
                     // Translations with a null Language also match. If several rows match one
-                    // show, that show appears once per matching row.
-                    var query = $"SELECT s.*, t.Title as TitleTranslated  FROM ShowInfo s LEFT OUTER JOIN {nameof(TranslationForShow)} t " +
+                    // show, the row in the requested language is kept, otherwise the first row.
+                    var query = $"SELECT s.*, t.Title as TitleTranslated, t.Language as Language  FROM ShowInfo s LEFT OUTER JOIN {nameof(TranslationForShow)} t " +
                         " ON s.Id=t.ShowId AND (t.Language IS NULL OR t.Language=?)";
                     var queryResult = await DbConnectionAsync.QueryAsync<ShowInfoTranslated>(query, tlIsoCode).ConfigureAwait(false);
                     // The translated title replaces the original only when it is non-empty.
-                    return queryResult.Select(ep =>
+                    return queryResult.GroupBy(ep => ep.Id)
+                        .Select(g => g.FirstOrDefault(i => string.Equals(tlIsoCode, i.Language, StringComparison.OrdinalIgnoreCase)) ?? g.First())
+                        .Select(ep =>
                     {
                         if (!string.IsNullOrEmpty(ep.TitleTranslated))
                         {
