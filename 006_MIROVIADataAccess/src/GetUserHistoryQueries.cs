@@ -149,7 +149,7 @@ namespace MIROVIA.DataAccess
             response = new UserEpisodeHistoryResultPage()
             {
                 PaginationInfo = PaginationInfo,
-                Results = this.Select(e => e.ToUserEpisodeHistory(userId)).Distinct(
+                Results = this.Select(e => e.ToUserEpisodeHistory(userId)).Where(h => h != null).Distinct(
                     new BasicItemEqualityComparer<UserHistoryItem>(arg => arg.Id)).ToList()
             };
 
@@ -257,8 +257,8 @@ namespace MIROVIA.DataAccess
                     Votes = movie.votes ?? 0
                 };
             }
-            // Returns null for entries with neither episode nor movie, and those nulls pass on
-            // into the results.
+            // Returns null for entries with neither episode nor movie; the result page drops
+            // them.
             return null;
         }
     }
