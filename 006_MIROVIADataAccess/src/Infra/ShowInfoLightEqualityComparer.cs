@@ -16,7 +16,7 @@ namespace MIROVIA.DataAccess.Infra
 
         public int GetHashCode(ShowInfoLight c)
         {
-            return c.Id.GetHashCode();
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(c.Id);
         }
 
         public static readonly ShowInfoLightEqualityComparer Instance = new ShowInfoLightEqualityComparer();
