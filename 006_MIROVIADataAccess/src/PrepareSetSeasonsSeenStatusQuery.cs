@@ -101,7 +101,7 @@ namespace MIROVIA.DataAccess
                         }
                     }
 
-                    foreach (var ep in _extraEpisodes)
+                    foreach (var ep in _extraEpisodes.Where(e => !_setAsSeen || e.IsAired))
                     {
                         PrepareToggleEpisodeWatchedInfoQuery.UpdateDbCacheForEpisode(con, _showId, ep.Number, ep.Season, _setAsSeen, _longTimeAgo ? when : DateTime.UtcNow);
 
