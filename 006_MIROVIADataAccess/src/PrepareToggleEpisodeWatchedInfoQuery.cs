@@ -128,9 +128,9 @@ namespace MIROVIA.DataAccess {
                 return;
             }
             // Marking unseen clears every pending entry, seen or unseen, that matches either by
-            // season and episode number or by episode id.
+            // show, season and episode number or by episode id.
             await dbConnection.Table<ItemToSetAsSeenOrUnseen>().Where(it =>
-                    it.EpisodeNumber == itemToSaveInDb.EpisodeNumber && it.SeasonNumber == itemToSaveInDb.SeasonNumber ||
+                    it.ShowId == itemToSaveInDb.ShowId && it.EpisodeNumber == itemToSaveInDb.EpisodeNumber && it.SeasonNumber == itemToSaveInDb.SeasonNumber ||
                     it.EpisodeId == itemToSaveInDb.EpisodeId)
                 .DeleteAsync()
                 .ConfigureAwait(false);

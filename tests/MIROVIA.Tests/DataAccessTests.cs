@@ -53,6 +53,13 @@ namespace MIROVIA.Tests
             Assert.Equal(1, sent.Result);
             var item = Assert.Single(history.Results, h => h.EpisodeId == "10020102");
             Assert.Equal(2, item.Number);
+
+            // The same episode number of another show marked not seen leaves this show's play queued.
+            await new PrepareToggleEpisodeWatchedInfoQuery("1002", 3, 1, "10020103", true, false, DateTime.UtcNow.AddHours(-1)).ExecuteAsync();
+            await new PrepareToggleEpisodeWatchedInfoQuery("1001", 3, 1, "10010103", false, false, null).ExecuteAsync();
+            await new ProcessItemsToBeSetAsSeenQuery().ExecuteAsync();
+            history = await new GetUserEpisodeHistoryQuery(AvailableLanguages.English) { DisableReadFromCache = true }.ExecuteAsync();
+            Assert.Contains(history.Results, h => h.EpisodeId == "10020103");
         }
 
         [Fact]
