@@ -47,10 +47,13 @@ namespace MIROVIA.DataAccess
             // pending removals.
             if (_setAsWatched)
             {
-                await DbConnectionAsync.Table<ItemToSetAsSeenOrUnseen>()
-                    .Where(it => it.MovieId == itemToSaveInDb.MovieId && it.IsSeen == false)
-                    .DeleteAsync()
-                    .ConfigureAwait(false);
+                if (_mediaItemType == MediaItemType.Movie)
+                {
+                    await DbConnectionAsync.Table<ItemToSetAsSeenOrUnseen>()
+                        .Where(it => it.MovieId == itemToSaveInDb.MovieId && it.IsSeen == false)
+                        .DeleteAsync()
+                        .ConfigureAwait(false);
+                }
             }
             else
             {
