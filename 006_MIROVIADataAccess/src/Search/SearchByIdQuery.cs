@@ -75,7 +75,7 @@ namespace MIROVIA.DataAccess.Search
 
         protected override async Task<List<MediaSearchResult>> ExecuteRemoteAsync(CancellationToken token)
         {
-            List<PerformMediaItemSearchResponseItemDto> response = await ExecuteGetAsync<List<PerformMediaItemSearchResponseItemDto>>(token).ConfigureAwait(false);
+            List<PerformMediaItemSearchResponseItemDto> response = (await ExecuteGetAsync<List<PerformMediaItemSearchResponseItemDto>>(token).ConfigureAwait(false)) ?? new List<PerformMediaItemSearchResponseItemDto>();
             // The server may return shows and movies for one id, so entries whose type does not
             // match the requested media type are dropped; an empty list means nothing of that kind
             // matched.
