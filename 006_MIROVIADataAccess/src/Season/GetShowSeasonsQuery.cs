@@ -362,9 +362,9 @@ namespace MIROVIA.DataAccess.Season
         {
             using (await _DbQueryLock.LockAsync().ConfigureAwait(false))
             {
-                // Grouping by ShowId alone lets SQLite choose which row's Season is returned per
-                // show, and ORDER BY then sorts the result rows, not the rows within a group.
-                string query = "SELECT e.ShowId,e.Season FROM Episode e JOIN InfoOnHome i on i.Id=e.ShowId WHERE e.FirstAired IS NOT NULL GROUP BY e.ShowId ORDER BY e.Season DESC";
+                // MAX returns each show's highest season with an air date, and ORDER BY then
+                // sorts the result rows.
+                string query = "SELECT e.ShowId,MAX(e.Season) as Season FROM Episode e JOIN InfoOnHome i on i.Id=e.ShowId WHERE e.FirstAired IS NOT NULL GROUP BY e.ShowId ORDER BY Season DESC";
                 return await DbConnectionAsync.QueryAsync<ShowsLastReleasedSeason>(query).ConfigureAwait(false);
             }
         }
@@ -397,9 +397,9 @@ namespace MIROVIA.DataAccess.Season
                 }
                 else
                 {
-                    // In this branch the title comes only from EpisodeTranslation, so it is null
-                    // where no translation row exists.
-                    string translatedQueryFields = "e.ShowId, e.Season,e.Number, et.Title as Title,e.FirstAired,e.TvDbid,e.TmdbId,e.Id,e.AbsoluteNumber, ";
+                    // In this branch the title comes from EpisodeTranslation, falling back to the
+                    // base title where no translation row exists.
+                    string translatedQueryFields = "e.ShowId, e.Season,e.Number, (CASE WHEN et.Title IS NULL THEN e.Title ELSE et.Title END ) as Title,e.FirstAired,e.TvDbid,e.TmdbId,e.Id,e.AbsoluteNumber, ";
                     returnedSeasons = await DbConnectionAsync.QueryAsync<Episode>("SELECT " + translatedQueryFields +
                                                                             " (wi.Id IS NOT NULL) AS IsSeen   FROM Episode e " +
                                                                             "  LEFT JOIN WatchedShowEpisodeInfo wi on wi.EpisodeNumber=e.Number AND wi.SeasonNumber = e.Season and wi.ShowId=e.ShowId "+
@@ -452,6 +452,7 @@ namespace MIROVIA.DataAccess.Season
                                                                          " LEFT JOIN EpisodeTranslation et on et.Id=e.Id " +
                                                                          " JOIN InfoOnHome i ON i.Id=e.ShowId "+
                                                                          " WHERE  e.FirstAired IS NOT NULL " + (hideAndIgnoreSpecialEpisodes ? " AND e.Season > 0 " : string.Empty) +
+                                                                         (loadFullList ? " " : " AND e.FirstAired >= (strftime('%s','now','start of day','-465 days')+ 62135596800)*10000000 AND e.FirstAired <= (strftime('%s','now','start of day','+365 days')+ 62135596800)*10000000 ") +
                                                                          (getHiddenShowToo ? string.Empty : "  AND i.IsHidden = 0 ") +
                                                                          (doNotGetAlreadySeen ? " AND wi.Id IS NULL " : string.Empty) +
                                                                             " ORDER BY e.FirstAired ASC, e.Number ASC ").ConfigureAwait(false))
@@ -781,7 +782,7 @@ namespace MIROVIA.DataAccess.Season
             else
             {
 
-                query = "SELECT e.Id as EpisodeId,e.AbsoluteNumber,  i.TvdbId as TvdbId, e.Title as EpisodeTitleOriginal,et.Title as EpisodeTitleTranslated ,e.FirstAired,s.Title as ShowTitle, e.ShowId, e.Season,e.Number FROM Episode e LEFT JOIN ShowInfo s ON s.Id=e.ShowId LEFT JOIN EpisodeTranslation et on et.Id=e.Id JOIN InfoOnHome i ON i.Id=e.ShowId WHERE "
+                query = "SELECT e.Id as EpisodeId,e.AbsoluteNumber, s.Airtimezone as ShowTimezone, i.TvdbId as TvdbId, e.Title as EpisodeTitleOriginal,et.Title as EpisodeTitleTranslated ,e.FirstAired,s.Title as ShowTitle, e.ShowId, e.Season,e.Number FROM Episode e LEFT JOIN ShowInfo s ON s.Id=e.ShowId LEFT JOIN EpisodeTranslation et on et.Id=e.Id JOIN InfoOnHome i ON i.Id=e.ShowId WHERE "
                                                  + condition + " e.Season>0 AND e.FirstAired >= " + (from) +
                                                  " ORDER BY e.FirstAired ASC ";
                 
