@@ -17,7 +17,7 @@ namespace MIROVIA.DataAccess.Infra
 
         public int GetHashCode(Friend c)
         {
-            return c.Username.GetHashCode();
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(c.Username);
         }
 
         /// <summary>

@@ -18,7 +18,7 @@ namespace MIROVIA.DataAccess.Infra
 
         public int GetHashCode(MovieInfo c)
         {
-            return c.Id.GetHashCode();
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(c.Id);
         }
 
         public static readonly MovieInfoEqualityComparer Instance = new MovieInfoEqualityComparer();

@@ -18,7 +18,7 @@ namespace MIROVIA.DataAccess.Infra
 
         public int GetHashCode(MovieInfoOnHome c)
         {
-            return c.Id.GetHashCode();
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(c.Id);
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace MIROVIA.DataAccess.Infra
 
         public int GetHashCode(Rating c)
         {
-            return c.Id.GetHashCode();
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(c.Id);
         }
 
         public static readonly RatingEqualityComparer Instance = new RatingEqualityComparer();

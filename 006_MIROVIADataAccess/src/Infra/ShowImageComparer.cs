@@ -17,7 +17,7 @@ namespace MIROVIA.DataAccess.Infra
 
         public int GetHashCode(ShowImage c)
         {
-            return c.Id.GetHashCode();
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(c.Id);
         }
 
         /// <summary>

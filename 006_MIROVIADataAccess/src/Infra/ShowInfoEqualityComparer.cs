@@ -18,7 +18,7 @@ namespace MIROVIA.DataAccess.Infra
 
         public int GetHashCode(ShowInfo c)
         {
-            return c.Id.GetHashCode();
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(c.Id);
         }
 
         public static readonly ShowInfoEqualityComparer Instance = new ShowInfoEqualityComparer();
