@@ -239,7 +239,7 @@ namespace MIROVIA.Core.ViewModels.Home
 
 					foreach (ShowInListViewModel show in shows)
 					{
-						if (show.BasicInfoOnHome.IsHidden)
+						if (useGroupUnfollowedShows && show.BasicInfoOnHome.IsHidden)
 						{
 							InsertShowInGroup(groupsWithHiddenShows, show);
 							continue;
