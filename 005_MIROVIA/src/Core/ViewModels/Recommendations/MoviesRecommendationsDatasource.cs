@@ -91,14 +91,17 @@ namespace MIROVIA.Core.ViewModels.Recommendations
 
         /// <summary>
         /// LoadMoreItemsAsync runs up to its first await before IsLoading is set to true here, so
-        /// the IsLoading guard does not block this first load.
+        /// the IsLoading guard does not block this first load; a load that already ended is left
+        /// as it ended.
         /// </summary>
         public MoviesRecommendationsDatasource()
         {
             _cancellationTokenSource = new CancellationTokenSource();
-            LoadMoreItemsAsync().FireAndForgetSafeAsync();
-            IsLoading = true;
             HasMoreItems = true;
+            var loadTask = LoadMoreItemsAsync();
+            loadTask.FireAndForgetSafeAsync();
+            if (!loadTask.IsCompleted)
+                IsLoading = true;
         }
 
         public async Task LoadMoreItemsAsync()
