@@ -487,7 +487,7 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
         /// </summary>
         private void ClearChromeTabInfra()
         {
-            if (_customTabsActivityManager != null)
+            if (_customTabsActivityManager?.Connection != null)
             {
                 Activity.UnbindService(_customTabsActivityManager.Connection);
             }
@@ -892,8 +892,8 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
         }
 
         /// <summary>
-        /// Removes every handler LoadView added. Otherwise the longer-lived view model would keep
-        /// calling into this destroyed fragment.
+        /// Removes every handler LoadView added and unbinds the custom tabs service. Otherwise the
+        /// longer-lived view model would keep calling into this destroyed fragment.
         /// </summary>
         public override void OnDestroy()
         {
@@ -908,6 +908,7 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
                     BackgroundImageUrlManager_PropertyChanged;
             }
 
+            ClearChromeTabInfra();
             base.OnDestroy();
         }
 
