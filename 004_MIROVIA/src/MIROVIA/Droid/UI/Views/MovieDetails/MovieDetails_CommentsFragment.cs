@@ -120,9 +120,8 @@ namespace MIROVIA.Droid.UI.Views.MovieDetails
         {
             if (e.PropertyName == nameof(_movieDetailsViewModel.MovieComments))
             {
-                // Shows the button whenever the comments are replaced, even when this tab is not
-                // the visible one.
-                _floatingActionButton.Visibility = ViewStates.Visible;
+                // The shared button shows only while this tab is the visible one.
+                _floatingActionButton.Visibility = UserVisibleHint ? ViewStates.Visible : ViewStates.Gone;
                 SetRecyclerAdapter();
 
                 RegisterPropertyChangedMovieComments();
