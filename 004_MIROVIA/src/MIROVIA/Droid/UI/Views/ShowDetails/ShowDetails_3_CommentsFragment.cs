@@ -63,6 +63,8 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
             // twice.
             _showDetailsViewModel.PropertyChanged -= ViewModel_PropertyChanged;
             _showDetailsViewModel.PropertyChanged += ViewModel_PropertyChanged;
+            RegisterPropertyChangedShowComments();
+            ComputeShowCommentsRelatedFields();
             
 			return view;
         }
