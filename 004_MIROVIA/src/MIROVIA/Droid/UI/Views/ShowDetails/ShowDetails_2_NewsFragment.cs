@@ -45,6 +45,13 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
 				_showDetailsViewModel.PropertyChanged -= ViewModel_PropertyChanged;
 				_showDetailsViewModel.PropertyChanged += ViewModel_PropertyChanged;
 
+				_loader.Visibility = _showDetailsViewModel.IsShowNewsLoading ? ViewStates.Visible : ViewStates.Gone;
+				if (_showDetailsViewModel.ShowNews != null)
+				{
+					SetRecyclerAdapter();
+					ComputeEmptyPlaceHolderVisibility();
+				}
+
 				CreateChromeTabInfra();
 
 				return view;
