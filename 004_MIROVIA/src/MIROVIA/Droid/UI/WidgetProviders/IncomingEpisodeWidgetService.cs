@@ -103,7 +103,11 @@ public class IncomingEpisodeRemoteViewsFactory : Java.Lang.Object, RemoteViewsSe
 
 	public long GetItemId(int position)
 	{
-		// Ids are looked up without the header offset, so ids can be off by one position.
+		if (position <= 0)
+			return -2;
+
+		position--; // header.
+
 		if (_episodes.Count - 1 < position)
 		{
 			return -1;
