@@ -13,7 +13,7 @@ using ResourceId = _Microsoft.Android.Resource.Designer.ResourceConstant.Id;
 
 namespace MIROVIA.Tests
 {
-    /// <summary>The show page (issue #11) as a user runs it on the phone, against stubs/Services.</summary>
+    /// <summary>The show page as a user runs it on the phone, against stubs/Services.</summary>
     [Collection("services")]
     public class ShowJobsTests
     {
