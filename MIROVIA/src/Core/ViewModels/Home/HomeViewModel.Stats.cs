@@ -119,10 +119,9 @@ namespace MIROVIA.Core.ViewModels.Home
                              if (totalEpCount > 0)
                              {
                                  // Integer division truncates. The watched and not-watched values
-                                 // always add up to HowMuchToAskToTheApiTopNumber because the
-                                 // second is the first subtracted from it.
-                                 stats.PercentWatched = totalWatchedCount * HowMuchToAskToTheApiTopNumber / totalEpCount;
-                                 stats.PercentNotWatched = HowMuchToAskToTheApiTopNumber - stats.PercentWatched;
+                                 // always add up to 100 because the second is the first subtracted from it.
+                                 stats.PercentWatched = totalWatchedCount * 100 / totalEpCount;
+                                 stats.PercentNotWatched = 100 - stats.PercentWatched;
                              }
                              else
                              {
@@ -181,7 +180,7 @@ namespace MIROVIA.Core.ViewModels.Home
                              stats.Genres = showStats.SelectMany(s => s.GenresEnumerables).GroupBy(g => g, g => Guid.NewGuid())
                                  .Select(g =>
                                  {
-                                     var percent = (g.Count() * HowMuchToAskToTheApiTopNumber / showStats.Count);
+                                     var percent = (g.Count() * 100 / showStats.Count);
                                      return
                                          new Tuple<string, int, string>(
                                              g.Key + " (" + percent + "%)",
@@ -195,7 +194,7 @@ namespace MIROVIA.Core.ViewModels.Home
                              stats.Networks = showStats.GroupBy(s => s.Network)
                                  .Select(g =>
                                  {
-                                     int percent = (g.Count() * HowMuchToAskToTheApiTopNumber / showStats.Count);
+                                     int percent = (g.Count() * 100 / showStats.Count);
                                      if (percent < 1)
                                      {
                                          percent = 1;
