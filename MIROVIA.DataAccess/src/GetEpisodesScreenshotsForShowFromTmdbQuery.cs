@@ -70,14 +70,14 @@ public class GetEpisodesScreenshotsForShowFromTmdbQuery : TmdbQueryBase
         var currentBatchSeasons = new List<IGrouping<int, EpisodeToTranslate>>();
 
         var url = $"{TmdbBaseApiUrl}tv/{showId}?api_key={TmDbApiKey}&append_to_response=";
-        var urlTuplle = url;
+        var batchUrl = url;
         foreach (var series in seasonsGrouped)
         {
             // The trailing comma separates entries in append_to_response, so the full URL always
             // ends with a comma; the same key with the comma removed is the JSON property name of
             // that season in the response.
             var seasonKey = $"season/{series.Key}" + ",";
-            var tuple = urlTuplle + seasonKey;
+            var extendedUrl = batchUrl + seasonKey;
 
             // Each request carries at most 20 seasons; the 21st season starts a new batch, so 45
             // seasons produce requests of 20, 20 and 5.
@@ -85,11 +85,11 @@ public class GetEpisodesScreenshotsForShowFromTmdbQuery : TmdbQueryBase
             {
                 seasonKeys.Add(seasonKey);
                 currentBatchSeasons.Add(series);
-                urlTuplle = tuple;
+                batchUrl = extendedUrl;
             }
             else
             {
-                tasks.Add(FetchInfoForSeasonsAndShowAsync(urlTuplle, seasonKeys, currentBatchSeasons));
+                tasks.Add(FetchInfoForSeasonsAndShowAsync(batchUrl, seasonKeys, currentBatchSeasons));
                 currentBatchSeasons = new List<IGrouping<int, EpisodeToTranslate>>();
                 seasonKeys = new List<string>();
 
@@ -97,13 +97,13 @@ public class GetEpisodesScreenshotsForShowFromTmdbQuery : TmdbQueryBase
                 currentBatchSeasons.Add(series);
                 // A new batch restarts from the base URL so earlier seasons are not requested
                 // twice.
-                urlTuplle = url + seasonKey;
+                batchUrl = url + seasonKey;
             }
         }
 
         // The last batch is sent even when it is partly filled; the method returns only when every
         // batch has finished.
-        tasks.Add(FetchInfoForSeasonsAndShowAsync(urlTuplle, seasonKeys, currentBatchSeasons));
+        tasks.Add(FetchInfoForSeasonsAndShowAsync(batchUrl, seasonKeys, currentBatchSeasons));
 
         return Task.WhenAll(tasks);
     }

@@ -62,9 +62,9 @@ namespace MIROVIA.DataAccess
 				var url = TmdbBaseApiUrl + "movie/" + _tmDbId + "?" + "api_key=" + TmDbApiKey;
 
 					// Try to read from http cache.
-					var etagForTheUrl = GetCacheKeyForUrl(url);
+					var cacheKeyForUrl = GetCacheKeyForUrl(url);
 
-					using (await GetQueryAsyncLock(etagForTheUrl).LockAsync().ConfigureAwait(false))
+					using (await GetQueryAsyncLock(cacheKeyForUrl).LockAsync().ConfigureAwait(false))
 					{
 						// Checked again under the per-url lock, since a concurrent run may have
 						// stored images while this one waited.
@@ -87,7 +87,7 @@ namespace MIROVIA.DataAccess
 
 						using (var request = new HttpRequestMessage(HttpMethod.Get, new Uri(url)))
 						{
-						await SetEtagToHttpRequestAsync(etagForTheUrl, request).ConfigureAwait(false);
+						await SetEtagToHttpRequestAsync(cacheKeyForUrl, request).ConfigureAwait(false);
 
 						using (var httpClient = CreateHttpClient())
 						{
@@ -169,7 +169,7 @@ namespace MIROVIA.DataAccess
 								}).ConfigureAwait(false);
 
 								// Store the new etag for the url.
-								await TryStoreEtagAsync(etag, etagForTheUrl).ConfigureAwait(false);
+								await TryStoreEtagAsync(etag, cacheKeyForUrl).ConfigureAwait(false);
 
 								// Cleared after the commit so cached query results get rebuilt
 								// from the new rows.

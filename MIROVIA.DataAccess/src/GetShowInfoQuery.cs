@@ -88,10 +88,10 @@ namespace MIROVIA.DataAccess
             // placeholder "fakeTvdbId_" id is also sent here.
             if (!string.IsNullOrEmpty(transformed.TvdbId))
             {
-                var resuslt = await new FindTmdbIdFromExternalIdQuery(transformed.TvdbId, FindTmdbIdFromExternalIdQuery.FindTmdbIdExternalIdType.TvdbId).ExecuteAsync(cancellationToken);
-                if (resuslt.HasValue)
+                var tmdbId = await new FindTmdbIdFromExternalIdQuery(transformed.TvdbId, FindTmdbIdFromExternalIdQuery.FindTmdbIdExternalIdType.TvdbId).ExecuteAsync(cancellationToken);
+                if (tmdbId.HasValue)
                 {
-                    transformed.TmdbId = resuslt.Value.ToString();
+                    transformed.TmdbId = tmdbId.Value.ToString();
                 }
             }
 
@@ -99,10 +99,10 @@ namespace MIROVIA.DataAccess
             // without a check.
             if (string.IsNullOrEmpty(transformed.TmdbId) && !string.IsNullOrEmpty(result.ids?.imdb))
             {
-                var resuslt = await new FindTmdbIdFromExternalIdQuery(result.ids.imdb, FindTmdbIdFromExternalIdQuery.FindTmdbIdExternalIdType.ImdbId).ExecuteAsync(cancellationToken);
-                if (resuslt.HasValue)
+                var tmdbId = await new FindTmdbIdFromExternalIdQuery(result.ids.imdb, FindTmdbIdFromExternalIdQuery.FindTmdbIdExternalIdType.ImdbId).ExecuteAsync(cancellationToken);
+                if (tmdbId.HasValue)
                 {
-                    transformed.TmdbId = resuslt.Value.ToString();
+                    transformed.TmdbId = tmdbId.Value.ToString();
                 }
             }
 

@@ -24,14 +24,14 @@ namespace MIROVIA.DataAccess
             get { return _setAsSeen ? $"sync/history" : $"sync/history/remove"; }
         }
 
-        public PrepareSetSeasonsSeenStatusQuery(string showId, bool setAsSeen, List<Episode> extraEpisodes, bool longTimeAgp)
+        public PrepareSetSeasonsSeenStatusQuery(string showId, bool setAsSeen, List<Episode> extraEpisodes, bool longTimeAgo)
         {
             _showId = showId;
             _setAsSeen = setAsSeen;
             // Episodes with no Id are dropped up front, so they are neither grouped into seasons
             // nor written locally nor queued for sync.
             _extraEpisodes = extraEpisodes.Where(ep => !string.IsNullOrEmpty(ep.Id)).ToList();
-            _longTimeAgo = longTimeAgp;
+            _longTimeAgo = longTimeAgo;
         }
 
         protected override async Task<OperationResultBoolean> ExecuteRemoteAsync(CancellationToken ct)

@@ -9,9 +9,9 @@ namespace MIROVIA.DataAccess.InfoOnHomeLocal
     {
         private readonly string _showId;
 
-        public IsShowManagedLocalQuery(string imdbId)
+        public IsShowManagedLocalQuery(string showId)
         {
-            _showId = imdbId;
+            _showId = showId;
         }
         /// <summary>
         /// True when a home-screen row exists with this id, false when none matches.

@@ -9,9 +9,9 @@ namespace MIROVIA.DataAccess.InfoOnHomeLocal
     {
         private readonly string _showId;
 
-        public RemoveInfoOnHomeForShowQuery(string imdbId)
+        public RemoveInfoOnHomeForShowQuery(string showId)
         {
-            _showId =  imdbId;
+            _showId =  showId;
         }
         public async Task ExecuteAsync()
         {

@@ -32,26 +32,26 @@ namespace MIROVIA.DataAccess.Infra
 		}
 
 		/// <summary>
-		/// Returns an async lock dedicated to the type name specified.
-		/// The same lock instance is returned for the same type name.
+		/// Returns an async lock dedicated to the key specified.
+		/// The same lock instance is returned for the same key.
 		/// </summary>
-		protected AsyncLock GetQueryAsyncLock(string typeName)
+		protected AsyncLock GetQueryAsyncLock(string key)
 		{
 			// The first lock returns an existing lock quickly; the second lock repeats the lookup
-			// before adding, so two callers racing on the same name still get one shared instance.
+			// before adding, so two callers racing on the same key still get one shared instance.
 			lock (AsyncLocksMaps)
 			{
-				if (AsyncLocksMaps.TryGetValue(typeName, out var existingLock))
+				if (AsyncLocksMaps.TryGetValue(key, out var existingLock))
 					return existingLock;
 			}
 
 			lock (AsyncLocksMaps)
 			{
-				if (AsyncLocksMaps.TryGetValue(typeName, out var lockValue))
+				if (AsyncLocksMaps.TryGetValue(key, out var lockValue))
 					return lockValue;
 
 				lockValue = new AsyncLock();
-				AsyncLocksMaps[typeName] = lockValue;
+				AsyncLocksMaps[key] = lockValue;
 				return lockValue;
 			}
 		}
@@ -207,9 +207,9 @@ namespace MIROVIA.DataAccess.Infra
 		}
 
 		/// <summary>In real app it will be replaced from the app code.</summary>
-		public static void SetAppValues(string pathToDb, Func<HttpMessageHandler> httpMessageHandler, int databaseTimoouInSeconds, string clientId, string clientSecret, string callBackUrl)
+		public static void SetAppValues(string pathToDb, Func<HttpMessageHandler> httpMessageHandler, int databaseTimeoutInSeconds, string clientId, string clientSecret, string callBackUrl)
 		{
-			_DatabaseTimeoutInSeconds = databaseTimoouInSeconds;
+			_DatabaseTimeoutInSeconds = databaseTimeoutInSeconds;
 			RemoteQueryBase._HttpMessageHandlerProvider = httpMessageHandler;
 			DbPath = pathToDb;
 			RemoteQueryBase._ClientId = clientId;

@@ -699,14 +699,14 @@ namespace MIROVIA.DataAccess.Season
         {
             // A show's own ImageUrl takes precedence. ShowImage is queried afterwards only for
             // shows still left without a URL.
-            Dictionary<string, InfoOnHome> ddf=(
+            Dictionary<string, InfoOnHome> infoOnHomeById=(
                 await DbConnectionAsync.Table<InfoOnHome>().ToListAsync().ConfigureAwait(false)).ToDictionary<InfoOnHome,string,InfoOnHome>(i=>i.Id, i=>i);
 
             foreach (ToastInformationForIncomingEpisodeWithUrl info in infos)
             {
                 // TryGetValue tolerates toasts whose show has no InfoOnHome row; their Url stays
                 // null and is filled from ShowImage below.
-                if (ddf.TryGetValue(info.ShowId, out InfoOnHome infOnHome))
+                if (infoOnHomeById.TryGetValue(info.ShowId, out InfoOnHome infOnHome))
                 {
                     info.Url = infOnHome?.ImageUrl;
                 }

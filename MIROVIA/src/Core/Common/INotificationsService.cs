@@ -18,7 +18,7 @@ namespace MIROVIA.Core.Common
         /// </summary>
         Task ManageNotificationsAndTilesAsync(int episodeLeft, int showCount, List<InfoOnHome> getInfoOnHome);
         Task DisplayReleaseDateAnnouncedForSeasonOfShowAsync(int season, ShowInfo matchingShow);
-        Task DisplayChangeOfStatusForShowAsync(string v1, string v2, ShowInfo matchingShow);
+        Task DisplayChangeOfStatusForShowAsync(string previousStatus, string newStatus, ShowInfo matchingShow);
         Task TestNotificationAsync();
         void DisplayDebugNotification(string title, string body);
     }

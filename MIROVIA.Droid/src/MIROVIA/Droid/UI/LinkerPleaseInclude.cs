@@ -34,14 +34,14 @@ namespace MIROVIA.Droid.UI
     /// </summary>
     public class LinkerPleaseInclude
     {
-        public static AppCenterLog ff;
+        public static AppCenterLog appCenterLog;
 
         /// <summary>
         /// Creates instances so their constructors survive linking.
         /// </summary>
-        public static void kkkk()
+        public static void IncludeConstructors()
         {
-            ff = new AppCenterLog();
+            appCenterLog = new AppCenterLog();
 
             var client = new OkHttpClient();
 
@@ -71,7 +71,7 @@ namespace MIROVIA.Droid.UI
                 userProperty.Dispose();
 
                 // Subscribing keeps the event accessors and event args type of the rating service.
-                MIROVIA.Core.DataManagement.RatingManagementService.Instance.ItemRated += ItemRaetd;
+                MIROVIA.Core.DataManagement.RatingManagementService.Instance.ItemRated += OnItemRated;
 
                 var e = new MIROVIA.Droid.UI.BroadcastReceivers.BackgroundUpdateService();
                 var a = new MIROVIA.Droid.UI.Views.Search.SearchResultsPaneFragment();
@@ -88,7 +88,7 @@ namespace MIROVIA.Droid.UI
             }
         }
 
-        private static void ItemRaetd(object sender, MIROVIA.Core.DataManagement.RatingManagementService.ItemRatedEventArgs e)
+        private static void OnItemRated(object sender, MIROVIA.Core.DataManagement.RatingManagementService.ItemRatedEventArgs e)
         {
         }
 
@@ -228,7 +228,7 @@ namespace MIROVIA.Droid.UI
         {
             changed.CollectionChanged += (s, e) =>
             {
-                var ff = $"{e.Action}{e.NewItems}{e.NewStartingIndex}{e.OldItems}{e.OldStartingIndex}";
+                var description = $"{e.Action}{e.NewItems}{e.NewStartingIndex}{e.OldItems}{e.OldStartingIndex}";
             };
         }
 
@@ -250,7 +250,7 @@ namespace MIROVIA.Droid.UI
         {
             changed.PropertyChanged += (sender, e) =>
             {
-                var gg = e.PropertyName;
+                var propertyName = e.PropertyName;
             };
         }
     }

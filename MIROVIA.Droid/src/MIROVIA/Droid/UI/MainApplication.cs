@@ -37,8 +37,8 @@ namespace MIROVIA.Droid.UI
         /// <summary>
         /// Default ctor
         /// </summary>
-        public MainApplication(IntPtr handle, JniHandleOwnership transer)
-            : base(handle, transer)
+        public MainApplication(IntPtr handle, JniHandleOwnership transfer)
+            : base(handle, transfer)
         {
             /// one setup for the whole process, so the background services and the widgets
             /// find the services registered too

@@ -70,11 +70,11 @@ namespace MIROVIA.Droid.UI
 
                     SW_Init.TraceSinceLast("handler creation");
 
-                    // A background process may run 20 remote calls at once, the foreground app 10.
-                    int maxParallelCalls = inBackgroundProcess ? 20 : 10 ;
+                    // A background process waits up to 20 seconds for a busy database, the foreground app 10.
+                    int databaseTimeoutInSeconds = inBackgroundProcess ? 20 : 10 ;
                     // Runs before the guard below, so every call, including repeats, resets the
-                    // storage path, handler factory and parallel-call limit.
-                    StandardQueryBase.SetAppValues(libraryPath, handlerCreationDelegate, maxParallelCalls, "YOUR_TRAKT_CLIENT_ID", "YOUR_TRAKT_CLIENT_SECRET", "http://lorvavex.com");
+                    // storage path, handler factory and database timeout.
+                    StandardQueryBase.SetAppValues(libraryPath, handlerCreationDelegate, databaseTimeoutInSeconds, "YOUR_TRAKT_CLIENT_ID", "YOUR_TRAKT_CLIENT_SECRET", "http://lorvavex.com");
                     SW_Init.TraceSinceLast("StandardQueryBase.SetAppValues");
                     // Everything after this point runs at most once per process, so the two event
                     // handlers are never subscribed twice.

@@ -255,25 +255,25 @@ namespace MIROVIA.Core.ViewModels.Home
         {
             // WatchedAt is converted to local time so the day boundaries match the device clock; a
             // missing value counts as now.
-            var totay = (arg.WatchedAt??DateTime.UtcNow).ToLocalTime().Date;
+            var watchedDay = (arg.WatchedAt??DateTime.UtcNow).ToLocalTime().Date;
 
-            if(totay == DateTime.Now.Date)
+            if(watchedDay == DateTime.Now.Date)
             {
                 return Translations.Home_UserHistory_Code_Today;
             }
 
-            if (totay == DateTime.Now.AddDays(-1).Date)
+            if (watchedDay == DateTime.Now.AddDays(-1).Date)
             {
                 return Translations.Home_UserHistory_Code_Yesterday;
             }
 
-            if (totay == DateTime.Now.AddDays(-2).Date || totay == DateTime.Now.AddDays(-3).Date || totay == DateTime.Now.AddDays(-4).Date || totay == DateTime.Now.AddDays(-5).Date)
+            if (watchedDay == DateTime.Now.AddDays(-2).Date || watchedDay == DateTime.Now.AddDays(-3).Date || watchedDay == DateTime.Now.AddDays(-4).Date || watchedDay == DateTime.Now.AddDays(-5).Date)
             {
-                var day = totay.ToString("dddd").ToUpperInvariant();
+                var day = watchedDay.ToString("dddd").ToUpperInvariant();
                 return day;
             }
 
-            var date = totay.ToString("D").ToUpperInvariant();
+            var date = watchedDay.ToString("D").ToUpperInvariant();
             return date;
         }
         #endregion

@@ -544,9 +544,9 @@ namespace MIROVIA.Core.ViewModels.Home
                 // Shows already present on the home screen are removed, so they do not appear
                 // twice. Only the first match per id is removed, and the later Distinct call
                 // collapses any remaining duplicates.
-                foreach (InfoOnHome inTvsts in InfoOnHomes)
+                foreach (InfoOnHome infoOnHome in InfoOnHomes)
                 {
-                    ShowInfo showInfo = relatedShows.FirstOrDefault((ShowInfo ps) => ps.Id == inTvsts.Id);
+                    ShowInfo showInfo = relatedShows.FirstOrDefault((ShowInfo ps) => ps.Id == infoOnHome.Id);
                     if (showInfo != null)
                     {
                         relatedShows.Remove(showInfo);

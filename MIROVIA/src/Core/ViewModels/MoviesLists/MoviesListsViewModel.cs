@@ -419,7 +419,7 @@ namespace MIROVIA.Core.ViewModels.MoviesLists
                 TaskUtilities.FireAndForgetSafeAsync(InitAsync(true));
                 return;
             }
-            TaskUtilities.FireAndForgetSafeAsync(RefreshImagesForShowAsync(movies));
+            TaskUtilities.FireAndForgetSafeAsync(RefreshImagesForMoviesAsync(movies));
         }
 
         public ObservableCollection<MovieInListViewModel> CollectedMovies
@@ -617,7 +617,7 @@ namespace MIROVIA.Core.ViewModels.MoviesLists
             }
         }
 
-        async Task RefreshImagesForShowAsync(MovieInfoOnHome[] movies)
+        async Task RefreshImagesForMoviesAsync(MovieInfoOnHome[] movies)
         {
             var getMovieInfoOnHomeLocalQuery = new GetMovieInfoOnHomeLocalQuery();
             var movieInfoOnHomes = await getMovieInfoOnHomeLocalQuery.ExecuteAsync();

@@ -227,14 +227,14 @@ namespace MIROVIA.Droid.UI.Services
             return Task.CompletedTask;
         }
 
-        public Task DisplayChangeOfStatusForShowAsync(string v1, string v2, ShowInfo matchingShow)
+        public Task DisplayChangeOfStatusForShowAsync(string previousStatus, string newStatus, ShowInfo matchingShow)
         {
             if (!LocalSettingsService.Instance.Notifications_CreateForShowStatusChange || matchingShow == null || !CheckNotificationsAllowed())
             {
                 return Task.CompletedTask;
             }
 
-            var title = $"{matchingShow.Title} : {v1.ConvertShowStatus()} → {v2.ConvertShowStatus()}";
+            var title = $"{matchingShow.Title} : {previousStatus.ConvertShowStatus()} → {newStatus.ConvertShowStatus()}";
             var text = string.Format(Translations.ToastNotifications_Code_ShowChangeOfStatusFormat, matchingShow.Title);
             var openIntent = ToastNotificationService.CreateOpenAppIntent(Context, NextEpisodeWidgetProvider.OPEN_INTENT_SHOW_STATUS_CHANGE, matchingShow.Id);
             var notificationId = GetShowNewsNotificationId(matchingShow.Id + "/status");

@@ -10,7 +10,7 @@ namespace MIROVIA.Droid.UI.Services;
 internal class EpisodeDetailsRecyclerViewScrollListener : RecyclerView.OnScrollListener
 {
     private readonly LinearLayoutManager? _layoutManager;
-    private readonly View _scrollToNetxView;
+    private readonly View _scrollToNextView;
 
     private int _lastSeenDx;
     private int _lastSeenDy;
@@ -18,10 +18,10 @@ internal class EpisodeDetailsRecyclerViewScrollListener : RecyclerView.OnScrollL
     public bool ForceHide { get; internal set; }
     public int PositionOfNextToSeeItem { get; internal set; }
 
-    public EpisodeDetailsRecyclerViewScrollListener(RecyclerView recyclerView, View scrollToNetxView)
+    public EpisodeDetailsRecyclerViewScrollListener(RecyclerView recyclerView, View scrollToNextView)
     {
         _layoutManager = recyclerView.GetLayoutManager() as LinearLayoutManager;
-        _scrollToNetxView = scrollToNetxView;
+        _scrollToNextView = scrollToNextView;
     }
 
     /// <summary>
@@ -44,13 +44,13 @@ internal class EpisodeDetailsRecyclerViewScrollListener : RecyclerView.OnScrollL
         // stays hidden.
         if (_layoutManager is null || PositionOfNextToSeeItem <= 0)
         {
-            _scrollToNetxView.Visibility = ViewStates.Gone;
+            _scrollToNextView.Visibility = ViewStates.Gone;
             return;
         }
 
         if (ForceHide)
         {
-            _scrollToNetxView.Visibility = ViewStates.Gone;
+            _scrollToNextView.Visibility = ViewStates.Gone;
             return;
         }
 
@@ -60,10 +60,10 @@ internal class EpisodeDetailsRecyclerViewScrollListener : RecyclerView.OnScrollL
         // of 2. The view is hidden only when the target lies beyond the last visible item.
         if (PositionOfNextToSeeItem <= lastItemShowed || PositionOfNextToSeeItem < firstItemShowed)
         {
-            _scrollToNetxView.Visibility = ViewStates.Visible;
+            _scrollToNextView.Visibility = ViewStates.Visible;
             return;
         }
 
-        _scrollToNetxView.Visibility = ViewStates.Gone;
+        _scrollToNextView.Visibility = ViewStates.Gone;
     }
 }

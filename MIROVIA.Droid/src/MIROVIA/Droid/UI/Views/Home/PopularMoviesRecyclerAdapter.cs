@@ -70,30 +70,30 @@ namespace MIROVIA.Droid.UI.Views.Home
             List<int> sections = new();
             List<object> itemsFlattened = new();
 
-            var hSecionPos = 0;
+            var headerSectionPosition = 0;
             for (var keyPos = 0; keyPos < populars.Count; keyPos++)
             {
                 var group = populars[keyPos];
                 if(group.Key.IsAd)
                 {
                     trueTypes.Add(ViewTypeAds);
-                    sections.Add(hSecionPos);
+                    sections.Add(headerSectionPosition);
                     itemsFlattened.Add(null);
                     trueTypes.Add(ViewTypePadding);
-                    sections.Add(hSecionPos);
+                    sections.Add(headerSectionPosition);
                     itemsFlattened.Add(null);
                 }
                 else if (group.Key.ShouldBeDisplayedAsCarousel)
                 {
                     // Captured before adding, so this is the index the header row will get.
-                    hSecionPos = trueTypes.Count;
+                    headerSectionPosition = trueTypes.Count;
                     trueTypes.Add(ViewTypeHeader);
                     trueTypes.Add(ViewTypeCaroussel);
                     trueTypes.Add(ViewTypePadding);
 
-                    sections.Add(hSecionPos);
-                    sections.Add(hSecionPos);
-                    sections.Add(hSecionPos);
+                    sections.Add(headerSectionPosition);
+                    sections.Add(headerSectionPosition);
+                    sections.Add(headerSectionPosition);
 
                     itemsFlattened.Add(group.Key);
                     // The carousel row binds the group itself, and OnBindViewHolder reads
@@ -103,19 +103,19 @@ namespace MIROVIA.Droid.UI.Views.Home
                 }
                 else
                 {
-                    hSecionPos = trueTypes.Count;
+                    headerSectionPosition = trueTypes.Count;
                     trueTypes.Add(ViewTypeHeader);
-                    sections.Add(hSecionPos);
+                    sections.Add(headerSectionPosition);
                     itemsFlattened.Add(group.Key);
 
                     foreach (var item in group)
                     {
                         trueTypes.Add(item.IsShowMoreButton ? ViewTypeShowMoreButton : ViewTypeItem);
                         itemsFlattened.Add(item);
-                        sections.Add(hSecionPos);
+                        sections.Add(headerSectionPosition);
                     }
                     trueTypes.Add(ViewTypePadding);
-                    sections.Add(hSecionPos);
+                    sections.Add(headerSectionPosition);
                     // The padding row holds the group key, but binding padding returns early, so
                     // the key is never read.
                     itemsFlattened.Add(group.Key);

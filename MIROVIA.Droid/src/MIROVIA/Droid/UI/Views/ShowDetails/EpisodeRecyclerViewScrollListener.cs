@@ -17,14 +17,14 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
 		
 		
 		readonly LinearLayoutManager _layoutManager;
-		readonly View _scrollToNetxView;
+		readonly View _scrollToNextView;
 		private int _lastSeenDx;
 		private int _lastSeenDy;
 
-		public EpisodeRecyclerViewScrollListener(RecyclerView recyclerView, View scrollToNetxView)
+		public EpisodeRecyclerViewScrollListener(RecyclerView recyclerView, View scrollToNextView)
 		{
 			this._layoutManager = recyclerView.GetLayoutManager() as LinearLayoutManager;
-			this._scrollToNetxView = scrollToNetxView;
+			this._scrollToNextView = scrollToNextView;
 		}
 
 		/// <summary>
@@ -45,13 +45,13 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
 			// the layout manager is not linear.
 			if (_layoutManager == null || this.PositionOfNextToSeeItem <= 0)
 			{
-				this._scrollToNetxView.Visibility = ViewStates.Gone;
+				this._scrollToNextView.Visibility = ViewStates.Gone;
 				return;
 			}
 			
 			if (ForceHide)
 			{
-				this._scrollToNetxView.Visibility = ViewStates.Gone;
+				this._scrollToNextView.Visibility = ViewStates.Gone;
 				return;
 			}
 
@@ -61,12 +61,12 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
 			// visible until row 20 scrolls into view.
 			if (PositionOfNextToSeeItem > position)
 			{
-				this._scrollToNetxView.Visibility = ViewStates.Visible;
+				this._scrollToNextView.Visibility = ViewStates.Visible;
 				return;
 
 			}
 			
-			this._scrollToNetxView.Visibility = ViewStates.Gone;
+			this._scrollToNextView.Visibility = ViewStates.Gone;
 		}
 	}
 }

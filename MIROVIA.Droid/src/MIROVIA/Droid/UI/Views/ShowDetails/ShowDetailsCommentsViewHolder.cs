@@ -54,7 +54,7 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
         public View LoadMoreButton { get; }
         public TextView NoResultText { get; }
         public bool IsAd { get; }
-        private bool _lasforMainView;
+        private bool _lastForMainView;
         public PopupMenu DisplayedPopupMenu { get; private set; }
 
 
@@ -153,7 +153,7 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
             // Item is stored before the footer and ad branches return, so those holders also keep
             // whatever is passed in.
             Item = item;   
-            _lasforMainView = forMainView;
+            _lastForMainView = forMainView;
             
             if (IsAd)
             {
@@ -337,7 +337,7 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
                         // The count is updated locally and the cell rebound, instead of reloading
                         // the whole list.
                         Item.Comment.Likes += 1;
-                        Fill(Item,_lasforMainView);
+                        Fill(Item,_lastForMainView);
                     }
                     catch (Exception ex)
                     {
@@ -353,7 +353,7 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
                         await new UnLikeACommentQuery(Item?.Comment?.Id).ExecuteAsync();
                         ServiceLocatorMirovia.MessageService.DisplayToastAsync(Translations.Global_ItsDone);
                         Item.Comment.Likes -= 1;
-                        Fill(Item,_lasforMainView);
+                        Fill(Item,_lastForMainView);
                     }
                     catch (Exception ex)
                     {
@@ -368,7 +368,7 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
         private void DisplayReplies()
         {
             // In the main view, tapping a cell never opens the replies.
-            if (_lasforMainView)
+            if (_lastForMainView)
             {
                 return;
             }
@@ -405,7 +405,7 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
         private void RevealSpoiler()
         {
             Item.ForceDisplay = true;
-            Fill(Item, _lasforMainView);
+            Fill(Item, _lastForMainView);
         }
     }
 }

@@ -432,12 +432,12 @@ namespace MIROVIA.Droid.UI.Views.Home.Incoming
         public bool ForceHide { get; internal set; }
 
         private readonly LinearLayoutManager _layoutManager;
-        private readonly View _scrollToNetxView;
+        private readonly View _scrollToNextView;
 
-        public CalendarRecyclerViewScrollListener(RecyclerView recyclerView, View scrollToNetxView) : base("CalendarEpisodesRecyclerAdapter")
+        public CalendarRecyclerViewScrollListener(RecyclerView recyclerView, View scrollToNextView) : base("CalendarEpisodesRecyclerAdapter")
         {
             _layoutManager = recyclerView.GetLayoutManager() as LinearLayoutManager;
-            _scrollToNetxView = scrollToNetxView;
+            _scrollToNextView = scrollToNextView;
         }
 
         public override void OnScrolled(RecyclerView recyclerView, int dx, int dy)
@@ -447,13 +447,13 @@ namespace MIROVIA.Droid.UI.Views.Home.Incoming
             if(_layoutManager == null ||
                 PositionOfNextToSeeItem <= 0)
             {
-                _scrollToNetxView.Visibility = ViewStates.Gone;
+                _scrollToNextView.Visibility = ViewStates.Gone;
                 return;
             }
 
             if (ForceHide)
             {
-                _scrollToNetxView.Visibility = ViewStates.Gone;
+                _scrollToNextView.Visibility = ViewStates.Gone;
                 return;
             }
 
@@ -465,11 +465,11 @@ namespace MIROVIA.Droid.UI.Views.Home.Incoming
             if(PositionOfNextToSeeItem > lastVisibleItemPosition ||
                     PositionOfNextToSeeItem < firstVisibleItemPosition)
             {
-                _scrollToNetxView.Visibility = ViewStates.Visible;
+                _scrollToNextView.Visibility = ViewStates.Visible;
             }
             else
             {
-                _scrollToNetxView.Visibility = ViewStates.Gone;
+                _scrollToNextView.Visibility = ViewStates.Gone;
             }
         }
     }
