@@ -213,7 +213,7 @@ namespace MIROVIA.DataAccess
             var sql = "SELECT e.Title FROM Episode e LEFT OUTER JOIN WatchedShowEpisodeInfo w ON w.EpisodeNumber=e.Number AND w.SeasonNumber=e.Season AND w.ShowId=e.ShowId  WHERE w.EpisodeNumber is NULL AND e.ShowId=? AND e.Season>0 AND e.FirstAired IS NOT NULL ORDER BY e.Season ASC, e.Number LIMIT 1";
             lock (_GetNextUnseenEpisodeTitleFromCacheLock)
             {
-                var ret = ((SQLiteConnection)DbConnectionAsync.GetConnection()).Query<TitleHolder>(sql, showId).Select(i => i.Title).FirstOrDefault();
+                var ret = DbConnectionAsync.GetConnection().Query<TitleHolder>(sql, showId).Select(i => i.Title).FirstOrDefault();
                 return ret;
             }
         }

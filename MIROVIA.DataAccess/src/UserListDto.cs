@@ -54,7 +54,7 @@ namespace MIROVIA.DataAccess
                 SortHow = SortHow,
                 ItemCount = ItemCount
             };
-            ((ModelBaseWithId)userList).Id = ids.trakt;
+            userList.Id = ids.trakt;
             userList.IsLikedList = isLikedList;
             // Owned lists are always attributed to "me"; liked lists take the owner's username,
             // which may be null.

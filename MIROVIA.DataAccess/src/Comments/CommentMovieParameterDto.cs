@@ -33,7 +33,7 @@ namespace MIROVIA.DataAccess.Comments
         /// <summary>
         /// Passes a null id, so only the comment and spoiler flag are set.
         /// </summary>
-        public CommentMovieParameterDto(string comment, bool isSpoiler) : this((string)null)
+        public CommentMovieParameterDto(string comment, bool isSpoiler) : this(null)
         {
             this.comment = comment;
             spoiler = isSpoiler;

@@ -541,7 +541,7 @@ namespace MIROVIA.DataAccess.Season
 
             // Runs synchronously on the raw connection and does not take _DbQueryLock, so it can
             // be called from code that cannot await.
-            List<ToastInformationForIncomingEpisodeWithUrl> listToReturn = ((SQLiteConnectionWithLock)DbConnectionAsync.GetConnection()).Query<ToastInformationForIncomingEpisodeWithUrl>(query);
+            List<ToastInformationForIncomingEpisodeWithUrl> listToReturn = DbConnectionAsync.GetConnection().Query<ToastInformationForIncomingEpisodeWithUrl>(query);
 
             SetImageUrlToToastInformation(listToReturn);
 
@@ -593,7 +593,7 @@ namespace MIROVIA.DataAccess.Season
             }
 
 
-            List<ToastInformationForIncomingEpisodeWithUrl> listToReturn = ((SQLiteConnectionWithLock)DbConnectionAsync.GetConnection()).Query<ToastInformationForIncomingEpisodeWithUrl>(query);
+            List<ToastInformationForIncomingEpisodeWithUrl> listToReturn = DbConnectionAsync.GetConnection().Query<ToastInformationForIncomingEpisodeWithUrl>(query);
 
             SetImageUrlToToastInformation(listToReturn);
 
@@ -619,7 +619,7 @@ namespace MIROVIA.DataAccess.Season
             // parses. GROUP BY ShowId keeps a single image row per show.
             query += " ShowId=-1 )  AND (Type = 4 or Type = 6)  GROUP BY ShowId  ORDER BY Type ASC, Likes DESC, Origin DESC";
 
-            List<ImageUrlAndTvDbId> urlByTvDb = ((SQLiteConnectionWithLock) DbConnectionAsync.GetConnection())
+            List<ImageUrlAndTvDbId> urlByTvDb = DbConnectionAsync.GetConnection()
                                                 .Query<ImageUrlAndTvDbId>(query, args.ToArray());
 
             foreach (ToastInformationForIncomingEpisodeWithUrl info in infos)

@@ -255,7 +255,7 @@ namespace MIROVIA.Views.Show
                 // we update info, to save the information in local
                 _disableNextToggle = true;
                 await WatchedListUpdater.Instance.ChangeEpisodeWatchedInfoAsync(_showId, localEpisode.Number,
-                    localEpisode.Season, ((ModelBaseWithId) localEpisode).Id, value, false, when, false);
+                    localEpisode.Season, localEpisode.Id, value, false, when, false);
 
                 // Marking as seen adds a play, as the local cache does; marking as not seen clears
                 // them all.
@@ -306,7 +306,7 @@ namespace MIROVIA.Views.Show
                 // The watched-change event that follows must not flip this view model.
                 _disableNextToggle = true;
                 await WatchedListUpdater.Instance.ChangeEpisodeWatchedInfoAsync(_showId, localEpisode.Number,
-                    localEpisode.Season, ((ModelBaseWithId) localEpisode).Id, true, false, null, false);
+                    localEpisode.Season, localEpisode.Id, true, false, null, false);
 
                 localEpisode.NumberOfPlays = (localEpisode.NumberOfPlays ?? 0) + 1;
                 RaisePropertyChanged(nameof(NumberOfPlays));

@@ -55,7 +55,7 @@ namespace MIROVIA.Droid.UI
 
             var userProperty = new Firebase.Analytics.Connector.AnalyticsConnectorConditionalUserProperty();
 
-            var lazy = new Firebase.Components.Lazy((Firebase.Inject.IProvider)null);
+            var lazy = new Firebase.Components.Lazy(null);
 
             client.Cache();
             client.Dispose();

@@ -129,7 +129,7 @@ namespace MIROVIA.Helpers.WeakSubscription
         where TSource : class
     {
         public WeakEventSubscription(TSource source, string sourceEventName, EventHandler targetEventHandler)
-            : base(source, sourceEventName, (Delegate)targetEventHandler)
+            : base(source, sourceEventName, targetEventHandler)
         {
         }
     }

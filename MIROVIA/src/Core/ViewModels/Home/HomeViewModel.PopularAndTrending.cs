@@ -130,7 +130,7 @@ namespace MIROVIA.Core.ViewModels.Home
                     try
                     {
                         var recomDisplayed = 0;
-                        var norecommandationNumber = (int)HowMuchToAskToTheApiTopNumber - 1;
+                        var norecommandationNumber = HowMuchToAskToTheApiTopNumber - 1;
                         List<ShowInfo> recommandation = null;
                         // recomDisplayed becomes the count of shows kept only when a section is
                         // built, so the loop runs at most twice: the second pass always builds and

@@ -1506,7 +1506,7 @@ namespace MIROVIA.Core.ViewModels.ShowDetails
                     // Percent seen is derived from the episodes left. Example: 40 aired and 10
                     // left gives 100 - 25 = 75. The int cast truncates, so 200 aired and 1 left
                     // gives 100 - 0 = 100. The check below brings that back to 99.
-                    this.EpisodeSeenPercent = 100 - (int)(((double)InfoOnHome.EpisodeLeft / (double)totalAiredEpisodes) * 100.0);
+                    this.EpisodeSeenPercent = 100 - (int)(((double)InfoOnHome.EpisodeLeft / totalAiredEpisodes) * 100.0);
 
                     // As long as any aired episode is unseen the bar must not show 100, so
                     // rounding up to full is capped at 99.

@@ -34,7 +34,7 @@ namespace MIROVIA.Droid.UI.Services
         /// </summary>
         public Task StartOrDisableAsync()
         {
-            if ((int)Build.VERSION.SdkInt >= (int)BuildVersionCodes.Lollipop)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
                 return StartOrDisableUsingJobServiceAsync();
             else
                 return StartOrDisableUsingAlarmServiceAsync();
@@ -128,7 +128,7 @@ namespace MIROVIA.Droid.UI.Services
                         TimeSpan t = new DateTime(1970, 1, 1) - DateTime.MinValue;
                         var secondsSinceEpoch = t.TotalSeconds;
                         // Set value in milliseconds since 1970
-                        long millisecondsSinceEpoch = (long)((alarmTargetTime.AddSeconds(-secondsSinceEpoch)).Ticks / TimeSpan.TicksPerMillisecond);
+                        long millisecondsSinceEpoch = (alarmTargetTime.AddSeconds(-secondsSinceEpoch)).Ticks / TimeSpan.TicksPerMillisecond;
                         // And set the alarm
                         var alarmIntervalInMilliseconds = 60000 * delayInMinutes;
                         // Inexact repeating lets the system batch wake-ups, so runs may drift from

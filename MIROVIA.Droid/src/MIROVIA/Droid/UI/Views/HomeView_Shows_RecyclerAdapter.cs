@@ -524,7 +524,7 @@ public class HomeView_Shows_RecyclerAdapter : RecyclerView.Adapter, ISwipableIte
             // too, so a later rebind keeps the new rating.
             if (e.ItemId == item.BasicInfoOnHome.Id)
             {
-                item.BasicInfoOnHome.UserRating = (float)e.Value;
+                item.BasicInfoOnHome.UserRating = e.Value;
                 ComputeRating(item);
             }
         }

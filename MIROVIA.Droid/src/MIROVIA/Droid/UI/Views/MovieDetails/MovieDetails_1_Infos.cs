@@ -933,7 +933,7 @@ namespace MIROVIA.Droid.UI.Views.MovieDetails {
                 }
             }
             else {
-                (castOrCrewContainer as ViewGroup).RemoveAllViews();
+                castOrCrewContainer.RemoveAllViews();
                 // Headers are hidden only when an empty list arrives after a previous empty pass.
                 // On the first empty pass, the headers keep their layout visibility; the flags are
                 // set just below.

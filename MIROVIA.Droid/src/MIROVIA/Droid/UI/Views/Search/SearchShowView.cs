@@ -241,7 +241,7 @@ namespace MIROVIA.Droid.UI.Views.Search
                         _item = value;
                         if (value != null)
                         {
-                            _inpcSubscription = WeakSubscriptionExtensionMethods.WeakSubscribe((INotifyPropertyChanged)value, WeakSubscribePropertyChanged);
+                            _inpcSubscription = WeakSubscriptionExtensionMethods.WeakSubscribe(value, WeakSubscribePropertyChanged);
                         }
                     }
                 }

@@ -137,7 +137,7 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
                 // The username goes into the path as is, and Item must already be filled, or the
                 // lookup throws. Any failure is only recorded for analytics.
                 var uriUrl = new Intent(Intent.ActionView, Uri.Parse($"https://trakt.tv/users/{Item.Comment.User.username}"));
-                ((Context) Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity).StartActivity(uriUrl);
+                Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity.StartActivity(uriUrl);
             }
             catch (Exception ex)
             {

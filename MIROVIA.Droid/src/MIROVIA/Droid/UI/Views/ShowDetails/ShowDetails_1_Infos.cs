@@ -859,7 +859,7 @@ namespace MIROVIA.Droid.UI.Views.ShowDetails
                     // An inflation result that is not a TextView would throw on the next line, and
                     // the catch below would swallow it.
                     var genreView =
-                        ((Android.App.Activity)Activity).LayoutInflater.Inflate(
+                        Activity.LayoutInflater.Inflate(
                             Resource.Layout.warpPlainText, _infos_CreatorsContainer,
                             false) as TextView;
                     genreView.Text = creator.ShowPeople.RealName + (isLast ? string.Empty : ", ");

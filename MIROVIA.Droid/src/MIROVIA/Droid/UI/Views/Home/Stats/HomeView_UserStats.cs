@@ -691,7 +691,7 @@ namespace MIROVIA.Droid.UI.Views.Home.Stats
 				
 					// The cast to INotifyPropertyChanged selects the WeakSubscribe overload for
 					// property-change events.
-					var sub = ((INotifyPropertyChanged)show.ImageUrlManager).WeakSubscribe((_, __) =>
+					var sub = show.ImageUrlManager.WeakSubscribe((_, __) =>
 					{
 						if (_disposed)
 						{
@@ -758,7 +758,7 @@ namespace MIROVIA.Droid.UI.Views.Home.Stats
 		        ServiceLocatorMirovia.NavigationService.NavigateToShowPage(topShow.ShowId, string.Empty);
 	        };
 				
-	        var subImageUrl = ((INotifyPropertyChanged)topShow.BannerImageUrlManager).WeakSubscribe((_, __) =>
+	        var subImageUrl = topShow.BannerImageUrlManager.WeakSubscribe((_, __) =>
 	        {
 		        if (_disposed)
 		        {
@@ -805,7 +805,7 @@ namespace MIROVIA.Droid.UI.Views.Home.Stats
 		        .Tag(nameof(HomeView_UserStats))
 		        .Placeholder(ThemeHelper.WidePlaceholder)
 		        .Into(headerView.FindViewById<ImageView>(Resource.Id.userStats_topShowheaderElement_bannerImageView));
-	        var subClearArt = ((INotifyPropertyChanged)topShow.ClearArtUrlManager).WeakSubscribe((_, __) =>
+	        var subClearArt = topShow.ClearArtUrlManager.WeakSubscribe((_, __) =>
 	        {
 		        if (_disposed)
 		        {
