@@ -47,7 +47,7 @@ namespace MIROVIA.DataAccess
                     throw new BannedUserFromCommentingException();
                 case HttpStatusCode.NotFound:
                     throw new NotFoundException();
-                case (HttpStatusCode)422:
+                case HttpStatusCode.UnprocessableEntity:
                     // A 422 whose text contains this phrase, in any casing, counts as a language
                     // error; every other 422 counts as a not-unique error.
                     var isEnglishError = content.IndexOf("must be written in English", StringComparison.OrdinalIgnoreCase) >= 0;

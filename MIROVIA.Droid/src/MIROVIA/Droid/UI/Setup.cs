@@ -63,7 +63,7 @@ namespace MIROVIA.Droid.UI
                     Func<HttpMessageHandler> handlerCreationDelegate;
                     // Below API level 21 the managed HttpClientHandler is used, otherwise the
                     // Android native handler; both decompress gzip and deflate responses.
-                    if ((int)global::Android.OS.Build.VERSION.SdkInt < 21)
+                    if (global::Android.OS.Build.VERSION.SdkInt < global::Android.OS.BuildVersionCodes.Lollipop)
                             handlerCreationDelegate = () => new HttpClientHandler { AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate };
                     else
                         handlerCreationDelegate = () => new Xamarin.Android.Net.AndroidMessageHandler { AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate };

@@ -254,7 +254,7 @@ namespace MIROVIA.Core.ViewModels.Home
         /// This is shared by all instances. Interlocked keeps ids unique when groups are built on
         /// several threads, and each padding id is one below the previous one.
         /// </summary>
-        private static long _UniqueIdPaddingGenerator = 9223372036854775807L;
+        private static long _UniqueIdPaddingGenerator = long.MaxValue;
     }
     public class IncomingEpisodeViewModel : BaseViewModel
     {

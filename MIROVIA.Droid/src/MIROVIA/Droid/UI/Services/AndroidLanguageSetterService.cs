@@ -97,7 +97,7 @@ public class AndroidLanguageSetterService : ILanguageSetterService
 
     public static Context WrapContext(Context input)
     {
-        if ((int)Build.VERSION.SdkInt < 24)
+        if (Build.VERSION.SdkInt < BuildVersionCodes.N)
         {
             return input;
         }

@@ -53,7 +53,7 @@ namespace MIROVIA.Droid.UI.Services
         {
             IsFirstNavigationAlreadyDone = true;
             Log.Warn("MIROVIA", "spaslh naviagation service");
-            if ((int)Build.VERSION.SdkInt >= 21)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
                 Intent intent = new Intent(CrossCurrentActivity.Current.Activity, typeof(HomeView));
                 CrossCurrentActivity.Current.Activity.StartActivity(intent, null);

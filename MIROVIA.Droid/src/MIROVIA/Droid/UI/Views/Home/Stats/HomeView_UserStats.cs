@@ -911,7 +911,7 @@ namespace MIROVIA.Droid.UI.Views.Home.Stats
 				var verticalLayout = new LinearLayout(Context)
 				{
 					Orientation = Orientation.Vertical,
-					LayoutParameters = new LinearLayout.LayoutParams(-1, -2, 1)
+					LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent, 1)
 					{
 						Weight = 1,
 					}
@@ -928,14 +928,14 @@ namespace MIROVIA.Droid.UI.Views.Home.Stats
 				// Bar height scales Percent against the 240 minimum height. For example, Percent
 				// 0.5 gives a 120 px bar and 1.0 gives 240 px.
 				int height = (int)(240.0f*item.Percent);
-				var paramsProgressView = new LinearLayout.LayoutParams(-1, height);
+				var paramsProgressView = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, height);
 				progressView.LayoutParameters = paramsProgressView;
 
 				var textView = new LightTypeFacedTextView(Context)
 				{
 					Text = item.WatchedEpisodes,
 					TextSize = 12,
-					LayoutParameters = new LinearLayout.LayoutParams(-2, -2)
+					LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent)
 				};
 				textView.SetTextColor(_labelColor);
 
