@@ -81,23 +81,22 @@ namespace MIROVIA.Core.ViewModels.Home
             DayInMonth = key.ToString("M").ToUpperInvariant();
             DayName = key.ToString("dddd").ToUpperInvariant();
             Year = key.ToString("yyyy");
-            int num;
             DateTime now = DateTime.Now;
             // This is a whole-day difference between calendar dates, ignoring the time of day. For
             // example, a key of tomorrow 00:30 with now at today 23:50 gives 1.
-            HowMuchDay = (num = (int)(key.Date - now.Date).TotalDays);
-            int num2 = num;
+            HowMuchDay = (int)(key.Date - now.Date).TotalDays;
+            int dayCount = HowMuchDay;
             // A future day gets the day symbol followed by "-" and the count. For example, 5 days
             // ahead gives "-5". A past day or today gets "+" and the absolute count, so 3 days ago
             // gives "+3" and today gives "+0".
-            if (num2 > 0)
+            if (dayCount > 0)
             {
-                DayBeforeDateLabel = Translations.Home_Code_Incoming_DaySymbol + "-" + num2.ToString();
+                DayBeforeDateLabel = Translations.Home_Code_Incoming_DaySymbol + "-" + dayCount.ToString();
             }
             else
             {
-                num2 *= -1;
-                DayBeforeDateLabel = Translations.Home_Code_Incoming_DaySymbol + "+" + num2.ToString();
+                dayCount *= -1;
+                DayBeforeDateLabel = Translations.Home_Code_Incoming_DaySymbol + "+" + dayCount.ToString();
             }
 
             // Each branch rereads DateTime.Now, so a call made just around midnight can compare

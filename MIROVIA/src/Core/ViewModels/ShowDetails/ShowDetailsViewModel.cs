@@ -1717,14 +1717,12 @@ namespace MIROVIA.Core.ViewModels.ShowDetails
 
         private Task MarkSeasonAndPreviousAsNotSeenAsync(int seasonNumber, bool includeSeason, List<EpisodeViewModel> episodeToSetSeen = null)
         {
-            var task = MarkSeasonAndPreviousAsSomethingAsync(seasonNumber, false, includeSeason, episodeToSetSeen);
-            return task;
+            return MarkSeasonAndPreviousAsSomethingAsync(seasonNumber, false, includeSeason, episodeToSetSeen);
         }
 
         public Task MarkSeasonAndPreviousAsSeenAsync(int seasonNumber, bool includeSeason, List<EpisodeViewModel> episodeToSetSeen = null)
         {
-            var task = MarkSeasonAndPreviousAsSomethingAsync(seasonNumber, true, includeSeason, episodeToSetSeen);
-            return task;
+            return MarkSeasonAndPreviousAsSomethingAsync(seasonNumber, true, includeSeason, episodeToSetSeen);
         }
 
         /// <summary>

@@ -289,8 +289,7 @@ class HomeView_Movies_SpanSizeLookup : GridLayoutManager.SpanSizeLookup
 			// gives floor(1080/260.5) = 4 columns.
 			var density = Resources.System.DisplayMetrics.Density;
 			var sizeOneMovieInDpxThumbnailMargin = 130 * density + 0.5f;
-			var Movieby3 = (int)Java.Lang.Math.Floor(Resources.System.DisplayMetrics.WidthPixels / sizeOneMovieInDpxThumbnailMargin); //130 taille minimum des thumbmails de movies- cad passage à 3 movies par row
-			return Movieby3;
+			return (int)Java.Lang.Math.Floor(Resources.System.DisplayMetrics.WidthPixels / sizeOneMovieInDpxThumbnailMargin); //130 taille minimum des thumbmails de movies- cad passage à 3 movies par row
 		}
 	}
 

@@ -93,28 +93,26 @@ namespace MIROVIA.Droid.UI.Views.ListContent
             if (viewType == 0)
             {
                 var itemLayout = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.people_item_filmography_header, parent, false);
-                var result3 = new PeopleViewHolder(itemLayout, true);
-
-                return result3;
+                return new PeopleViewHolder(itemLayout, true);
             }
 
             if (viewType == 1)
             {
                 var itemLayout = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.people_item_filmography_row, parent, false);
-                var result1 = new PeopleViewHolder(itemLayout);
+                var holder = new PeopleViewHolder(itemLayout);
 
                 itemLayout.Clickable = true;
-                itemLayout.Click += (_, __) => result1.ItemClicked();
-                return result1;
+                itemLayout.Click += (_, __) => holder.ItemClicked();
+                return holder;
             }
 
             {
                 var itemLayout = LayoutInflater.From(parent.Context).Inflate(Resource.Layout.people_item_header, parent, false);
-                var result2 = new PeopleViewHolder(itemLayout, false, true, false);
+                var holder = new PeopleViewHolder(itemLayout, false, true, false);
 
                 itemLayout.Clickable = true;
-                itemLayout.Click += (_, __) => result2.ItemClicked();
-                return result2;
+                itemLayout.Click += (_, __) => holder.ItemClicked();
+                return holder;
             }
         }
 
