@@ -143,6 +143,19 @@ namespace MIROVIA.Tests
         private bool Hidden(string kind, long id) { lock (_services.State.Sync) return _services.State.Me.Hidden.Any(h => h.Kind == kind && h.Id == id); }
 
         [Fact]
+        public async Task AnEpisodeMarkedSeenFromItsCardAddsTheShowNotYetAdded()
+        {
+            var (phone, _) = await OpenShowAsync("Hollow Pines Rescue");
+            var mains = phone.DescribeScreen().Split('\n').Where(l => l.Contains("#EpisodeListItem_MainText ")).ToList();
+            phone.Do("tap EpisodeListItem_MainText#" + (mains.FindIndex(l => l.Contains("\"First Call\"")) + 1));
+            phone.Do("tap episodeDetails_card_episode_markAsSeen");
+            phone.Do("tap android:text1#1");                      // at the current date
+            Assert.Contains("Show Hollow Pines Rescue is not in your collection", phone.DescribeScreen());
+            phone.Do("tap android:button1");
+            WaitOn(phone, () => Collected(1004) && Watched(10040101));
+        }
+
+        [Fact]
         public async Task AWholeSeasonOrAnEpisodeWithTheEarlierOnesIsMarkedSeenOrNotSeenAndASeasonHidden()
         {
             var (phone, page) = await OpenShowAsync("Kitchen Parliament");

@@ -562,7 +562,7 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
                                 episode: episodeWithShowInfo.Episode,
                                 isAired: episodeWithShowInfo.Episode.IsAired,
                                 showId: episodeWithShowInfo.ShowInfo.Id,
-                                showViewModel: new MIROVIA.Core.ViewModels.ShowDetails.ShowDetailsViewModel() { ShowInfo = new MIROVIA.Domain.ShowInfo() { Title = episodeWithShowInfo.ShowInfo.Title }, IsShowManaged = onHomes.Any(s => s.Id == episodeWithShowInfo.ShowInfo.Id) },
+                                showViewModel: new MIROVIA.Core.ViewModels.ShowDetails.ShowDetailsViewModel() { ShowInfo = new MIROVIA.Domain.ShowInfo() { Id = episodeWithShowInfo.ShowInfo.Id, TvdbId = episodeWithShowInfo.ShowInfo.TvdbId, Title = episodeWithShowInfo.ShowInfo.Title }, IsShowManaged = onHomes.Any(s => s.Id == episodeWithShowInfo.ShowInfo.Id) },
                             seasonGroupViewModel: null);
                         episodeViewModel.SetAsSeenAgainAsync();
                     };
@@ -576,7 +576,7 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
                                episode: episodeWithShowInfo.Episode,
                                isAired: episodeWithShowInfo.Episode.IsAired,
                                showId: episodeWithShowInfo.ShowInfo.Id,
-                               showViewModel: new MIROVIA.Core.ViewModels.ShowDetails.ShowDetailsViewModel() { ShowInfo = new MIROVIA.Domain.ShowInfo() { Title = episodeWithShowInfo.ShowInfo.Title }, IsShowManaged = onHomes.Any(s => s.Id == episodeWithShowInfo.ShowInfo.Id) },
+                               showViewModel: new MIROVIA.Core.ViewModels.ShowDetails.ShowDetailsViewModel() { ShowInfo = new MIROVIA.Domain.ShowInfo() { Id = episodeWithShowInfo.ShowInfo.Id, TvdbId = episodeWithShowInfo.ShowInfo.TvdbId, Title = episodeWithShowInfo.ShowInfo.Title }, IsShowManaged = onHomes.Any(s => s.Id == episodeWithShowInfo.ShowInfo.Id) },
                            seasonGroupViewModel: null));
                     };
                     setAsSeenAtAGivenDateButton.Click += _setAsSeenAtAGivenDateClick;
@@ -621,7 +621,7 @@ namespace com.lorvavex.mirovia.Services.MessageService.EpisodeDetails
                                 episode: episodeWithShowInfo?.Episode,
                                 isAired: episodeWithShowInfo?.Episode?.IsAired == true,
                                 showId: episodeWithShowInfo?.ShowInfo?.Id,
-                                showViewModel: new MIROVIA.Core.ViewModels.ShowDetails.ShowDetailsViewModel() { ShowInfo = new ShowInfo() { Title = episodeWithShowInfo?.ShowInfo?.Title }, IsShowManaged = isShowManaged },
+                                showViewModel: new MIROVIA.Core.ViewModels.ShowDetails.ShowDetailsViewModel() { ShowInfo = new ShowInfo() { Id = episodeWithShowInfo?.ShowInfo?.Id, TvdbId = episodeWithShowInfo?.ShowInfo?.TvdbId, Title = episodeWithShowInfo?.ShowInfo?.Title }, IsShowManaged = isShowManaged },
                             seasonGroupViewModel: null);
                         // Asks the user for an action on every tap. A dismissed chooser returns
                         // null and does nothing.
