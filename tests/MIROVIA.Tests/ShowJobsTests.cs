@@ -153,6 +153,13 @@ namespace MIROVIA.Tests
             Assert.Contains("Show Hollow Pines Rescue is not in your collection", phone.DescribeScreen());
             phone.Do("tap android:button1");
             WaitOn(phone, () => Collected(1004) && Watched(10040101));
+
+            // The page's menu removes it again.
+            phone.Do("back");
+            phone.Do("menu ShowDetailsView_MenuItems_RemoveShow");
+            if (StandInScreen.OpenPopups.Any())
+                phone.Do("tap android:button1");
+            WaitOn(phone, () => !Collected(1004));
         }
 
         [Fact]
