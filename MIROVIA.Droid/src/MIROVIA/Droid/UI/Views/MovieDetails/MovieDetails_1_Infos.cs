@@ -894,6 +894,7 @@ namespace MIROVIA.Droid.UI.Views.MovieDetails {
 
             LinearLayout castOrCrewContainer = crew == false ? this._castLinearLayout : this._crewLinearLayout;
 
+            castOrCrewContainer.RemoveAllViews();
             if (castEnumerable != null && castEnumerable.Any()) {
                 if (crew) {
                     this._crewGroupHeaderSeparator.Visibility = this._crewGroupHeader.Visibility = ViewStates.Visible;
@@ -902,7 +903,6 @@ namespace MIROVIA.Droid.UI.Views.MovieDetails {
                     this._castGroupHeaderSeparator.Visibility = this._castGroupHeader.Visibility = ViewStates.Visible;
                 }
 
-                castOrCrewContainer.RemoveAllViews();
                 foreach(var cast in castEnumerable) {
                     // Copied into a local so each click handler opens the person of its own row.
                     CastToDisplay closure = cast;
@@ -933,7 +933,6 @@ namespace MIROVIA.Droid.UI.Views.MovieDetails {
                 }
             }
             else {
-                castOrCrewContainer.RemoveAllViews();
                 // Headers are hidden only when an empty list arrives after a previous empty pass.
                 // On the first empty pass, the headers keep their layout visibility; the flags are
                 // set just below.
