@@ -56,9 +56,9 @@ internal class EpisodeDetailsRecyclerViewScrollListener : RecyclerView.OnScrollL
 
         var firstItemShowed = _layoutManager!.FindFirstVisibleItemPosition();
         var lastItemShowed = _layoutManager.FindLastVisibleItemPosition();
-        // Example: with items 3 to 8 visible, a target of 5 shows the view, and so does a target
-        // of 2. The view is hidden only when the target lies beyond the last visible item.
-        if (PositionOfNextToSeeItem <= lastItemShowed || PositionOfNextToSeeItem < firstItemShowed)
+        // Example: with items 3 to 8 visible, a target of 2 or 9 shows the view, and a target of
+        // 5 hides it. The view is hidden only while the target is on screen.
+        if (PositionOfNextToSeeItem > lastItemShowed || PositionOfNextToSeeItem < firstItemShowed)
         {
             _scrollToNextView.Visibility = ViewStates.Visible;
             return;
