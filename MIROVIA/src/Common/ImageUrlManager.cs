@@ -164,6 +164,7 @@ namespace MIROVIA.Common
                         }
                     }
 
+                    if (TvDbShowId != tvDbShowId) return;
                     poster = imagesForShow.FirstOfType(tvDbShowId, type);
                     if (poster != null)
                     {
@@ -200,8 +201,10 @@ namespace MIROVIA.Common
                             }
                         }
 
-                        // A null fanart result throws here, and the outer catch ends the load
-                        // silently.
+                        if (TvDbShowId != tvDbShowId) return;
+                        // A null fanart result counts as no image, so the fallback types are
+                        // still tried.
+                        if (resultFanArt == null) resultFanArt = new List<ShowImage>();
                         imagesForShow.AddRange(resultFanArt);
 
                         poster = resultFanArt.FirstOfType(tvDbShowId, type);
